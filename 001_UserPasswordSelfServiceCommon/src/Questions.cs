@@ -1,0 +1,150 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using MelveTix;
+namespace UserPasswordSelfServiceCommon
+{
+    public class Questions
+    {
+
+        private static readonly string questionTitleElt = "Questions";
+
+        private static readonly string questionAttribute = "Question";
+
+        private static readonly string minAnsLengthAttribute = "MinAnswerLength";
+
+        private static readonly string mandatoryAttribute = "Mandatory";
+
+        private Dictionary<string, Dictionary<int, bool>> availableQuestions = new Dictionary<string, Dictionary<int, bool>>();
+
+        public Dictionary<string, List<QuestionDetails>> questionDic = new Dictionary<string, List<QuestionDetails>>();
+
+        private List<string> temp = new List<string>();
+
+        public Dictionary<string, Dictionary<int, bool>> GetAvailableQuestions
+        {
+            get
+            {
+                return this.availableQuestions;
+            }
+        }
+
+        public List<string> AvailableQuestions
+        {
+            get
+            {
+                return this.availableQuestions.Keys.ToList<string>();
+            }
+            set
+            {
+                this.availableQuestions = new Dictionary<string, Dictionary<int, bool>>();
+                foreach (string current in value)
+                {
+                    this.availableQuestions.Add(current, null);
+                }
+            }
+        }
+
+        public void AddQuestion(string question, int length, bool mandatory)
+        {
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogEntrace(new object[] { question });
+            Dictionary<int, bool> dictionary = new Dictionary<int, bool>();
+            dictionary.Add(length, mandatory);
+            this.availableQuestions.Add(question, dictionary);
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogExit(new object[0]);
+        }
+
+        public static string GetDefaultQuestions()
+        {
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
+            string value = "Language";
+            System.Xml.Linq.XElement xElement = new System.Xml.Linq.XElement(Questions.questionTitleElt);
+            foreach (string current in Questions.DefaultQuestions)
+            {
+                System.Xml.Linq.XElement xElement2 = new System.Xml.Linq.XElement(Questions.questionAttribute);
+                xElement2.Add(new System.Xml.Linq.XAttribute(value, current));
+                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.minAnsLengthAttribute, "3"));
+                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.mandatoryAttribute, false));
+                xElement.Add(xElement2);
+            }
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogExit(new object[0]);
+            return xElement.ToString();
+        }
+
+        private static List<string> DefaultQuestions
+        {
+            get
+            {
+                return new List<string>
+				{
+					"City of the your birth?", 
+					"Age of your younger sibling?",
+					"Name of your best friend in school?",
+					"Name of your pet?"
+				};
+            }
+        }
+
+        public static Questions GetClassFromXmlString(string xmlString)
+        {
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
+            Questions questions = null;
+            if (!string.IsNullOrEmpty(xmlString))
+            {
+                questions = new Questions();
+                Dictionary<string, List<QuestionDetails>> dictionary = new Dictionary<string, List<QuestionDetails>>();
+                System.Xml.Linq.XElement xElement = System.Xml.Linq.XElement.Parse(xmlString);
+                List<string> list = new List<string>();
+                foreach (System.Xml.Linq.XElement current in xElement.Elements())
+                {
+                    if (list.Count == 0)
+                    {
+                        Questions.LoadLanguages(current, list);
+                    }
+                    foreach (string current2 in list)
+                    {
+                        QuestionDetails questionDetails = new QuestionDetails();
+                        questionDetails.question = current.Attribute(current2).Value;
+                        questionDetails.isManadatory = bool.Parse(current.Attribute(Questions.mandatoryAttribute).Value);
+                        questionDetails.minAnswerLength = int.Parse(current.Attribute(Questions.minAnsLengthAttribute).Value);
+                        if (dictionary.ContainsKey(current2))
+                        {
+                            dictionary[current2].Add(questionDetails);
+                        }
+                        else
+                        {
+                            List<QuestionDetails> list2 = new List<QuestionDetails>();
+                            list2.Add(questionDetails);
+                            dictionary.Add(current2, list2);
+                        }
+                    }
+                }
+                questions.questionDic = dictionary;
+            }
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogExit(new object[0]);
+            return questions;
+        }
+
+        private static void LoadLanguages(System.Xml.Linq.XElement elt, List<string> languages)
+        {
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
+            foreach (System.Xml.Linq.XAttribute current in elt.Attributes())
+            {
+                if (Questions.mandatoryAttribute == current.Name.LocalName)
+                {
+                    break;
+                }
+                languages.Add(current.Name.LocalName);
+            }
+            if (Constants.isDebugEnabled)
+                ElreVan.Utilities.Tracer.LogExit(new object[0]);
+        }
+    }
+}
