@@ -7,7 +7,7 @@
  * parses it back. Exceptions raised inside each try block are logged and swallowed, so callers see
  * null, an empty list or no effect rather than an error.
  */
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using System;
 using System.Collections.Generic;
 using System.DirectoryServices;

@@ -19,7 +19,7 @@ using System.Runtime.CompilerServices;
 
 namespace UserPasswordSelfServiceCommon
 {
-    public class Constants
+    public partial class Constants
     {
         /// <summary>
         /// Caches the debug flag for isDebugEnabled: null means the XML file has not been read yet,
@@ -1284,5 +1284,57 @@ namespace UserPasswordSelfServiceCommon
         /// a URL.
         /// </summary>
         public static string UrlSpaceJoiner = "%20";
+    
+
+        /// <summary>
+        /// The IIS virtual-root prefix of a site's own path, as RemotingScopeDetails opens "/" + its
+        /// virtual directory.
+        /// </summary>
+        public const string INTERNAL_VIRTUALROOT = "/";
+
+        // Hidden strings of the element, attribute and message names: stable placeholders made from
+        // the number alone. line_178 is the options separator, which the reader splits on ';'.
+        public static string line_162 = "line_162";
+        public static string line_163 = "line_163";
+        public static string line_164 = "line_164";
+        public static string line_165 = "line_165";
+        public static string line_166 = "line_166";
+        public static string line_167 = "line_167";
+        public static string line_168 = "line_168";
+        public static string line_169 = "line_169";
+        public static string line_170 = "line_170";
+        public static string line_171 = "line_171";
+        public static string line_172 = "line_172";
+        public static string line_173 = "line_173";
+        public static string line_174 = "line_174";
+        public static string line_175 = "line_175";
+        public static string line_176 = "line_176";
+        public static string line_177 = "line_177";
+        public static string line_178 = ";";
+        public static string line_179 = "line_179";
+        public static string line_180 = "line_180";
+        public static string line_181 = "line_181";
+        public static string line_182 = "line_182";
+        public static string line_183 = "line_183";
+        public static string line_184 = "line_184";
+        public static string line_191 = "line_191";
+        public static string line_192 = "line_192";
+        public static string line_193 = "line_193";
+        public static string line_194 = "line_194";
+        public static string line_195 = "line_195";
+        public static string line_196 = "line_196";
+        public static string line_197 = "line_197";
+        public static string line_198 = "line_198";
+        public static string line_199 = "line_199";
+        public static string line_200 = "line_200";
+        public static string line_201 = "line_201";
+        public static string line_202 = "line_202";
+        public static string line_203 = "line_203";
+        public static string line_204 = "line_204";
+        public static string line_205 = "line_205";
+        public static string line_206 = "line_206";
+        public static string line_207 = "line_207";
+        public static string line_208 = "line_208";
+        public static string line_209 = "line_209";
     }
 }

@@ -21,6 +21,7 @@ using System.Globalization;
 using System.Xml.Linq;
 using UserPasswordSelfServiceCommon;
 using JiJi.Utilities;
+using ElreVan.Utilities;
 using JiJi.DirectoryServices;
 using JiJi.Security;
 using WebSiteConfig;
@@ -68,7 +69,7 @@ namespace UserPasswordSelfServiceCommon
             if (DirectoryEntry.Exists(rootLDAPPath))
             {
                 DirectoryEntry rootEntry = new DirectoryEntry(rootLDAPPath);
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     string enrollDataAbsolutePath = "LDAP://CN=" + objectName + "," + rootDN;
                     if (Constants.isDebugEnabled) Tracer.Log("USER ENROLLMENT LDAP PATH:   {0}", enrollDataAbsolutePath);
@@ -181,7 +182,7 @@ namespace UserPasswordSelfServiceCommon
                 if (Constants.isDebugEnabled) Tracer.Log("Error while reading data store settings. Nowhere to delete");
                 return;
             }
-            if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+            if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
             {
 
                 if (Constants.isDebugEnabled)
@@ -263,7 +264,7 @@ namespace UserPasswordSelfServiceCommon
                 if (Constants.isDebugEnabled) Tracer.LogExit("Cannot Save to AD because DataStoreSettings==null");
                 return retValue;
             }
-            if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+            if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Storage Mode = ActiveDirectoryExtendedSchema");
                 string rootLDAPPath = ActiveDirectoryUtility.GetLDAPPathFromDN(rootDN);
@@ -449,7 +450,7 @@ namespace UserPasswordSelfServiceCommon
                 if (Constants.isDebugEnabled) Tracer.LogExit("Error reading data store settings.");
                 return;
             }
-            if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+            if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Storage Mode ==> ADES");
                 // settingsLocation is spliced between fixed RDNs without escaping. The same path
@@ -562,7 +563,7 @@ namespace UserPasswordSelfServiceCommon
             }
             try
             {
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     try
                     {
@@ -635,7 +636,7 @@ namespace UserPasswordSelfServiceCommon
             string retValue = string.Empty;
             try
             {
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("Storage mode ==> AD");
                     DirectoryEntry de = new DirectoryEntry("LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System");
@@ -781,7 +782,7 @@ namespace UserPasswordSelfServiceCommon
             exception = null;
             DataStoreSettings dataStoreSettings = DataStoreSettings.GetClass();
             if (dataStoreSettings != null)
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     // Example filter for classStoreName "X": "(&(objectClass=top)(objectClass=" +
                     // store class + ")(cn=X))". The name is inserted without escaping.
@@ -848,7 +849,7 @@ namespace UserPasswordSelfServiceCommon
             }
             try
             {
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("ADES storage mode");
                     string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
@@ -1162,7 +1163,7 @@ namespace UserPasswordSelfServiceCommon
                     elt.Add(XElement.Parse(tmpVal));
                     Tracer.Log("Now 2 instance exist. 1 from file {0}", valToWrite);
                 }
-                if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     Tracer.Log("ADES Storage Mode");
                     string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
@@ -1221,7 +1222,7 @@ namespace UserPasswordSelfServiceCommon
                 if (dataStoreSettings != null)
                 {
                     string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
-                    if (dataStoreSettings.storageMode == DataStoreStorageModes.ActiveDirectoryExtendedSchema)
+                    if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                     {
                         if (Constants.isDebugEnabled) Tracer.Log("Storage mode is : AD");
                         if (Constants.isDebugEnabled) Tracer.Log(path);

@@ -8,7 +8,7 @@
 using System;
 
 using System.Xml.Linq;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using System.IO;
 using System.Configuration;
 

@@ -9,7 +9,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 
 namespace UserPasswordSelfServiceCommon
 {

@@ -58,7 +58,7 @@ namespace UserPasswordSelfServiceCommon
         public static string GetXelementFromClass(FormatSettingManagement formatSettingManagement)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
             string xml = string.Empty ;
             //Initializing the xml
 			System.Xml.Linq.XElement titleXElt =new System.Xml.Linq.XElement(titleElt);
@@ -72,7 +72,7 @@ namespace UserPasswordSelfServiceCommon
 			titleXElt.Add(new System.Xml.Linq.XAttribute(totalLengthAttribute,formatSettingManagement.totalLength.ToString()));
 			xml =titleXElt.ToString();
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogExit();
+                ElreVan.Utilities.Tracer.LogExit();
             return xml;
 			
 		}
@@ -86,7 +86,7 @@ namespace UserPasswordSelfServiceCommon
         public static FormatSettingManagement GetClassFromXelement(string xml)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
             // Created before parsing, so a failure returns a partly filled instance and never
             // null.
             FormatSettingManagement formatSettingManagement = new FormatSettingManagement();
@@ -110,10 +110,10 @@ namespace UserPasswordSelfServiceCommon
                 // defaults for any field that was not read: an empty country code, empty lists and
                 // a length of zero.
                 if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-				    JiJi.Utilities.Tracer.LogException(e);
+				    ElreVan.Utilities.Tracer.LogException(e);
 			}
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-				JiJi.Utilities.Tracer.LogExit();
+				ElreVan.Utilities.Tracer.LogExit();
 			return formatSettingManagement;
 
 		}

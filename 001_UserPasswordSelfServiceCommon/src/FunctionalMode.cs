@@ -14,5 +14,6 @@ namespace UserPasswordSelfServiceCommon
         HelpDesk = 2,
         SelfUpdate = 4,
         All = 8,
+        ImportFeatures = SelfService | HelpDesk | SelfUpdate,
     }
 }

@@ -9,7 +9,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using System.Xml.Linq;
 
 namespace UserPasswordSelfServiceCommon

@@ -14,8 +14,8 @@ using System.Security;
 using System.Xml.Linq;
 using System.Runtime.CompilerServices;
 
-using JiJi.JiJiSystem.Security;
-using JiJi.Utilities;
+using ElreVan.ElreVanSystem.Security;
+using ElreVan.Utilities;
 
 namespace UserPasswordSelfServiceCommon
 {

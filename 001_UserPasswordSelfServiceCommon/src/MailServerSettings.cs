@@ -9,7 +9,8 @@ using System;
 using System.Xml.Linq;
 using System.Security;
 using JiJi.Utilities;
-using JiJi.JiJiSystem.Security;
+using ElreVan.Utilities;
+using ElreVan.ElreVanSystem.Security;
 
 namespace UserPasswordSelfServiceCommon
 {

@@ -7,7 +7,7 @@
  * must be set before generating, and all state is static and shared by every caller. Every random
  * choice goes through the SecureRandom held in random.
  */
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using System;
 using System.Security.Cryptography;
 

@@ -60,7 +60,7 @@ namespace UserPasswordSelfServiceCommon
         public static string GetXelementFromClass(RegExpSettingManagement regexpSettingManagement)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
             string xml = string.Empty ;
 			//Initializing the xml
 			System.Xml.Linq.XElement titleXElt = new System.Xml.Linq.XElement(titleElt);
@@ -68,7 +68,7 @@ namespace UserPasswordSelfServiceCommon
 			// picks the branch below.
 			titleXElt.Add(new System.Xml.Linq.XAttribute(typeAttribute,regexpSettingManagement.regExpSetting.ToString()));
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.Log("Type:{0}", regexpSettingManagement.regExpSetting);
+                ElreVan.Utilities.Tracer.Log("Type:{0}", regexpSettingManagement.regExpSetting);
 			if(regexpSettingManagement.regExpSetting == RegExpSetting.RegExp)
 			{
 				// The pattern is stored as element text. LINQ to XML escapes characters such as <
@@ -88,7 +88,7 @@ namespace UserPasswordSelfServiceCommon
 			
 			xml =titleXElt.ToString();
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogExit();
+                ElreVan.Utilities.Tracer.LogExit();
             return xml;
 			
 		}
@@ -102,7 +102,7 @@ namespace UserPasswordSelfServiceCommon
         public static RegExpSettingManagement GetClassFromXelement(string xml)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
             RegExpSettingManagement regexpSettingManagement = new RegExpSettingManagement();
 			try 
 			{
@@ -112,7 +112,7 @@ namespace UserPasswordSelfServiceCommon
 				// pattern, special characters allowed, a length of zero and the enum's zero value.
 				regexpSettingManagement.regExpSetting =(RegExpSetting) Enum.Parse(typeof(RegExpSetting),titelXelt.Attribute("Type").Value);
                 if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                    JiJi.Utilities.Tracer.Log("Type:{0}", regexpSettingManagement.regExpSetting);
+                    ElreVan.Utilities.Tracer.Log("Type:{0}", regexpSettingManagement.regExpSetting);
 				if(regexpSettingManagement.regExpSetting == RegExpSetting.RegExp)
 				{
 					// In this branch, allowSpecialCharecter and numbersLength keep their defaults.
@@ -133,10 +133,10 @@ namespace UserPasswordSelfServiceCommon
                 // Errors are traced only when debugging is on, so a caller cannot tell a partial
                 // load from a complete one.
                 if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                    JiJi.Utilities.Tracer.LogException(e);
+                    ElreVan.Utilities.Tracer.LogException(e);
 			}
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogExit();
+                ElreVan.Utilities.Tracer.LogExit();
 			return regexpSettingManagement;
 
 		}

@@ -22,7 +22,8 @@ using System.Web.Hosting;
 using System.Xml.Linq;
 
 using JiJi.Utilities;
-using JiJi.JiJiSystem.Security;
+using ElreVan.Utilities;
+using ElreVan.ElreVanSystem.Security;
 using JiJi.JiJiSystem.DirectoryServices;
 
 namespace UserPasswordSelfServiceCommon

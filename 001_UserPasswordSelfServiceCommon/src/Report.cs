@@ -3,7 +3,7 @@
  * SchedulerTask.
  */
 using System.Collections.Generic;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 
 namespace UserPasswordSelfServiceCommon
 {

@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 
 namespace UserPasswordSelfServiceCommon
 {

@@ -19,7 +19,7 @@ using System.Text;
 using JiJi;
 using JiJi.DirectoryServices;
 using JiJi.JiJiSystem.DirectoryServices;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using UserPasswordSelfServiceCommon.BusinessLogicLayer;
 
 namespace UserPasswordSelfServiceCommon

@@ -8,7 +8,7 @@
  */
 using System;
 using System.Collections.Generic;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 using System.Xml.Linq;
 
 namespace UserPasswordSelfServiceCommon

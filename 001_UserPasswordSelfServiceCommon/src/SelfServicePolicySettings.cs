@@ -13,7 +13,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using ElreVan.ElreVanSystem.Encoding.AES;
 using System.Windows.Forms;
 using ElreVan.ElreVanSystem.Security;
 using System.Security;

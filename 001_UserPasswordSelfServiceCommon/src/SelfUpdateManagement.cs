@@ -33,7 +33,7 @@ namespace UserPasswordSelfServiceCommon
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static SelfUpdateManagement GetClassFromXElement(string xml)
 		{
-			if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogEntrace();
+			if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
 			SelfUpdateManagement selfUpdateManagement = new SelfUpdateManagement() ;
             // Tabs are gathered in a separate list that is assigned only after the loop finishes.
             // An exception part way through therefore leaves availableTabs empty rather than half
@@ -61,9 +61,9 @@ namespace UserPasswordSelfServiceCommon
 			}
 			catch (Exception e)
 			{
-                if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogException(e);
+                if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogException(e);
 			}
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogExit();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogExit();
             return selfUpdateManagement;
 
 				
@@ -78,7 +78,7 @@ namespace UserPasswordSelfServiceCommon
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetXElementFromClass(SelfUpdateManagement selfUpdateManagement)
         {
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogEntrace();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
             // Initializing the XML
             XElement selfUpdateXelt = new XElement(selfUpdateElt);
             foreach (TabManagement tabManagement in selfUpdateManagement.availableTabs)
@@ -89,7 +89,7 @@ namespace UserPasswordSelfServiceCommon
                 selfUpdateXelt.Add(tabsXelt);
             }
             string xml = selfUpdateXelt.ToString();
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogExit();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogExit();
             return xml;
         }
 	}

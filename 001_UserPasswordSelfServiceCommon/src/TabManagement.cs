@@ -48,7 +48,7 @@ namespace UserPasswordSelfServiceCommon
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string GetXElementFromClass(TabManagement tabManagement)
         {
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogEntrace();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
             XElement tabXelt = new XElement(tabAttribute);
             // tabName must be set before saving. Calling ToString on a null name throws, and
             // nothing in this method catches it.
@@ -63,7 +63,7 @@ namespace UserPasswordSelfServiceCommon
                 tabXelt.Add(attributeMgmtXelt);
             }
             string xml = tabXelt.ToString();
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogExit();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogExit();
             return xml;
         }
 
@@ -75,7 +75,7 @@ namespace UserPasswordSelfServiceCommon
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static TabManagement GetClassFromXElement(string xml)
         {
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogEntrace();
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
             // Created before parsing, so a failed parse returns IsEnable true, a null tabName and
             // no field settings.
             TabManagement tabManagement = new TabManagement();
@@ -100,9 +100,9 @@ namespace UserPasswordSelfServiceCommon
             }
             catch (Exception e)
             {
-                if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogException(e);
+                if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogException(e);
             }
-            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) JiJi.Utilities.Tracer.LogExit(tabManagement.tabName.ToString());
+            if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogExit(tabManagement.tabName.ToString());
             return tabManagement;
         }
     }

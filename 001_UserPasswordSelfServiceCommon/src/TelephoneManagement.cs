@@ -116,7 +116,7 @@ namespace UserPasswordSelfServiceCommon
         public static string GetXelementFromClass(TelephoneManagement telephoneManagement)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
             string xml = string.Empty ;
             // XAttribute writes each bool as lowercase true or false, and Boolean.Parse on load
             // reads that back without regard to case.
@@ -134,7 +134,7 @@ namespace UserPasswordSelfServiceCommon
 			titleXElt.Add(new XAttribute(isEditableLocalAttribute,telephoneManagement.IsEditableLocal));
 			titleXElt.Add(new XAttribute(isMandatoryLocalAttribute,telephoneManagement.IsMandatoryLocal));
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.Log("Format:{0}", telephoneManagement.format);
+                ElreVan.Utilities.Tracer.Log("Format:{0}", telephoneManagement.format);
             // Only one kind of child is written. With RegExp format, formatSettingList is ignored;
             // with any other format, regexpSettingManagement is ignored. Data held in the unused
             // member is therefore lost when the settings are saved and reloaded.
@@ -157,7 +157,7 @@ namespace UserPasswordSelfServiceCommon
 			}
 			xml =titleXElt.ToString();
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogExit();
+                ElreVan.Utilities.Tracer.LogExit();
             return xml;
 			
 		}
@@ -171,7 +171,7 @@ namespace UserPasswordSelfServiceCommon
         public static TelephoneManagement GetClassFromXelement(string xml)
 		{
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogEntrace();
+                ElreVan.Utilities.Tracer.LogEntrace();
 			// The object is created before parsing, so a failure still returns an instance. It
 			// holds only the values read before the step that threw.
 			TelephoneManagement telephoneManagement = new TelephoneManagement();
@@ -190,7 +190,7 @@ namespace UserPasswordSelfServiceCommon
 				{
 					telephoneManagement.format = Format.Formatting;
                     if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                        JiJi.Utilities.Tracer.LogException(e1);
+                        ElreVan.Utilities.Tracer.LogException(e1);
 				}
 				// Each flag is required. A missing attribute, or any value other than true or
 				// false, throws. The outer catch swallows the error, and every later flag and the
@@ -207,7 +207,7 @@ namespace UserPasswordSelfServiceCommon
 				telephoneManagement.IsEditableLocal= Boolean.Parse(titelXelt.Attribute(isEditableLocalAttribute).Value);
 				telephoneManagement.IsMandatoryLocal= Boolean.Parse(titelXelt.Attribute(isMandatoryLocalAttribute).Value);
 				if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                    JiJi.Utilities.Tracer.Log("Format:{0}", telephoneManagement.format);
+                    ElreVan.Utilities.Tracer.Log("Format:{0}", telephoneManagement.format);
 				if (telephoneManagement.format == Format.RegExp)
 				{
                     // Only in RegExp format: the child element named by regExpSettingsAttribute is
@@ -236,10 +236,10 @@ namespace UserPasswordSelfServiceCommon
                 // Errors are traced only when debugging is enabled. The caller gets no signal, so
                 // it must treat the returned object as possibly partial.
                 if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                    JiJi.Utilities.Tracer.LogException(e);
+                    ElreVan.Utilities.Tracer.LogException(e);
 			}
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
-                JiJi.Utilities.Tracer.LogExit();
+                ElreVan.Utilities.Tracer.LogExit();
 			return telephoneManagement;
 
 		}

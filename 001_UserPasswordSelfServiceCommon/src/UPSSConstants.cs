@@ -87,7 +87,8 @@ namespace UserPasswordSelfServiceCommon
     public enum RegExpSetting
     {
         Default = 0,
-        Customize = 1
+        Customize = 1,
+        RegExp = 2
     }
 
     /// <summary>

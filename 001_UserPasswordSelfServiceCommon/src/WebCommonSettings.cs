@@ -10,7 +10,7 @@ using System;
 using System.IO;
 using System.Xml.Linq;
 using System.Reflection;
-using JiJi.Utilities;
+using ElreVan.Utilities;
 
 namespace UserPasswordSelfServiceCommon
 {
