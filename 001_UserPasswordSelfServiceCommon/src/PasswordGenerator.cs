@@ -255,11 +255,6 @@ namespace UserPasswordSelfServiceCommon
             // Next's upper bound is exclusive, hence the + 1: min 6 and max 8 give 6, 7 or 8. Next
             // throws if passwordMinLength exceeds passwordMaxLength + 1.
             int passwordlength = random.Next(randomGeneratorSettings.passwordMinLength, randomGeneratorSettings.passwordMaxLength + 1);
-            int totalCharacters = randomGeneratorSettings.noOfLowerCaseAlphabets + randomGeneratorSettings.noOfNumerals + randomGeneratorSettings.noOfSpecialCharacters + randomGeneratorSettings.noOfUpperCaseAlphabets;
-            // This is the number of characters beyond the required counts; with the defaults and
-            // length 7 it is 7 - 4 = 3. If the counts exceed the length it goes negative, no free
-            // characters are added, and all counts are still met.
-            int remainingcharacters = passwordlength - totalCharacters;
             // Only the first true flag in the order uppercase, lowercase, special, numeral sets
             // the leading character; with none set there is no leading character.
             if (randomGeneratorSettings.startUpperCase)
@@ -306,7 +301,9 @@ namespace UserPasswordSelfServiceCommon
                 numericals = PickRandomNumericals(randomGeneratorSettings.noOfNumerals - 1);
             else
                 numericals = PickRandomNumericals(randomGeneratorSettings.noOfNumerals);
-            remainingChar = GenerateRemainingPasswordString(randomGeneratorSettings, remainingcharacters);
+            // The free characters fill what the leading character and the class picks leave of the
+            // length, since a leading character does not always come out of a class count.
+            remainingChar = GenerateRemainingPasswordString(randomGeneratorSettings, passwordlength - password.Length - (lowercase + numericals + specialchars + uppercase).Length);
             // Pool order does not matter because the loop below shuffles it. With the defaults and
             // length 7, the pool holds 3 free characters, 1 lowercase, 1 numeral, 1 special and 0
             // uppercase, which is 6; the leading capital makes 7.
