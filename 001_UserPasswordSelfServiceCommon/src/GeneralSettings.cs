@@ -582,13 +582,12 @@ namespace UserPasswordSelfServiceCommon
                 invitation.Add(invitationText);
             }
             generalSetting.Add(invitation);
-            // The alternate mail server is written only when set. The text from
-            // MailServerSettings.GetMailServerSettingXElement is parsed and added directly under
-            // the root.
+            // The alternate mail server is written only when set, as the
+            // alternatemailserversettings/mailserversettings pair that the reader looks for.
             if (generalSettings.AlternateMailServerSettings != null)
             {
                 XElement alternateMailServerSetting = XElement.Parse(MailServerSettings.GetMailServerSettingXElement(generalSettings.AlternateMailServerSettings));
-                generalSetting.Add(alternateMailServerSetting);
+                generalSetting.Add(new XElement(SettingsElements.alternatemailserversettings.ToString(), new XElement(SettingsElements.mailserversettings.ToString(), alternateMailServerSetting.Attributes())));
             }
 
 

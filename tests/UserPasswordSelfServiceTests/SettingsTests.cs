@@ -158,6 +158,10 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal(5, r.InstalledFeaturesCode);
             Assert.Equal(new[] { "OU=A", "OU=B" }, r.excludedObjects.ous);
             Assert.Equal("Please enrol", r.InviteSettings["en"][1]);
+            g.AlternateMailServerSettings = new MailServerSettings { mailServer = "smtp2.example.local", portAddress = 2525 };
+            r = GeneralSettings.GetClassFromXElement(GeneralSettings.GetXElemetFromClass(g));
+            Assert.Equal("smtp2.example.local", r.AlternateMailServerSettings.mailServer);
+            Assert.Equal(2525, r.AlternateMailServerSettings.portAddress);
         }
 
         [Fact]
