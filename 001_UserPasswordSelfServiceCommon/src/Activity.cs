@@ -28,5 +28,11 @@ namespace UserPasswordSelfServiceCommon
         SelfServiceAll = 11,
         SelfUpdate = 12,
         ScheduleFailed = 13,
+        // Names the web pages use, from another revision of this enum.
+        EnrollmentAll = 14,
+        None = 15,
+        PasswordManager = 16,
+        PasswordSync = 17,
+        RepeatUserAccess = 18
     }
 }

@@ -14,5 +14,12 @@ namespace UserPasswordSelfServiceCommon
         SelfService = 0,
         HelpDesk = 1,
         ScheduleFailures = 2,
+        // Names the web pages use, from another revision of this enum.
+        AdvanceReportReset = 3,
+        AdvanceReportUnlock = 4,
+        All = 5,
+        IdentityQuestionReport = 6,
+        PWLogs = 7,
+        UMLogs = 8
     }
 }

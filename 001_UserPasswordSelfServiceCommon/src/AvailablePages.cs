@@ -15,6 +15,8 @@ namespace UserPasswordSelfServiceCommon
         ChangePassword = 4,
         UnlockAccount = 5,
         ResetPassword = 6,
-        SearchResult = 7
+        SearchResult = 7,
+        // Names the web pages use, from another revision of this enum.
+        AboutMe = 8
     }
 }

@@ -203,7 +203,8 @@ namespace UserPasswordSelfServiceCommon
          public enum SearchingOption
         {
             SamAccountName = 0,
-            DisplayName = 1
+            DisplayName = 1,
+            Objects = 2
         }
 
         /// <summary>

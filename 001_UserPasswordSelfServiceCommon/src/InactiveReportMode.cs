@@ -6,6 +6,9 @@ namespace UserPasswordSelfServiceCommon
     public enum InactiveReportMode
     {
         Quick = 0,
-         Accuracy =1
+         Accuracy =1,
+         // Names the web pages use, from another revision of this enum.
+         AAD = 2,
+         UAD = 3
     }
 }

@@ -241,7 +241,7 @@ namespace UserAccountManager
                 // a mismatch and produce the Error3 message.
                 if (txtNewPassword.Text.Equals(txtCnfrmNewPassword.Text))
                 {
-                    Hashtable errorMessages = null;
+                    object errorMessages = null;
                     string uniqueName = Session["UniqueName"].ToString();
                     string consumerID = Session["ConsumerID"].ToString();
                     string userGuid = Session["UserGuid"].ToString();

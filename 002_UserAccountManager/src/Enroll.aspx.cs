@@ -126,7 +126,7 @@ namespace UserAccountManager
                 // Per-user licence check. On failure the message text is looked up in the
                 // LanguageSelection global resources by the returned code's enum name, and the
                 // page stops before any wizard state is built.
-                if (!iUserManagement1.IsLicensedUser(Session["userDomain"].ToString(), Session["userName"].ToString(), Session["LDAPHost"].ToString(), LicenseFeatureTypes.SelfService, ref statusCode))
+                if (!iUserManagement1.IsLicensedUser(Session["userDomain"].ToString(), Session["userName"].ToString(), Session["LDAPHost"].ToString(), LicenseFeatureTypes.SelfService, out statusCode))
                 {
                     tableQuesAns.Visible = false;
                     tableQuesNum.Visible = false;
@@ -1181,7 +1181,7 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             object currentUserResponse = null;
-            // Passed by ref to ResolvePolicyForUser and EnrollUser, so the final message reflects
+            // Filled by ResolvePolicyForUser and EnrollUser, so the final message reflects
             // whichever call last set it.
             ServiceCodes code = ServiceCodes.E0002;
             UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
@@ -1221,7 +1221,7 @@ namespace UserAccountManager
                 string policyXml = iUserManagement.ResolvePolicyForUser(Session["userDomain"].ToString(),
                                                                             Session["userName"].ToString(),
                                                                             Session["LDAPHost"].ToString(),
-                                                                            ref code);
+                                                                            out code);
                 SelfServicePolicySettings recentSettings = SelfServicePolicySettings.GetClassFromXElement(policyXml);
 
                 // Compares the serialized forms of the two policies. Example: noOfQuestions 4 in
@@ -1493,7 +1493,7 @@ namespace UserAccountManager
             ServiceCodes retCode = ServiceCodes.none;
 
             Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus =
-                iUserManagement.CheckLicense(ref retCode);
+                iUserManagement.CheckLicense(out retCode);
             if (Constants.isDebugEnabled)
                 Tracer.Log("Enroll.validateLicense", "licenseStatus", licenseStatus);
             if (null == licenseStatus)
@@ -1511,7 +1511,7 @@ namespace UserAccountManager
 
                     if (Constants.isDebugEnabled)
                         Tracer.Log("Enroll.validateLicense", "Exit 2");
-                    if (flist.Contains(FunctionalMode.SelfUpdatePolicy) ||
+                    if (flist.Contains(FunctionalMode.SelfUpdate) ||
                         gSettings.SelfUpdatePolicyFeature)
                     {
                         Response.Redirect("Default.aspx");
@@ -1537,7 +1537,7 @@ namespace UserAccountManager
                 if (licenseStatus.ContainsKey(LicenseFeatureTypes.SelfService))
                 {
                     //if self service license is valid
-                    if (licenseStatus[LicenseFeatureTypes.SelfService] == LicenseStatus.IsValid)
+                    if (licenseStatus[LicenseFeatureTypes.SelfService] == LicenseStatus.Valid)
                         isValidated = true;
                     else  //if self service license is invalid/expired
                     {
@@ -1561,7 +1561,7 @@ namespace UserAccountManager
 
                     if (Constants.isDebugEnabled)
                         Tracer.Log("Enroll.validateLicense", "Exit 4");
-                    if (licenseStatus.ContainsKey(LicenseFeatureTypes.SelfUpdatePolicy) ||
+                    if (licenseStatus.ContainsKey(LicenseFeatureTypes.SelfUpdate) ||
                          gSettings.SelfUpdatePolicyFeature)
                     {
                         Response.Redirect("Default.aspx");

@@ -55,7 +55,7 @@ namespace UserAccountManager
                     // prefixed with SlashURL to form the image URL.
                     if (!string.IsNullOrEmpty(webSettings.imagePath))
                     {
-                        imgLogo.ImageUrl = UserAccountManager.Constants.SlashURL + webSettings.imagePath;
+                        imgLogo.ImageUrl = Constants.SlashURL + webSettings.imagePath;
                         imgLogo.Visible = true;
                     }
                     else
@@ -73,8 +73,8 @@ namespace UserAccountManager
                 // the desktop link is built from that prefix. If SlashURL does not occur, IndexOf
                 // returns -1 and Substring throws.
                 string rootPath = Request.Url.AbsoluteUri.ToLower();
-                rootPath = rootPath.Substring(0, rootPath.IndexOf(UserAccountManager.Constants.SlashURL));
-                lnkDesktop.NavigateUrl = rootPath + UserAccountManager.Constants.SlashURL;
+                rootPath = rootPath.Substring(0, rootPath.IndexOf(Constants.SlashURL));
+                lnkDesktop.NavigateUrl = rootPath + Constants.SlashURL;
                 pnlMessage.Visible = false;
 
                 // Scope lists, the session service binding, features and languages are set up only
@@ -235,8 +235,8 @@ namespace UserAccountManager
             GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagementInterface.GetGeneralSettingsXML(Session[UserPasswordSelfServiceCommon.Constants.ScopeDN].ToString()));
 
             // The status returned by CheckLicense is kept in session; the service code filled
-            // through ref is not used here.
-            Session[Constants.LicensCheckStatus] = userManagementInterface.CheckLicense(ref serviceCode);
+            // as an out argument is not used here.
+            Session[Constants.LicensCheckStatus] = userManagementInterface.CheckLicense(out serviceCode);
             ShowHideFeatures(generalSettings);
             LoadLanguagesToDropDownList(generalSettings);
             if (1 == this.ddlLanguageQuestions.Items.Count)
@@ -257,7 +257,7 @@ namespace UserAccountManager
             IUserManagement userManagementInterface = RemotingClient.GetUserManagementInterface(remotingDetails);
             GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagementInterface.GetGeneralSettingsXML(Session[UserPasswordSelfServiceCommon.Constants.ScopeDN].ToString()));
             Session[UserPasswordSelfServiceCommon.Constants.MyUserManagement] = userManagementInterface;
-            Session[Constants.LicensCheckStatus] = userManagementInterface.CheckLicense(ref serviceCode);
+            Session[Constants.LicensCheckStatus] = userManagementInterface.CheckLicense(out serviceCode);
             Session[Constants.InstalledFeature] = generalSettings.InstalledFeaturesCode;
             ShowHideFeatures(generalSettings);
             LoadLanguagesToDropDownList(generalSettings);
@@ -349,7 +349,7 @@ namespace UserAccountManager
                     Tracer.Log("IsAuthenticated=True");
                 // The policy is resolved for the user's scope, and code is overwritten by this
                 // call.
-                string policyXml = userManagement.ResolvePolicyForUser(tbUserName.Text.Trim(), selectedDomainDN, selectedDomain, ref code);
+                string policyXml = userManagement.ResolvePolicyForUser(tbUserName.Text.Trim(), selectedDomainDN, selectedDomain, out code);
                 string resolvedLayoutXml = string.Empty;
                 generalSettings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(
                                 selectedDomainDN));
@@ -377,7 +377,7 @@ namespace UserAccountManager
 
                     }
                     else
-                        resolvedLayoutXml = userManagement.ResolveLayoutForUser(tbUserName.Text.Trim(), selectedDomainDN, selectedDomain, ref code);
+                        resolvedLayoutXml = userManagement.ResolveLayoutForUser(tbUserName.Text.Trim(), selectedDomainDN, selectedDomain, out code);
 
                     // Only a null layout skips parsing. An empty string, such as the one a missing
                     // named layout leaves, is still passed to
@@ -395,9 +395,9 @@ namespace UserAccountManager
                     Session[UserPasswordSelfServiceCommon.Constants.ResolvedPolicy] = resolvedPolicy;
                     Session[UserPasswordSelfServiceCommon.Constants.ActivitySettings] = activitySetting;
                     // The licence status is stored under LicensCheckStatus, and the code filled
-                    // through ref is stored under IsLicensed.
+                    // as an out argument is stored under IsLicensed.
                     Session[UserPasswordSelfServiceCommon.Constants.LicensCheckStatus] =
-                        userManagement.CheckLicense(ref licenseCode);
+                        userManagement.CheckLicense(out licenseCode);
                     Session[UserPasswordSelfServiceCommon.Constants.IsLicensed] = licenseCode;
                     string header = Request.QueryString["from"];
                     // The switch has only a default branch, so every value of the "from"
@@ -478,8 +478,8 @@ namespace UserAccountManager
             AvailablePages availablePage = (AvailablePages)Enum.Parse(typeof(AvailablePages), pageParam, true);
             // The layout always comes from the HomePage entry. Without that entry no grid rows are
             // created, and every section stays where the markup placed it.
-            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.HomePage))
-                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.HomePage]);
+            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.Home))
+                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.Home]);
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
         }

@@ -231,7 +231,7 @@ namespace UserAccountManager
                 foreach (LicenseFeatureParameters licSetting in licenseSetting.LicDetails)
                     if (!licenseFeatureTypes.Contains(licSetting.LicFeatureType))
                         licenseFeatureTypes.Add(licSetting.LicFeatureType);
-                flag = licenseFeatureTypes.Contains(LicenseFeatureTypes.SELF_UPDATE) && licenseFeatureTypes.Count == 1;
+                flag = licenseFeatureTypes.Contains(LicenseFeatureTypes.SelfUpdate) && licenseFeatureTypes.Count == 1;
 
 
             }
@@ -259,7 +259,7 @@ namespace UserAccountManager
                 foreach (LicenseFeatureParameters licSetting in licenseSetting.LicDetails)
                     if (!licenseFeatureTypes.Contains(licSetting.LicFeatureType))
                         licenseFeatureTypes.Add(licSetting.LicFeatureType);
-                flag = licenseFeatureTypes.Contains(LicenseFeatureTypes.SELF_UPDATE);
+                flag = licenseFeatureTypes.Contains(LicenseFeatureTypes.SelfUpdate);
             }
 
             return flag;
@@ -287,7 +287,7 @@ namespace UserAccountManager
             Session["Password"] = tbPassword.Text;
 
             ServiceCodes tFuntionalResult;
-            if (!string.IsNullOrEmpty(selectedScopeDN) && usrMngmt.IsAuthenticatedUser(tbUserName.Text.Trim(), selectedScopeDN, tbPassword.Text, out pwdResult))
+            if (!string.IsNullOrEmpty(selectedScopeDN) && usrMngmt.IsAuthenticatedUser(tbUserName.Text.Trim(), selectedScopeDN, tbPassword.Text, ref pwdResult))
             {
                 if (Constants.isDebugEnabled) Tracer.Log("User authenticated");
 
@@ -444,8 +444,8 @@ namespace UserAccountManager
             string pageName = Request.Url.AbsolutePath.Substring(Request.Url.AbsolutePath.LastIndexOf('/') + 1).Split('.')[0];
             AvailablePages page = (AvailablePages)Enum.Parse(typeof(AvailablePages), pageName, true);
 
-            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.Login))
-                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.Login]);
+            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.LogIn))
+                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.LogIn]);
 
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }

@@ -295,7 +295,7 @@ namespace UserAccountManager
 
                         //'To check for the password reset status.
                         //'To load the password reset methods.
-                        PasswordResetState outputPasswordReset = objMgmt.GetPasswordResetStatus(sysAN, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyXelement, ref outputServiceCode, ref strOutput);
+                        PasswordResetState outputPasswordReset = objMgmt.GetPasswordResetStatus(sysAN, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyXelement, out outputServiceCode, out strOutput);
 
 
                         if (outputServiceCode == ServiceCodes.Success)
@@ -395,7 +395,7 @@ namespace UserAccountManager
             string policyXelement = string.Empty;
 
             string resetUrl = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
-            PasswordResetState outputPasswordReset = objMgmt.RequestResetPassword(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, resetUrl, ref policyXelement, ref serviceCode, ref message);
+            PasswordResetState outputPasswordReset = objMgmt.RequestResetPassword(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, resetUrl, out policyXelement, out serviceCode, out message);
 
             SelfServicePolicySettings passwordPolicySelfService = SelfServicePolicySettings.GetClassFromXElement(policyXelement);
             Session["policySelfServiceSettings"] = passwordPolicySelfService;
@@ -484,7 +484,7 @@ namespace UserAccountManager
                     object outputMessage = null;
                     bool questionFlag = false;
                     UserState securityResponse = objMgmt.GetFirstQuestion(true, tbUserName.Text, Session["Language"].ToString(), Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(),
-                        policyElt, ref strQuestion, ref code, ref outputMessage, ref questionFlag);
+                        policyElt, out strQuestion, out code, out outputMessage, out questionFlag);
 
                     if (UserState.Answering == securityResponse)
                     {
@@ -498,7 +498,7 @@ namespace UserAccountManager
                     {
                         //'To verify whether user was locked or not to set the password.
 
-                        if (UserState.Locked == securityResponse && ServiceCodes.NotEnrolled == code)
+                        if (UserState.Locked == securityResponse && ServiceCodes.NotEnrolledUser == code)
                         {
                             //To verify whether the reenrollment is enabled or not.
                             if (generalSettings.EnableReenroll)
@@ -513,7 +513,7 @@ namespace UserAccountManager
                             {
                                 Session["ReEnroll"] = true;
                                 UserState reenrollUser = objMgmt.GetFirstQuestionForReenroll(true, tbUserName.Text, Session["Language"].ToString(), Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(),
-                                    policyElt, ref strQuestion, ref code, ref outputMessage, ref questionFlag);
+                                    policyElt, out strQuestion, out code, out outputMessage, out questionFlag);
 
                                 if (UserState.Unknown == reenrollUser)
                                 {
@@ -574,7 +574,7 @@ namespace UserAccountManager
                 Response.Redirect(Constants.DefaultPathUrl);
             int licenseFeatureCode = generalSettings.InstalledFeaturesCode;
             ServiceCodes servicecode = new ServiceCodes();
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licensedFeatures = objMgmt.CheckLicense(ref servicecode);
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licensedFeatures = objMgmt.CheckLicense(out servicecode);
             if (licensedFeatures == null)
             {
                 List<FunctionalMode> licensedFeatureTypes = GeneralSettings.GetLicenseFeatureType(licenseFeatureCode);
@@ -676,7 +676,7 @@ namespace UserAccountManager
                     }
 
                     ServiceCodes licensedServiceCode = new ServiceCodes();
-                    if (objMgmt.IsLicensedUser(tbUserName.Text, Session["Language"].ToString(), Session["scopeCN"].ToString(), LicenseFeatureTypes.ADSSelfServicePassReset, ref licensedServiceCode))
+                    if (objMgmt.IsLicensedUser(tbUserName.Text, Session["Language"].ToString(), Session["scopeCN"].ToString(), LicenseFeatureTypes.ADSSelfServicePassReset, out licensedServiceCode))
                     {
                         GetResetState();
                     }
@@ -717,7 +717,7 @@ namespace UserAccountManager
 
                     string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState outputPasswordReset = objMgmt.
-                        GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, ref outPut, ref message);
+                        GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outPut, out message);
 
                     SetState(outputPasswordReset, policyElt, message, outPut);
 
@@ -750,9 +750,9 @@ namespace UserAccountManager
                 //'To set the user password in self service unlock user accounts.
                 QuestionAndAnswerState outputQuestionAns;
                 if (Session["ReEnroll"] == null)
-                    outputQuestionAns = objMgmt.GetQuestionAndAnswer(tbUserName.Text, Session["Language"].ToString(), txtQuestion.Text, txtAnswer.Text, Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(), policyElt, ref securityQuestion, ref outPut, ref errorMessage, false);
+                    outputQuestionAns = objMgmt.GetQuestionAndAnswer(tbUserName.Text, Session["Language"].ToString(), txtQuestion.Text, txtAnswer.Text, Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(), policyElt, out securityQuestion, out outPut, out errorMessage, false);
                 else
-                    outputQuestionAns = objMgmt.GetQuestionAndAnswerForPolicyChanged(tbUserName.Text, Session["Language"].ToString(), txtQuestion.Text, txtAnswer.Text, Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(), policyElt, ref securityQuestion, ref outPut, ref errorMessage, false);
+                    outputQuestionAns = objMgmt.GetQuestionAndAnswerForPolicyChanged(tbUserName.Text, Session["Language"].ToString(), txtQuestion.Text, txtAnswer.Text, Request.UserHostAddress, Session.SessionID, Session["scopeCN"].ToString(), policyElt, out securityQuestion, out outPut, out errorMessage, false);
 
                 if (outputQuestionAns == QuestionAndAnswerState.Answering || outputQuestionAns == QuestionAndAnswerState.AnsweringNonMatching)
                 {
@@ -773,7 +773,7 @@ namespace UserAccountManager
                 {
                     string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState outputPasswordReset = objMgmt
-                        .GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, ref outPut, ref message);
+                        .GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outPut, out message);
 
                     if (outPut == ServiceCodes.Success || outputPasswordReset == PasswordResetState.SecurityResponsesNotRegistered)
                         SetState(outputPasswordReset, policyElt, message, outPut);
@@ -845,7 +845,7 @@ namespace UserAccountManager
                         string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                         ServiceCodes outputServiceCode = new ServiceCodes();
                         string strOutput = string.Empty;
-                        PasswordResetState outputPasswordReset = objMgmt.GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, ref outputServiceCode, ref strOutput);
+                        PasswordResetState outputPasswordReset = objMgmt.GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outputServiceCode, out strOutput);
 
                         if (outputServiceCode == ServiceCodes.Success || outputPasswordReset == PasswordResetState.SecurityResponsesNotRegistered)
                             SetState(outputPasswordReset, policyElt, strOutput, outputServiceCode);
@@ -897,7 +897,7 @@ namespace UserAccountManager
                     string policyXelement = SelfServicePolicySettings.GetXElementFromClass(selfServiceSettings);
                     success = objMgmt
                         .ResetUserPassword(scopeCN, tbUserName.Text, txtNewPassword.Text, Request.UserHostAddress,
-                        Session.SessionID, language, policyXelement, ref empCode, ref output,cbUserMustChangePassword.Checked);
+                        Session.SessionID, language, policyXelement, out empCode, out output,cbUserMustChangePassword.Checked);
                     //TO change the message when we do the self service password on locked user.
 
                     lblError.Text = GetErrorMessages(output, empCode);
@@ -1173,7 +1173,7 @@ namespace UserAccountManager
                     case PageSections.HomePage:  //  Add now page section logout to allendusrepage settings
                         PlaceControlInTargetPosition(sectionSetting.startingRow, sectionSetting.startingColumn, sectionSetting.endRow, sectionSetting.endColumn, sectionSetting.horizontalAlign, sectionSetting.verticalAlign, pnlLogout);
                         break;
-                    case PageSections.Language:
+                    case PageSections.LanguageBar:
                         PlaceControlInTargetPosition(sectionSetting.startingRow, sectionSetting.startingColumn, sectionSetting.endRow, sectionSetting.endColumn, sectionSetting.horizontalAlign, sectionSetting.verticalAlign, pnlLanguageBar);
                         break;
                     case PageSections.PageTitle:
@@ -1206,7 +1206,7 @@ namespace UserAccountManager
 
             ServiceCodes empCode = new ServiceCodes();
             string strUserAgent = Request.QueryString["agent"];
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licensedFeatures = userManagment.CheckLicense(ref empCode);
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licensedFeatures = userManagment.CheckLicense(out empCode);
             if (licensedFeatures.ContainsKey(LicenseFeatureTypes.ADSSelfServicePassReset))
             {
                 if (licensedFeatures[LicenseFeatureTypes.ADSSelfServicePassReset] == LicenseStatus.Activated)

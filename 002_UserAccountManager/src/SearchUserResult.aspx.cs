@@ -208,7 +208,7 @@ namespace UserAccountManager
                             sectionPosition.endRow, sectionPosition.endColumn, sectionPosition.horizontalAlign,
                             sectionPosition.verticalAlign, lblTitle);
                         break;
-                    case PageSections.Logout:
+                    case PageSections.LogOut:
                         PlaceControlInTargetPosition(sectionPosition.startingRow, sectionPosition.startingColumn,
                             sectionPosition.endRow, sectionPosition.endColumn, sectionPosition.horizontalAlign,
                             sectionPosition.verticalAlign, pnlLogout);
@@ -237,8 +237,8 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
 
-            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.SearchForUnlockAccount))
-                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.SearchForUnlockAccount]);
+            if (pagesAlignSettings.dicPageSettings.ContainsKey(AvailablePages.SearchResult))
+                SetSectionSettings(pagesAlignSettings.dicPageSettings[AvailablePages.SearchResult]);
 
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }

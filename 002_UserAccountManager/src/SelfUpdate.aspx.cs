@@ -118,7 +118,7 @@ namespace UserAccountManager
                     return;
                 // A second licensed-user check for the SelfUpdatePolicy feature; failure shows the
                 // feature-disabled message instead of the form.
-                if (!userManagementBase.IsLicensedUser(Session["authenticatedUser"].ToString(), Session["currentUser"].ToString(), Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdatePolicy, out serviceCode))
+                if (!userManagementBase.IsLicensedUser(Session["authenticatedUser"].ToString(), Session["currentUser"].ToString(), Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode))
                 {
                     FeatureDisabled();
                     return;
@@ -305,8 +305,7 @@ namespace UserAccountManager
                 else
                 {
                     Basic licenseControl = new Basic();
-                    ServiceCodes serviceCodes;
-                    string message = licenseControl.CheckLicense(Session["currentModule"], out serviceCodes);
+                    string message = licenseControl.CheckLicense(Session["currentModule"]);
                     if (!string.IsNullOrEmpty(message))
                         Response.Redirect("NotLicensed.aspx");
                     else
@@ -316,7 +315,7 @@ namespace UserAccountManager
             {
                 // With a feature map, the user must first be licensed for SelfUpdatePolicy.
                 isUserLicensed = userManagementBase.IsLicensedUser(Session["authenticatedUser"].ToString(), Session["currentUser"].ToString(),
-                    Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdatePolicy, out serviceCode);
+                    Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode);
                 if (isUserLicensed)
                 {
                     // A licensed user also needs at least one of the two admin-protection features
@@ -412,12 +411,12 @@ namespace UserAccountManager
                 // attributes get the image builder, all others the generic builder.
                 foreach (var attribute in groupManagement.attributeManagement)
                     if (int.Parse(attribute.positionY) == ((int)ColumnTypes.FirstColumn))
-                        if (attribute.format != NewFormat.PhotoUpload)
+                        if (attribute.format != NewFormat.Photo)
                             editableColumnTableCellFirst.Controls.Add(CreateControl(attribute));
                         else
                             editableColumnTableCellFirst.Controls.Add(CreatePhotoUpload(attribute));
                     else
-                        if (attribute.format != NewFormat.PhotoUpload)
+                        if (attribute.format != NewFormat.Photo)
                         editableColumnTableCellSecond.Controls.Add(CreateControl(attribute));
                     else
                         editableColumnTableCellSecond.Controls.Add(CreatePhotoUpload(attribute));
@@ -567,16 +566,16 @@ namespace UserAccountManager
                 Tracer.Log("Control Type", attributeManagement.format);
             // Dispatch by format: Text and TextArea share the text builder, and any format not
             // matched by the earlier tests falls through to the checkbox list builder.
-            if (attributeManagement.format == NewFormat.Text || attributeManagement.format == NewFormat.TextArea)
+            if (attributeManagement.format == NewFormat.Textbox || attributeManagement.format == NewFormat.Multilinetextbox)
                 controlTableRowFirstCellSecond.Controls.Add(CreateTextBoxControl(attributeManagement, controlTableRowSecondFirst));
             else
-                if (attributeManagement.format == NewFormat.DropDown)
+                if (attributeManagement.format == NewFormat.Dropdown)
                 controlTableRowFirstCellSecond.Controls.Add(CreateDropDownControl(attributeManagement));
             else
-                    if (attributeManagement.format == NewFormat.UserSearchBox)
+                    if (attributeManagement.format == NewFormat.Usersearchbox)
                 controlTableRowFirstCellSecond.Controls.Add(CreateUserSearchBox(attributeManagement));
             else
-                        if (attributeManagement.format == NewFormat.RadioButton)
+                        if (attributeManagement.format == NewFormat.Radiobutton)
             {
                 // Radio lists can be several lines tall, so the label is top-aligned to stay level
                 // with the first option.
@@ -637,7 +636,7 @@ namespace UserAccountManager
                 if (none != attributeManagement.options[0])
                 textBox.Text = attributeManagement.options[0];
             textBox.Width = Unit.Pixel(140);
-            if (attributeManagement.format == NewFormat.TextArea) // Multiline textbox
+            if (attributeManagement.format == NewFormat.Multilinetextbox) // Multiline textbox
             {
                 textBox.TextMode = TextBoxMode.MultiLine;
                 // Multiline boxes get their row count from the MultiLineTextBox enum value.
@@ -1161,13 +1160,13 @@ namespace UserAccountManager
             // Relies on every generated control having its attribute's ldap name as its ID.
             Control control = mpSelfUpdate.FindControl(attributeManagement.ldap); // Locating current cotrol
             if (control != null)
-                if (attributeManagement.format == NewFormat.Text || attributeManagement.format == NewFormat.TextArea)
+                if (attributeManagement.format == NewFormat.Textbox || attributeManagement.format == NewFormat.Multilinetextbox)
                 {
                     TextBox writeTextBox = (TextBox)control;
                     lstAttributes = writeTextBox.Text;
                 }
                 else
-                    if (attributeManagement.format == NewFormat.UserSearchBox)
+                    if (attributeManagement.format == NewFormat.Usersearchbox)
                 {
                     TextBox status = (TextBox)control;
                     // A search box with no GUID saves an empty string; otherwise the GUID is
@@ -1179,7 +1178,7 @@ namespace UserAccountManager
                 }
                 else
                 {
-                    if (attributeManagement.format == NewFormat.PhotoUpload)
+                    if (attributeManagement.format == NewFormat.Photo)
                     {
                         // The photo comes from session, not from the image control, and is null
                         // when nothing has been stored or uploaded.

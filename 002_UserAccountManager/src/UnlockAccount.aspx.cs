@@ -919,10 +919,10 @@ namespace UserAccountManager
                     case PageSections.Title:
                         PlaceControlInTargetPosition(pageSectionPosition.startingRow, pageSectionPosition.startingColumn, pageSectionPosition.endRow, pageSectionPosition.endColumn, pageSectionPosition.horizontalAlign, pageSectionPosition.verticalAlign, lblTitle);
                         break;
-                    case PageSections.Logout:
+                    case PageSections.LogOut:
                         PlaceControlInTargetPosition(pageSectionPosition.startingRow, pageSectionPosition.startingColumn, pageSectionPosition.endRow, pageSectionPosition.endColumn, pageSectionPosition.horizontalAlign, pageSectionPosition.verticalAlign, pnlLogout);
                         break;
-                    case PageSections.Language:
+                    case PageSections.LanguageBar:
                         PlaceControlInTargetPosition(pageSectionPosition.startingRow, pageSectionPosition.startingColumn, pageSectionPosition.endRow, pageSectionPosition.endColumn, pageSectionPosition.horizontalAlign, pageSectionPosition.verticalAlign, pnlLanguageBar);
                         break;
                     case PageSections.PageTitle:

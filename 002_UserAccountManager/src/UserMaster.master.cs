@@ -18,6 +18,7 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using ElreVan.Utilities;
 using UserPasswordSelfServiceInterface;
+using Constants = UserPasswordSelfServiceCommon.Constants;
 namespace UserAccountManager
 {
     public partial class UserMaster : System.Web.UI.MasterPage
@@ -389,26 +390,26 @@ namespace UserAccountManager
                     Tracer.Log(obS.pageSection.ToString());
                 switch (obS.pageSection)
                 {
-                    case UserPasswordSelfServiceCommon.PageSections.pnlLogout:
+                    case UserPasswordSelfServiceCommon.PageSections.LogOut:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, pnlLogout);
                         break;
-                    case UserPasswordSelfServiceCommon.PageSections.panelNavigationMenu:
+                    case UserPasswordSelfServiceCommon.PageSections.NavigationStrip:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, divNavigation);
                         break;
-                    case UserPasswordSelfServiceCommon.PageSections.panelContent:
+                    case UserPasswordSelfServiceCommon.PageSections.Content:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, panelContent);
                         break;
-                    case UserPasswordSelfServiceCommon.PageSections.panelSearchUser:
+                    case UserPasswordSelfServiceCommon.PageSections.Search:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, pnlSearchUser);
                         break;
-                    case UserPasswordSelfServiceCommon.PageSections.imgLogo:
+                    case UserPasswordSelfServiceCommon.PageSections.Logo:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, imgLogo);
                         break;
-                    case UserPasswordSelfServiceCommon.PageSections.lblTitle:
+                    case UserPasswordSelfServiceCommon.PageSections.Title:
                         PlaceControlInTargetPosition(obS.startingRow, obS.startingColumn, obS.endRow, obS.endColumn, obS.horizontalAlign, obS.verticalAlign, lblTitle);
                         break;
 
-                    case UserPasswordSelfServiceCommon.PageSections.lblPageTitle:
+                    case UserPasswordSelfServiceCommon.PageSections.PageTitle:
                         // The page title is moved only when all four coordinates are positive; its
                         // text is set even when it keeps its markup position.
                         if (obS.startingRow > 0 && obS.startingColumn > 0 && obS.endRow > 0 && obS.endColumn > 0)

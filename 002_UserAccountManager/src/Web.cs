@@ -474,12 +474,12 @@ namespace UserAccountManager
                     (char)(42841+16),(char)(44158-96),(char)(49811-389),(char)(46597/407),(char)(60579-1168),(char)(46197/374),(char)(43651-1),
                     (char)(43769-9),(char)(50327-370),(char)(-41154+65247),(char)(44360-41),(char)(51765-259),(char)(54499-325),(char)(51064/332),
                     (char)(47618+9),(char)(47316/444),(char)(55301-1004),(char)(39342+170),(char)(51587-605),(char)(-78399+58565+20178),
-                    (char)(33819-284)}), ServiceCodes.PasswordPolicyMinimumLength.ToString()).ToString(), passwordPolicyComponents[PasswordPolicyComponents.MinimumLength]);
+                    (char)(33819-284)}), ServiceCodes.PasswordMinimumLength.ToString()).ToString(), passwordPolicyComponents[PasswordPolicyComponents.MinPwdLength]);
             if (Constants.isDebugEnabled)
                 Tracer.Log(new string(new char[]{(char)(54535-80),(char)(54125-347),(char)(-452+13965),(char)(16505+33673),
                     (char)(49565-367),(char)(1329/23),(char)(46550-227),(char)(51469/459),(char)(43661-7),(char)(51849-507),(char)(55430-1173),
                     (char)(46505-220),(char)(52630-412),(char)(44225-437),(char)(48396/389),(char)(42828+25),(char)(48383/385)})
-                    + passwordPolicyComponents[PasswordPolicyComponents.MinimumLength]);
+                    + passwordPolicyComponents[PasswordPolicyComponents.MinPwdLength]);
             // Fixed fragments separate the minimum-length entry from what follows.
             translatedError += Environment.NewLine;
             translatedError += new string(new char[]{(char)(48903-532),(char)(48993-541),(char)(57473-978),(char)(31417+86),
@@ -611,7 +611,7 @@ namespace UserAccountManager
             translatedError += string.Format(this.GetGlobalResourceObject(new string(new char[]{(char)(48443/373),(char)(49849-54),
                 (char)(36425+225),(char)(48856/352),(char)(57077-1165),(char)(41416-74),(char)(51269/364),(char)(46523-1),(char)(48826/387),
                 (char)(56010-935),(char)(55570-1007),(char)(46640-282),(char)(1302/3-349),(char)(59258-1375),(char)(48733/394-25),
-                (char)(680/20),(char)(48690-393)}), ServiceCodes.PasswordPolicyHistory.ToString()).ToString(), passwordPolicyComponents[PasswordPolicyComponents.NoOfUsedPasswordsMatch]);
+                (char)(680/20),(char)(48690-393)}), ServiceCodes.PasswordPolicyHistory.ToString()).ToString(), passwordPolicyComponents[PasswordPolicyComponents.PasswordHistory]);
             translatedError += new string(new char[]{(char)(54127/311),(char)(54346/713),(char)(51046/481),(char)(50535/764),(char)(53514-446),
                 (char)(43439-75),(char)(46088+84),(char)(48385/396-40),(char)(53862-405),(char)(49273/353),(char)(46949-395),(char)(52140/527),
                 (char)(32062+137),(char)(42880-131),(char)(48562/342),(char)(45611-90)});
@@ -627,7 +627,7 @@ namespace UserAccountManager
                     (char)(59140-895),(char)(45181-205),(char)(56362-1243),(char)(48666/341+1),(char)(50277-389),(char)(54602/716),(char)(53416-96),
                     (char)(47366/319),(char)(52/2-16),(char)(44076-277),(char)(48419-555),(char)(48478-678),(char)(20469+121),(char)(47260-231),
                     (char)(50076/391+11),(char)(47215-157),(char)(50026/342-8),(char)(56227-701),(char)(42681-141),(char)(48375-234),(char)(51024-380)})
-                    + passwordPolicyComponents[PasswordPolicyComponents.NoOfUsedPasswordsMatch]);
+                    + passwordPolicyComponents[PasswordPolicyComponents.PasswordHistory]);
             translatedError += Environment.NewLine;
             // TryParse leaves outVar at 0 on failure, so a missing, empty or non-numeric value
             // behaves like zero and skips the minimum-change sentence.

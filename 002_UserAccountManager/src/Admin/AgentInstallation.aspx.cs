@@ -32,7 +32,7 @@ namespace UserAccountManager.Admin
 
             IUserManagement iUserManagement = (IUserManagement)Session["userManagementInterface"];
 
-            Admin admin = (Admin)Master;
+            Header admin = (Header)Master;
             admin.SelectedPage = 5;
 
             validateLicense();

@@ -24,11 +24,11 @@ namespace UserAccountManager.Admin
         protected global::Telerik.Web.UI.RadWindow radWindow2;
         protected global::Telerik.Web.UI.RadScriptBlock RadScriptBlock1;
 
-        public new Admin Master
+        public new Header Master
         {
             get
             {
-                return (Admin)base.Master;
+                return (Header)base.Master;
             }
         }
     }

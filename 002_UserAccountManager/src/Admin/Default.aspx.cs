@@ -21,6 +21,10 @@ namespace UserAccountManager.Admin
 {
     public partial class _Default : UserAccountManager.Basic
     {
+        // CSS classes of the result panel.
+        private const string SuccessfulResultPanelClass = "successPanel";
+        private const string WarnningMessagePanelClass = "warningPanel";
+        private const string ErrorMessagePanelClass = "errorPanel";
         public string defaultLayout = String.Empty;
         
         #region Events
@@ -51,7 +55,7 @@ namespace UserAccountManager.Admin
 
 
             Header headerMaster = (Header)Master;
-            headerMaster.SelectedPage = Header.PageSelected.Polices;
+            headerMaster.SelectedPage = 2;
 
 
             if (Constants.isDebugEnabled)
@@ -74,7 +78,7 @@ namespace UserAccountManager.Admin
                     radMenuNewPolicy.Enabled = rauImportPolicy.Enabled = string.IsNullOrEmpty(ErrorMessageFormat);
 
                 List<FunctionalMode> lstFuncModeInfo = GeneralSettings.GetLicenseFeatureType(Scope);
-                if (!lstFuncModeInfo.Contains(FunctionalMode.Self_Service))
+                if (!lstFuncModeInfo.Contains(FunctionalMode.SelfService))
                     Response.Redirect(Constants.SelfServiceDisabledURL);
             }
             else if (LicenseInfo.ContainsKey(LicenseFeatureTypes.Policy))
@@ -207,7 +211,7 @@ namespace UserAccountManager.Admin
             {
                 switch (pair.Key)
                 {
-                    case ScopeType.ADOrganizationUnit:
+                    case ScopeType.OU:
                         lstApplyTo.AddRange(IUM.GetSamAccountNamesFromGuids(pair.Value));
                         break;
 

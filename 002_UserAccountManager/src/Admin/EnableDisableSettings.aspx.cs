@@ -44,7 +44,7 @@ namespace UserAccountManager.Admin
             // produced it.
             panelResult.Visible = false;
 
-            Admin UaMaster = (Admin)this.Master;
+            Header UaMaster = (Header)this.Master;
             
             UaMaster.SelectedPage = 0;
 

@@ -44,7 +44,7 @@ namespace UserAccountManager.Admin
             // objects.
             ucSelectScope.SetDefaultControlsSettings(string.Empty, string.Empty);
             // Set default page
-            Admin master = (Admin)this.Master;
+            Header master = (Header)this.Master;
             master.SelectedPage = (int)AdminPages.ExcludeObject;
 
             // Settings are loaded and the license checked only on the first request. On a postback
@@ -77,12 +77,12 @@ namespace UserAccountManager.Admin
             ExcludedObjects ex = gSettigns.excludedObjects;
             Dictionary<ScopeType, List<string>> _objcts = new Dictionary<ScopeType, List<string>>();
 
-            _objcts.Add(ScopeType.ou, ex.ous);
-            _objcts.Add(ScopeType.user, ex.users);
-            _objcts.Add(ScopeType.group, ex.groups);
+            _objcts.Add(ScopeType.OU, ex.ous);
+            _objcts.Add(ScopeType.User, ex.users);
+            _objcts.Add(ScopeType.Group, ex.groups);
             // Domains get an empty list and the domain option is hidden, so only OUs, users and
             // groups can be excluded.
-            _objcts.Add(ScopeType.domain, new List<string>());
+            _objcts.Add(ScopeType.Domain, new List<string>());
             ucSelectScope.ShowDomain = false;
             ucSelectScope.SetObjects(_objcts);
 
@@ -104,9 +104,9 @@ namespace UserAccountManager.Admin
             ExcludedObjects Obj = new ExcludedObjects();
             Dictionary<ScopeType, List<string>> _objects = ucSelectScope.GetObjects();
 
-            Obj.groups = _objects[ScopeType.group];
-            Obj.users = _objects[ScopeType.user];
-            Obj.ous = _objects[ScopeType.ou];
+            Obj.groups = _objects[ScopeType.Group];
+            Obj.users = _objects[ScopeType.User];
+            Obj.ous = _objects[ScopeType.OU];
 
             // Settings are read again just before saving, so only excludedObjects changes and
             // every other setting keeps its stored value.

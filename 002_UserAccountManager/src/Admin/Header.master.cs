@@ -108,7 +108,7 @@ namespace UserAccountManager.Admin
                         {
                             List<string> modules = new List<string>();
                             foreach (KeyValuePair<LicenseFeatureTypes, LicenseStatus> item in licStatus)
-                                if (item.Value != LicenseStatus.LicenseExpired)
+                                if (item.Value != LicenseStatus.Expired)
                                     modules.Add(item.Key.ToString());
                             if (modules.Count > 0)
                                 lbLicenseMessage.Text += string.Format("<br/>Expiring Modules: {0}", string.Join(", ", modules.ToArray()));

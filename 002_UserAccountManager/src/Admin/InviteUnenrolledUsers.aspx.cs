@@ -140,7 +140,7 @@ namespace UserAccountManager.Admin
 
             // The cast assumes the master page is of type Admin; any other master gives null and
             // the next line throws.
-            Admin m = this.Master as Admin; 
+            Header m = this.Master as Header; 
             m.SelectedPage = 3;
 
             ClientScriptManager cs = ClientScript;
@@ -361,7 +361,7 @@ namespace UserAccountManager.Admin
                 //old license
                 string license = CheckLicense(Session[SessionStrings.License]);
                 List<FunctionalMode> sielfRegEnabled = GeneralSettings.GetLicenseFeatureType(intSelfRegEnabled);
-                if (!sielfRegEnabled.Contains(FunctionalMode.selfservice))
+                if (!sielfRegEnabled.Contains(FunctionalMode.SelfService))
                     Response.Redirect("~/Default.aspx");
                 // Under the older license all five action buttons share one state: enabled only
                 // when CheckLicense returned null or empty.
@@ -372,9 +372,9 @@ namespace UserAccountManager.Admin
                 // Under per-feature licensing, a missing selfservice entry sends the user away.
                 // Only Save and Notify are then gated, and they are enabled for a valid or trial
                 // status.
-                if (!licenseResuts.ContainsKey(LicenseFeatureTypes.selfservice))
+                if (!licenseResuts.ContainsKey(LicenseFeatureTypes.SelfService))
                     Response.Redirect("~/Default.aspx");
-                this.btnSave.Enabled = this.btnNotify.Enabled = licenseResuts[LicenseFeatureTypes.selfservice] == LicenseStatus.valid || licenseResuts[LicenseFeatureTypes.selfservice] == LicenseStatus.trial;
+                this.btnSave.Enabled = this.btnNotify.Enabled = licenseResuts[LicenseFeatureTypes.SelfService] == LicenseStatus.Valid || licenseResuts[LicenseFeatureTypes.SelfService] == LicenseStatus.trial;
             }
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
@@ -394,7 +394,7 @@ namespace UserAccountManager.Admin
 
             // Response.Redirect with a URL alone ends the response, so Page_Load does not continue
             // past this call.
-            Response.Redirect(Configuration.RedirectPage);
+            Response.Redirect(Constants.LoginASPXURL);
         }
 
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -1114,13 +1114,13 @@ namespace UserAccountManager.Admin
                 // Nothing is started when the OU, group, user and domain lists are all empty; the
                 // dictionary must contain all four keys, or the indexer throws.
                 if ( 0 == objects[ScopeType.OU].Count &&
-                     0 == objects[ScopeType.group].Count &&
-                     0 == objects[ScopeType.user].Count &&
-                     0 == objects[ScopeType.domain].Count)
+                     0 == objects[ScopeType.Group].Count &&
+                     0 == objects[ScopeType.User].Count &&
+                     0 == objects[ScopeType.Domain].Count)
                     return;
 
                 // The task gets the domain, OU and group lists plus the GAL2Path session value.
-                int rtaskid = userAccountManager.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { objects[ScopeType.domain], objects[ScopeType.OU], objects[ScopeType.group], Session[SessionStrings.GAL2Path].ToString() });
+                int rtaskid = userAccountManager.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { objects[ScopeType.Domain], objects[ScopeType.OU], objects[ScopeType.Group], Session[SessionStrings.GAL2Path].ToString() });
                 Session[SessionStrings.TaskIDForDisplayObjectList] = rtaskid;
                 this.RadAjaxManager1.ResponseScripts.Add("ressearch();");
                 ShowResult();

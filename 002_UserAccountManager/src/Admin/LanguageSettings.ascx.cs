@@ -24,7 +24,7 @@ namespace UserAccountManager.Admin
         {
             // Pre-checking happens only when the ButtonClick query value equals the AddNew name;
             // otherwise the boxes are left as they are.
-            if (String.Equals(ButtonType.AddNew.ToString(), Request.QueryString["ButtonClick"]))
+            if (String.Equals("AddNew", Request.QueryString["ButtonClick"]))
             {
                 Initialize();
             }

@@ -341,7 +341,7 @@ namespace UserAccountManager.Admin
                         {
                             string[] splits = objectType.Split(';');
                             ObjectType objType = (ObjectType)Enum.Parse(typeof(ObjectType), splits[1], true);
-                            w.ShowLeftDomain = (objType == ObjectType.DOMAIN);
+                            w.ShowLeftDomain = (objType == ObjectType.Domain);
                         }
                         w.ShowLeftGroup = false;
                         w.ShowRightGroup = false;

@@ -127,7 +127,7 @@ namespace UserAccountManager.Admin
             GeneralSettings gs = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
 
             ServiceCodes licsCode = default(ServiceCodes);
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus = iUserManagement.CheckLicense(ref licsCode);
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus = iUserManagement.CheckLicense(out licsCode);
 
             //Do not check scenaior #2 in here as the user will be stay in the Login page rather than a community page
             if (licenseStatus == null) //Check eval license
@@ -281,7 +281,7 @@ namespace UserAccountManager.Admin
                     Session["userScopeDN"] = userScopeDN;
                     Session["securityToken"] = securityToken;
                     System.Web.HttpContext.Current.Session["InstalledFeaturesCode"] = resetSettings.InstalledFeaturesCode;
-                    Session["licenseStatusInSession"] = iUserManagement.CheckLicense(ref licsCode);
+                    Session["licenseStatusInSession"] = iUserManagement.CheckLicense(out licsCode);
                     Session["LicenseStatusCode"] = licsCode;
 
                     if (Constants.isDebugEnabled)

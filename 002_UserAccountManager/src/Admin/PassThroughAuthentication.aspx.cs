@@ -25,7 +25,7 @@ namespace UserAccountManager.Admin
             if (null == this.Request.UrlReferrer || null == Session[UserAccountManagerSessionKey.UserPasswordSelfService])
                 Redirect();
 
-            Admin master = (Admin)this.Master;
+            Header master = (Header)this.Master;
             master.SelectedPage = 9;
 
             //Set the text.

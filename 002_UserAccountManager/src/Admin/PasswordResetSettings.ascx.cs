@@ -62,13 +62,13 @@ namespace UserAccountManager.Admin
             switch (this.rblChangepwd.SelectedIndex)
             { 
                 case 0:
-                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.USER_MUST_CHANGE_PASSWORD_AT_NEXT_LOGON;
+                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Enable;
                     break;
                 case 1:
-                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.USER_MUST_NOT_CHANGE_PASSWORD_AT_NEXT_LOGON;
+                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Disable;
                     break;
                 case 2:
-                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.USER_DETERMINED_FROM_AD;
+                    selfServicePolicySettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Show;
                     break;
             }
             if (Constants.isDebugEnabled)
@@ -103,13 +103,13 @@ namespace UserAccountManager.Admin
             // list selection unchanged.
             switch(settings.changePwdAtNextLogon)
             {
-                case UserMustChangePasswordAtNextLogon.USER_MUST_CHANGE_PASSWORD_AT_NEXT_LOGON:
+                case UserMustChangePasswordAtNextLogon.Enable:
                     this.rblChangepwd.SelectedIndex = 0;
                     break;
-                case UserMustChangePasswordAtNextLogon.USER_MUST_NOT_CHANGE_PASSWORD_AT_NEXT_LOGON:
+                case UserMustChangePasswordAtNextLogon.Disable:
                     this.rblChangepwd.SelectedIndex = 1;
                     break;
-                case UserMustChangePasswordAtNextLogon.USER_DETERMINED_FROM_AD:
+                case UserMustChangePasswordAtNextLogon.Show:
                     this.rblChangepwd.SelectedIndex = 2;
                     break;
             }

@@ -70,7 +70,7 @@ namespace UserAccountManager.Admin
             // last message after any other postback.
             panelResult.Visible = false;
 
-            Admin master = (Admin)Page.Master;
+            Header master = (Header)Page.Master;
             master.SelectedPage = 4;
 
             // Filling the controls only on the first request keeps the user's list moves across

@@ -62,7 +62,7 @@ namespace UserAccountManager.Admin
             {
                 hdPopUpType.Value = value;
 
-                if (hdPopUpType.Value == ObjectType.AD_GROUP.ToString())
+                if (hdPopUpType.Value == ObjectType.Group.ToString())
                 {
                     btnAllGroups.Visible = true;
                     lbSearchUsersBy.Text = GetLocalResourceObject("lbSearchGroupsBy").ToString();

@@ -153,7 +153,7 @@ namespace UserAccountManager.Admin
             if (licenseDictionay == null)
             {
                 List<Common.FunctionalMode> functionalmode = Common.GeneralSettings.GetLicenseFeatureType(siteNo);
-                if (!functionalmode.Contains(Common.FunctionalMode.SELFSERVICE))
+                if (!functionalmode.Contains(Common.FunctionalMode.SelfService))
                     Response.Redirect(Common.Constants.SelfServiceModeNotConfigred);
                 string errormsg = CheckLicense(Session[Common.Constants.AUTHENTICATION_SERVICE_INSTANCE]);
                 btnOK.Enabled = btSave.Enabled = btnNo.Enabled = btCancel.Enabled = string.IsNullOrEmpty(errormsg);
@@ -405,7 +405,7 @@ namespace UserAccountManager.Admin
                             // SMS reset needs a primary mail ID in EmailVerifySettings and mail
                             // server settings from the service. The SMSRESET_SELECTED text is
                             // shown as it is, without a resource lookup.
-                            case Common.PasswordResetMethods.SMSRESET:
+                            case Common.PasswordResetMethods.MobileCode:
                                 if (string.IsNullOrEmpty(selectedSettings.EmailVerifySettings.PrimaryMailId))
                                 {
                                     panelResult.Visible = true;
@@ -428,7 +428,7 @@ namespace UserAccountManager.Admin
                             // returns true when something is missing. Its out parameter replaces
                             // the text assigned just before the call, and that text is what gets
                             // shown.
-                            case Common.PasswordResetMethods.EMAILVERIFY:
+                            case Common.PasswordResetMethods.EmailVerification:
                                 if (selectedSettings.mobileCodeSettings != null)
                                 {
                                     string message = GetLocalResourceObject(Common.Constants.LBL_VERIFICATION_SETTING).ToString();

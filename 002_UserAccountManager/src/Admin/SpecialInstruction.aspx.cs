@@ -56,7 +56,7 @@ namespace UserAccountManager.Admin
             // again, so the result appears only on the postback that saved.
             panelResult.Visible = false;
 
-            Admin master = (Admin)Master;
+            Header master = (Header)Master;
             // Highlights this page's entry in the Admin master's menu.
             master.SelectedPage = (int)LeftSelectedPage.SPECIAL_INS;
         }

@@ -28,6 +28,9 @@ namespace UserAccountManager.Admin
 {
     public partial class WebForm1 : Basic
     {
+        // Names of the two series that each dashboard chart declares.
+        private const string TYPE_ENROLLED = "Enrolled";
+        private const string TYPE_NOT_ENROLLED = "NotEnrolled";
         /// <summary>
         /// Runs from the Load event that base.OnLoad raises at the end of the OnLoad override, so
         /// on a first request the charts, combo box and audit rows are already set up when this
@@ -204,7 +207,7 @@ namespace UserAccountManager.Admin
             Dictionary<LicenseFeatureTypes, LicenseStatus> featuredLicenses = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session[ServerSideConstants.FeatureLicenses];
             enrollChart.Visible = false;
             // The chart starts hidden and is shown only when a mode below turns it on.
-            FunctionalMode[] featureTypes = GeneralSettings.GetLicenseFeatureType(licenseType);
+            FunctionalMode[] featureTypes = GeneralSettings.GetLicenseFeatureType(licenseType).ToArray();
 
             foreach (FunctionalMode featureType in featureTypes)
             {

@@ -92,7 +92,7 @@ namespace UserAccountManager.Admin.HelpDesk
             {/* License Not Validated */
                 List<FunctionalMode> lstFunctionalMode = GeneralSettings.GetLicenseFeatureType(_licenseFeatureValue);
 
-                if (!lstFunctionalMode.Contains(FunctionalMode.HELPDESK))
+                if (!lstFunctionalMode.Contains(FunctionalMode.HelpDesk))
                     Response.Redirect("~/Admin/MigrationRequired.aspx");
 
                 // CheckLicense returns a message when there is a license problem; an empty or null
@@ -105,9 +105,9 @@ namespace UserAccountManager.Admin.HelpDesk
             {/* License Validated */
                 // With a validated list, Save is enabled only for the InUse and OK statuses; any
                 // other status leaves the button disabled.
-                if (_validLicenseFeatures.ContainsKey(LicenseFeatureTypes.HELPDESK))
-                    this.btnSave.Enabled = _validLicenseFeatures[LicenseFeatureTypes.HELPDESK] == LicenseStatus.InUse ||
-                        _validLicenseFeatures[LicenseFeatureTypes.HELPDESK] == LicenseStatus.OK;
+                if (_validLicenseFeatures.ContainsKey(LicenseFeatureTypes.HelpDesk))
+                    this.btnSave.Enabled = _validLicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.InUse ||
+                        _validLicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.OK;
                 else
                     Response.Redirect("~/Admin/MigrationRequired.aspx");
             }

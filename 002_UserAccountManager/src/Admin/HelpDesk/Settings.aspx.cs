@@ -74,7 +74,7 @@ namespace UserAccountManager.Admin.HelpDesk
             if (null == Dic_LicenseFeatures)
             {
                 List<FunctionalMode> lstFunctionalMode = GeneralSettings.GetLicenseFeatureType(SelectedScope);
-                if (!lstFunctionalMode.Contains(FunctionalMode.HelpDeskMode))
+                if (!lstFunctionalMode.Contains(FunctionalMode.HelpDesk))
                     Response.Redirect("NotLicensed.aspx");
 
                 string strMessage = CheckLicense(Session[SessionVariables.LicenseErrorCodes]);
@@ -154,13 +154,13 @@ namespace UserAccountManager.Admin.HelpDesk
                 // current selection unchanged.
                 switch (objHelpDeskSettings.changePwdAtNextLogon)
                 {
-                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.No:
+                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.Disable:
                         rblChangePwAtNxtLogOn.SelectedIndex = 0;
                         break;
-                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.Yes:
+                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.Enable:
                         rblChangePwAtNxtLogOn.SelectedIndex = 1;
                         break;
-                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.NoChange:
+                    case UserPasswordSelfServiceCommon.UserMustChangePasswordAtNextLogon.Show:
                         rblChangePwAtNxtLogOn.SelectedIndex = 2;
                         break;
                 }
@@ -194,9 +194,9 @@ namespace UserAccountManager.Admin.HelpDesk
                 objHelpDeskSettings.enableRandomPasswordGeneration = cbEnablePwdSettings.Checked;
                 // This is the inverse of the mapping in Initialize. Index 0 gives No, index 1
                 // gives Yes, and any other index, including -1 for no selection, gives NoChange.
-                if (rblChangePwAtNxtLogOn.SelectedIndex == 0) objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.No;
-                else if (1 == rblChangePwAtNxtLogOn.SelectedIndex) objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Yes;
-                else objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.NoChange;
+                if (rblChangePwAtNxtLogOn.SelectedIndex == 0) objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Disable;
+                else if (1 == rblChangePwAtNxtLogOn.SelectedIndex) objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Enable;
+                else objHelpDeskSettings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Show;
 
                 // int.Parse throws if the box is empty or not a number. Unlimited stores -1, which
                 // Initialize reads back as the Unlimited option.

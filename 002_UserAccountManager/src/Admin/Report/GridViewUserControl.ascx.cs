@@ -707,7 +707,7 @@ namespace UserAccountManager.Admin.Report
             {
                 case ReportType.EnrollmentUsageSummary:
                 case ReportType.SelfServiceResetUnlockUsage:
-                    result = Activity.Enrollment;
+                    result = Activity.Enroll;
                     break;
                 case ReportType.EnrollmentSummary:
                 case ReportType.SelfServiceResetUnlockSummary:
@@ -717,10 +717,10 @@ namespace UserAccountManager.Admin.Report
                     result = Activity.PasswordSync;
                     break;
                 case ReportType.PasswordSyncUsage:
-                    result = Activity.PasswordReset;
+                    result = Activity.ResetPassword;
                     break;
                 case ReportType.RepeatUserAccessTotal:
-                    result = Activity.PasswordUnlock;
+                    result = Activity.UnlockAccount;
                     break;
                 case ReportType.RepeatUserAccessUsageSummary:
                     result = Activity.PasswordManager;

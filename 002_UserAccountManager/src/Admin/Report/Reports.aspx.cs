@@ -280,7 +280,7 @@ namespace UserAccountManager.Admin.Report
                         // Reporting turns on scheduling and the external reports link and adds the
                         // user detail and general groups. Only the first child of the general
                         // group takes the licence status; the rest keep their markup state.
-                        case LicenseFeatureTypes.Reporting:
+                        case LicenseFeatureTypes.Reports:
                             gvUserControl.ShowScheduleButton = true;
                             hpExReports.Visible = true;
                             AddGeneral = true;

@@ -22,6 +22,8 @@ using Telerik.Web.UI;
 
 namespace UserAccountManager.Admin.Schedules
 {
+    using Report = UserPasswordSelfServiceCommon.Report;
+
     public partial class AddSchedule : System.Web.UI.UserControl
     {
         #region Events
@@ -862,7 +864,7 @@ namespace UserAccountManager.Admin.Schedules
                 // file types leave the current selection.
                 switch (schedulerTask.reportFileType)
                 {
-                    case ReportFileType.PDF:
+                    case ReportFileType.pdf:
                         ddlFileTypes.SelectedIndex = 0;
                         break;
 
@@ -870,7 +872,7 @@ namespace UserAccountManager.Admin.Schedules
                         ddlFileTypes.SelectedIndex = 1;
                         break;
 
-                    case ReportFileType.CSV:
+                    case ReportFileType.csv:
                         ddlFileTypes.SelectedIndex = 2;
                         break;
                 }

@@ -138,7 +138,7 @@ namespace UserAccountManager.Admin.Schedules
                     }
                 // Only the day-count row is shown; its label keeps whatever text the markup gives
                 // it.
-                case ReportType.SoonToExpiredUsers: this.rowNumber.Visible = true; break;
+                case ReportType.PasswordSoonToExpire: this.rowNumber.Visible = true; break;
 
                 case ReportType.ADUsers:
                 case ReportType.UserProperties:
@@ -213,7 +213,7 @@ namespace UserAccountManager.Admin.Schedules
                         this.rdTo.DbSelectedDate = DateTime.Now.ToShortDateString();
                         break;
                     }
-                case ReportType.SoonToExpiredUsers:
+                case ReportType.PasswordSoonToExpire:
                     {
                         this.tablePopUp.Rows[3].Visible = false;
                         this.tablePopUp.Rows[4].Visible = false;
@@ -327,7 +327,7 @@ namespace UserAccountManager.Admin.Schedules
                             }
                             break;
                         }
-                    case ReportType.SoonToExpiredUsers:
+                    case ReportType.PasswordSoonToExpire:
                         {
                             this.Session["EditReportType"] = "NumberInput";
                             this.tablePopUp.Rows[3].Visible = false;
@@ -437,7 +437,7 @@ namespace UserAccountManager.Admin.Schedules
                     // This produces strings such as "Expiring(14 days)". On a multi-controller
                     // system it gives "Inactive(30 days;Quick)" or "...;Accuracy)", and any other
                     // type gets "Name(from;to)" built from the picker texts.
-                    if (ReportType.SoonToExpiredUsers == reportType)
+                    if (ReportType.PasswordSoonToExpire == reportType)
                         reportSpecificInfo = tbReportName.Text + "(" + radNoOfDays.Value + " days)";
                     else if (ReportType.InactiveUsers == reportType)
                         if (isMultiDC)
@@ -458,7 +458,7 @@ namespace UserAccountManager.Admin.Schedules
                     ReportType reportType =
                        (ReportType)Enum.Parse(typeof(ReportType), listValue);
 
-                    if (ReportType.SoonToExpiredUsers == reportType)
+                    if (ReportType.PasswordSoonToExpire == reportType)
                         reportSpecificInfo = tbReportName.Text + "(" + radNoOfDays.Value + " days)";
                     else if (ReportType.InactiveUsers == reportType)
                     {
@@ -526,7 +526,7 @@ namespace UserAccountManager.Admin.Schedules
                                         + GetGlobalResourceObject("CommonWord", "DateRangeEmpty") + "','400','100');");
                             break;
                         }
-                    case ReportType.SoonToExpiredUsers:
+                    case ReportType.PasswordSoonToExpire:
                         {
                             // For example, 14 days gives "SoonToExpiredUsers:14". Empty text shows
                             // the alert and leaves validationInfo empty.

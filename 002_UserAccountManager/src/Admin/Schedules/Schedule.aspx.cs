@@ -48,7 +48,7 @@ namespace UserAccountManager.Admin.Schedules
             {
                 // Expects the session to hold the user management object and the domain value; a
                 // missing one throws NullReferenceException.
-                IUserManagement userMgmt = (IUserManagement)Session[Configuration.UserMgmt];
+                IUserManagement userMgmt = (IUserManagement)Session[Constants.UCM];
                 string xml = userMgmt.GetMailServerSettingsXML(Session[Constants.DOMAIN].ToString());
                 MailServerSettings settings = MailServerSettings.GetClassFromXML(xml);
                 // When the settings XML yields no object, the list is shown with the warning

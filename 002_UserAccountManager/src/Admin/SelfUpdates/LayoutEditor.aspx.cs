@@ -683,11 +683,11 @@ namespace UserAccountManager.Admin.SelfUpdates
                 cell2.Attributes.Add("ldap", "cell2_" + attributeMangement.ldap);
                 cell2.Style.Add(HtmlTextWriterStyle.Width, "80%");
                 cell2.Attributes.Add("ondragenter", "javascript:notallowDrop(event)");
-                if (attributeMangement.format == NewFormat.Text || attributeMangement.format == NewFormat.TextArea)
+                if (attributeMangement.format == NewFormat.Textbox || attributeMangement.format == NewFormat.Multilinetextbox)
                 {
                     TextBox txt = new TextBox();
                     txt.ID = "txt_" + attributeMangement.ldap;
-                    if (NewFormat.TextArea == attributeMangement.format)
+                    if (NewFormat.Multilinetextbox == attributeMangement.format)
                     {
                         txt.TextMode = TextBoxMode.MultiLine;
                         txt.Rows = 4;
@@ -741,7 +741,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         }
         private Control CreateCheckBoxControl(NewAttributeManagement attributeManagement)
         {
-            if (attributeManagement.format == NewFormat.CheckBox)
+            if (attributeManagement.format == NewFormat.Checkbox)
             {
                 CheckBoxList chkList = new CheckBoxList();
                 foreach (string str in attributeManagement.options)
@@ -1106,7 +1106,7 @@ namespace UserAccountManager.Admin.SelfUpdates
             attString.ldap = ldap;
             attString.displayName = displayName;
             attString.editable = false;
-            attString.format = NewFormat.Text;
+            attString.format = NewFormat.Textbox;
             attString.helpText = temp;
             attString.lengthEquals = temp;
             attString.mandatory = false;

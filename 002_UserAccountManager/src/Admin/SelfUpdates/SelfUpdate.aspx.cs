@@ -250,13 +250,13 @@ namespace UserAccountManager.Admin.SelfUpdates
             {
                 switch (oneItem.Key)
                 {
-                    case ScopeType.OUs:
+                    case ScopeType.OU:
                         appliedTo.AddRange(userManagement.GetSamAccountNamesFromGuids(oneItem.Value));
                         break;
-                    case ScopeType.Groups:
+                    case ScopeType.Group:
                         appliedTo.AddRange(userManagement.GetSamAccountNamesFromGuids(oneItem.Value));
                         break;
-                    case ScopeType.Users:
+                    case ScopeType.User:
                         appliedTo.AddRange(userManagement.GetNameFromGUIDs(oneItem.Value));
                         break;
                     case ScopeType.Computers:

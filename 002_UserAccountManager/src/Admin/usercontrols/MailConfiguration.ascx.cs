@@ -71,43 +71,43 @@ namespace UserAccountManager.Admin.usercontrols
 
                 switch (configurationType)
                 {
-                    case MailConfigurationType.HelpDeskReset:
+                    case MailConfigurationType.HelpDeskResetNotification:
                         lblHeader.Text = this.GetLocalResourceObject("HELPDESK_USER_RESET_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicHelpDeskResetNotification;
                         break;
-                    case MailConfigurationType.HelpDeskUnlock:
+                    case MailConfigurationType.HelpDeskUnlockNotification:
                         lblHeader.Text = this.GetLocalResourceObject("HELPDESK_USER_UNLOCK_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicHelpDeskUnlockNotification;
                         break;
-                    case MailConfigurationType.Enrollment:
+                    case MailConfigurationType.EnrollmentNotification:
                         lblHeader.Text = this.GetLocalResourceObject("ENROLLMENT_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicEnrollmentNotification;
                         break;
-                    case MailConfigurationType.UserAccountExpiry:
+                    case MailConfigurationType.ExpiredUserNotification:
                         lblHeader.Text = this.GetLocalResourceObject("USERACCOUNTEXPIRY_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicExpiredUserNotification;
                         break;
-                    case MailConfigurationType.ResetPassword:
+                    case MailConfigurationType.PasswordResetNotification:
                         lblHeader.Text = this.GetLocalResourceObject("RESETPASSWORD_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicResetPwdNotification;
                         break;
-                    case MailConfigurationType.PasswordChanged:
+                    case MailConfigurationType.PasswordChangeNotification:
                         lblHeader.Text = this.GetLocalResourceObject("PASSWORDCHANGED_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicChangePwdNotification;
                         break;
-                    case MailConfigurationType.SoonToExpireforManager:
+                    case MailConfigurationType.SoonToExpireManagerNotification:
                         lblHeader.Text = this.GetLocalResourceObject("SOONTOEXPIREFORMANAGER_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicSoonToExpireManagerNotification;
                         break;
-                    case MailConfigurationType.SoonToExpire:
+                    case MailConfigurationType.SoonToExpireUserNotification:
                         lblHeader.Text = this.GetLocalResourceObject("SOON_TO_EXPIRE_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicSoonToExpireNotification;
                         break;
-                    case MailConfigurationType.UnenrolledUsers:
+                    case MailConfigurationType.UnenrolledUsersNotification:
                         lblHeader.Text = this.GetLocalResourceObject("UNENROLLED_USERS_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicUnenrolledUsersNotification;
                         break;
-                    case MailConfigurationType.PolicyModify:
+                    case MailConfigurationType.PolicyModifyNotification:
                         lblHeader.Text = this.GetLocalResourceObject("POLICY_MODIFY_NOTIFY_MAIL").ToString();
                         dicNotification = mailConfigurationSettings.DicPolicyModifyNotification;
                         break;
@@ -229,34 +229,34 @@ namespace UserAccountManager.Admin.usercontrols
             // still carry "xtp".
             switch ((MailConfigurationType)Enum.Parse(typeof(MailConfigurationType), Request.QueryString["xtp"].ToString()))
             {
-                case MailConfigurationType.Enrollment:
+                case MailConfigurationType.EnrollmentNotification:
                     mailConfigurationSettings.DicEnrollmentNotification = currConfig;
                     break;
-                case MailConfigurationType.PasswordChanged:
+                case MailConfigurationType.PasswordChangeNotification:
                     mailConfigurationSettings.DicChangePwdNotification = currConfig;
                     break;
-                case MailConfigurationType.UserAccountExpiry:
+                case MailConfigurationType.ExpiredUserNotification:
                     mailConfigurationSettings.DicExpiredUserNotification = currConfig; 
                     break;
-                case MailConfigurationType.ResetPassword:
+                case MailConfigurationType.PasswordResetNotification:
                     mailConfigurationSettings.DicResetPwdNotification = currConfig;
                     break;
-                case MailConfigurationType.SoonToExpireforManager:
+                case MailConfigurationType.SoonToExpireManagerNotification:
                     mailConfigurationSettings.DicSoonToExpireManagerNotification = currConfig;
                     break;
-                case MailConfigurationType.SoonToExpire:
+                case MailConfigurationType.SoonToExpireUserNotification:
                     mailConfigurationSettings.DicSoonToExpireNotification = currConfig;
                     break;
-                case MailConfigurationType.UnenrolledUsers:
+                case MailConfigurationType.UnenrolledUsersNotification:
                     mailConfigurationSettings.DicUnenrolledUsersNotification = currConfig;
                     break;
-                case MailConfigurationType.PolicyModify:
+                case MailConfigurationType.PolicyModifyNotification:
                     mailConfigurationSettings.DicPolicyModifyNotification = currConfig;
                     break;
-                case MailConfigurationType.HelpDeskReset:
+                case MailConfigurationType.HelpDeskResetNotification:
                     mailConfigurationSettings.DicHelpDeskResetNotification = currConfig;
                     break;
-                case MailConfigurationType.HelpDeskUnlock:
+                case MailConfigurationType.HelpDeskUnlockNotification:
                     mailConfigurationSettings.DicHelpDeskUnlockNotification = currConfig;
                     break;
                 case MailConfigurationType.EmailVerification:

@@ -17,7 +17,7 @@ namespace UserAccountManager.Admin.usercontrols
 {
     public partial class MailServerSetting : System.Web.UI.UserControl
     {
-        [TraceStack(Constants.isDebugEnabled)]
+        [TraceStack]
         protected void Page_Load(object sender, EventArgs e)
         {
             lbTest.Text = string.Empty;
@@ -27,7 +27,7 @@ namespace UserAccountManager.Admin.usercontrols
             }
         }
 
-        [TraceStack(Constants.isDebugEnabled)]
+        [TraceStack]
         protected void btnTestSetting_Click(object sender, EventArgs e)
         {
             lbTest.Visible = true;
@@ -61,7 +61,7 @@ namespace UserAccountManager.Admin.usercontrols
             lbTest.Text = GetLocalResourceObject("MailServerVerifyTestResult_Success").ToString();
         }
 
-        [TraceStack(Constants.isDebugEnabled)]
+        [TraceStack]
         private void Initialize()
         {
             MailServerSettings mailSettings = null;
@@ -89,7 +89,7 @@ namespace UserAccountManager.Admin.usercontrols
             }
         }
 
-        [TraceStack(Constants.isDebugEnabled)]
+        [TraceStack]
         protected void btnSave_Click(object sender, EventArgs e)
         {
             IUserManagement manager = (IUserManagement)Session[Constants.UserManagementSessionString];

@@ -222,7 +222,7 @@ namespace UserAccountManager.User.Mobile
             Session[Constants.SELFSERVICEWEBSERVICE] = objSelfUpdate;
 
 
-            // The ref argument is overwritten by each remote call below; this starting value is
+            // The out argument is overwritten by each remote call below; this starting value is
             // only what the variable holds before the first of them.
             ServiceCodes serviceCode = ServiceCodes.LICENSE_VALIDATION_FAILED;
             // When ValidateLicense returns false it has already written its own error text and
@@ -244,7 +244,7 @@ namespace UserAccountManager.User.Mobile
             // The license check is per user and per feature and uses the culture values already in
             // session; both must be set or ToString throws.
             if (!objSelfUpdate.IsLicensedUser(this.tbUserName.Text.Trim(), Session[Constants.currentCulture].ToString(),
-              Session[Constants.currentUICulture].ToString(), LicenseFeatureTypes.PASSWORD_CHANGE, ref serviceCode))
+              Session[Constants.currentUICulture].ToString(), LicenseFeatureTypes.PASSWORD_CHANGE, out serviceCode))
             {
                 // When the licensed user count is exceeded, the login button is disabled, since
                 // another attempt cannot pass; for other codes it stays enabled. The error text is
@@ -262,8 +262,8 @@ namespace UserAccountManager.User.Mobile
             #region Check on policy.
             // Returns the user's self-service policy as XML; any code other than SUCCESS means no
             // policy applies to this user.
-            string policyXml = objSelfUpdate.ResolvePolicyForUser(this.tbUserName.Text.Trim(), scopeDN, domainName, ref serviceCode);
-            if (ServiceCodes.SUCCESS != serviceCode)
+            string policyXml = objSelfUpdate.ResolvePolicyForUser(this.tbUserName.Text.Trim(), scopeDN, domainName, out serviceCode);
+            if (ServiceCodes.Success != serviceCode)
             {
                 this.lblError.Visible = true;
                 this.lblError.Text = (string)this.GetGlobalResourceObject(Constants.GlobalRes, "ERR_USER_NOT_ASSOCIATED_WITH_POLICY_TEMPLATE");
@@ -288,7 +288,7 @@ namespace UserAccountManager.User.Mobile
                 Session[Constants.USER_SELF_SERVICE_POLICY] = selfServiceSettings;
                 Session[Constants.USER_SELF_UPDATE_MANAGEMENT] = userSelfUpdatemanagement;
                 Session[Constants.SELFSERVICEWEBSERVICE] = objSelfUpdate;
-                Session[Constants.checkLicense] =  objSelfUpdate.CheckLicense(ref serviceCode);
+                Session[Constants.checkLicense] =  objSelfUpdate.CheckLicense(out serviceCode);
                 Session[Constants.checkLicenseErrorCode] = serviceCode;
 
 
@@ -603,7 +603,7 @@ namespace UserAccountManager.User.Mobile
                 // trimming done for the remote call; "abc " and "abc" count as different here.
                 if (txtNewPassword.Text.Equals(txtConfirmPassword.Text))
                 {
-                    string errorMessage = null;
+                    object errorMessage = null;
                     string userName = Session[Constants.USER_LOGON_NAME].ToString();
                     string domainName = Session[Constants.DOMAIN_NAME].ToString();
                     string scopeDN = Session[Constants.SCOPE_DN].ToString();
@@ -613,16 +613,16 @@ namespace UserAccountManager.User.Mobile
                     // Resolving again catches a policy change between login and submit. If the two
                     // policies differ, the method ends without calling ChangePassword and without
                     // setting a message.
-                    string policyXml = objSelfUpdate.ResolvePolicyForUser(userName, scopeDN, domainName, ref serviceCode);
+                    string policyXml = objSelfUpdate.ResolvePolicyForUser(userName, scopeDN, domainName, out serviceCode);
                     SelfServicePolicySettings oldPolicysettings = SelfServicePolicySettings.GetClassFromXElement(policyXml);
                     
                     if (ComparePolicies(oldPolicysettings, recentPolicySettings))
                     {
                         // Both passwords are trimmed, so leading and trailing spaces never reach
                         // the directory, and the client address comes from the request. The remote
-                        // call fills serviceCode and errorMessage by ref for GetErrorMessages.
+                        // call fills serviceCode and errorMessage as out arguments for GetErrorMessages.
                         bool result = objSelfUpdate.ChangePassword(scopeDN, domainName, policyXml, userName, this.txtOldPassword.Text.Trim(), this.txtNewPassword.Text.Trim(),
-                            Request.UserHostAddress, ref serviceCode, ref errorMessage);
+                            Request.UserHostAddress, out serviceCode, out errorMessage);
                         lblError.Visible = true;
                         lblError.CssClass = "successmsg";
                         if (Constants.isDebugEnabled)
@@ -823,7 +823,7 @@ namespace UserAccountManager.User.Mobile
                 // into functional modes, and only when the license service returns no dictionary.
                 int insalledFeatures = rootSettings.InstalledFeaturesCode;
                 ServiceCodes serviceCode = default(ServiceCodes);
-                Dictionary<LicenseFeatureTypes, LicenseStatus> dicLicenseStatus = objSelfUpdate.CheckLicense(ref serviceCode);
+                Dictionary<LicenseFeatureTypes, LicenseStatus> dicLicenseStatus = objSelfUpdate.CheckLicense(out serviceCode);
 
                 //Check and see if license dictionary is created in that case license is available.
                 if (dicLicenseStatus == null)

@@ -428,7 +428,7 @@ namespace UserAccountManager.User.Mobile
                 if (Constants.isDebugEnabled)
                     Tracer.Log("Authentication Success");
 
-                string strPolicyPattern = service.ResolvePolicyForUser(tbUserName.Text.Trim(), strScopeDn, strDomain, ref strErrCode);
+                string strPolicyPattern = service.ResolvePolicyForUser(tbUserName.Text.Trim(), strScopeDn, strDomain, out strErrCode);
                 GeneralSettings.GetClassFromXElement(service.GetGeneralSettingsXML(strScopeDn));
 
                 SelfServicePolicySettings objSSPSettings;
@@ -442,7 +442,7 @@ namespace UserAccountManager.User.Mobile
                     Session[ResourceHandler.GetTextByKey(SV.Domain)] = strDomain;
                     Session[ResourceHandler.GetTextByKey(SV.SelfServiceSetting)] = objSSPSettings;
                     Session[ResourceHandler.GetTextByKey(SV.GeneralSettings)] = objSelfUpdate;
-                    Session[ResourceHandler.GetTextByKey(SV.LicenseStatus)] = service.CheckLicense(ref strErrCode);
+                    Session[ResourceHandler.GetTextByKey(SV.LicenseStatus)] = service.CheckLicense(out strErrCode);
                     Session[ResourceHandler.GetTextByKey(SV.LicenseStatusCode)] = strErrCode;
                     
                     string strStrLangQS = Request.QueryString[ResourceHandler.GetTextByKey(QS.Lang)];
@@ -504,13 +504,13 @@ namespace UserAccountManager.User.Mobile
                     SelfServicePolicySettings objSelfServicePolicySettings = (SelfServicePolicySettings)Session[ResourceHandler.GetTextByKey(SV.SelfServiceSetting)];
 
                     ServiceCodes code = ServiceCodes.NONE;
-                    string policyPattern = obj.ResolvePolicyForUser(strUserName, strScopeDn, strDomain, ref code);
+                    string policyPattern = obj.ResolvePolicyForUser(strUserName, strScopeDn, strDomain, out code);
                     SelfServicePolicySettings selSettings = SelfServicePolicySettings.GetClassFromXElement(policyPattern);
                     Object errMessage = null;
 
                     //changing method to refresh cache
                     string strClientAddress = Request.UserHostAddress;
-                    bool boolResult = obj.ChangePassword(strScopeDn, strDomain, policyPattern, strUserName, txtOldPassword.Text, txtNewPassword.Text, strClientAddress, ref code, ref errMessage);
+                    bool boolResult = obj.ChangePassword(strScopeDn, strDomain, policyPattern, strUserName, txtOldPassword.Text, txtNewPassword.Text, strClientAddress, out code, out errMessage);
 
                     GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(obj.GetGeneralSettingsXML(Constants.CurrentScopeDN));
 
@@ -539,7 +539,7 @@ namespace UserAccountManager.User.Mobile
                         Session[ResourceHandler.GetTextByKey(SV.DomainBase)] = strDecideParameter;
                         Session[ResourceHandler.GetTextByKey(SV.Domain)] = strDomain;
                         Session[ResourceHandler.GetTextByKey(SV.SelfServiceSetting)] = selSettings;
-                        Session[ResourceHandler.GetTextByKey(SV.LicenseStatus)] = obj.CheckLicense(ref code);
+                        Session[ResourceHandler.GetTextByKey(SV.LicenseStatus)] = obj.CheckLicense(out code);
                         Session[ResourceHandler.GetTextByKey(SV.LicenseStatusCode)] = code;
 
                         string strStrLangQS = Request.QueryString[ResourceHandler.GetTextByKey(QS.Lang)];
@@ -1144,7 +1144,7 @@ namespace UserAccountManager.User.Mobile
                 else
                 {
                     UserPasswordSelfServiceCommon.ServiceCodes  strErrorCode = UserPasswordSelfServiceCommon.ServiceCodes.NONE;
-                    if (!objSelf.IsLicensedUser(tbUserName.Text.Trim(), Session[ResourceHandler.GetTextByKey(SV.DomainBase)].ToString(), Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), LicenseFeatureTypes.PasswordSelfService, ref strErrorCode))
+                    if (!objSelf.IsLicensedUser(tbUserName.Text.Trim(), Session[ResourceHandler.GetTextByKey(SV.DomainBase)].ToString(), Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), LicenseFeatureTypes.PasswordSelfService, out strErrorCode))
                     {
                         btnNext.Enabled = (strErrorCode != ServiceCodes.Err_LicenseNotApplicableForUser);
                         lblError.CssClass = ResourceHandler.GetTextByKey(CR.ErrorCss2);
@@ -1529,7 +1529,7 @@ namespace UserAccountManager.User.Mobile
                 string strClientAddress = this.Session[ResourceHandler.GetTextByKey(SV.ClientAddress)].ToString();
 
 
-                string policyPattern = service.ResolvePolicyForUser(Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), Session[ResourceHandler.GetTextByKey(SV.DomainBase)].ToString(), Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), ref code);
+                string policyPattern = service.ResolvePolicyForUser(Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), Session[ResourceHandler.GetTextByKey(SV.DomainBase)].ToString(), Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), out code);
 
 
                 SelfServicePolicySettings detailedPolicySettings = SelfServicePolicySettings.GetClassFromXElement(policyPattern);
@@ -1722,7 +1722,7 @@ namespace UserAccountManager.User.Mobile
              int iLicesenseFlags = objGeneralSettings.InstalledFeaturesCode;
             ServiceCodes errorCode = ServiceCodes.NONE;
 
-          Dictionary<LicenseFeatureTypes, LicenseStatus> dictLicenseStatus = service.CheckLicense(ref errorCode);
+          Dictionary<LicenseFeatureTypes, LicenseStatus> dictLicenseStatus = service.CheckLicense(out errorCode);
 
             //can't do anything when Remoting is down
             if (null == dictLicenseStatus)

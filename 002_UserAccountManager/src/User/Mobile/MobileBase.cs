@@ -34,6 +34,11 @@ namespace UserAccountManager.User.Mobile
     /// </summary>
     public class MobileBase : System.Web.UI.Page
     {
+        /// <summary>
+        /// The end users' sign-in page, where a mobile user lands after logging out.
+        /// </summary>
+        public const string loginPageURLMobile = "~/Login.aspx";
+
         protected override void OnPreInit(EventArgs e)
         {
             // Theme can only be assigned during PreInit or earlier, which is why it is set here
@@ -357,14 +362,14 @@ namespace UserAccountManager.User.Mobile
             passwordPolicyComplexity.Append("<div style=\"outline-width: inherit; outline-style: inherit; text-align: left;\">");
             passwordPolicyComplexity.Append("<font face=\"Verdana\">");
             passwordPolicyComplexity.Append(string.Format(GetGlobalResourceObject("ErrorMessages", ServiceCodes.passwordMinLength.ToString()).ToString(),
-                pairs[PasswordPolicyComponents.PasswordMinLength]));
-            if (Constants.isDebugEnabled) Tracer.Log("Password Min Length : " + pairs[PasswordPolicyComponents.PasswordMinLength]);
+                pairs[PasswordPolicyComponents.MinPwdLength]));
+            if (Constants.isDebugEnabled) Tracer.Log("Password Min Length : " + pairs[PasswordPolicyComponents.MinPwdLength]);
             passwordPolicyComplexity.Append(Environment.NewLine);
 
             passwordPolicyComplexity.Append("<ul>");
             // The complexity block appears only when the value equals "true" ignoring case; its
             // sub-lines are fixed resource texts with no counts filled in.
-            if (pairs[PasswordPolicyComponents.PasswordComplexity].Equals("true", StringComparison.InvariantCultureIgnoreCase))
+            if (pairs[PasswordPolicyComponents.ComplexityEnabled].Equals("true", StringComparison.InvariantCultureIgnoreCase))
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Password Complexity is TRUE");
                 passwordPolicyComplexity.Append(string.Format(GetGlobalResourceObject("ErrorMessages", ServiceCodes.passwordComplexity.ToString()).ToString()));
@@ -392,9 +397,9 @@ namespace UserAccountManager.User.Mobile
 
             // Maximum age is always included, whatever its value.
             passwordPolicyComplexity.Append(string.Format(GetGlobalResourceObject("ErrorMessages", ServiceCodes.passwordMaxAge.ToString()).ToString(),
-                pairs[PasswordPolicyComponents.PasswordMaxAge]));
+                pairs[PasswordPolicyComponents.MaxPwdAge]));
             passwordPolicyComplexity.Append("<br/>");
-            if (Constants.isDebugEnabled) Tracer.Log("Password Max Age : " + pairs[PasswordPolicyComponents.PasswordMaxAge]);
+            if (Constants.isDebugEnabled) Tracer.Log("Password Max Age : " + pairs[PasswordPolicyComponents.MaxPwdAge]);
             passwordPolicyComplexity.Append(Environment.NewLine);
             int historyNum = 0;
 

@@ -37,6 +37,9 @@ namespace UserAccountManager.User.Mobile
     /// </summary>
     public partial class ResetPassword : MobileBase
     {
+        // The link back to the reset page ({0}) and the text shown with it when a mailed link fails.
+        private const string resetPasswordPageLink = "<a href=\"{0}\">{0}</a>";
+        private const string linkStatusMessage = "Start the password reset again from this page.";
         #region Fields
 
         /// <summary>
@@ -135,7 +138,7 @@ namespace UserAccountManager.User.Mobile
                     // and the policy name. Any code other than Ok leads to the link error branch
                     // further down.
                     ServiceCodes code = userManagement.VerifyResetLink(configrationGUID, emailGUID, selfServiceSettings.EmailVerifySettings.UrlValidTime, Session[Constants.SessionIDcustom].ToString(), Request.UserHostAddress, selfServiceSettings.policyName);
-                    if (ServiceCodes.Ok == code)
+                    if (ServiceCodes.Success == code)
                     {
                         // On this path only the answer field's Show button follows the
                         // showPassword setting.
@@ -158,7 +161,7 @@ namespace UserAccountManager.User.Mobile
                         // through out parameters. Because code is reused, the check below tests
                         // this call and not VerifyResetLink.
                         PasswordResetState status = userManagement.GetPasswordResetStatus(userName, Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, url, policySettings, out code, out message);
-                        if (ServiceCodes.Ok == code)
+                        if (ServiceCodes.Success == code)
                         {
                             // The policy is parsed again and kept in OldPolicySession, the copy
                             // that SetState and the later Next branches read.
@@ -250,7 +253,7 @@ namespace UserAccountManager.User.Mobile
 
                 // The dictionary indexer throws KeyNotFoundException if there is no entry for
                 // ResetForgottenPassword.
-                SelfServiceEndUserPageAlignSettings SelfServiceEndUserPageAlignSettings = AllEndUserPagesAlignmentSettings.dicPageSettings[AvailablePages.ResetForgottenPassword];
+                SelfServiceEndUserPageAlignSettings SelfServiceEndUserPageAlignSettings = AllEndUserPagesAlignmentSettings.dicPageSettings[AvailablePages.ResetPassword];
                 lblReset.Text = SelfServiceEndUserPageAlignSettings.title;
             }
             else
@@ -795,7 +798,7 @@ namespace UserAccountManager.User.Mobile
                         PasswordResetState status = Rclient.GetPasswordResetStatus(GetSessionUserName(), Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, url, policyResult, out code, out message);
                         // A License state goes to SetState even when the code is not Ok, because
                         // SetState shows the licence message itself.
-                        if (code == ServiceCodes.Ok || PasswordResetState.License == status)
+                        if (code == ServiceCodes.Success || PasswordResetState.License == status)
                         {
                             SetState(status, policyResult, message, code);
                         }
@@ -850,7 +853,7 @@ namespace UserAccountManager.User.Mobile
             Session["Username"] = tbUserName.Text.Trim();
             // All three Show buttons follow the policy's showPassword setting.
             btnShow1.Visible = btnConfirmPassword.Visible = btnNewPassword.Visible = selfServiceSettings.showPassword;
-            if (code == ServiceCodes.Ok || state == PasswordResetState.License)
+            if (code == ServiceCodes.Success || state == PasswordResetState.License)
             {
                 // SetState runs when the code is Ok or the state is License, the same rule as in
                 // the option-picker step.

@@ -1,0 +1,15 @@
+/*
+ * Menu indexes of the admin master (Admin/Header.master, links 0 Home, 1 Admin, 2 SelfService,
+ * 3 HelpDesk, 4 SelfUpdate, 5 Reports, 6 License) that admin option pages select.
+ */
+namespace UserPasswordSelfServiceCommon
+{
+    public enum LeftSelectedPage
+    {
+        ADMIN_OPT = 1,
+        /// <summary>
+        /// The special-instruction page is one of the admin options.
+        /// </summary>
+        SPECIAL_INS = ADMIN_OPT
+    }
+}

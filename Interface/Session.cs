@@ -1,0 +1,12 @@
+/*
+ * Names of the session slots that the mobile-code verification and pass-through pages share.
+ */
+namespace ElreVanUserPasswordSelfServiceInterface
+{
+    public enum Session
+    {
+        Management,
+        Password,
+        Language
+    }
+}
