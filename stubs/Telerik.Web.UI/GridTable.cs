@@ -34,7 +34,7 @@ namespace Telerik.Web.UI
         }
 
         T S<T>(string key, T def) { object o = OwnerGrid.State["mtv." + key]; return o == null ? def : (T)o; }
-        void S(string key, object value) { OwnerGrid.State["mtv." + key] = value; }
+        void Put(string key, object value) { OwnerGrid.State["mtv." + key] = value; }
 
         [PersistenceMode(PersistenceMode.InnerProperty)]
         public GridColumnCollection Columns { get { return columns; } }
@@ -46,7 +46,7 @@ namespace Telerik.Web.UI
         public ITemplate NoRecordsTemplate { get; set; }
         public RadGrid OwnerGridControl { get { return OwnerGrid; } }
         public bool? AutoGenerateColumns { get; set; }
-        public GridCommandItemDisplay CommandItemDisplay { get { return S("cmd", cmdDisplay); } set { if (IsTrackingViewState) S("cmd", value); cmdDisplay = value; } }
+        public GridCommandItemDisplay CommandItemDisplay { get { return S("cmd", cmdDisplay); } set { Put("cmd", value); cmdDisplay = value; } }
         GridCommandItemDisplay cmdDisplay;
         public GridEditMode EditMode { get; set; }
         public string[] DataKeyNames { get; set; }
@@ -69,11 +69,11 @@ namespace Telerik.Web.UI
         public bool? AllowPaging { get { return allowPaging; } set { allowPaging = value; } }
         bool? allowPaging;
         public bool? AllowCustomPaging { get; set; }
-        public int PageSize { get { return S("ps", OwnerGrid.PageSize); } set { S("ps", value); } }
-        public int CurrentPageIndex { get { return S("page", 0); } set { S("page", value); } }
+        public int PageSize { get { return S("ps", OwnerGrid.PageSize); } set { Put("ps", value); } }
+        public int CurrentPageIndex { get { return S("page", 0); } set { Put("page", value); } }
         public int PageCount { get { return S("pages", 1); } }
         public int VirtualItemCount { get { return OwnerGrid.VirtualItemCount; } set { OwnerGrid.VirtualItemCount = value; } }
-        public string SortExpression { get { return S("sort", ""); } set { S("sort", value); } }
+        public string SortExpression { get { return S("sort", ""); } set { Put("sort", value); } }
         public GridPagerStyle PagerStyle { get { return OwnerGrid.PagerStyle; } }
         public TableItemStyle HeaderStyle { get; } = new TableItemStyle();
         public TableItemStyle ItemStyle { get; } = new TableItemStyle();
@@ -94,11 +94,11 @@ namespace Telerik.Web.UI
             var l = OwnerGrid.AllowMultiRowEdit ? EditIndexes : new List<int>();
             if (on && !l.Contains(index)) l.Add(index);
             if (!on) l.Remove(index);
-            S("edit", l.ToArray());
+            Put("edit", l.ToArray());
             OwnerGrid.RequireRebind();
         }
-        public bool IsItemInserted { get { return S("ins", false); } set { S("ins", value); OwnerGrid.RequireRebind(); } }
-        public void ClearEditItems() { S("edit", new int[0]); }
+        public bool IsItemInserted { get { return S("ins", false); } set { Put("ins", value); OwnerGrid.RequireRebind(); } }
+        public void ClearEditItems() { Put("edit", new int[0]); }
         public void InsertItem() { IsItemInserted = true; }
         public void Rebind() { OwnerGrid.Rebind(); }
 
@@ -161,12 +161,12 @@ namespace Telerik.Web.UI
         // ----- state kept between requests -----
         internal void SaveState()
         {
-            S("vis", RenderColumns.Select(c => c.Visible).ToArray());
-            S("auto", autoColumns.Select(c => c.UniqueName + "\u001f" + c.GetType().Name + "\u001f" + c.HeaderText).ToArray());
+            Put("vis", RenderColumns.Select(c => c.Visible).ToArray());
+            Put("auto", autoColumns.Select(c => c.UniqueName + "\u001f" + c.GetType().Name + "\u001f" + c.HeaderText).ToArray());
             var f = new List<string>();
             foreach (var c in RenderColumns) if (!string.IsNullOrEmpty(c.CurrentFilterFunction) && c.CurrentFilterFunction != "NoFilter")
                     f.Add(c.UniqueName + "\u001f" + c.CurrentFilterFunction + "\u001f" + c.CurrentFilterValue);
-            S("filters", f.ToArray());
+            Put("filters", f.ToArray());
         }
         internal void LoadState()
         {
@@ -238,7 +238,7 @@ namespace Telerik.Web.UI
                 int pages = Paging ? Math.Max(1, (total + PageSize - 1) / Math.Max(1, PageSize)) : 1;
                 if (CurrentPageIndex >= pages) CurrentPageIndex = pages - 1;
                 if (Paging && !CustomPaging) rows = rows.Skip(CurrentPageIndex * PageSize).Take(PageSize).ToList();
-                S("pages", pages); S("total", total);
+                Put("pages", pages); Put("total", total);
             }
             else if (data != null) foreach (object o in data) rows.Add(null);
 
