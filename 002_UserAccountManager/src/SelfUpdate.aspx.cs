@@ -84,7 +84,7 @@ namespace UserAccountManager
                     Session["Message"] = DataManager.Instance.GetResourceString(Constants.NOPAGEPOLICY, true);
                     // The error page URL is passed through a helper before redirecting, unlike the
                     // plain redirect in the other branch.
-                    Response.Redirect(ElreVan.Utilities.Crypto.HeadAndTailSSOLink("ErrorPage.aspx"));
+                    Response.Redirect(ElreVan.Utilities.Crypto.HeadAndTailSSOLink("Error.aspx"));
                 }
             }
             else
@@ -94,7 +94,7 @@ namespace UserAccountManager
                     Session["Message"] = DataManager.Instance.GetResourceString(Constants.NOPAGEPOLICY, true);
                     // Response.Redirect with one argument ends the response, so nothing below runs
                     // for a rejected request.
-                    Response.Redirect("ErrorPage.aspx");
+                    Response.Redirect("Error.aspx");
                 }
             }
             // Safe to cast without a null check only because both guards above redirect when this
