@@ -525,7 +525,6 @@ namespace UserPasswordSelfServiceCommon
         invalidObject = 180,
         isEmailAdded = 181,
         isMobileAdded = 182,
-        none = 183,
         passwordComplexity = 184,
         passwordCorrect = 185,
         passwordMaxAge = 186,

@@ -434,7 +434,7 @@ namespace UserAccountManager
             object currentUserResponse = null;
 
 
-            code = ServiceCodes.none;
+            code = ServiceCodes.NONE;
             UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
             SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
 
@@ -1490,7 +1490,7 @@ namespace UserAccountManager
             }
 
             int currentInstalledFuncModes = gSettings.InstalledFeaturesCode;
-            ServiceCodes retCode = ServiceCodes.none;
+            ServiceCodes retCode = ServiceCodes.NONE;
 
             Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus =
                 iUserManagement.CheckLicense(out retCode);
