@@ -1,8 +1,8 @@
 /*
  * Reads, writes, lists and deletes a per-user enrollment record kept in the directory as a child
- * object named by Constants.UserEnrollDataID inside a container CN=enrolled beneath the user's own
- * object. Each method binds the user through an LDAP "<SID=...>" path and derives the record's
- * path from the user's distinguished name. The XML document is stored as text in the attribute
+ * object named by Constants.UserEnrollDataID beneath the user's own object. Each method binds the
+ * user through an LDAP "<SID=...>" path and derives the record's path from the user's
+ * distinguished name. The XML document is stored as text in the attribute
  * Constants.EnrollmentDataAttribute. SetDataAsClassStoreInAD writes it and GetClassStoreDataFromAD
  * parses it back. Exceptions raised inside each try block are logged and swallowed, so callers see
  * null, an empty list or no effect rather than an error.
@@ -36,7 +36,7 @@ namespace UserPasswordSelfServiceCommon
                 // The SID string goes into the path unchanged, and the object is not contacted
                 // until a property is read on the next line.
                 DirectoryEntry userEntry = new DirectoryEntry("LDAP://<SID=" + userSid + ">");
-                String userEnrollDataLDAPObject = "LDAP://CN=" + Constants.UserEnrollDataID + ",CN=enrolled," + userEntry.Properties["distinguishedName"].Value.ToString();
+                String userEnrollDataLDAPObject = "LDAP://CN=" + Constants.UserEnrollDataID + "," + userEntry.Properties["distinguishedName"].Value.ToString();
                 // Existence is checked first, so a user who never enrolled gets null without an
                 // exception being logged.
                 if (userEntry != null && DirectoryEntry.Exists(userEnrollDataLDAPObject))
@@ -74,7 +74,7 @@ namespace UserPasswordSelfServiceCommon
             // These two statements run before the try block, so a SID that cannot be bound throws
             // to the caller instead of being logged.
             DirectoryEntry userEntry = new DirectoryEntry("LDAP://<SID=" + sid + ">");
-            String userEnrollDataLDAPObject = "LDAP://CN=" + Constants.UserEnrollDataID + ",CN=enrolled," + userEntry.Properties["distinguishedName"].Value.ToString();
+            String userEnrollDataLDAPObject = "LDAP://CN=" + Constants.UserEnrollDataID + "," + userEntry.Properties["distinguishedName"].Value.ToString();
             try
             {
                 if (userEntry != null)
@@ -90,9 +90,8 @@ namespace UserPasswordSelfServiceCommon
                     else
                     {
                         DirectoryEntry dnetpassword = new DirectoryEntry();
-                        // The CN=enrolled container is only opened here, never created, so it must
-                        // already exist under the user for the create path to work.
-                        String enrolledContainerLDAPPath = "LDAP://CN=enrolled," + userEntry.Properties["distinguishedName"].Value.ToString();
+                        // The record is created directly under the user's own object.
+                        String enrolledContainerLDAPPath = "LDAP://" + userEntry.Properties["distinguishedName"].Value.ToString();
                         DirectoryEntry enrolledContainer = new DirectoryEntry(enrolledContainerLDAPPath);
                         // Children.Add creates the child with schema class
                         // Constants.UserEnrollmentStoreClass, and the child is written to the
@@ -133,14 +132,12 @@ namespace UserPasswordSelfServiceCommon
                 {
                     DirectoryEntry DomainDE = domain.GetDirectoryEntry();
                     DirectorySearcher searcher = new DirectorySearcher(DomainDE);
-                    // The object class is written literally here, while SetDataAsClassStoreInAD
-                    // creates objects of Constants.UserEnrollmentStoreClass. The two must name the
-                    // same class for created records to be found.
-                    searcher.Filter = "(&(objectclass=dnetPassword)(cn=" + Constants.UserEnrollDataID + "))";
+                    // SetDataAsClassStoreInAD creates objects of Constants.UserEnrollmentStoreClass.
+                    searcher.Filter = "(&(objectclass=" + Constants.UserEnrollmentStoreClass + ")(cn=" + Constants.UserEnrollDataID + "))";
                     SearchResultCollection results = searcher.FindAll();
                     foreach (SearchResult result in results)
                     {
-                        var property = result.GetDirectoryEntry().Parent.Properties["distinguishedName"].Value;
+                        var property = result.GetDirectoryEntry().Parent.Properties["objectSid"].Value;
                         // Only a value that is a byte array is converted, and any other value is
                         // skipped without adding an entry.
                         byte[] arrSid = property as byte[];

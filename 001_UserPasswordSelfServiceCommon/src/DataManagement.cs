@@ -453,10 +453,10 @@ namespace UserPasswordSelfServiceCommon
             if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Storage Mode ==> ADES");
-                // settingsLocation is spliced between fixed RDNs without escaping. The same path
-                // is built by the loaders and deleters below, so all of them must see the same
-                // settingsLocation to reach the same object.
-                DirectoryEntry domainPolicyDE = new DirectoryEntry("LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System");
+                // settingsLocation, the domain's DN, is appended to fixed RDNs without escaping.
+                // The same path is built by the loaders and deleters below, so all of them must
+                // see the same settingsLocation to reach the same object.
+                DirectoryEntry domainPolicyDE = new DirectoryEntry("LDAP://CN=Default Domain Policy,CN=policies,CN=System," + dataStoreSettings.settingsLocation);
                 if (Constants.isDebugEnabled) Tracer.Log("Path for saving: {0}", domainPolicyDE.Path);
                 if (DirectoryEntry.Exists(domainPolicyDE.Path))
                 {
@@ -639,7 +639,7 @@ namespace UserPasswordSelfServiceCommon
                 if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("Storage mode ==> AD");
-                    DirectoryEntry de = new DirectoryEntry("LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System");
+                    DirectoryEntry de = new DirectoryEntry("LDAP://CN=Default Domain Policy,CN=policies,CN=System," + dataStoreSettings.settingsLocation);
                     if (de != null)
                     {
                         if (Constants.isDebugEnabled) Tracer.Log("Path:   {0}", de.Path);
@@ -852,7 +852,7 @@ namespace UserPasswordSelfServiceCommon
                 if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("ADES storage mode");
-                    string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
+                    string path = "LDAP://CN=Default Domain Policy,CN=policies,CN=System," + dataStoreSettings.settingsLocation;
                     if (DirectoryEntry.Exists(path))
                     {
                         if (Constants.isDebugEnabled) Tracer.Log("Path Exists");
@@ -1138,8 +1138,8 @@ namespace UserPasswordSelfServiceCommon
                     // expect exactly that shape.
                     elt = new XElement("savesettings");
                     XElement setting = new XElement("generalsettings");
-                    setting.Add(new XAttribute("admingroup", groupName));
-                    setting.Add(new XAttribute("admingroupguid", groupGuid));
+                    setting.Add(new XAttribute("ProtectedUserGroupName", groupName));
+                    setting.Add(new XAttribute("ProtectedUserGroupGuid", groupGuid));
                     setting.Add(new XAttribute("featurescode", featuresCode));
                     setting.Add(new XAttribute("installationdate", installedDate));
                     setting.Add(new XAttribute("installmode", installMode));
@@ -1166,7 +1166,7 @@ namespace UserPasswordSelfServiceCommon
                 if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                 {
                     Tracer.Log("ADES Storage Mode");
-                    string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
+                    string path = "LDAP://CN=Default Domain Policy,CN=policies,CN=System," + dataStoreSettings.settingsLocation;
 
                     Tracer.Log(path);
                     if (DirectoryEntry.Exists(path))
@@ -1215,13 +1215,13 @@ namespace UserPasswordSelfServiceCommon
             {
                 XElement elt = new XElement("savesettings");
                 XElement setting = new XElement("generalsettings");
-                setting.Add(new XAttribute("admingroup", groupName));
-                setting.Add(new XAttribute("admingroupguid", groupGuid));
+                setting.Add(new XAttribute("ProtectedUserGroupName", groupName));
+                setting.Add(new XAttribute("ProtectedUserGroupGuid", groupGuid));
                 elt.Add(setting);
                 DataStoreSettings dataStoreSettings = DataStoreSettings.GetClass();
                 if (dataStoreSettings != null)
                 {
-                    string path = "LDAP://CN=Default Domain Policy," + dataStoreSettings.settingsLocation + ",CN=policies,CN=System";
+                    string path = "LDAP://CN=Default Domain Policy,CN=policies,CN=System," + dataStoreSettings.settingsLocation;
                     if (dataStoreSettings.storageMode == StorageMode.ActiveDirectory)
                     {
                         if (Constants.isDebugEnabled) Tracer.Log("Storage mode is : AD");

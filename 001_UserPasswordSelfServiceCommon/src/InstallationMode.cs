@@ -24,10 +24,7 @@ namespace UserPasswordSelfServiceCommon
         Remote = 12,
         SERVER = 13,
         SeparatedDB = 14,
-        SingleScope = 15,
         Standard = 16,
-        UserProfilePortal = 17,
-        normal = 18,
-        stand_alone = 19
+        UserProfilePortal = 17
     }
 }

@@ -304,9 +304,9 @@ namespace UserPasswordSelfServiceCommon
             List<ActiveDirectoryAccessRule> activeDirectoryAccessRules = new List<ActiveDirectoryAccessRule>();
             //get the entry of the user 
             DirectoryEntry userEntry = new DirectoryEntry(userAdsPath);
-            // The user's SID is read from the property named by UserObjectProperties.sid as a
-            // string; that string is compared against group members and user entries below.
-            string currentUserSid = userEntry.Properties[UserObjectProperties.sid].Value.ToString();
+            // The user's SID is read from the property named by UserObjectProperties.sid as its
+            // text form; that text is compared against group members and user entries below.
+            string currentUserSid = DirectoryEntryUtility.GetActiveDirectoryValueAsString(UserObjectProperties.sid, userEntry.Properties[UserObjectProperties.sid].Value);
             DirectoryEntry objADAM = new DirectoryEntry(scopeLdapPath);
             ActiveDirectorySecurity adSecurity = objADAM.ObjectSecurity;
             // Both explicit and inherited rules on the scope object are returned, with their
@@ -341,7 +341,7 @@ namespace UserPasswordSelfServiceCommon
                     }
                     else if (ldapPathEntry.SchemaClassName.Equals("user",
                         StringComparison.InvariantCultureIgnoreCase) &&
-                             ldapPathEntry.Properties[UserObjectProperties.sid].Value.ToString().Equals(
+                             DirectoryEntryUtility.GetActiveDirectoryValueAsString(UserObjectProperties.sid, ldapPathEntry.Properties[UserObjectProperties.sid].Value).Equals(
                                  currentUserSid, StringComparison.InvariantCultureIgnoreCase))
                     {
                         // A user rule counts only when its SID equals the current user's SID,
@@ -399,7 +399,7 @@ namespace UserPasswordSelfServiceCommon
         private static List<string> GetNameListFromDN(List<string> distinguishedName)
         {
             Tracer.LogEntrace(distinguishedName.Count);
-            // The list holds the sid values of members whose schema class is user; other members,
+            // The list holds the SID texts of members whose schema class is user; other members,
             // such as nested groups, are skipped.
             List<string> sidList = new List<string>();
             foreach (var s in distinguishedName)
@@ -408,7 +408,7 @@ namespace UserPasswordSelfServiceCommon
                 // one directory call per member.
                 var entry = new DirectoryEntry(ActiveDirectoryUtility.GetLDAPPathFromDN(s));
                 if (entry.SchemaClassName.Equals("user", StringComparison.InvariantCultureIgnoreCase))
-                    sidList.Add(entry.Properties["sid"].Value.ToString());
+                    sidList.Add(DirectoryEntryUtility.GetActiveDirectoryValueAsString(UserObjectProperties.sid, entry.Properties[UserObjectProperties.sid].Value));
             }
             Tracer.LogExit(sidList.Count);
             return sidList;
@@ -489,7 +489,7 @@ namespace UserPasswordSelfServiceCommon
             // named right was applied.
             Tracer.LogEntrace(userLdapPath, scopeLdapPath, neededPermissions.Count);
             DirectoryEntry ldapPathUser = new DirectoryEntry(userLdapPath);
-            string sid = ldapPathUser.Properties["objectSid"][0].ToString();
+            string sid = DirectoryEntryUtility.GetActiveDirectoryValueAsString(CommonSchemaSettings.ObjectSid, ldapPathUser.Properties["objectSid"][0]);
             bool permissionResult = true;
             exception = null;
             foreach (string permission in neededPermissions)

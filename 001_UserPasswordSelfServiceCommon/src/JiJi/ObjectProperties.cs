@@ -7,10 +7,10 @@ namespace JiJi.JiJiSystem.DirectoryServices
     public static class UserObjectProperties
     {
         /// <summary>
-        /// The attribute that SecurityOperation reads as a user's SID text, the same one that it
-        /// reads from each group member.
+        /// The attribute that SecurityOperation reads as a user's SID (bytes, turned into text), the
+        /// same one that it reads from each group member.
         /// </summary>
-        public const string sid = "sid";
+        public const string sid = "objectSid";
     }
 
     public static class GroupObjectProperties
