@@ -257,7 +257,7 @@ namespace UserAccountManager
             UserPasswordSelfServiceCommon.GeneralSettings gs = UserPasswordSelfServiceCommon.GeneralSettings.GetClassFromXElement(um.GetGeneralSettingsXML(scopeDN));
             // Only installation modes other than normal are checked for expiry; a normal install
             // always returns an empty string.
-            if (UserPasswordSelfServiceCommon.InstallationMode.normal != gs.installationMode)
+            if (UserPasswordSelfServiceCommon.InstallationMode.Setup != gs.installationMode)
             {
                 // The decrypted installed-date text is split on ';', and its second field is
                 // parsed with the invariant culture, so parsing does not depend on the culture set

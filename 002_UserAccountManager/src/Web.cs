@@ -250,7 +250,7 @@ namespace UserAccountManager
             InstallModeSettings installMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             // In single-scope mode one default remoting interface is asked for its own scope's
             // languages. Any failure there is not caught and reaches the caller.
-            if (installMode.installMode == InstallationMode.SingleScope)
+            if (installMode.installMode == InstallationMode.EvaluationMode)
             {
                 IUserManagement userManageinterface = RemotingClient.GetUserManagementInterface();
                 languageList.AddRange(userManageinterface.GetSupportedLanguages(userManageinterface.GetScopeDistinguishedName()));

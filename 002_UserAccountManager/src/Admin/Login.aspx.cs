@@ -38,7 +38,7 @@ namespace UserAccountManager.Admin
 
             //Load the web settings from the config file if the installation mode setting
             //is not stand-alone.
-            if (InstallationMode.stand_alone != installModeSetting.installMode)
+            if (InstallationMode.EvaluationMode != installModeSetting.installMode)
             {
                 //Try to get ConfigurationManagement Interface
                 Configuration rootWebConfig = WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
@@ -165,7 +165,7 @@ namespace UserAccountManager.Admin
 
             InstallModeSettings installMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
 
-            if (installMode.installMode == InstallationMode.stand_alone)
+            if (installMode.installMode == InstallationMode.EvaluationMode)
             {
                 IUserManagement localUserManagerment =
                     RemotingClient.GetUserManagementInterface();
@@ -229,7 +229,7 @@ namespace UserAccountManager.Admin
             IHelpDeskManagement iHelpDeskManagement;
             GeneralSettings gs = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Constants.CurrentScopeDN));
             string userScopeDN = string.Empty;
-            if (InstallationMode.stand_alone != gs.installationMode)
+            if (InstallationMode.EvaluationMode != gs.installationMode)
             {
                 RemotingScopeDetails rsd = RemotingScope.GetRemotingScopeDetailsFromXElement(listDomain.SelectedValue);
                 iUserManagement = RemotingClient.GetUserManagementInterface(rsd);
