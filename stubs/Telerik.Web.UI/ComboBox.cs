@@ -105,7 +105,13 @@ namespace Telerik.Web.UI
 
         public int SelectedIndex
         {
-            get { for (int i = 0; i < items.Count; i++) if (items[i].Selected) return i; return -1; }
+            get
+            {
+                for (int i = 0; i < items.Count; i++) if (items[i].Selected) return i;
+                // As with a drop-down list, the first item stands selected when nothing else is and
+                // no placeholder text is shown.
+                return items.Count > 0 && !AllowCustomText && string.IsNullOrEmpty(EmptyMessage) && ViewState["Text"] == null ? 0 : -1;
+            }
             set
             {
                 foreach (RadComboBoxItem i in items) i.Set("Sel", false);
@@ -144,10 +150,20 @@ namespace Telerik.Web.UI
         public void ClearSelection() { SelectedIndex = -1; ViewState["Text"] = null; }
 
         public virtual object DataSource { get { return dataSource; } set { dataSource = value; } }
+        public string DataSourceID { get; set; }
 
         protected override void OnDataBinding(EventArgs e)
         {
             base.OnDataBinding(e);
+            if (dataSource == null && !string.IsNullOrEmpty(DataSourceID))
+            {
+                // A data source control is looked up through the naming containers, as a data-bound
+                // control does, and asked for its rows.
+                Control source = null;
+                for (Control container = NamingContainer; source == null && container != null; container = container.NamingContainer)
+                    source = container.FindControl(DataSourceID);
+                ((IDataSource)source).GetView(string.Empty).Select(DataSourceSelectArguments.Empty, data => dataSource = data);
+            }
             if (dataSource == null) return;
             if (!AppendDataBoundItems) items.Clear();
             IEnumerable rows = dataSource as IEnumerable;

@@ -36,16 +36,16 @@ namespace UserAccountManager.Admin
         protected void Page_Load(object sender, EventArgs e)
         {
             // Runs on every request, postbacks included. The first-load block below needs the
-            // session keys UserManagementHandle, ConnectionString and LicenceStatus, and the casts
+            // session keys userManagementInterface, userScopeDN and LicenseStatusCode, and the casts
             // or calls on them throw if they are missing.
             if ((Constants.isDebugEnabled))
                 ElreVan.Utilities.Tracer.LogEntrace((this.Request.Url.ToString()));
-            if (this.Session["Admin_UserPrincipal"] != null)
+            if (this.Session["serviceAccountName"] != null)
             {
-                lblName.Text = this.Session["Admin_UserPrincipal"].ToString();
-                // With tracing on, Session["UserUpn"] must also be set, or ToString throws.
+                lblName.Text = this.Session["serviceAccountName"].ToString();
+                // With tracing on, Session["serviceAccountName"] must also be set, or ToString throws.
                 if (Constants.isDebugEnabled)
-                    ElreVan.Utilities.Tracer.Log("UserLogon: ", this.Session["UserUpn"].ToString());
+                    ElreVan.Utilities.Tracer.Log("UserLogon: ", this.Session["serviceAccountName"].ToString());
             }
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(this.Request.PhysicalApplicationPath);
             // Hidden on every request and shown again only inside the first-load block, so the
@@ -54,11 +54,11 @@ namespace UserAccountManager.Admin
 
             if (!this.IsPostBack)
             {
-                IUserManagement userManagement = (IUserManagement)this.Session["UserManagementHandle"];
+                IUserManagement userManagement = (IUserManagement)this.Session["userManagementInterface"];
                 // Runs before the messages are built so the menu and link visibility is set even
                 // when no message follows.
                 this.ValidateLicense();
-                string generalSettingsXML = userManagement.GetGeneralSettingsXML(this.Session["ConnectionString"].ToString());
+                string generalSettingsXML = userManagement.GetGeneralSettingsXML(this.Session["userScopeDN"].ToString());
                 GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(generalSettingsXML);
                 if (this.Session["ServerName"] != null)
                 {
@@ -83,7 +83,7 @@ namespace UserAccountManager.Admin
                 }
                 else
                 {
-                    ServiceCodes code = (ServiceCodes)this.Session["LicenceStatus"];
+                    ServiceCodes code = (ServiceCodes)this.Session["LicenseStatusCode"];
                     if (code == ServiceCodes.InvalidLicense)
                     {
                         // The decrypted value is split on ';' and the second part is parsed as an
@@ -103,7 +103,7 @@ namespace UserAccountManager.Admin
                         // For a valid licence, any features listed in ExpiredLicenses whose status
                         // is anything other than LicenseExpired are named on one line, joined by
                         // commas.
-                        Dictionary<LicenseFeatureTypes, LicenseStatus> licStatus = (Dictionary<LicenseFeatureTypes, LicenseStatus>)this.Session["ExpiredLicenses"];
+                        Dictionary<LicenseFeatureTypes, LicenseStatus> licStatus = (Dictionary<LicenseFeatureTypes, LicenseStatus>)this.Session["licenseStatusInSession"];
                         if (licStatus != null)
                         {
                             List<string> modules = new List<string>();
@@ -140,7 +140,7 @@ namespace UserAccountManager.Admin
                 }
                 catch
                 {
-                    this.Response.Redirect("../Display/Error.aspx");
+                    this.Response.Redirect("~/Error.aspx");
                 }
                 WebCommonSettings webSettings = WebCommonSettings.GetClass(webSettingsConnection);
                 if (webSettings != null)
@@ -176,10 +176,10 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
-            if (this.Session["UserManagementHandle"] == null)
+            if (this.Session["userManagementInterface"] == null)
                 return;
-                IUserManagement userManagement = (IUserManagement)this.Session["UserManagementHandle"];
-                GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(this.Session["ConnectionString"].ToString()));
+                IUserManagement userManagement = (IUserManagement)this.Session["userManagementInterface"];
+                GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(this.Session["userScopeDN"].ToString()));
 
                 // Every supported language is added, using the dictionary key as the item value
                 // and the dictionary value as the text shown.
@@ -195,15 +195,15 @@ namespace UserAccountManager.Admin
                         ddlItem.Value = language.Key;
                         ddlLanguage.Items.Add(ddlItem);
                     }
-                    // A stored preference is looked up with the lowercased UserCulture as key.
-                    // Without a UserCulture, the browser preference is taken from the content
+                    // A stored preference is looked up with the lowercased admin login as key.
+                    // Without one, the browser preference is taken from the content
                     // page, which must derive from Basic or the 'as' cast gives null and the call
                     // throws.
-                    if (this.Session["UserCulture"] != null)
+                    if (this.Session["serviceAccountName"] != null)
                     {
-                        if (settings.DictAdminLanguagePref.Keys.Contains<string>(this.Session["UserCulture"].ToString().ToLower()))
+                        if (settings.DictAdminLanguagePref.Keys.Contains<string>(this.Session["serviceAccountName"].ToString().ToLower()))
                                 ddlLanguage.SelectedValue =
-                                    settings.DictAdminLanguagePref[this.Session["UserCulture"].ToString().ToLower()];
+                                    settings.DictAdminLanguagePref[this.Session["serviceAccountName"].ToString().ToLower()];
                     }
                     else
                          ddlLanguage.SelectedValue = (this.Page as Basic).GetBrowserLanaguagePreference();
@@ -288,8 +288,8 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
-            Dictionary<LicenseFeatureTypes, LicenseStatus> expiredDictionary = (Dictionary<LicenseFeatureTypes, LicenseStatus>)this.Session["ExpiredLicenses"];
-            int serviceCode = (int)this.Session["LicenceStatus"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> expiredDictionary = (Dictionary<LicenseFeatureTypes, LicenseStatus>)this.Session["licenseStatusInSession"];
+            int serviceCode = (int)this.Session["LicenseStatusCode"];
             LoadMenus();
             ShowHideMenus(false);
             menus[6].Visible = true;
@@ -381,7 +381,7 @@ namespace UserAccountManager.Admin
             this.Session.Clear();
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit();
-            this.Response.Redirect("../Display/login.aspx");
+            this.Response.Redirect("~/Admin/Login.aspx");
         }
 
         /// <summary>
@@ -393,27 +393,27 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
-            if (this.Session["UserManagementHandle"] != null)
+            if (this.Session["userManagementInterface"] != null)
             {
-                IUserManagement userManagement = (IUserManagement)this.Session["UserManagementHandle"];
-                GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(this.Session["ConnectionString"].ToString()));
+                IUserManagement userManagement = (IUserManagement)this.Session["userManagementInterface"];
+                GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(this.Session["userScopeDN"].ToString()));
 
                 if (rmLanguage.Items[0].FindControl("ddlLanguages") is Telerik.Web.UI.RadComboBox)
                 {
                     Telerik.Web.UI.RadComboBox ddlLanguage = (Telerik.Web.UI.RadComboBox)this.rmLanguage.Items[0].FindControl("ddlLanguages");
-                    if (settings.DictAdminLanguagePref.ContainsKey(this.Session["UserLogin"].ToString().ToLower()))
-                        settings.DictAdminLanguagePref[this.Session["UserLogin"].ToString().ToLower()] = ddlLanguage.SelectedValue;
+                    if (settings.DictAdminLanguagePref.ContainsKey(this.Session["serviceAccountName"].ToString().ToLower()))
+                        settings.DictAdminLanguagePref[this.Session["serviceAccountName"].ToString().ToLower()] = ddlLanguage.SelectedValue;
                     else
-                        settings.DictAdminLanguagePref.Add(this.Session["UserLogin"].ToString().ToLower(), ddlLanguage.SelectedValue);
+                        settings.DictAdminLanguagePref.Add(this.Session["serviceAccountName"].ToString().ToLower(), ddlLanguage.SelectedValue);
                     if (Constants.isDebugEnabled)
                         ElreVan.Utilities.Tracer.LogExit("User Preference", ddlLanguage.SelectedValue);
                     // The password kept in the session as a SecureString is turned into a plain
                     // string only for the save call.
-                    SecureString SSPassword = (SecureString)this.Session["MsLdapPassword"];
+                    SecureString SSPassword = (SecureString)this.Session["servicePassword"];
                     string password = SecureStringUtil.GetPasswordStringFromSecureString(SSPassword);
                     userManagement.SaveGeneralSettingsXml(UserPasswordSelfServiceCommon.GeneralSettings.GetXElemetFromClass(settings),
-                        this.Session["ConnectionString"].ToString(), this.Session["DomainUserName"].ToString(),
-                        password, this.Session["UserLogin"].ToString());
+                        this.Session["userScopeDN"].ToString(), this.Session["DomainUserName"].ToString(),
+                        password, this.Session["serviceAccountName"].ToString());
                     this.Context.Server.Transfer(this.Context.Request.Path);
                 }
             }
