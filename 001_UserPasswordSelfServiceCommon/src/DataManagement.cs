@@ -1092,10 +1092,9 @@ namespace UserPasswordSelfServiceCommon
         }
 
         /// <summary>
-        /// Encrypts the computer SID immediately followed by the date text, using
-        /// EncryptDecryptKey. Decrypting therefore gives the SID with the date appended, for
-        /// example "S-1-5-21-…" followed directly by the date. The method makes a directory query
-        /// through GetComputerSid on every call.
+        /// Encrypts the computer SID and the date text, joined by ';' as the readers of the
+        /// decrypted value split it, using EncryptDecryptKey: for example "S-1-5-21-…;date". The
+        /// method makes a directory query through GetComputerSid on every call.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         public static string EncryptInstalledDate(string installedDate)
@@ -1104,7 +1103,7 @@ namespace UserPasswordSelfServiceCommon
             EncryptDecrypt encDenObj = new EncryptDecrypt();
 
             string computerSid = GetComputerSid();
-            string val = string.Format("{0}{1}", computerSid, installedDate);
+            string val = string.Format("{0};{1}", computerSid, installedDate);
             string encyVal = encDenObj.Encrypt(val,EncryptDecryptKey);
             if (Constants.isDebugEnabled) Tracer.LogExit();
             return encyVal;

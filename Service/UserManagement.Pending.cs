@@ -1,0 +1,96 @@
+/*
+ * Service members whose work is written by the issues of the pages that call them.
+ */
+using System;
+using System.Collections.Generic;
+using System.Data;
+using System.Globalization;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+
+namespace UserPasswordSelfServiceService
+{
+    public partial class UserManagement
+    {
+        public string SchedulerPath() { throw new NotImplementedException(); }
+        public string GetToolBoxXml() { throw new NotImplementedException(); }
+        public void SetToolBoxXml(string xml) { throw new NotImplementedException(); }
+        public Dictionary<string, string> GetRegExpDictionary() { throw new NotImplementedException(); }
+        public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
+        public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
+        public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
+        public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
+
+        public string GetAllSelfServicePoliciesSettingXML(string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
+        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
+        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
+        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
+        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
+        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
+        public string GetAllSelfUpdateSettingXML(string scopeDn, string userName, string domain, string password) { throw new NotImplementedException(); }
+        public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
+        public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
+        public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
+        public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
+
+        public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
+        public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
+        public Dictionary<PasswordPolicyComponents, string> GetUserPasswordPolicy(string userName, string userDn) { throw new NotImplementedException(); }
+
+        public bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, ref ServiceCodes code, ref object message) { throw new NotImplementedException(); }
+        public object LoadFromActiveDirectory(string userDn, string objectName, string attributeName) { throw new NotImplementedException(); }
+        public UserState GetFirstQuestion(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag) { throw new NotImplementedException(); }
+        public UserState GetFirstQuestionForReenroll(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag) { throw new NotImplementedException(); }
+        public QuestionAndAnswerState GetQuestionAndAnswer(string userName, string language, string question, string answer, string clientIp, string sessionId, string scopeDn, string policyXml, out string nextQuestion, out ServiceCodes code, out object message, bool forUnlock) { throw new NotImplementedException(); }
+        public QuestionAndAnswerState GetQuestionAndAnswerForPolicyChanged(string userName, string language, string question, string answer, string clientIp, string sessionId, string scopeDn, string policyXml, out string nextQuestion, out ServiceCodes code, out object message, bool forUnlock) { throw new NotImplementedException(); }
+        public PasswordResetState RequestResetPassword(string userName, string language, string sessionId, string clientIp, string resetUrl, out string policyXml, out ServiceCodes code, out string message) { throw new NotImplementedException(); }
+        public PasswordResetState GetPasswordResetStatus(string userName, string language, string sessionId, string clientIp, string url, string policyXml, out ServiceCodes code, out string message) { throw new NotImplementedException(); }
+        public bool RegisterUserForReset(string userIdOrName, List<PasswordResetMethods> methods, string scopeDn) { throw new NotImplementedException(); }
+        public ServiceCodes VerifyResetLink(string userGuid, string verifierGuid, int urlValidMinutes, string sessionId, string clientIp, string policyName) { throw new NotImplementedException(); }
+        public bool VerifyUserMobileCode(string userName, string mobileCode, string sessionId, string clientIp, string policyName) { throw new NotImplementedException(); }
+        public bool ResetUserPassword(string scopeDn, string userName, string newPassword, string clientIp, string sessionId, string language, string policyXml, out ServiceCodes code, out object message, bool mustChangeAtNextLogon) { throw new NotImplementedException(); }
+        public bool UnlockAccount(string language, string userName, string clientIp, string sessionId, string scopeDn, bool unlockWithoutQuestions, string policyXml, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
+        public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
+        public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
+
+        public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
+        public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
+        public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
+
+        public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
+        public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
+        public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type) { throw new NotImplementedException(); }
+        public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
+        public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
+        public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
+        public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
+
+        public DataTable GetReport(ReportType reportType, string a, string b, string c, string password) { throw new NotImplementedException(); }
+        public DataTable GetReport(ReportType reportType, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
+        public DataTable GetReport(InactiveReportMode mode, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
+        public DataTable GetReport(Activity activity, DateTime from, DateTime to, string a, string b, string c, string d) { throw new NotImplementedException(); }
+        public DataTable LoadAuditData(AuditType auditType) { throw new NotImplementedException(); }
+        public DataTable LoadScheduleFailuresAudit(DateTime from, DateTime to) { throw new NotImplementedException(); }
+        public void GetChartData(string domain, ref int enrolled, ref int enrolledOutOfPolicy, ref int enabled, ref int disabled, ref int passwordExpired, ref int total, ref int locked, ref int unlocked, string adminUser, string server, string password) { throw new NotImplementedException(); }
+        public void SetChartData() { throw new NotImplementedException(); }
+        public List<string> LoadAllSchedules(string siteDn, string password, string serviceDn, string connectionUri) { throw new NotImplementedException(); }
+        public string GetSelectedSchedule(string id, string configService, string userName, string domain, string password) { throw new NotImplementedException(); }
+        public void SaveSchedulesXml(string configService, string xml, string userName, string domain, string password) { throw new NotImplementedException(); }
+        public void RemoveSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password) { throw new NotImplementedException(); }
+        public bool RunSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password, out string message, out ServiceCodes code) { throw new NotImplementedException(); }
+        public string ConvertToGeneraicTime(string dateText, CultureInfo culture) { throw new NotImplementedException(); }
+
+        public int StartTask(string taskName, string operation, object[] args) { throw new NotImplementedException(); }
+        public LongRunningTaskStatus GetStatus(int taskId) { throw new NotImplementedException(); }
+        public void StopTask(int taskId) { throw new NotImplementedException(); }
+
+        // IHelpDeskManagement
+        public string GetHelpDeskSettingsXml(string scopeDn) { throw new NotImplementedException(); }
+        public void SaveHelpDeskSettings(string xml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
+        public bool ResetUserPassword(string userGuid, string domain, string userName, string newPassword, string adminName, string adminDomain, string adminPassword, string clientIp, out string result, bool mustChangeAtNextLogon, bool unlock, out ServiceCodes code) { throw new NotImplementedException(); }
+        public bool UnlockAccount(string operatorName, string domain, string userName, string targetDomain, string adminName, string adminPassword, string clientIp, out object calledFrom, out ServiceCodes code) { throw new NotImplementedException(); }
+        public string GenerateRandomPassword() { throw new NotImplementedException(); }
+        public string LoadRandomPasswordSettings() { throw new NotImplementedException(); }
+        public void SaveRandomPasswordSettings(string xml) { throw new NotImplementedException(); }
+    }
+}
