@@ -9,7 +9,6 @@
 #
 # Settings (environment):
 #   PORT          the site's port on 127.0.0.1                       (default 8080)
-#   SERVICE_PORT  the service's remoting port on 127.0.0.1           (default 8989)
 #   STATE_DIR     state folder: directory file, service data, logs   (default <repo>/.state)
 #   NO_BUILD=1    skip the build step
 #   START_TIMEOUT seconds to wait for the site to answer             (default 180)
@@ -17,7 +16,8 @@ set -u
 
 ROOT=$(cd "$(dirname "$0")" && pwd)
 PORT=${PORT:-8080}
-SERVICE_PORT=${SERVICE_PORT:-8989}
+# The port that the web's evaluation mode reaches the service on (Constants.EvaluationModeTCPPort).
+SERVICE_PORT=8989
 STATE_DIR=${STATE_DIR:-$ROOT/.state}
 START_TIMEOUT=${START_TIMEOUT:-180}
 WEB_DIR=$ROOT/002_UserAccountManager/src
@@ -33,7 +33,6 @@ SOCKET=$RUN/fastcgi.sock
 
 export MONO_IOMAP=all
 export DIRECTORY_STANDIN_FILE=$STATE_DIR/directory.xml
-export SERVICE_PORT
 
 # A process that exited but is not yet reaped (a zombie) counts as gone.
 alive() { [ -f "$1" ] && [ -n "$(ps -o stat= -p "$(cat "$1")" 2>/dev/null | grep -v Z)" ]; }
@@ -169,7 +168,7 @@ while :; do
         tail -n 20 "$LOGS/nginx-error.log" "$LOGS/nginx.log" >&2
         stop_all; exit 1
     fi
-    code=$(curl -s -o /dev/null -w '%{http_code}' --max-time 60 "$URL")
+    code=$(curl -s -o "$LOGS/first-answer.html" -w '%{http_code}' --max-time 60 "$URL")
     case $code in 000|502|503|504) ;; *) break ;; esac
     if [ $SECONDS -ge $deadline ]; then
         echo "the site did not answer within $START_TIMEOUT s; logs in $LOGS" >&2

@@ -191,5 +191,23 @@ namespace UserPasswordSelfServiceService
             SetStoreChild(new XElement(SettingsElements.alternatemailserversettings.ToString(), XElement.Parse(xml)));
         }
         #endregion
+
+        #region Self-service policies and self-update layouts
+        /// <summary>
+        /// All policies as one string of [name]xml parts, empty when none was created.
+        /// </summary>
+        public string GetAllSelfServicePoliciesSettingXML(string scopeDn, string adminUser, string adminDomain, string adminPassword)
+        {
+            return DataManagement.LoadDataFromActiveDirectory(scopeDn, Constants.SelfServicePolicyClassStoreName, Constants.SelfServicePolicySettingsAttribute) ?? string.Empty;
+        }
+
+        /// <summary>
+        /// All self-update layouts, stored in the same [name]xml form as the policies.
+        /// </summary>
+        public string GetAllSelfUpdateSettingXML(string scopeDn, string userName, string domain, string password)
+        {
+            return DataManagement.LoadDataFromActiveDirectory(scopeDn, Constants.SelfUpdateClassStoreName, Constants.ClassStoreAttribute) ?? string.Empty;
+        }
+        #endregion
     }
 }

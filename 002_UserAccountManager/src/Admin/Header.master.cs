@@ -94,7 +94,7 @@ namespace UserAccountManager.Admin
                         if (days < 30)
                             lbLicenseMessage.Text += string.Format(this.GetGlobalResourceObject("Header.Master", "DaysLeft").ToString(), (30 - days));
                     }
-                    else if (code == ServiceCodes.ExpiredLicense)
+                    else if (code == ServiceCodes.TrialSessionExpired)
                     {
                         lbLicenseMessage.Text += this.GetGlobalResourceObject("Header.Master", "ExpiredLicense");
                     }
@@ -412,8 +412,8 @@ namespace UserAccountManager.Admin
                     SecureString SSPassword = (SecureString)this.Session["servicePassword"];
                     string password = SecureStringUtil.GetPasswordStringFromSecureString(SSPassword);
                     userManagement.SaveGeneralSettingsXml(UserPasswordSelfServiceCommon.GeneralSettings.GetXElemetFromClass(settings),
-                        this.Session["userScopeDN"].ToString(), this.Session["DomainUserName"].ToString(),
-                        password, this.Session["serviceAccountName"].ToString());
+                        this.Session["userScopeDN"].ToString(), this.Session["serviceAccountName"].ToString(),
+                        password, this.Session["userDomain"].ToString());
                     this.Context.Server.Transfer(this.Context.Request.Path);
                 }
             }

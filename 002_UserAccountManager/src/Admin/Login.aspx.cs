@@ -268,7 +268,7 @@ namespace UserAccountManager.Admin
             ServiceCodes licsCode = default(ServiceCodes);
             if (iUserManagement.IsValidAdmin(tbUserName.Text.Trim(), userScopeDN, userDomain, tbPassword.Text, ref status, ref exceptionObject))
             {
-                if (ServiceCodes.Require_Change_Password == status)
+                if (ServiceCodes.PasswordChangeAtNextLogonSet == status)
                 {
                     rwChangePassword.VisibleOnPageLoad = true;
                 }

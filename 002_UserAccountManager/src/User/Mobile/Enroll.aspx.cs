@@ -422,7 +422,7 @@ namespace UserAccountManager.User.Mobile
             Session[ResourceHandler.GetTextByKey(SV.UserName)] = tbUserName.Text.Trim();
             Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(tbPassword.Text);
            
-            if (!string.IsNullOrEmpty(strDomain) && service.IsAuthenticatedUser(tbUserName.Text.Trim(), strDomain, tbPassword.Text,ref strStatusCode)||strStatusCode==UserPasswordSelfServiceCommon.ServiceCodes.ErrPasswordresetRequiredAtLogin)
+            if (!string.IsNullOrEmpty(strDomain) && service.IsAuthenticatedUser(tbUserName.Text.Trim(), strDomain, tbPassword.Text,ref strStatusCode)||strStatusCode==UserPasswordSelfServiceCommon.ServiceCodes.PasswordChangeAtNextLogonSet)
             
             {
                 if (Constants.isDebugEnabled)
@@ -447,7 +447,7 @@ namespace UserAccountManager.User.Mobile
                     
                     string strStrLangQS = Request.QueryString[ResourceHandler.GetTextByKey(QS.Lang)];
 
-                    if ((ServiceCodes.ErrPasswordresetRequiredAtLogin == strStatusCode) )
+                    if ((ServiceCodes.PasswordChangeAtNextLogonSet == strStatusCode) )
                     {
                         tablelogin.Visible = false;
                         tblChange.Visible = true;
