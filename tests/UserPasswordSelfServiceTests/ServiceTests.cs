@@ -56,7 +56,7 @@ namespace UserPasswordSelfServiceTests
             Service = RemotingClient.GetUserManagementInterface(new RemotingScopeDetails { url = string.Format("tcp://127.0.0.1:{0}/{1}", port, RemotingClient.ObjectUri) });
         }
 
-        private static string RepositoryRoot(string from)
+        internal static string RepositoryRoot(string from)
         {
             DirectoryInfo dir = new DirectoryInfo(from);
             while (!Directory.Exists(Path.Combine(dir.FullName, "stubs")))
@@ -64,7 +64,7 @@ namespace UserPasswordSelfServiceTests
             return dir.FullName;
         }
 
-        private static int FreePort()
+        internal static int FreePort()
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();

@@ -1,0 +1,109 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>
+    /// The program as the README starts it (start.sh: the service, fastcgi-mono-server4 and nginx)
+    /// on a free port of 127.0.0.1 with its own state folder.
+    /// </summary>
+    public sealed class RunningProgram : IDisposable
+    {
+        private readonly string root, stateFolder;
+        public readonly string Site;
+
+        public RunningProgram()
+        {
+            root = ServiceProcess.RepositoryRoot(AppDomain.CurrentDomain.BaseDirectory);
+            stateFolder = Path.Combine(Path.GetTempPath(), "upss-site-" + Guid.NewGuid().ToString("N"));
+            int port = ServiceProcess.FreePort();
+            Site = string.Format("http://127.0.0.1:{0}/UserPasswordResetSuite/", port);
+            string output = StartScript("--background", port);
+            if (!output.Contains("running:"))
+                throw new InvalidOperationException("The program did not start: " + output);
+        }
+
+        private string StartScript(string argument, int port)
+        {
+            var info = new ProcessStartInfo("bash", "start.sh " + argument)
+            { WorkingDirectory = root, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+            info.EnvironmentVariables["STATE_DIR"] = stateFolder;
+            info.EnvironmentVariables["PORT"] = port.ToString();
+            info.EnvironmentVariables["NO_BUILD"] = "1";
+            using (Process process = Process.Start(info))
+            {
+                string error = process.StandardError.ReadToEndAsync().Result;
+                string output = process.StandardOutput.ReadToEnd();
+                process.WaitForExit();
+                return output + error;
+            }
+        }
+
+        public void Dispose()
+        {
+            StartScript("stop", 0);
+            Directory.Delete(stateFolder, true);
+        }
+    }
+
+    public class AdminSignInTests : IClassFixture<RunningProgram>
+    {
+        private readonly RunningProgram program;
+
+        public AdminSignInTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>
+        /// Opens the admin login page and posts it back as a browser does, with its hidden fields
+        /// and the selected scope; returns the address and the text of the page that comes back.
+        /// </summary>
+        private KeyValuePair<Uri, string> SignIn(string user, string password)
+        {
+            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
+            using (var client = new HttpClient(handler) { Timeout = TimeSpan.FromMinutes(3) })
+            {
+                Uri login = new Uri(program.Site + "Admin/Login.aspx");
+                string page = client.GetStringAsync(login).Result;
+                var form = new Dictionary<string, string>();
+                foreach (Match hidden in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
+                    form[hidden.Groups[1].Value] = WebUtility.HtmlDecode(hidden.Groups[2].Value);
+                Match scope = Regex.Match(page, "<select[^>]*name=\"([^\"]+)\"[^>]*>\\s*<option value=\"([^\"]*)\"");
+                form[scope.Groups[1].Value] = scope.Groups[2].Value;
+                form["tbUserName"] = user;
+                form["tbPassword"] = password;
+                form["btLogin"] = "Sign in";
+                var request = new HttpRequestMessage(HttpMethod.Post, login) { Content = new FormUrlEncodedContent(form) };
+                request.Headers.Referrer = login;
+                HttpResponseMessage response = client.SendAsync(request).Result;
+                return new KeyValuePair<Uri, string>(response.RequestMessage.RequestUri, response.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        [Fact]
+        public void SeedAdministrator_SignsIn_AndSeesTheAdminHomePage()
+        {
+            KeyValuePair<Uri, string> home = SignIn("administrator", "Admin@12345");
+            Assert.EndsWith("/Admin/Default.aspx", home.Key.AbsolutePath);
+            Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*administrator", home.Value);
+        }
+
+        [Fact]
+        public void WrongPassword_AndUserOutsideTheAdministrators_AreRefusedOnTheLoginPage()
+        {
+            KeyValuePair<Uri, string> wrong = SignIn("administrator", "not-the-password");
+            Assert.EndsWith("/Admin/Login.aspx", wrong.Key.AbsolutePath);
+            Assert.Contains("Bad password.", wrong.Value);
+            KeyValuePair<Uri, string> plainUser = SignIn("jdoe", "Sunrise#2024");
+            Assert.EndsWith("/Admin/Login.aspx", plainUser.Key.AbsolutePath);
+            Assert.Contains("Not authorized user.", plainUser.Value);
+        }
+    }
+}
