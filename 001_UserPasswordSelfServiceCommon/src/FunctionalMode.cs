@@ -16,7 +16,6 @@ namespace UserPasswordSelfServiceCommon
         All = 8,
         ImportFeatures = SelfService | HelpDesk | SelfUpdate,
         // Names the web pages use, from another revision of this enum.
-        AccountManagement = 100,
         Basic = 101,
         Certificate = 102,
         ChangePassword = 103,

@@ -12,7 +12,6 @@ namespace UserPasswordSelfServiceCommon
         Reports = 16,
         // Names the web pages use, from another revision of this enum.
         ADSSelfServicePassReset = 100,
-        AccountManagement = 101,
         AccountManagementAdmin = 102,
         AccountUnlockFeature = 103,
         AdManagement = 104,

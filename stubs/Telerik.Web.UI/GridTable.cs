@@ -683,9 +683,11 @@ namespace Telerik.Web.UI
             if (!boundThisRequest && (needRebind || ViewState["_rows"] == null)) Rebind();
             else EnsureChildControls();
             base.OnPreRender(e);
+            // The shared script, then the grid's, then this grid's call: startup scripts run in order.
+            ClientScript.Register(this, null);
+            Page.ClientScript.RegisterStartupScript(typeof(RadGrid), "grid", GridScript, true);
             ClientScript.Register(this, "__rs.grid('" + ClientID + "','" + ClientID + "_sel'," + (AllowMultiRowSelection ? "true" : "false") + ","
                 + (ClientSettings.EnablePostBackOnRowClick ? "true" : "false") + ",'" + UniqueID + "');");
-            Page.ClientScript.RegisterStartupScript(typeof(RadGrid), "grid", GridScript, true);
         }
 
         const string GridScript = @"__rs.grid=function(id,field,multi,post,uid){var root=document.getElementById(id),hf=document.getElementById(field);

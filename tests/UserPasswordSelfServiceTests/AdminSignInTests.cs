@@ -93,6 +93,9 @@ namespace UserPasswordSelfServiceTests
             KeyValuePair<Uri, string> home = SignIn("administrator", "Admin@12345");
             Assert.EndsWith("/Admin/Default.aspx", home.Key.AbsolutePath);
             Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*administrator", home.Value);
+            // The master shows the trial's days and the menu of the installed features.
+            Assert.Matches("Evaluation: 30 days left\\.", home.Value);
+            Assert.Matches("<a[^>]*href=\"[^\"]*HelpDesk[^\"]*\"[^>]*>Help desk</a>", home.Value);
         }
 
         [Fact]

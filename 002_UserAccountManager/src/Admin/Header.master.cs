@@ -235,7 +235,7 @@ namespace UserAccountManager.Admin
                     hlEndUser.Visible = true;
                     imgLogin.Visible = true;
                     break;
-                case LicenseFeatureTypes.AccountManagement:
+                case LicenseFeatureTypes.SelfService:
                     items = Basic.SelfServiceHeaderIndices;
                     hlEndUser.Visible = true;
                     hlEndUserMobile.Visible = true;
@@ -281,15 +281,15 @@ namespace UserAccountManager.Admin
 
         /// <summary>
         /// Resets all navigation to hidden and then shows items by licence. The licence link at
-        /// index 6 is always shown. Without an ExpiredLicenses dictionary, the features come from
-        /// the numeric LicenceStatus code.
+        /// index 6 is always shown. Without a licence dictionary, the features come from the
+        /// installed features code.
         /// </summary>
         public void ValidateLicense()
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
             Dictionary<LicenseFeatureTypes, LicenseStatus> expiredDictionary = (Dictionary<LicenseFeatureTypes, LicenseStatus>)this.Session["licenseStatusInSession"];
-            int serviceCode = (int)this.Session["LicenseStatusCode"];
+            int serviceCode = (int)this.Session["InstalledFeaturesCode"];
             LoadMenus();
             ShowHideMenus(false);
             menus[6].Visible = true;
@@ -310,10 +310,10 @@ namespace UserAccountManager.Admin
                             ShowHideItemsByLicense(LicenseFeatureTypes.HelpDesk);
                             ShowHideItemsByLicense(LicenseFeatureTypes.Reports);
                             break;
-                        // An AccountManagement licence also shows reports and the self-update link
+                        // A SelfService licence also shows reports and the self-update link
                         // at index 4, together with both end-user login links.
-                        case FunctionalMode.AccountManagement:
-                            ShowHideItemsByLicense(LicenseFeatureTypes.AccountManagement);
+                        case FunctionalMode.SelfService:
+                            ShowHideItemsByLicense(LicenseFeatureTypes.SelfService);
                             ShowHideItemsByLicense(LicenseFeatureTypes.Reports);
                             hlEndUserMobile.Visible = true;
                             hlEndUser.Visible = true;
