@@ -31,6 +31,8 @@ RUN=$STATE_DIR/run
 LOGS=$STATE_DIR/logs
 SOCKET=$RUN/fastcgi.sock
 
+# nginx lives in /usr/sbin, which a non-login environment may leave out of PATH.
+export PATH=$PATH:/usr/sbin:/sbin
 export MONO_IOMAP=all
 export DIRECTORY_STANDIN_FILE=$STATE_DIR/directory.xml
 
