@@ -2,9 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
-using System.Net;
-using System.Net.Http;
-using System.Text.RegularExpressions;
 using Xunit;
 
 namespace UserPasswordSelfServiceTests
@@ -15,6 +12,7 @@ namespace UserPasswordSelfServiceTests
     /// </summary>
     public sealed class RunningProgram : IDisposable
     {
+        public const string Collection = "Running program";
         private readonly string root, stateFolder;
         public readonly string Site;
 
@@ -52,7 +50,12 @@ namespace UserPasswordSelfServiceTests
         }
     }
 
-    public class AdminSignInTests : IClassFixture<RunningProgram>
+    /// <summary>The tests that walk the running program share one copy of it (the service's port is fixed).</summary>
+    [CollectionDefinition(RunningProgram.Collection)]
+    public class RunningProgramCollection : ICollectionFixture<RunningProgram> { }
+
+    [Collection(RunningProgram.Collection)]
+    public class AdminSignInTests
     {
         private readonly RunningProgram program;
 
@@ -62,28 +65,16 @@ namespace UserPasswordSelfServiceTests
         }
 
         /// <summary>
-        /// Opens the admin login page and posts it back as a browser does, with its hidden fields
-        /// and the selected scope; returns the address and the text of the page that comes back.
+        /// Opens the admin login page and posts it back as a browser does, with the first scope;
+        /// returns the address and the text of the page that comes back.
         /// </summary>
         private KeyValuePair<Uri, string> SignIn(string user, string password)
         {
-            var handler = new HttpClientHandler { CookieContainer = new CookieContainer() };
-            using (var client = new HttpClient(handler) { Timeout = TimeSpan.FromMinutes(3) })
+            using (var browser = new Browser(program.Site))
             {
-                Uri login = new Uri(program.Site + "Admin/Login.aspx");
-                string page = client.GetStringAsync(login).Result;
-                var form = new Dictionary<string, string>();
-                foreach (Match hidden in Regex.Matches(page, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-                    form[hidden.Groups[1].Value] = WebUtility.HtmlDecode(hidden.Groups[2].Value);
-                Match scope = Regex.Match(page, "<select[^>]*name=\"([^\"]+)\"[^>]*>\\s*<option value=\"([^\"]*)\"");
-                form[scope.Groups[1].Value] = scope.Groups[2].Value;
-                form["tbUserName"] = user;
-                form["tbPassword"] = password;
-                form["btLogin"] = "Sign in";
-                var request = new HttpRequestMessage(HttpMethod.Post, login) { Content = new FormUrlEncodedContent(form) };
-                request.Headers.Referrer = login;
-                HttpResponseMessage response = client.SendAsync(request).Result;
-                return new KeyValuePair<Uri, string>(response.RequestMessage.RequestUri, response.Content.ReadAsStringAsync().Result);
+                browser.Open("Admin/Login.aspx");
+                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
+                return new KeyValuePair<Uri, string>(browser.Address, browser.Page);
             }
         }
 
