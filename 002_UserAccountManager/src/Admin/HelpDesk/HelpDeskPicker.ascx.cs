@@ -3,8 +3,8 @@
  * rlbManaged, and returns each as a semicolon-joined string. Data binding fills both lists from
  * DataItem. Browse-dialog results arrive through SetSelectedObjects, and the domain button adds
  * the root context. All three paths go through SetListBoxItems, which resolves identifiers through
- * the IUserManagement object in session under "ActiveSession", so that entry must exist first. A
- * client script registered on every load opens the matching dialog.
+ * the IUserManagement object in session under "userManagementInterface", so that entry must exist
+ * first. A client script registered on every load opens the matching dialog.
  */
 using System;
 using System.Collections.Generic;
@@ -60,7 +60,7 @@ namespace UserAccountManager.Admin.HelpDesk
 
         private void SetListBoxItems(string val, RadListBox rlBox)
         {
-            var iumInterface = (IUserManagement)Session["ActiveSession"];
+            var iumInterface = (IUserManagement)Session["userManagementInterface"];
             // Accepts one identifier or a semicolon-separated list, and appends to whatever the
             // list box already holds.
             var list = val.Split(';');
@@ -193,10 +193,10 @@ namespace UserAccountManager.Admin.HelpDesk
 
         protected void btbDomainFor_Click(object sender, EventArgs e)
         {
-            var iumInterface = (IUserManagement)Session["ActiveSession"];
-            // Converts the session's RootContext distinguished name to an identifier and adds it
-            // to the operators list. The combo is then reset to its first item.
-            var domainDn = iumInterface.GetGuidFromDN(Session["RootContext"].ToString());
+            var iumInterface = (IUserManagement)Session["userManagementInterface"];
+            // Converts the session's scope distinguished name (userScopeDN) to an identifier and adds
+            // it to the operators list. The combo is then reset to its first item.
+            var domainDn = iumInterface.GetGuidFromDN(Session["userScopeDN"].ToString());
             SetListBoxItems(domainDn, rlbAdmins);
             ddlController.SelectedIndex = 0;
         }
