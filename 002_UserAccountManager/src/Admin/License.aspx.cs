@@ -2,7 +2,7 @@
  * Runs the license administration page: it shows the installed domain and machine, lists the
  * licensed features, and edits help-desk admin and managed-object scopes for three feature types
  * in rgLicScopes. Every method reads the IUserManagement object from
- * Session["SelfServiceAccessManager"], so that entry must exist before any request reaches the
+ * Session["userManagementInterface"], so that entry must exist before any request reaches the
  * page. The scope rows are kept as a DataTable in Session["AppliedObjectsSource"], which is shared
  * by rgLicScopes_NeedDataSource, the AJAX handler and the apply command. Applying a scope checks
  * the picker's values, updates the cached row, rewrites the matching feature in a freshly fetched
@@ -34,7 +34,7 @@ namespace UserAccountManager.Admin
             // Response.Redirect(url), which ends the response, so the rest of the method does not
             // run.
             if (null == Request.UrlReferrer
-                || Session["User"] == null)
+                || Session["serviceAccountName"] == null)
                 this.Redirect();
       
             panelResult.Visible = false;
@@ -44,7 +44,7 @@ namespace UserAccountManager.Admin
             // keep their values through view state.
             if (!IsPostBack)
             {
-               IUserManagement accessManager = (IUserManagement)Session["SelfServiceAccessManager"];
+               IUserManagement accessManager = (IUserManagement)Session["userManagementInterface"];
                lblDomain.Text = accessManager.GetInstalledDomain();
                lblMachine.Text = accessManager.GetInstalledMachine();
                GetRegisteredLicense();               
@@ -64,7 +64,7 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            IUserManagement accessManager = (IUserManagement)Session["SelfServiceAccessManager"];
+            IUserManagement accessManager = (IUserManagement)Session["userManagementInterface"];
             ServiceCodes serviceCode;
             LicenseSettings licSettings = accessManager.GetRegisteredLicense(out serviceCode);
             rgFeatures.DataSource = GetDataSourceFromLicense(licSettings);
@@ -141,7 +141,7 @@ namespace UserAccountManager.Admin
         {                        
             if (null == Session["AppliedObjectsSource"] || !this.Page.IsPostBack)
             {
-                IUserManagement accessManager = (IUserManagement)Session["SelfServiceAccessManager"];
+                IUserManagement accessManager = (IUserManagement)Session["userManagementInterface"];
                 ServiceCodes serviceCode;
                 rgLicScopes.DataSource = GetAppliedObjsSource(accessManager.GetRegisteredLicense(out serviceCode));
             }
@@ -203,7 +203,7 @@ namespace UserAccountManager.Admin
         /// </summary>
         private string[] LoadRowContent(string helpDeskAdmins, string managedObjects)
         {
-            IUserManagement accessManager = (IUserManagement)Session["SelfServiceAccessManager"]; 
+            IUserManagement accessManager = (IUserManagement)Session["userManagementInterface"]; 
             string adminSamAcc = string.Empty;
             string managedSamAcc = string.Empty;
             if (helpDeskAdmins.Contains(';'))
@@ -244,7 +244,7 @@ namespace UserAccountManager.Admin
         /// </summary>
         private string GetSamAccNamefromGuid(string guids)
         {
-            IUserManagement accessManager = (IUserManagement)Session["SelfServiceAccessManager"];
+            IUserManagement accessManager = (IUserManagement)Session["userManagementInterface"];
             List<string> retVals = new List<string>();
             foreach (string strGuid in guids.Split(';'))
             {
@@ -267,7 +267,7 @@ namespace UserAccountManager.Admin
             // command passes through unchanged.
             if (e.CommandName.Equals("apply", StringComparison.InvariantCultureIgnoreCase))
             {
-                var accessManager = (Session["SelfServiceAccessManager"] as IUserManagement);
+                var accessManager = (Session["userManagementInterface"] as IUserManagement);
                 GridEditableItem item = e.Item as GridEditableItem;
                 var w = item.FindControl("HelpDeskPicker1") as HelpDesk.HelpDeskPicker;
 
@@ -324,9 +324,9 @@ namespace UserAccountManager.Admin
         }
 
         /// <summary>
-        /// The picker in an edit form shows its domain list only when the signed-in user's DN
+        /// The picker in an edit form shows its domain list only when the scope's DN
         /// resolves to an object whose kind parses, ignoring case, to DOMAIN; both group lists are
-        /// always hidden. Session["UserDN"] must be set before this runs.
+        /// always hidden. Session["userScopeDN"] must be set before this runs.
         /// </summary>
         protected void rgLicScopes_ItemCreated(object sender, GridItemEventArgs e)
         { 
@@ -335,8 +335,8 @@ namespace UserAccountManager.Admin
                     HelpDesk.HelpDeskPicker w = e.Item.FindControl("HelpDeskPicker1") as HelpDesk.HelpDeskPicker;
                     if (null != w)
                     {
-                        IUserManagement accessManager = (Session["SelfServiceAccessManager"] as IUserManagement);
-                        string objectType = accessManager.GetObjectTypeFromGuid(accessManager.GetGuidFromDN(Session["UserDN"].ToString()));
+                        IUserManagement accessManager = (Session["userManagementInterface"] as IUserManagement);
+                        string objectType = accessManager.GetObjectTypeFromGuid(accessManager.GetGuidFromDN(Session["userScopeDN"].ToString()));
                         if (!string.IsNullOrEmpty(objectType))
                         {
                             string[] splits = objectType.Split(';');

@@ -24,7 +24,7 @@ namespace UserAccountManager.Admin
                 // any license is previewed.
                 rgFeatures.DataSource = new System.Data.DataTable();
                 rgFeatures.DataBind();
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                 lblDomain.Text = userManagement.GetInstalledDomain();
                 lblMachine.Text = userManagement.GetInstalledMachine();
                 pnlResult.Visible = false;
@@ -58,11 +58,11 @@ namespace UserAccountManager.Admin
                         XElement xLicenseRequest = XElement.Load(XmlReader.Create(new StreamReader(rauLicenseFile.UploadedFiles[0].InputStream),
                             new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
 
-                        IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                        IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                         LicenseSettings ls = userManagement.GetStatusUpdatedLicense(xLicenseRequest.ToString(), out serviceCode);
-                        // ModuleUnavailable is turned into an exception so the catch shows the
-                        // invalid-file message; any other code still binds the returned settings.
-                        if (serviceCode == ServiceCodes.ModuleUnavailable) throw new Exception("License not registered.");
+                        // LicenseNotApplicable (no licence file) is turned into an exception so the
+                        // catch shows the invalid-file message; any other code binds the settings.
+                        if (serviceCode == ServiceCodes.LicenseNotApplicable) throw new Exception("License not registered.");
 
                         rgFeatures.DataSource = GetDataSourceFromLicense(ls);
                         rgFeatures.DataBind();
@@ -88,10 +88,10 @@ namespace UserAccountManager.Admin
                 {
                     XElement xLicenseRequest = XElement.Load(XmlReader.Create(new StreamReader(rauLicenseFile.UploadedFiles[0].InputStream),
                         new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null }));
-                    IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                    IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                     ServiceCodes serviceCode;
                     userManagement.RegisterLicense(xLicenseRequest.ToString(), out serviceCode);
-                    if (serviceCode == ServiceCodes.NoError)
+                    if (serviceCode == ServiceCodes.Success)
                     {
                         ServiceCodes licenseCode;
                         // Only after a successful registration are the license check result and
