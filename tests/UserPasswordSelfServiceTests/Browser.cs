@@ -105,6 +105,26 @@ namespace UserPasswordSelfServiceTests
             return Submit(all);
         }
 
+        /// <summary>
+        /// Raises a postback event of a control with the form posted as multipart/form-data, a file
+        /// chosen in the given file input (its ID or name).
+        /// </summary>
+        public string Upload(string fileInput, string fileName, byte[] content, string target, string argument = "")
+        {
+            Dictionary<string, string> form = Fields();
+            form["__EVENTTARGET"] = FieldName(target);
+            form["__EVENTARGUMENT"] = argument;
+            var body = new MultipartFormDataContent();
+            foreach (KeyValuePair<string, string> field in form)
+                body.Add(new StringContent(field.Value), "\"" + field.Key + "\"");
+            body.Add(new ByteArrayContent(content), "\"" + FieldName(fileInput) + "\"", "\"" + fileName + "\"");
+            Match action = Regex.Match(Page, "<form\\b[^>]*>", RegexOptions.IgnoreCase);
+            string formTarget = WebUtility.HtmlDecode(Attribute(action.Value, "action") ?? Address.AbsolutePath);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Address, formTarget)) { Content = body };
+            request.Headers.Referrer = Address;
+            return Send(request);
+        }
+
         /// <summary>The posted name of a control whose name is the given one or ends with "$" + it.</summary>
         public string FieldName(string id)
         {
