@@ -1521,10 +1521,10 @@ namespace UserAccountManager
                 {
                     Basic basic = new Basic();
                     // A non-empty string from Basic.CheckLicense is treated as a rejection and
-                    // redirects to the message page; only an empty or null result validates.
+                    // redirects to LicenseExpired.aspx; only an empty or null result validates.
                     string strResult = basic.CheckLicense(Session["CurProduct"]);
                     if (!string.IsNullOrEmpty(strResult))
-                        Response.Redirect("Message.aspx?Message=RejectLicense");
+                        Response.Redirect("~/LicenseExpired.aspx");
                     else
                         isValidated = true;
                 }

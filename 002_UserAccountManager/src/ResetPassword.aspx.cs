@@ -1212,13 +1212,13 @@ namespace UserAccountManager
                 if (licensedFeatures[LicenseFeatureTypes.ADSSelfServicePassReset] == LicenseStatus.Activated)
                 {
                     if (string.Equals(agent, strUserAgent, StringComparison.InvariantCultureIgnoreCase) && ((!licensedFeatures.ContainsKey(LicenseFeatureTypes.SelfServiceUserAgent)) || (licensedFeatures[LicenseFeatureTypes.SelfServiceUserAgent] != LicenseStatus.Activated)))
-                     Response.Redirect("DownloadUserAgent_No_License.aspx");
+                     Response.Redirect("~/LicenseExpired.aspx");
                 }
                 else
-                    Response.Redirect("DownloadUserAgent_No_License.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
             }
             else
-                Response.Redirect("DownloadUserAgent_No_License.aspx");
+                Response.Redirect("~/LicenseExpired.aspx");
 
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }

@@ -293,7 +293,7 @@ namespace UserAccountManager
             Dictionary<LicenseFeatureTypes, LicenseStatus> standardFeatures = userManagementBase.CheckLicense(out serviceCode);
             // No feature map: in the enterprise edition access is refused with the application
             // name in the message; otherwise the basic license check decides, where a non-empty
-            // message sends the user to NotLicensed.aspx and an empty one grants access.
+            // message sends the user to LicenseExpired.aspx and an empty one grants access.
             if (standardFeatures == null)
                 if (installedFeatures == FunctionalMode.EnterpriseEdition.GetHashCode())
                 {
@@ -307,7 +307,7 @@ namespace UserAccountManager
                     Basic licenseControl = new Basic();
                     string message = licenseControl.CheckLicense(Session["currentModule"]);
                     if (!string.IsNullOrEmpty(message))
-                        Response.Redirect("NotLicensed.aspx");
+                        Response.Redirect("~/LicenseExpired.aspx");
                     else
                         isUserLicensed = true;
                 }

@@ -116,26 +116,26 @@ namespace UserAccountManager.Admin
                 System.Collections.Generic.List<UserPasswordSelfServiceCommon.FunctionalMode> ftType = UserPasswordSelfServiceCommon.GeneralSettings.GetLicenseFeatureType(featureType);
                 if (!ftType.Contains(UserPasswordSelfServiceCommon.FunctionalMode.Password))
                     if (ftType.Contains(UserPasswordSelfServiceCommon.FunctionalMode.Certificate))
-                        Response.Redirect("EnrollmentCenter.aspx");
+                        Response.Redirect("~/LicenseExpired.aspx");
                     else if (ftType.Contains(UserPasswordSelfServiceCommon.FunctionalMode.SmartCard))
-                        Response.Redirect("EnrollmentCenterForSmartCard.aspx");
+                        Response.Redirect("~/LicenseExpired.aspx");
             }
             else
             {
                 // Only a dictionary whose single key is Certificate redirects; for example
                 // {Certificate, Reset} stays and falls through to the Reset check.
                 if (1 == dict.Keys.Count && dict.ContainsKey(UserPasswordSelfServiceCommon.LicenseFeatureTypes.Certificate))
-                    Response.Redirect("EnrollmentCenter.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
 
                 // The button is enabled only when Reset is LicenseFound or InTrialPeriod; a
-                // dictionary without Reset goes to the smart card page.
+                // dictionary without Reset goes to the licence-expired page.
                 if (dict.ContainsKey(UserPasswordSelfServiceCommon.LicenseFeatureTypes.Reset))
                     btnUnenroll.Enabled = dict[UserPasswordSelfServiceCommon.LicenseFeatureTypes.Reset]
                         == UserPasswordSelfServiceCommon.LicenseStatus.LicenseFound
                         || dict[UserPasswordSelfServiceCommon.LicenseFeatureTypes.Reset]
                         == UserPasswordSelfServiceCommon.LicenseStatus.InTrialPeriod;
                 else
-                    Response.Redirect("EnrollmentCenterForSmartCard.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
             }
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogExit();
         }

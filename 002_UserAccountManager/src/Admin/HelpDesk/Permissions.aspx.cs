@@ -93,7 +93,7 @@ namespace UserAccountManager.Admin.HelpDesk
                 List<FunctionalMode> lstFunctionalMode = GeneralSettings.GetLicenseFeatureType(_licenseFeatureValue);
 
                 if (!lstFunctionalMode.Contains(FunctionalMode.HelpDesk))
-                    Response.Redirect("~/Admin/MigrationRequired.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
 
                 // CheckLicense returns a message when there is a license problem; an empty or null
                 // message means the license is usable.
@@ -109,7 +109,7 @@ namespace UserAccountManager.Admin.HelpDesk
                     this.btnSave.Enabled = _validLicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.InUse ||
                         _validLicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.OK;
                 else
-                    Response.Redirect("~/Admin/MigrationRequired.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
             }
         }
 

@@ -56,7 +56,7 @@ namespace UserAccountManager.Admin.HelpDesk
         }
 
         /// <summary>
-        /// Decides whether Save is enabled and redirects unlicensed requests to NotLicensed.aspx.
+        /// Decides whether Save is enabled and redirects unlicensed requests to LicenseExpired.aspx.
         /// If the session has no license feature dictionary, the scope's functional modes must
         /// include HelpDeskMode, and any non-empty CheckLicense message disables Save. If the
         /// dictionary exists, it must hold a HelpDesk entry, and Save stays enabled only for
@@ -75,7 +75,7 @@ namespace UserAccountManager.Admin.HelpDesk
             {
                 List<FunctionalMode> lstFunctionalMode = GeneralSettings.GetLicenseFeatureType(SelectedScope);
                 if (!lstFunctionalMode.Contains(FunctionalMode.HelpDesk))
-                    Response.Redirect("NotLicensed.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
 
                 string strMessage = CheckLicense(Session[SessionVariables.LicenseErrorCodes]);
                 btnSave.Enabled = (string.IsNullOrEmpty(strMessage)) ? true : false;
@@ -85,7 +85,7 @@ namespace UserAccountManager.Admin.HelpDesk
                 if (Dic_LicenseFeatures.ContainsKey(LicenseFeatureTypes.HelpDesk))
                     btnSave.Enabled = ((Dic_LicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.Success) || Dic_LicenseFeatures[LicenseFeatureTypes.HelpDesk] == LicenseStatus.AboutToExpire);
                 else
-                    Response.Redirect("NotLicensed.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
             }
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 Tracer.LogExit();
