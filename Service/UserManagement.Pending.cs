@@ -53,7 +53,6 @@ namespace UserPasswordSelfServiceService
 
         public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
-        public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
         public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
         public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
