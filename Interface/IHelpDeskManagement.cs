@@ -13,6 +13,7 @@ namespace UserPasswordSelfServiceInterface
     {
         string GetHelpDeskSettingsXml(string scopeDn);
         void SaveHelpDeskSettings(string xml, string scopeDn, string adminUser, string adminDomain, string adminPassword);
+        bool IsHelpDeskAgent(string userName, string password, out ServiceCodes code);
         bool ResetUserPassword(string userGuid, string domain, string userName, string newPassword, string adminName, string adminDomain, string adminPassword, string clientIp, out string result, bool mustChangeAtNextLogon, bool unlock, out ServiceCodes code);
         bool UnlockAccount(string operatorName, string domain, string userName, string targetDomain, string adminName, string adminPassword, string clientIp, out object calledFrom, out ServiceCodes code);
         string GenerateRandomPassword();

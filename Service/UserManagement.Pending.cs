@@ -57,7 +57,6 @@ namespace UserPasswordSelfServiceService
         public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
         public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
         public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type) { throw new NotImplementedException(); }
-        public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
         public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
@@ -82,12 +81,5 @@ namespace UserPasswordSelfServiceService
         public void StopTask(int taskId) { throw new NotImplementedException(); }
 
         // IHelpDeskManagement
-        public string GetHelpDeskSettingsXml(string scopeDn) { throw new NotImplementedException(); }
-        public void SaveHelpDeskSettings(string xml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public bool ResetUserPassword(string userGuid, string domain, string userName, string newPassword, string adminName, string adminDomain, string adminPassword, string clientIp, out string result, bool mustChangeAtNextLogon, bool unlock, out ServiceCodes code) { throw new NotImplementedException(); }
-        public bool UnlockAccount(string operatorName, string domain, string userName, string targetDomain, string adminName, string adminPassword, string clientIp, out object calledFrom, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string GenerateRandomPassword() { throw new NotImplementedException(); }
-        public string LoadRandomPasswordSettings() { throw new NotImplementedException(); }
-        public void SaveRandomPasswordSettings(string xml) { throw new NotImplementedException(); }
     }
 }

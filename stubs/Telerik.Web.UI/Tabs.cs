@@ -157,9 +157,11 @@ namespace Telerik.Web.UI
                 RadTab t = tabs[i];
                 if (!t.Visible) continue;
                 var pv = t.PageView;
-                w.Write("<li class=\"rtsLI\"><a href=\"#\" id=\"" + t.ClientID + "\"" + (t.Selected ? " class=\"rtsSelected\"" : ""));
+                w.Write("<li class=\"rtsLI\"><a" + (t.Enabled && t.NavigateUrl.Length > 0 ? "" : " href=\"#\"") + " id=\"" + t.ClientID + "\"" + (t.Selected ? " class=\"rtsSelected\"" : ""));
                 if (pv != null) w.Write(" data-pageview=\"" + pv.ClientID + "\"");
-                if (t.Enabled)
+                if (t.Enabled && t.NavigateUrl.Length > 0)
+                    w.Write(" href=\"" + HttpUtility.HtmlAttributeEncode(t.ResolveClientUrl(t.NavigateUrl)) + "\"");
+                else if (t.Enabled)
                     w.Write(" onclick=\"__rs.o['" + ClientID + "'].select(" + i + "," + (post && t.PostBack ? "true" : "false") + ");"
                         + (string.IsNullOrEmpty(OnClientTabSelected) ? "" : "if(window." + OnClientTabSelected + ")" + OnClientTabSelected + "($find('" + ClientID + "'),{get_tab:function(){return $find('" + ClientID + "').get_tabs().getTab(" + i + ")}});")
                         + "return false;\"");

@@ -2,8 +2,8 @@
  * Edits two lists of directory object identifiers, operators in rlbAdmins and managed objects in
  * rlbManaged, and returns each as a semicolon-joined string. Data binding fills both lists from
  * DataItem. Browse-dialog results arrive through SetSelectedObjects, and the domain button adds
- * the root context. All three paths go through SetListBoxItems, which resolves identifiers through
- * the IUserManagement object in session under "ActiveSession", so that entry must exist first. A
+ * the scope's root (SessionVariables.HelpDeskObject). All three paths go through SetListBoxItems,
+ * which resolves identifiers through the signed-in administrator's IUserManagement object. A
  * client script registered on every load opens the matching dialog.
  */
 using System;
@@ -60,7 +60,7 @@ namespace UserAccountManager.Admin.HelpDesk
 
         private void SetListBoxItems(string val, RadListBox rlBox)
         {
-            var iumInterface = (IUserManagement)Session["ActiveSession"];
+            var iumInterface = (IUserManagement)Session[UserPasswordSelfServiceCommon.SessionVariables.UserManagement];
             // Accepts one identifier or a semicolon-separated list, and appends to whatever the
             // list box already holds.
             var list = val.Split(';');
@@ -193,10 +193,10 @@ namespace UserAccountManager.Admin.HelpDesk
 
         protected void btbDomainFor_Click(object sender, EventArgs e)
         {
-            var iumInterface = (IUserManagement)Session["ActiveSession"];
+            var iumInterface = (IUserManagement)Session[UserPasswordSelfServiceCommon.SessionVariables.UserManagement];
             // Converts the session's RootContext distinguished name to an identifier and adds it
             // to the operators list. The combo is then reset to its first item.
-            var domainDn = iumInterface.GetGuidFromDN(Session["RootContext"].ToString());
+            var domainDn = iumInterface.GetGuidFromDN(Session[UserPasswordSelfServiceCommon.SessionVariables.HelpDeskObject].ToString());
             SetListBoxItems(domainDn, rlbAdmins);
             ddlController.SelectedIndex = 0;
         }

@@ -1,6 +1,6 @@
 /*
  * Shows and saves the random password rules through the IHelpDeskManagement object kept in
- * Session["HelpDeskManagement"]. On the first request the stored XML is turned into
+ * the session (SessionVariables.HelpDeskManagement). On the first request the stored XML is turned into
  * RandomGeneratorSettings and copied into the numeric boxes and the start-with list. On save, a
  * new settings object is built from those controls and sent back as XML. The start character is
  * held as four flags in the settings but as one radio index on the page, and two helpers convert
@@ -31,7 +31,7 @@ namespace UserAccountManager.Admin.HelpDesk
 
         private void SetRandomPasswordSettings()
         {
-            IHelpDeskManagement helpDeskManagement = (IHelpDeskManagement)Session["HelpDeskManagement"];
+            IHelpDeskManagement helpDeskManagement = (IHelpDeskManagement)Session[SessionVariables.HelpDeskManagement];
             string settingsXElementString = helpDeskManagement.LoadRandomPasswordSettings();
             RandomGeneratorSettings settings = RandomGeneratorSettings.GetClassFromXElementString(settingsXElementString);
             rntNoOfLowerChars.Value = settings.noOfLowerCaseAlphabets;
@@ -95,7 +95,7 @@ namespace UserAccountManager.Admin.HelpDesk
             settings.passwordMaxLength = (int)rntPwdMaxLength.Value;
             settings.passwordMinLength = (int)rntPwdMinLength.Value;
             SetStartWithCharacter(settings);
-            IHelpDeskManagement helpDeskManagement = (IHelpDeskManagement)Session["HelpDeskManagement"];
+            IHelpDeskManagement helpDeskManagement = (IHelpDeskManagement)Session[SessionVariables.HelpDeskManagement];
             // GetXElementfromClass is the counterpart of GetClassFromXElementString, which is used
             // when loading.
             helpDeskManagement.SaveRandomPasswordSettings(settings.GetXElementfromClass());

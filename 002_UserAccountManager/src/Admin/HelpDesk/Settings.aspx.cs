@@ -68,9 +68,8 @@ namespace UserAccountManager.Admin.HelpDesk
                 Tracer.LogEntrace();
 
             Dictionary<LicenseFeatureTypes, LicenseStatus> Dic_LicenseFeatures = (Dictionary<UserPasswordSelfServiceCommon.LicenseFeatureTypes, LicenseStatus>)Session[SessionVariables.DicLicenseFeatures];
-            // This cast assumes the scope is present in session, which Page_Load has already
-            // checked.
-            int SelectedScope = (int)Session[SessionVariables.SelectedScopeIndex];
+            // The installed features' code, which GetLicenseFeatureType reads.
+            int SelectedScope = (int)Session[SessionVariables.LicenseFeatureType];
             if (null == Dic_LicenseFeatures)
             {
                 List<FunctionalMode> lstFunctionalMode = GeneralSettings.GetLicenseFeatureType(SelectedScope);
