@@ -31,9 +31,6 @@ namespace UserPasswordSelfServiceService
         public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
-        public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public Dictionary<PasswordPolicyComponents, string> GetUserPasswordPolicy(string userName, string userDn) { throw new NotImplementedException(); }
 
         public bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, ref ServiceCodes code, ref object message) { throw new NotImplementedException(); }
         public object LoadFromActiveDirectory(string userDn, string objectName, string attributeName) { throw new NotImplementedException(); }
