@@ -21,11 +21,6 @@ namespace UserPasswordSelfServiceService
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
-        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
-        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
         public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
         public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }

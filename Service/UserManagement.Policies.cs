@@ -1,0 +1,131 @@
+/*
+ * The self-service policies of the service object. All policies are kept as one string of
+ * [name]<Policy/> parts in the store that GetAllSelfServicePoliciesSettingXML reads (Common's
+ * SelfServicePolicyClassStoreName store); Common's SelfServicePolicySettings splits, joins and
+ * ranks them. Each stored policy carries its own name in its policyName attribute, which the
+ * end-user pages read back.
+ */
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using UserPasswordSelfServiceCommon;
+
+namespace UserPasswordSelfServiceService
+{
+    public partial class UserManagement
+    {
+        private static readonly object policyLock = new object();
+
+        private Dictionary<string, string> LoadPolicies()
+        {
+            return SelfServicePolicySettings.DictionaryOfResetPolicy(GetAllSelfServicePoliciesSettingXML(null, null, null, null));
+        }
+
+        /// <summary>
+        /// Writes the policies back, each with its name in its policyName attribute.
+        /// </summary>
+        private static void StorePolicies(Dictionary<string, string> policies)
+        {
+            Dictionary<string, string> named = new Dictionary<string, string>();
+            foreach (KeyValuePair<string, string> pair in policies)
+            {
+                XElement policy = XElement.Parse(pair.Value);
+                policy.SetAttributeValue("policyName", pair.Key);
+                named.Add(pair.Key, policy.ToString(SaveOptions.DisableFormatting));
+            }
+            DataManagement.SaveDataToActiveDirectory(Constants.SelfServicePolicyClassStoreName, Constants.SelfServicePolicySettingsAttribute,
+                SelfServicePolicySettings.GetStringFromDictOfResetPolicy(named));
+        }
+
+        /// <summary>
+        /// The stored name that equals this one ignoring case, or null.
+        /// </summary>
+        private static string FindPolicyName(Dictionary<string, string> policies, string policyName)
+        {
+            if (policyName == null)
+                return null;
+            return policies.ContainsKey(policyName) ? policyName
+                : policies.Keys.FirstOrDefault(k => string.Equals(k, policyName, StringComparison.OrdinalIgnoreCase));
+        }
+
+        #region Self-service policies
+        /// <summary>
+        /// The policy of this name; a name that is not stored (a new policy) gets the settings
+        /// of a new policy.
+        /// </summary>
+        public string GetSelfServiceSettingsXML(string policyName, string scopeDn)
+        {
+            Dictionary<string, string> policies = LoadPolicies();
+            string stored = FindPolicyName(policies, policyName);
+            if (stored != null)
+                return policies[stored];
+            SelfServicePolicySettings policy = new SelfServicePolicySettings();
+            policy.policyName = policyName ?? string.Empty;
+            return SelfServicePolicySettings.GetXElementFromClass(policy);
+        }
+
+        /// <summary>
+        /// Replaces the stored policy of this name, in its place; a name not stored is added.
+        /// </summary>
+        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain)
+        {
+            lock (policyLock)
+            {
+                Dictionary<string, string> policies = LoadPolicies();
+                policies[FindPolicyName(policies, policyName) ?? policyName] = policyXml;
+                StorePolicies(policies);
+            }
+        }
+
+        /// <summary>
+        /// Adds a policy below all others; false when a policy of that name (ignoring case) exists.
+        /// </summary>
+        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword)
+        {
+            lock (policyLock)
+            {
+                Dictionary<string, string> policies = LoadPolicies();
+                if (string.IsNullOrEmpty(policyName) || FindPolicyName(policies, policyName) != null)
+                    return false;
+                SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml);
+                policy.Rank = SelfServicePolicySettings.GetMaximumRank(policies) + 1;
+                policies.Add(policyName, SelfServicePolicySettings.GetXElementFromClass(policy));
+                StorePolicies(policies);
+                return true;
+            }
+        }
+
+        /// <summary>
+        /// Replaces all policies by the given [name]xml string.
+        /// </summary>
+        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain)
+        {
+            lock (policyLock)
+                StorePolicies(SelfServicePolicySettings.DictionaryOfResetPolicy(allPolicies));
+        }
+
+        /// <summary>
+        /// Swaps the ranks of two policies; nothing changes unless both exist.
+        /// </summary>
+        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain)
+        {
+            lock (policyLock)
+            {
+                Dictionary<string, string> policies = LoadPolicies();
+                string nameA = FindPolicyName(policies, policyA), nameB = FindPolicyName(policies, policyB);
+                if (nameA == null || nameB == null)
+                    return;
+                SelfServicePolicySettings a = SelfServicePolicySettings.GetClassFromXElement(policies[nameA]);
+                SelfServicePolicySettings b = SelfServicePolicySettings.GetClassFromXElement(policies[nameB]);
+                int rank = a.Rank;
+                a.Rank = b.Rank;
+                b.Rank = rank;
+                policies[nameA] = SelfServicePolicySettings.GetXElementFromClass(a);
+                policies[nameB] = SelfServicePolicySettings.GetXElementFromClass(b);
+                StorePolicies(policies);
+            }
+        }
+        #endregion
+    }
+}

@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using System.Linq;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>
+    /// The rules of the service's self-service policy members: ranks, names that exist, one policy.
+    /// </summary>
+    public class PolicyTests : IClassFixture<ServiceProcess>
+    {
+        private const string Admin = ServiceProcess.Administrator, Password = ServiceProcess.AdministratorPassword;
+        private readonly IUserManagement service;
+        private readonly string scope;
+
+        public PolicyTests(ServiceProcess started)
+        {
+            service = started.Service;
+            scope = service.GetScopeDistinguishedName();
+        }
+
+        private static string NewPolicy()
+        {
+            return SelfServicePolicySettings.GetXElementFromClass(new SelfServicePolicySettings());
+        }
+
+        private Dictionary<string, int> Ranks()
+        {
+            return SelfServicePolicySettings.ArrangePolicyByRank(SelfServicePolicySettings.DictionaryOfResetPolicy(
+                service.GetAllSelfServicePoliciesSettingXML(scope, Admin, "", Password)));
+        }
+
+        [Fact]
+        public void AddSelfServiceSettings_RanksBelowOthers_ExchangeSwapsRanks()
+        {
+            Assert.True(service.AddSelfServiceSettings("RankFirst", NewPolicy(), scope, Admin, "", Password));
+            Assert.True(service.AddSelfServiceSettings("RankSecond", NewPolicy(), scope, Admin, "", Password));
+            int first = Ranks()["RankFirst"];
+            Assert.Equal(first + 1, Ranks()["RankSecond"]);
+
+            service.ExchangeRankOfSelfServicePolicies(scope, "RankSecond", "RankFirst", Admin, Password, "");
+
+            Assert.Equal(new[] { first, first + 1 }, new[] { Ranks()["RankSecond"], Ranks()["RankFirst"] });
+        }
+
+        [Fact]
+        public void AddSelfServiceSettings_NameExistsInOtherCase_RefusedAndStoredPolicyKept()
+        {
+            SelfServicePolicySettings sales = new SelfServicePolicySettings { noOfQuestions = 4 };
+            Assert.True(service.AddSelfServiceSettings("Sales", SelfServicePolicySettings.GetXElementFromClass(sales), scope, Admin, "", Password));
+
+            Assert.False(service.AddSelfServiceSettings("sales", NewPolicy(), scope, Admin, "", Password));
+            Assert.Equal(4, SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("SALES", scope)).noOfQuestions);
+        }
+
+        // A saved policy carries the name it is stored under, which the end-user pages read.
+        [Fact]
+        public void SaveSelfServiceSettings_ReplacesInPlaceAndNamesPolicy()
+        {
+            Assert.True(service.AddSelfServiceSettings("Named", NewPolicy(), scope, Admin, "", Password));
+            SelfServicePolicySettings named = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("Named", scope));
+            named.ResetLockoutThreshold = 7;
+            service.SaveSelfServiceSettings("Named", SelfServicePolicySettings.GetXElementFromClass(named), scope, Admin, Password, "");
+
+            SelfServicePolicySettings read = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("Named", scope));
+            Assert.Equal(new object[] { "Named", 7, named.Rank }, new object[] { read.policyName, read.ResetLockoutThreshold, read.Rank });
+        }
+
+        [Fact]
+        public void GetSelfServiceSettingsXML_NameNotStored_NewPolicySettings()
+        {
+            SelfServicePolicySettings read = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("NotStored", scope));
+            Assert.Equal(new object[] { "NotStored", string.Empty, 1 }, new object[] { read.policyName, read.Questions, read.Rank });
+            Assert.DoesNotContain("NotStored", Ranks().Keys.ToList());
+        }
+    }
+}
