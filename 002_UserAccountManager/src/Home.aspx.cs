@@ -41,7 +41,7 @@ namespace UserAccountManager
             // left it empty.
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(applicationPath);
             imgLogo.Visible = false;
-            if (InstallationMode.Local != installModeSettings.installMode)
+            if (InstallationMode.EvaluationMode != installModeSettings.installMode)
             {
                 // PhysicalApplicationPath normally ends with a separator, so GetParent returns the
                 // application folder itself and Parent returns its containing folder. The shared
@@ -188,7 +188,7 @@ namespace UserAccountManager
             // The installed-feature code is cleared here; on this page only
             // rcbScopes_SelectedIndexChanged sets it again.
             Session[UserPasswordSelfServiceCommon.Constants.InstalledFeature] = null;
-            if (installModeSettings.installMode == InstallationMode.Local)
+            if (installModeSettings.installMode == InstallationMode.EvaluationMode)
             {
                 userManagementInterface = RemotingClient.GetUserManagementInterface();
                 Session[UserPasswordSelfServiceCommon.Constants.MyUserManagement] = userManagementInterface;
@@ -227,6 +227,7 @@ namespace UserAccountManager
                 userManagementInterface = RemotingClient.GetUserManagementInterface(remotingDetails);
                 Session[Constants.MyUserManagement] = userManagementInterface;
             }
+            userManagementInterface = (IUserManagement)Session[Constants.MyUserManagement];
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
             ServiceCodes serviceCode = default(ServiceCodes);
@@ -324,7 +325,7 @@ namespace UserAccountManager
             // Non-local mode always builds a fresh interface from the selected domain item. The
             // login therefore targets that scope even if session holds an interface bound to
             // another one.
-            if (InstallationMode.Local != generalSettings.installationMode)
+            if (InstallationMode.EvaluationMode != generalSettings.installationMode)
             {
                 RemotingScopeDetails remotingDetails = RemotingScope.GetRemotingScopeDetailsFromXElement(this.ddlDomain.SelectedValue);
                 userManagement = RemotingClient.GetUserManagementInterface(remotingDetails);
@@ -407,10 +408,10 @@ namespace UserAccountManager
                         default:
                             // hfUrl is followed only when IsLocalRedirectUrl accepts it; any other
                             // value, including an empty one, leads to
-                            // EndUserPasswordManagement.aspx. Response.Redirect(string) ends the
+                            // ChangePassword.aspx. Response.Redirect(string) ends the
                             // response, so the break is not reached.
                             if (!IsLocalRedirectUrl(this.hfUrl.Value))
-                                Response.Redirect("~/EndUserPasswordManagement.aspx");
+                                Response.Redirect("~/ChangePassword.aspx");
                             else
                                 Response.Redirect(this.hfUrl.Value);
                             break;
@@ -610,7 +611,7 @@ namespace UserAccountManager
                 Tracer.LogEntrace();
             ddlLanguageQuestions.Items.Clear();
             string[] languages;
-            if (generalSettings.installationMode == InstallationMode.Local)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 string supLang = generalSettings.supportedLanguages;
                 languages = supLang.Split(new char[] { ';' });

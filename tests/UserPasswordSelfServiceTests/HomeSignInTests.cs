@@ -1,0 +1,78 @@
+using System;
+using System.Collections.Generic;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>An end user signs in on the home page, through the link of the job they want.</summary>
+    [Collection(RunningProgram.Collection)]
+    public class HomeSignInTests
+    {
+        private const string PolicyName = "Home sign-in";
+        private readonly RunningProgram program;
+
+        public HomeSignInTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>
+        /// Runs the test while a policy of its own holds jdoe (a signed-in user needs one), then
+        /// empties that policy's scope, so that it holds nobody for the other jobs' tests.
+        /// </summary>
+        internal static void WithPolicyFor(string user, Action test)
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string domain = service.GetDomainName(), scope = service.GetScopeDistinguishedName();
+            Policy utilizers = new Policy();
+            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName(user, domain) };
+            SelfServicePolicySettings policy = new SelfServicePolicySettings { policyName = PolicyName, utilizers = utilizers.GetXElementFromClass() };
+            if (!service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null))
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, scope));
+                policy.utilizers = string.Empty;
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
+            }
+        }
+
+        /// <summary>Opens Home, follows the change-password link to the sign-in panel and signs in.</summary>
+        internal static Browser SignIn(string site, string user, string password)
+        {
+            Browser browser = new Browser(site);
+            browser.Open("Home.aspx");
+            browser.PostBack("lnkBtnChange");
+            browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
+            return browser;
+        }
+
+        [Fact]
+        public void Jdoe_SignsInThroughTheChangePasswordLink_AndLandsOnThatPage()
+        {
+            WithPolicyFor("jdoe", () =>
+            {
+                using (Browser browser = SignIn(program.Site, "jdoe", "Sunrise#2024"))
+                    Assert.EndsWith("/ChangePassword.aspx", browser.Address.AbsolutePath);
+            });
+        }
+
+        [Fact]
+        public void WrongAndEmptyPassword_AreRefusedOnTheHomePage()
+        {
+            using (Browser browser = SignIn(program.Site, "jdoe", "Sunrise#2023"))
+            {
+                Assert.EndsWith("/Home.aspx", browser.Address.AbsolutePath);
+                Assert.Contains("Bad password.", browser.Page);
+                browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "" } });
+                Assert.Contains("Enter the password.", browser.Page);
+            }
+        }
+    }
+}
