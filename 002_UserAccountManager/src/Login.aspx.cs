@@ -56,8 +56,8 @@ namespace UserAccountManager
 
                 // Set the link at the ChangePassword form to the Desktop link
                 string desktopLink = Request.Url.AbsoluteUri.ToLower();
-                desktopLink = desktopLink.Substring(0,desktopLink.IndexOf(@"/useraccountmanager/")); 
-                lnkDesktop.NavigateUrl = desktopLink + @"/helpdesk";
+                desktopLink = desktopLink.Substring(0,desktopLink.IndexOf(Constants.strUserManagerText)); 
+                lnkDesktop.NavigateUrl = desktopLink + Constants.strUserPasswordSelfServiceHomapage;
 
                 pnlMessage.Visible = false;
             }
@@ -65,7 +65,7 @@ namespace UserAccountManager
             InstallModeSettings insSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             imgLogo.Visible = false;
 
-            if (InstallationMode.CentralManagement != insSettings.installMode)
+            if (InstallationMode.EvaluationMode != insSettings.installMode)
             {
                 System.Configuration.Configuration rootWebConfig = WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
                 bool showWorkflow = false;
@@ -147,15 +147,15 @@ namespace UserAccountManager
             ddlLanguageQuestions.Items.Clear();
 
             IUserManagement usrMngmt;
-            if (InstallationMode.CentralManagement == insSettings.installMode)
+            if (InstallationMode.EvaluationMode == insSettings.installMode)
             {
                 usrMngmt = RemotingClient.GetUserManagementInterface();
                 Session["UserManagementInterface"] = usrMngmt;
                 Session["ScopeDN"] = usrMngmt.GetScopeDistinguishedName();
-                Session["ScopeInfo"] = usrMngmt.GetDomainName();
+                Session[Constants.DomainName] = usrMngmt.GetDomainName();
 
                 if (null == ddlDomain.FindItemByValue(Session["ScopeDN"].ToString()))
-                    ddlDomain.Items.Add(new RadComboBoxItem(Session["ScopeInfo"].ToString(), Session["ScopeDN"].ToString()));
+                    ddlDomain.Items.Add(new RadComboBoxItem(Session[Constants.DomainName].ToString(), Session["ScopeDN"].ToString()));
             }
             else
             {
@@ -177,7 +177,7 @@ namespace UserAccountManager
                 RemotingScopeDetails scopeInformation = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
 
                 Session["ScopeDN"] = scopeInformation.scopeDn;
-                Session["ScopeInfo"] = scopeInformation.domain;
+                Session[Constants.DomainName] = scopeInformation.domain;
                 Session["UserManagementInterface"] = RemotingClient.GetUserManagementInterface(scopeInformation);
             }
 
@@ -341,10 +341,9 @@ namespace UserAccountManager
 
                     string returnUrl = Request.QueryString["returnUrl"];
                     //12780 - Integrate UAM workflow to 11.0
-                    if (Session["returnUrl"] == null || Session["returnUrl"].ToString().ToLowerInvariant().Contains(@"/useraccountmanager/"))
+                    if (Session["returnUrl"] == null || Session["returnUrl"].ToString().ToLowerInvariant().Contains(Constants.strUserManagerText))
                     {
-                        //12410 - Add workflow reports
-                        Response.Redirect(@"/WorkflowEngine/login.aspx?Logon=true");
+                        Response.Redirect("~/SelfUpdate.aspx");
                     }
                     else
                     {
@@ -359,7 +358,7 @@ namespace UserAccountManager
                 }
             }
             else
-                if (ServiceCodes.SERVICE_NEED_TO_CHANGE_PASSWORD == pwdResult)
+                if (ServiceCodes.PasswordChangeAtNextLogonSet == pwdResult)
                 {
                     rwChangePassword.VisibleOnPageLoad = true;
                 }
@@ -392,8 +391,7 @@ namespace UserAccountManager
         {
             if (Session["returnUrl"] == null)
             {
-                //12410 - Add workflow reports
-                Response.Redirect(@"/WorkflowEngine/login.aspx?Logon=true");
+                Response.Redirect("~/SelfUpdate.aspx");
             }
             else
             {
@@ -539,7 +537,7 @@ namespace UserAccountManager
 
 
             //12780 - Integrate UAM workflow to 11.0
-            if (InstallationMode.CentralManagement == generalSettings.installationMode)
+            if (InstallationMode.EvaluationMode == generalSettings.installationMode)
             {
                 ddlLanguageQuestions.Items.Clear();
                 string langauges = generalSettings.supportedLanguages;

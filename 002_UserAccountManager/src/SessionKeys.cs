@@ -7,6 +7,14 @@
  * dictionary), "InstalledFeaturesCode" (int) and "CallBackUrl". Where a page passes a key to a
  * service member, the key follows the parameter it fills. Keys that only one page writes and reads
  * are named after the member.
+ * End users sign in at Home.aspx (or Login.aspx), which writes (Common's Constants names):
+ * "UserManagementInterface" (IUserManagement), "UserName" (the account name as typed), "Password"
+ * (SecureString), "SO" (the password as typed), "ScopeDN" (scope DN), "userDomain" (domain name,
+ * e.g. example.local), "SelfServicePolicySettings" (the user's SelfServicePolicySettings),
+ * "NewSelfUpdateManagement" (the user's layout, or null), "LicenseFlag" (the CheckLicense
+ * dictionary), "licResult" (its ServiceCodes) and "Language" (culture code, once chosen), then
+ * goes to the page of the job the user chose (Enroll.aspx, ChangePassword.aspx; Login.aspx to
+ * SelfUpdate.aspx).
  */
 namespace UserAccountManager
 {

@@ -103,8 +103,8 @@ namespace UserAccountManager.Admin
             webBase = webBase.Substring(0, webBase.IndexOf("/UserPasswordResetSuite/".ToLower()));
 
             //Set the links to the other solutions
-            hlEndUser.NavigateUrl = webBase + "/UserPasswordSelfService/Default.aspx";
-            hlEndUserMobile.NavigateUrl = webBase + "/UserPasswordSelfService/Mobile/Default.aspx";
+            hlEndUser.NavigateUrl = webBase + "/UserPasswordResetSuite/Home.aspx";
+            hlEndUserMobile.NavigateUrl = webBase + "/UserPasswordResetSuite/User/Mobile/Home.aspx";
             hlHelpDesk.NavigateUrl = webBase + "/UserPasswordResetSuite/HelpDesk/Default.aspx"; ;
 
             if (Constants.isDebugEnabled)
@@ -134,14 +134,14 @@ namespace UserAccountManager.Admin
             {
                 List<FunctionalMode> installedFeatures = GeneralSettings.GetLicenseFeatureType(gs.InstalledFeaturesCode);
                 hlHelpDesk.Visible = installedFeatures.Contains(FunctionalMode.HelpDesk);
-                hlEndUser.Visible = installedFeatures.Contains(FunctionalMode.EndUser);
-                hlEndUserMobile.Visible = installedFeatures.Contains(FunctionalMode.EndUser);
+                hlEndUser.Visible = installedFeatures.Contains(FunctionalMode.SelfService);
+                hlEndUserMobile.Visible = installedFeatures.Contains(FunctionalMode.SelfService);
             }
             else //check commercial license
             {
                 hlHelpDesk.Visible = licenseStatus.ContainsKey(LicenseFeatureTypes.HelpDesk);
-                hlEndUser.Visible = licenseStatus.ContainsKey(LicenseFeatureTypes.EndUser);
-                hlEndUserMobile.Visible = licenseStatus.ContainsKey(LicenseFeatureTypes.EndUser);
+                hlEndUser.Visible = licenseStatus.ContainsKey(LicenseFeatureTypes.SelfService);
+                hlEndUserMobile.Visible = licenseStatus.ContainsKey(LicenseFeatureTypes.SelfService);
                 
             }            
 
