@@ -21,19 +21,11 @@ namespace UserPasswordSelfServiceService
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
-        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
-        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
         public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
         public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
-        public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public Dictionary<PasswordPolicyComponents, string> GetUserPasswordPolicy(string userName, string userDn) { throw new NotImplementedException(); }
 
         public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
         public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
