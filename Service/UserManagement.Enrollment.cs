@@ -147,8 +147,9 @@ namespace UserPasswordSelfServiceService
             }
             code = ServiceCodes.EnrollmentCompleted;
             message = string.Empty;
+            AuditLog.Write(AuditType.SelfService, Activity.Enroll, userName, domain, clientIp, string.Empty, string.Empty);
             if (policy.EnableEnrollmentNotification)
-                SendNotification(userDn, policy.ConfigSettings.DicEnrollmentNotification, answers.language);
+                SendNotification(userName, userDn, Activity.EnrollmentNotification, policy.ConfigSettings.DicEnrollmentNotification, answers.language);
             return true;
         }
 
@@ -262,6 +263,7 @@ namespace UserPasswordSelfServiceService
             if (!enrolled.IsCorrectAnswer(progress.Questions[progress.Answered], answer ?? string.Empty, policy.isCaseInSensitive, userGuid))
             {
                 progress.WrongAnswers++;
+                AuditLog.Write(AuditType.SelfService, forUnlock ? Activity.UnlockAccountFailedAttempt : Activity.ResetPasswordFailedAttempt, userName, GetDomainName(), clientIp, string.Empty, question);
                 code = ServiceCodes.WrongAnswer;
                 if (policy.ResetLockoutThreshold > 0 && progress.WrongAnswers >= policy.ResetLockoutThreshold)
                 {
@@ -504,8 +506,9 @@ namespace UserPasswordSelfServiceService
             }
             EndProgress(true, userName);
             code = locked && !policy.UnlockOnPasswordReset ? ServiceCodes.SetPasswordSuccessfulLocked : ServiceCodes.PasswordResetted;
+            AuditLog.Write(AuditType.SelfService, Activity.ResetPassword, userName, GetDomainName(), clientIp, string.Empty, string.Join(";", progress.Methods));
             if (policy.EnablePasswordResetNotification)
-                SendNotification(userDn, policy.ConfigSettings.DicResetPwdNotification, language);
+                SendNotification(userName, userDn, Activity.ResetPasswordNotification, policy.ConfigSettings.DicResetPwdNotification, language);
             return true;
         }
         #endregion
@@ -544,6 +547,7 @@ namespace UserPasswordSelfServiceService
             }
             EndProgress(false, userName);
             code = ServiceCodes.UnlockedSuccessfully;
+            AuditLog.Write(AuditType.SelfService, Activity.UnlockAccount, userName, GetDomainName(), clientIp, string.Empty, string.Empty);
             return true;
         }
         #endregion
@@ -590,15 +594,17 @@ namespace UserPasswordSelfServiceService
         }
 
         /// <summary>
-        /// The notification of a policy's mail dictionary, in the user's language, to the user's mail.
+        /// The notification of a policy's mail dictionary, in the user's language, to the user's
+        /// mail; a sent one is audited as the given activity.
         /// </summary>
-        private void SendNotification(string userDn, Dictionary<string, string[]> mails, string language)
+        private void SendNotification(string userName, string userDn, Activity activity, Dictionary<string, string[]> mails, string language)
         {
             string subject, text, message;
             ServiceCodes code;
             MailConfigurationSettings.GetMailContent(mails, language ?? string.Empty, out subject, out text);
             using (DirectoryEntry user = new DirectoryEntry(JiJi.DirectoryServices.ActiveDirectoryUtility.GetLDAPPathFromDN(userDn)))
-                SendMail(null, GetValue(user, "mail"), subject, text, out code, out message);
+                if (SendMail(null, GetValue(user, "mail"), subject, text, out code, out message))
+                    AuditLog.Write(AuditType.SelfService, activity, userName, GetDomainName(), string.Empty, string.Empty, string.Empty);
         }
         #endregion
     }

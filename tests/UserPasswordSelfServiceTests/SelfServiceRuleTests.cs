@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UserPasswordSelfServiceCommon;
 using UserPasswordSelfServiceInterface;
 using Xunit;
@@ -11,13 +12,17 @@ namespace UserPasswordSelfServiceTests
     /// The rules of enrolment, of the security questions of a reset and of the self-unlock, on the
     /// service alone (its own copy of the directory: each test uses its own account).
     /// </summary>
-    public class SelfServiceRuleTests : IClassFixture<ServiceProcess>
+    public class SelfServiceRuleTests : IClassFixture<ServiceProcess>, IClassFixture<MailSink>
     {
         private readonly IUserManagement service;
+        private readonly MailSink sink;
 
-        public SelfServiceRuleTests(ServiceProcess started)
+        public SelfServiceRuleTests(ServiceProcess started, MailSink sink)
         {
             service = started.Service;
+            this.sink = sink;
+            MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
+            service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), Scope, ServiceProcess.Administrator, service.GetDomainName(), ServiceProcess.AdministratorPassword);
         }
 
         private string Scope { get { return service.GetScopeDistinguishedName(); } }
@@ -150,6 +155,79 @@ namespace UserPasswordSelfServiceTests
             LockOut("tkim");
             Assert.Equal(UserState.Locked, First(false, "tkim", SelfServicePolicySettings.GetXElementFromClass(Policy("Rules")), out question, out code));
             Assert.Equal(ServiceCodes.NotEnrolledUser, code);
+        }
+    
+        /// <summary>A policy for this user alone that resets by the one method.</summary>
+        private string AddResetPolicy(string user, PasswordResetMethods method)
+        {
+            SelfServicePolicySettings policy = Policy("Reset " + user);
+            Policy scope = new Policy();
+            scope.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName(user, service.GetDomainName()) };
+            policy.utilizers = scope.GetXElementFromClass();
+            policy.OrderedResetFeatures[method] = true;
+            policy.mobileCodeSettings = new MobileCodeVerificationSettings { to = "sms-" + user + "@example.local", subject = "Code", body = "Your code: {code}" };
+            string xml = SelfServicePolicySettings.GetXElementFromClass(policy);
+            service.AddSelfServiceSettings(policy.policyName, xml, Scope, ServiceProcess.Administrator, service.GetDomainName(), ServiceProcess.AdministratorPassword);
+            return xml;
+        }
+
+        private PasswordResetState Request(string user, out string policyXml, out ServiceCodes code)
+        {
+            string message;
+            return service.RequestResetPassword(user, "en", "s", "127.0.0.1", "http://site/ResetPassword.aspx?Language=en", out policyXml, out code, out message);
+        }
+
+        /// <summary>The text of the last mail to this address, quoted-printable undone.</summary>
+        private string MailTo(string address, int count)
+        {
+            string mail = sink.WaitFor(count).Last(m => m.Contains(address));
+            return mail.Replace("=\r\n", string.Empty).Replace("=3D", "=");
+        }
+
+        // The mailed link opens the password step once, and only within its time.
+        [Fact]
+        public void ResetLink_ValidOnceAndForItsTime()
+        {
+            string policy;
+            ServiceCodes code;
+            AddResetPolicy("asmith", PasswordResetMethods.EmailVerification);
+            int mails = sink.Mails.Count;
+            Assert.Equal(PasswordResetState.Failed, Request("asmith", out policy, out code));
+            Assert.Equal(ServiceCodes.Success, code);
+            Match link = Regex.Match(MailTo("asmith@example.local", mails + 1), "verifier=([^&\\s]+)&tokenid=([^&\\s]+)");
+            Assert.Equal(ServiceCodes.UrlNotValid, service.VerifyResetLink(link.Groups[2].Value, Guid.NewGuid().ToString(), 20, "en", "127.0.0.1", "Reset asmith"));
+            Assert.Equal(ServiceCodes.Success, service.VerifyResetLink(link.Groups[2].Value, link.Groups[1].Value, 20, "en", "127.0.0.1", "Reset asmith"));
+            string message;
+            Assert.Equal(PasswordResetState.PasswordSetting, service.GetPasswordResetStatus("asmith", "en", "s", "127.0.0.1", "", policy, out code, out message));
+            Assert.Equal(ServiceCodes.UrlNotValid, service.VerifyResetLink(link.Groups[2].Value, link.Groups[1].Value, 20, "en", "127.0.0.1", "Reset asmith"));
+
+            mails = sink.Mails.Count;
+            Request("asmith", out policy, out code);
+            link = Regex.Match(MailTo("asmith@example.local", mails + 1), "verifier=([^&\\s]+)&tokenid=([^&\\s]+)");
+            Assert.Equal(ServiceCodes.UrlAccessPeriodExpired, service.VerifyResetLink(link.Groups[2].Value, link.Groups[1].Value, 0, "en", "127.0.0.1", "Reset asmith"));
+        }
+
+        // A wrong code is refused; after the right one, the domain's policy decides the password.
+        [Fact]
+        public void ResetByMobileCode_WrongCodeAndWeakPasswordRefused()
+        {
+            string policy, message;
+            ServiceCodes code;
+            object output;
+            AddResetPolicy("mjones", PasswordResetMethods.MobileCode);
+            Assert.False(service.ResetUserPassword(Scope, "mjones", "Newpass#2025", "127.0.0.1", "s", "en", AddResetPolicy("nobody", PasswordResetMethods.MobileCode), out code, out output, false));
+            int mails = sink.Mails.Count;
+            Assert.Equal(PasswordResetState.MobileCodeVerifying, Request("mjones", out policy, out code));
+            string sent = Regex.Match(MailTo("sms-mjones@example.local", mails + 1), "Your code: (\\d+)").Groups[1].Value;
+            Assert.False(service.VerifyUserMobileCode("mjones", sent == "123456" ? "654321" : "123456", "en", "127.0.0.1", "Reset mjones"));
+            Assert.True(service.VerifyUserMobileCode("mjones", sent, "en", "127.0.0.1", "Reset mjones"));
+            Assert.Equal(PasswordResetState.PasswordSetting, service.GetPasswordResetStatus("mjones", "en", "s", "127.0.0.1", "", policy, out code, out message));
+
+            Assert.False(service.ResetUserPassword(Scope, "mjones", "short", "127.0.0.1", "s", "en", policy, out code, out output, false));
+            Assert.Equal(ServiceCodes.DomainMinPasswordError, code);
+            Assert.True(service.ResetUserPassword(Scope, "mjones", "Newpass#2025", "127.0.0.1", "s", "en", policy, out code, out output, false));
+            Assert.Equal(ServiceCodes.PasswordResetted, code);
+            Assert.True(service.IsAuthenticatedUser("mjones", Scope, "Newpass#2025", ref code));
         }
     }
 }
