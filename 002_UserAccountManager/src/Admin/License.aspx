@@ -48,6 +48,7 @@
                     <EditItemTemplate>
                         <uc:HelpDeskPicker ID="HelpDeskPicker1" runat="server"
                             DataItem='<%# new { HelpDeskAdmins = DataBinder.Eval(Container.DataItem, "SamAccAdmins"), ManagedObjects = DataBinder.Eval(Container.DataItem, "SamAccManaged") } %>' />
+                        <asp:Button ID="btnApply" runat="server" Text="Apply" CommandName="apply" />
                     </EditItemTemplate>
                 </telerik:GridTemplateColumn>
             </Columns>
