@@ -27,8 +27,6 @@ namespace UserPasswordSelfServiceService
         public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
 
-        public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
-        public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
 
         public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }

@@ -54,31 +54,31 @@ namespace UserAccountManager
             {
                 Tracer.LogException(ex);
             }
-            string key = Request.QueryString["key"];
+            string key = Request.QueryString["Username"];
             if (directLinkAccess)
             {
                 // With direct link access, a request without a referrer is still let in if it
-                // carries a key query string. A username in the session is required either way.
-                if (Session["username"] == null || (Request.UrlReferrer == null && key == null))
+                // carries the user name in its query string (Username). A username in the session is required either way.
+                if (Session[Constants.UserName] == null || (Request.UrlReferrer == null && key == null))
                 {
                     // Clears any earlier message so the target page does not show stale text.
                     Session["AuthenticationMessage"] = "";
-                    Response.Redirect("UserAccount.aspx");
+                    Response.Redirect("~/Home.aspx");
                 }
             }
             else
             {
                 // Without direct link access, every request needs a referrer, so typing this URL
-                // straight into the browser sends the user to Authentication.aspx.
-                if (Session["username"] == null || Request.UrlReferrer == null)
+                // straight into the browser sends the user to Home.aspx.
+                if (Session[Constants.UserName] == null || Request.UrlReferrer == null)
                 {
                     Session["AuthenticationMessage"] = "";
-                    Response.Redirect("Authentication.aspx");
+                    Response.Redirect("~/Home.aspx");
                 }
             }
             // The management object from the session is this page's only route to the licensing,
             // settings, policy and password-change calls.
-            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagementObj"];
+            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
             ServiceCodes scode;
             // The license check, the instructions and validateLicense run only on the first load,
             // not on postbacks.
@@ -89,7 +89,7 @@ namespace UserAccountManager
                 // If the user is not licensed for SelfService, FeatureDisabled hides the form. The
                 // return then skips the captcha setup, the master page selection and the hiding of
                 // pnlResult.
-                bool isValidFeature = userManagement.IsLicensedUser(Session["UserGuid"].ToString(), Session["ConsumerID"].ToString(), Session["IsConsumerID"].ToString(), featureType, out scode);
+                bool isValidFeature = userManagement.IsLicensedUser(Session[Constants.DomainName].ToString(), Session[Constants.ScopeDN].ToString(), Session[Constants.ScopeDN].ToString(), featureType, out scode);
                 if (!isValidFeature)
                 {
                     FeatureDisabled();
@@ -105,7 +105,7 @@ namespace UserAccountManager
 
             // When there are no policy settings in the session, the captcha row, the show-password
             // boxes and the feature redirect in Initialize are all skipped.
-            SelfServicePolicySettings _seetings = (SelfServicePolicySettings)Session["PolicyClassSettings"];
+            SelfServicePolicySettings _seetings = (SelfServicePolicySettings)Session[Constants.ResolvedPolicy];
             if (_seetings != null)
             {
                 // The captcha is found by the ID given in OnInit. Applying the settings again here
@@ -116,7 +116,7 @@ namespace UserAccountManager
                 cbOldPassword.Visible = _seetings.showPassword;
                 // Initialize can redirect away on postbacks too, so the password cannot be changed
                 // once the change-password feature is turned off in the general settings.
-                GeneralSettings _settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session["consumerID"].ToString()));
+                GeneralSettings _settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
                 Initialize(_settings);
             }
 
@@ -165,7 +165,7 @@ namespace UserAccountManager
             RadCaptcha1.Attributes.Add("NonSelectable", "True");
             // When the session has no policy settings yet, the captcha keeps the defaults set
             // above.
-            SelfServicePolicySettings _seetings = (SelfServicePolicySettings)Session["PolicyClassSettings"];
+            SelfServicePolicySettings _seetings = (SelfServicePolicySettings)Session[Constants.ResolvedPolicy];
             if (_seetings != null)
                 SetCaptchaSettings(_seetings, RadCaptcha1);
             // The control is added before base.OnInit, so it is already part of pnlCaptcha when
@@ -182,17 +182,17 @@ namespace UserAccountManager
         {
             // Does nothing when ChangePasswordFeature is on. When it is off, it redirects in a
             // fixed order of preference. For example, with SelfUpdatePolicyFeature false and
-            // EnrollementFeature true, the user goes to EnrolmentPage.aspx. If neither is on, the
-            // user goes to AdministratorPage.aspx.
+            // EnrollementFeature true, the user goes to Enroll.aspx. If neither is on, the
+            // user goes to Home.aspx.
             if (Constants.isDebugEnabled) Tracer.LogEntrace(settings.ChangePasswordFeature);
             if (!settings.ChangePasswordFeature)
             {
                 if (settings.SelfUpdatePolicyFeature)
                     Response.Redirect("SelfUpdate.aspx");                
                 else if (settings.EnrollementFeature)
-                    Response.Redirect("EnrolmentPage.aspx");
+                    Response.Redirect("Enroll.aspx");
                 else
-                    Response.Redirect("AdministratorPage.aspx");               
+                    Response.Redirect("Home.aspx");               
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }
@@ -242,18 +242,18 @@ namespace UserAccountManager
                 if (txtNewPassword.Text.Equals(txtCnfrmNewPassword.Text))
                 {
                     object errorMessages = null;
-                    string uniqueName = Session["UniqueName"].ToString();
-                    string consumerID = Session["ConsumerID"].ToString();
-                    string userGuid = Session["UserGuid"].ToString();
-                    UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagementObj"];
-                    SelfServicePolicySettings oldSettings = (SelfServicePolicySettings)Session["PolicyClassSettings"];
+                    string uniqueName = Session[Constants.UserName].ToString();
+                    string consumerID = Session[Constants.ScopeDN].ToString();
+                    string userGuid = Session[Constants.DomainName].ToString();
+                    UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+                    SelfServicePolicySettings oldSettings = (SelfServicePolicySettings)Session[Constants.ResolvedPolicy];
                     // The policy is resolved again from the server just before the change. It is
                     // then compared with the copy saved in the session when the user arrived.
                     string policyRecent = userManagement.ResolvePolicyForUser(uniqueName, consumerID, userGuid, out scode);
                     SelfServicePolicySettings recentSettings = SelfServicePolicySettings.GetClassFromXElement(policyRecent);
                     // The password is submitted only while the policy in effect still matches the
                     // one the page was set up with. Any difference sends the user to
-                    // ChangePasswordPolRedirect.aspx instead.
+                    // Home.aspx, to sign in again instead.
                     if (ComparePolicies(recentSettings,oldSettings))
                     {
                         // Passes the freshly resolved policy XML rather than the session copy,
@@ -277,7 +277,7 @@ namespace UserAccountManager
                     else
                     {
                         if (Constants.isDebugEnabled) Tracer.LogExit("Policy Changed");
-                        Response.Redirect("ChangePasswordPolRedirect.aspx");
+                        Response.Redirect("Home.aspx");
                     }
                 }
                 else
@@ -401,8 +401,8 @@ namespace UserAccountManager
             // Reads the general settings again for the consumer. cellInstruction is only ever made
             // visible here, never hidden, so when both instructions are off its visibility comes
             // from the markup.
-            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagementObj"];
-            GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session["consumerID"].ToString()));
+            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+            GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
 
             if (settings.EnablePasswordComplexityInstruction)
             {
@@ -410,7 +410,7 @@ namespace UserAccountManager
                 cellComplexityInstruction.Visible = true;
                 // The complexity text is built by LoadPasswordPolicyComplexities for the consumer
                 // in the session.
-                divComplexityInstruction.InnerHtml = LoadPasswordPolicyComplexities(Session["ConsumerID"].ToString());
+                divComplexityInstruction.InnerHtml = LoadPasswordPolicyComplexities(Session[Constants.ScopeDN].ToString());
             }
             else
             {
@@ -440,8 +440,8 @@ namespace UserAccountManager
             // result from CheckLicense is acceptable. Every failure hides the form and shows a
             // message in pnlDisable, except a license-info failure, which redirects to Error.aspx.
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
-            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagementObj"];
-            GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session["consumerID"].ToString()));
+            UserPasswordSelfServiceInterface.IUserManagement userManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+            GeneralSettings settings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
             
             bool flag = false;
 
@@ -455,7 +455,7 @@ namespace UserAccountManager
             }
             // With no OEMCode in the session, the feature is shown as disabled before any license
             // call is made.
-            if (Session["OEMCode"] == null)
+            if (Session[Constants.MyUserManagement] == null)
             {
                 changePwdTable.Visible = false;
                 pnlDisable.Visible = true;
@@ -487,7 +487,7 @@ namespace UserAccountManager
                         // A non-empty string from Basic.CheckLicense counts as a license problem
                         // and sends the user to Error.aspx. Null or empty means the license is
                         // valid.
-                        string licenceInfo = bs.CheckLicense(Session["OEMCode"]);
+                        string licenceInfo = bs.CheckLicense(Session[Constants.MyUserManagement]);
                         if (!string.IsNullOrEmpty(licenceInfo))
                         {
                             Response.Redirect("Error.aspx");

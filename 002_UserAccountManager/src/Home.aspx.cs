@@ -434,6 +434,11 @@ namespace UserAccountManager
                 // code with no resource entry gives null, and the ToString call then throws.
                 if ((ServiceCodes)72 == code)
                 {
+                    // The change window works on the account and scope signed in with.
+                    Session[CommonServiceConstants.SESSION_NameUserID] = tbUserName.Text.Trim();
+                    Session[CommonServiceConstants.SESSION_LDAPServer] = selectedDomainDN;
+                    Session[CommonServiceConstants.SESSION_AccessInfo] = selectedDomain;
+                    Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = userManagement;
                     (rwChangePassword as RadWindow).VisibleOnPageLoad = true;
                 }
                 else

@@ -360,6 +360,11 @@ namespace UserAccountManager
             else
                 if (ServiceCodes.PasswordChangeAtNextLogonSet == pwdResult)
                 {
+                    // The change window works on the account and scope signed in with.
+                    Session[CommonServiceConstants.SESSION_NameUserID] = tbUserName.Text.Trim();
+                    Session[CommonServiceConstants.SESSION_LDAPServer] = selectedScopeDN;
+                    Session[CommonServiceConstants.SESSION_AccessInfo] = Session[Constants.DomainName];
+                    Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = usrMngmt;
                     rwChangePassword.VisibleOnPageLoad = true;
                 }
                 else

@@ -130,7 +130,7 @@ namespace UserAccountManager
             imgLogo.Visible = false;
             // In any install mode other than the profile portal, the logo and title come from
             // common web settings instead of the page markup.
-            if (UserPasswordSelfServiceCommon.InstallationMode.UserProfilePortal != installModeSettings.installMode)
+            if (UserPasswordSelfServiceCommon.InstallationMode.EvaluationMode != installModeSettings.installMode)
             {
                 // With a physical path ending in a separator, such as C:\Sites\Portal\, GetParent
                 // returns C:\Sites\Portal and its Parent C:\Sites, so the settings are read from

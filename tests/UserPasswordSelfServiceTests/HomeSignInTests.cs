@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UserPasswordSelfServiceCommon;
 using UserPasswordSelfServiceInterface;
 using Xunit;
@@ -19,16 +20,18 @@ namespace UserPasswordSelfServiceTests
         }
 
         /// <summary>
-        /// Runs the test while a policy of its own holds jdoe (a signed-in user needs one), then
-        /// empties that policy's scope, so that it holds nobody for the other jobs' tests.
+        /// Runs the test while a policy of its own (no captcha) holds the users (a signed-in user
+        /// needs one), then empties that policy's scope, so that it holds nobody for the other
+        /// jobs' tests.
         /// </summary>
-        internal static void WithPolicyFor(string user, Action test)
+        internal static void WithPolicyFor(Action test, params string[] users)
         {
             IUserManagement service = RemotingClient.GetUserManagementInterface();
             string domain = service.GetDomainName(), scope = service.GetScopeDistinguishedName();
             Policy utilizers = new Policy();
-            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName(user, domain) };
-            SelfServicePolicySettings policy = new SelfServicePolicySettings { policyName = PolicyName, utilizers = utilizers.GetXElementFromClass() };
+            utilizers.dicPolicy[ScopeType.User] = users.Select(u => service.GetGuidFromSamAccountName(u, domain)).ToList();
+            SelfServicePolicySettings policy = new SelfServicePolicySettings { policyName = PolicyName, utilizers = utilizers.GetXElementFromClass(),
+                EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low" };
             if (!service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null))
                 service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
             try
@@ -56,11 +59,14 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void Jdoe_SignsInThroughTheChangePasswordLink_AndLandsOnThatPage()
         {
-            WithPolicyFor("jdoe", () =>
+            WithPolicyFor(() =>
             {
                 using (Browser browser = SignIn(program.Site, "jdoe", "Sunrise#2024"))
+                {
                     Assert.EndsWith("/ChangePassword.aspx", browser.Address.AbsolutePath);
-            });
+                    Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*jdoe", browser.Page);
+                }
+            }, "jdoe");
         }
 
         [Fact]
