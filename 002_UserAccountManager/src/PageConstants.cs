@@ -1,8 +1,8 @@
 /*
  * Page addresses and small constant holders of the web pages: redirect targets, query and
  * attribute names, grid column names, AJAX argument prefixes, CSS values and trace messages. A
- * constant naming a page names the existing page that does that job: administrators and help-desk
- * agents sign in at Admin/Login.aspx, end users at Login.aspx.
+ * constant naming a page names the existing page that does that job: administrators sign in at
+ * Admin/Login.aspx, help-desk agents at HelpDesk/Default.aspx, end users at Login.aspx.
  */
 namespace UserAccountManager
 {
@@ -15,7 +15,7 @@ namespace UserAccountManager
     /// <summary>Pages of the help-desk and search pages.</summary>
     public static class PagePaths
     {
-        public const string LOGIN_PAGE = "~/Admin/Login.aspx";
+        public const string LOGIN_PAGE = "~/HelpDesk/Default.aspx";
         /// <summary>Compared with the lower-cased base address the search result returns to.</summary>
         public const string FORGOT_PASSWORD_FIRST_TIME_REGISTRATION_VERIFICATION = "resetpassword.aspx";
     }
@@ -23,7 +23,7 @@ namespace UserAccountManager
     /// <summary>Where the user search sends a visitor that is not signed in.</summary>
     public static class MessageConstants
     {
-        public const string HELP_DESK_AGENT_REDIRECTION_PAGE = "~/Admin/Login.aspx";
+        public const string HELP_DESK_AGENT_REDIRECTION_PAGE = "~/HelpDesk/Default.aspx";
         public const string LOGIN_PAGE = "~/Login.aspx";
     }
 

@@ -24,6 +24,12 @@ namespace UserAccountManager
             Session["ChangePwdReferrer"] = Request.UrlReferrer.AbsolutePath;
             
             var RedirectTo = "ChangePassword.aspx?Username=" + tbSearch.Text;
+            // The help-desk folder has no ChangePassword page: there the search result page lists
+            // the matches and sends the one picked back to the page the search started from.
+            if (Request.Url.AbsolutePath.ToLower().Contains(UserPasswordSelfServiceCommon.Constants.HELPDESK))
+                RedirectTo = "~/SearchUserResult.aspx?" + UserPasswordSelfServiceCommon.Constants.UDP_SEARCH_USER + "=" + Server.UrlEncode(tbSearch.Text)
+                    + "&" + UserPasswordSelfServiceCommon.Constants.QSCALLER_PAGE + "=" + Server.UrlEncode(Request.Url.AbsolutePath)
+                    + "&" + UserPasswordSelfServiceCommon.Constants.UDP_BASEURL + "=" + Server.UrlEncode(Request.Url.AbsolutePath);
 
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit(RedirectTo);

@@ -295,10 +295,10 @@ namespace UserAccountManager.HelpDesk
 
             if (Constants.isDebugEnabled)
             {
-                Tracer.LogExit(@"~\HelpDesk\HelpDesk_Logon.aspx");
+                Tracer.LogExit("~/HelpDesk/Default.aspx");
             }
             // Response.Redirect ends the current response, so nothing after it runs.
-            Response.Redirect(@"~\HelpDesk\HelpDesk_Logon.aspx");
+            Response.Redirect("~/HelpDesk/Default.aspx");
         }
         #endregion
 

@@ -198,7 +198,7 @@ namespace UserAccountManager.HelpDesk
 		}
 
 		/// <summary>
-		/// Redirect to login page is session is expired
+		/// Redirect to the agents' sign-in page if the session is expired
 		/// </summary>
 		[global::ElreVan.Utilities.Logger.CodeObfuscation]
 		private void
@@ -210,7 +210,7 @@ namespace UserAccountManager.HelpDesk
 			Session.Clear();
 			Session[UserPasswordSelfServiceCommon.Constants.PreviousPageReference] = "HelpDesk/ResetPassword.aspx";
 			if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) Tracer.LogExit("redirecting to default page");
-			Response.Redirect("~/Default.aspx");
+			Response.Redirect("~/HelpDesk/Default.aspx");
 		}
 
 		/// <summary>
