@@ -1,0 +1,260 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text.RegularExpressions;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>
+    /// The help-desk jobs through the running program: the administrator grants the Help Desk group
+    /// resetting and unlocking and sets the random password rules; the agent hdagent resets asmith's
+    /// password and unlocks rking. A page's result message comes from a resource class whose name the
+    /// code computes at run time, so the jobs are checked where they land: the settings the pages show
+    /// again, and the accounts in the directory.
+    /// </summary>
+    [Collection(RunningProgram.Collection)]
+    public class HelpDeskTests
+    {
+        private readonly RunningProgram program;
+        private readonly IUserManagement service = RemotingClient.GetUserManagementInterface();
+
+        public HelpDeskTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        private IHelpDeskManagement HelpDesk { get { return (IHelpDeskManagement)service; } }
+
+        private ServiceCodes SignIn(string user, string password)
+        {
+            ServiceCodes code = ServiceCodes.Unknown;
+            service.IsAuthenticatedUser(user, service.GetScopeDistinguishedName(), password, ref code);
+            return code;
+        }
+
+        /// <summary>The postback target of the link with this text.</summary>
+        private static string LinkTarget(Browser browser, string text)
+        {
+            Match link = Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*)&#39;[^>]*>" + Regex.Escape(text) + "<");
+            Assert.True(link.Success, "No link " + text + " on " + browser.Address);
+            return WebUtility.HtmlDecode(link.Groups[1].Value);
+        }
+
+        /// <summary>Grants the Help Desk group resetting (and unlocking) for the whole domain through the service.</summary>
+        private void GrantHelpDeskGroup()
+        {
+            HelpDeskSettings settings = HelpDeskSettings.LoadSettings(HelpDesk.GetHelpDeskSettingsXml(null));
+            settings.showUnlock = true;
+            settings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Show;
+            settings.permissions = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(
+                service.GetGuidFromSamAccountName("Help Desk", null), service.GetGuidFromDN(service.GetScopeDistinguishedName())) };
+            HelpDesk.SaveHelpDeskSettings(HelpDeskSettings.GetXElementFromClass(settings).ToString(), null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
+        }
+
+        private Browser AgentSignedIn()
+        {
+            GrantHelpDeskGroup();
+            var browser = new Browser(program.Site);
+            browser.Open("HelpDesk/Default.aspx");
+            browser.Click("btnSignIn", new Dictionary<string, string> { { "tbUserName", "hdagent" }, { "tbPassword", "Support#2024" } });
+            Assert.EndsWith("HelpDesk/ResetPassword.aspx", browser.Address.AbsolutePath);
+            return browser;
+        }
+
+        [Fact]
+        public void Administrator_GrantsHelpDeskGroupResetAndUnlock_AndRandomPasswordRules_SeesThemAgain()
+        {
+            using (var browser = new Browser(program.Site))
+            {
+                browser.Open("Admin/Login.aspx");
+                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+                browser.Open("Admin/HelpDesk/Settings.aspx");
+                browser.Click("btnSave", new Dictionary<string, string> { { "cbShowUnlockOption", "on" }, { "cbEnablePwdSettings", "on" } });
+
+                browser.Open("Admin/HelpDesk/Permissions.aspx");
+                browser.PostBack(LinkTarget(browser, "Add permission"));
+                string manager = browser.FieldName("RadAjaxManager1");
+                browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromSamAccountName("Help Desk", null) + "_x_admin");
+                browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromDN(service.GetScopeDistinguishedName()) + "_x_managed");
+                browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*UpdateButton)&#39;").Groups[1].Value);
+                browser.Click("btnSave");
+
+                browser.Open("Admin/HelpDesk/RandomPasswordGenerator.aspx");
+                browser.Click("btnSave", new Dictionary<string, string> {
+                    { "rntPwdMinLength", "12" }, { "rntPwdMaxLength", "12" }, { "rntNoOfNumerals", "2" }, { "rntNoOfSplChars", "2" } });
+
+                browser.Open("Admin/HelpDesk/Permissions.aspx");
+                Assert.Contains("Help Desk", browser.Page);
+                Assert.Contains("example", browser.Page);
+                browser.Open("Admin/HelpDesk/Settings.aspx");
+                Assert.Matches("<input[^>]*cbShowUnlockOption\"[^>]*checked", browser.Page);
+                browser.Open("Admin/HelpDesk/RandomPasswordGenerator.aspx");
+                Assert.Equal("12", browser.Fields()[browser.FieldName("rntPwdMaxLength")]);
+            }
+            string password = HelpDesk.GenerateRandomPassword();
+            Assert.Equal(12, password.Length);
+            Assert.True(password.Count(char.IsDigit) >= 2 && password.Count(c => "!@#$%&*_".IndexOf(c) >= 0) >= 2, password);
+        }
+
+        [Fact]
+        public void Agent_FindsSmith_SetsPasswordToChangeAtNextLogon_AndNonAgentCannotSignIn()
+        {
+            using (var browser = AgentSignedIn())
+            {
+                string search = browser.FieldName("imgSearch");
+                browser.Submit(new Dictionary<string, string> { { "tbSearch", "smith" }, { search + ".x", "1" }, { search + ".y", "1" } });
+                Assert.Contains("Alice Smith", browser.Page);
+                browser.PostBack(LinkTarget(browser, "asmith"));
+                Assert.Equal("asmith", browser.Fields()[browser.FieldName("txtUserName")]);
+
+                browser.Click("Button1", new Dictionary<string, string> { { "txtPassword", "" }, { "txtPassword0", "" } });
+                Assert.Equal(ServiceCodes.Success, SignIn("asmith", "Meadow#2024"));
+
+                browser.Click("Button1", new Dictionary<string, string> {
+                    { "txtPassword", "River#2025" }, { "txtPassword0", "River#2025" }, { "cbChangePasswordAtNextLogon", "on" } });
+            }
+            Assert.Equal(ServiceCodes.PasswordChangeAtNextLogonSet, SignIn("asmith", "River#2025"));
+
+            using (var browser = new Browser(program.Site))
+            {
+                browser.Open("HelpDesk/Default.aspx");
+                browser.Click("btnSignIn", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
+                Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);
+                Assert.Contains("Not authorized", browser.Page);
+            }
+        }
+
+        [Fact]
+        public void Agent_UnlocksLockedUser_WhoThenSignsIn()
+        {
+            for (int i = 0; i < 6; i++)
+                SignIn("rking", "wrong");
+            Assert.Equal(ServiceCodes.LockedUser, SignIn("rking", "Cedar#2024"));
+            using (var browser = AgentSignedIn())
+            {
+                browser.Open("HelpDesk/UnlockAccount.aspx");
+                browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "rking" } });
+            }
+            Assert.Equal(ServiceCodes.Success, SignIn("rking", "Cedar#2024"));
+        }
+    }
+
+    /// <summary>
+    /// The rules of the agents' resets and unlocks, on a service of their own: what the permissions
+    /// and settings grant, the domain's password policy, the daily limit and the audit record.
+    /// </summary>
+    public class HelpDeskRuleTests : IClassFixture<ServiceProcess>
+    {
+        private const string Agent = "hdagent", AgentPassword = "Support#2024";
+        private readonly ServiceProcess started;
+
+        public HelpDeskRuleTests(ServiceProcess started)
+        {
+            this.started = started;
+        }
+
+        private IUserManagement Service { get { return started.Service; } }
+        private IHelpDeskManagement HelpDesk { get { return (IHelpDeskManagement)started.Service; } }
+
+        /// <summary>Saves settings whose one permission lets the Help Desk group act on the users under managedDn.</summary>
+        private void Grant(string managedDn, bool unlock, UserMustChangePasswordAtNextLogon nextLogon = UserMustChangePasswordAtNextLogon.Show, int perDay = -1)
+        {
+            var settings = new HelpDeskSettings { showUnlock = unlock, changePwdAtNextLogon = nextLogon, noOfRequestsPerDay = perDay };
+            settings.permissions.Add(new KeyValuePair<string, string>(Service.GetGuidFromSamAccountName("Help Desk", null), Service.GetGuidFromDN(managedDn)));
+            HelpDesk.SaveHelpDeskSettings(HelpDeskSettings.GetXElementFromClass(settings).ToString(), null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
+        }
+
+        private ServiceCodes SignIn(string user, string password)
+        {
+            ServiceCodes code = ServiceCodes.Unknown;
+            Service.IsAuthenticatedUser(user, Service.GetScopeDistinguishedName(), password, ref code);
+            return code;
+        }
+
+        private bool Reset(string user, string password, bool mustChange, out ServiceCodes code)
+        {
+            string result;
+            return HelpDesk.ResetUserPassword(null, "example.local", user, password, Agent, "example.local", AgentPassword, "127.0.0.1", out result, mustChange, false, out code);
+        }
+
+        private bool Unlock(string user, out ServiceCodes code)
+        {
+            object from;
+            return HelpDesk.UnlockAccount(Agent, "example.local", user, "example.local", Agent, AgentPassword, "127.0.0.1", out from, out code);
+        }
+
+        private void Lock(string user)
+        {
+            for (int i = 0; i < 6; i++)
+                SignIn(user, "wrong");
+        }
+
+        [Fact]
+        public void Unlock_NotGranted_IsRefused_AndTheAccountStaysLocked()
+        {
+            Grant(Service.GetScopeDistinguishedName(), false);
+            Lock("pwhite");
+            ServiceCodes code;
+            Assert.False(Unlock("pwhite", out code));
+            Assert.Equal(ServiceCodes.NotAuthorizedUser, code);
+            Assert.Equal(ServiceCodes.LockedUser, SignIn("pwhite", "Maple#2024"));
+        }
+
+        [Fact]
+        public void Reset_OfAUserOutsideTheManagedObjects_IsRefused()
+        {
+            Grant("OU=Sales,DC=example,DC=local", true);
+            ServiceCodes code;
+            Assert.False(Reset("blee", "Harbor#2099", false, out code));
+            Assert.Equal(ServiceCodes.NotAuthorizedUser, code);
+            Assert.Equal(ServiceCodes.Success, SignIn("blee", "Harbor#2024"));
+            Assert.False(HelpDesk.IsHelpDeskAgent("jdoe", "Sunrise#2024", out code));
+            Assert.True(HelpDesk.IsHelpDeskAgent(Agent, AgentPassword, out code));
+        }
+
+        [Fact]
+        public void Reset_PasswordTheDomainPolicyRefuses_KeepsTheOldPassword()
+        {
+            Grant(Service.GetScopeDistinguishedName(), true);
+            ServiceCodes code;
+            Assert.False(Reset("tkim", "abc", false, out code));
+            Assert.Equal(ServiceCodes.PasswordPolicyComplexity, code);
+            Assert.Equal(ServiceCodes.Success, SignIn("tkim", "Willow#2024"));
+        }
+
+        // The settings force the change at next logon although the agent did not ask; the record
+        // names the agent; the daily limit of one refuses the second request.
+        [Fact]
+        public void Reset_FollowsForcedNextLogon_WritesAuditRecord_AndStopsAtTheDailyLimit()
+        {
+            Grant(Service.GetScopeDistinguishedName(), true, UserMustChangePasswordAtNextLogon.Enable, 1);
+            ServiceCodes code;
+            Assert.True(Reset("mjones", "Lagoon#2025", false, out code));
+            Assert.Equal(ServiceCodes.PasswordResetted, code);
+            Assert.Equal(ServiceCodes.PasswordChangeAtNextLogonSet, SignIn("mjones", "Lagoon#2025"));
+            Assert.Contains(File.ReadAllLines(Path.Combine(started.StateFolder, "Audit.xml")),
+                line => line.Contains("type=\"HelpDesk\"") && line.Contains("activity=\"ResetPassword\"") && line.Contains("user=\"mjones\"") && line.Contains("operator=\"hdagent\""));
+
+            Assert.False(Reset("jdoe", "Lagoon#2025", false, out code));
+            Assert.Equal(ServiceCodes.RequestRestriction, code);
+        }
+
+        [Fact]
+        public void RandomPassword_FollowsTheSavedRules()
+        {
+            var rules = new RandomGeneratorSettings { passwordMinLength = 12, passwordMaxLength = 12, noOfNumerals = 3, noOfSpecialCharacters = 2 };
+            HelpDesk.SaveRandomPasswordSettings(rules.GetXElementfromClass());
+            for (int i = 0; i < 50; i++)
+            {
+                string password = HelpDesk.GenerateRandomPassword();
+                Assert.Equal(12, password.Length);
+                Assert.True(password.Count(char.IsDigit) >= 3 && password.Count(c => "!@#$%&*_".IndexOf(c) >= 0) >= 2, password);
+            }
+        }
+    }
+}
