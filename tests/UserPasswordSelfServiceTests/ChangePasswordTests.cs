@@ -34,6 +34,9 @@ namespace UserPasswordSelfServiceTests
                 {
                     browser.Click("Button1", Passwords("Harbor#2024", "Lantern#2025", "Lantern#2026"));
                     Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    // The service's code is shown through Web.GetErrorMessages' resource class.
+                    browser.Click("Button1", Passwords("Wrong#2024", "Lantern#2025", "Lantern#2025"));
+                    Assert.Contains("Bad password.", browser.Page);
                     browser.Click("Button1", Passwords("Harbor#2024", "Lantern#2025", "Lantern#2025"));
                 }
                 using (Browser browser = HomeSignInTests.SignIn(program.Site, "blee", "Lantern#2025"))
