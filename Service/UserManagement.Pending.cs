@@ -50,9 +50,6 @@ namespace UserPasswordSelfServiceService
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
         public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
-        public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
-        public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
-        public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type) { throw new NotImplementedException(); }
         public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }

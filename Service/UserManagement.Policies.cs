@@ -3,12 +3,15 @@
  * [name]<Policy/> parts in the store that GetAllSelfServicePoliciesSettingXML reads (Common's
  * SelfServicePolicyClassStoreName store); Common's SelfServicePolicySettings splits, joins and
  * ranks them. Each stored policy carries its own name in its policyName attribute, which the
- * end-user pages read back.
+ * end-user pages read back. The directory pickers find the users, groups, OUs and domains that a
+ * policy applies to.
  */
 using System;
 using System.Collections.Generic;
+using System.DirectoryServices;
 using System.Linq;
 using System.Xml.Linq;
+using JiJi.DirectoryServices;
 using UserPasswordSelfServiceCommon;
 
 namespace UserPasswordSelfServiceService
@@ -52,7 +55,7 @@ namespace UserPasswordSelfServiceService
         #region Self-service policies
         /// <summary>
         /// The policy of this name; a name that is not stored (a new policy) gets the settings
-        /// of a new policy.
+        /// of a new policy, which lists every reset method with the security questions chosen.
         /// </summary>
         public string GetSelfServiceSettingsXML(string policyName, string scopeDn)
         {
@@ -62,6 +65,8 @@ namespace UserPasswordSelfServiceService
                 return policies[stored];
             SelfServicePolicySettings policy = new SelfServicePolicySettings();
             policy.policyName = policyName ?? string.Empty;
+            foreach (PasswordResetMethods method in Enum.GetValues(typeof(PasswordResetMethods)))
+                policy.OrderedResetFeatures[method] = method == PasswordResetMethods.SecurityQuestions;
             return SelfServicePolicySettings.GetXElementFromClass(policy);
         }
 
@@ -125,6 +130,70 @@ namespace UserPasswordSelfServiceService
                 policies[nameB] = SelfServicePolicySettings.GetXElementFromClass(b);
                 StorePolicies(policies);
             }
+        }
+        #endregion
+    
+        #region Directory pickers
+        /// <summary>
+        /// The objects of the filter under the search base (the scope when the base is empty).
+        /// </summary>
+        private List<SearchResult> Search(string searchBaseDn, string filter)
+        {
+            DirectoryEntry root = string.IsNullOrEmpty(searchBaseDn) ? GetSearchRoot() : new DirectoryEntry(ActiveDirectoryUtility.GetLDAPPathFromDN(searchBaseDn));
+            using (root)
+            using (DirectorySearcher searcher = new DirectorySearcher(root, filter))
+                return searcher.FindAll().Cast<SearchResult>().ToList();
+        }
+
+        private static string First(SearchResult result, string attribute)
+        {
+            ResultPropertyValueCollection values = result.Properties[attribute];
+            return values.Count == 0 || values[0] == null ? string.Empty : values[0].ToString();
+        }
+
+        private List<Dictionary<string, string>> GetSecurityGroups(string searchBaseDn, string extraFilter)
+        {
+            return Search(searchBaseDn, "(&(objectCategory=group)(groupType:1.2.840.113556.1.4.803:=2147483648)" + extraFilter + ")")
+                .Select(r => new Dictionary<string, string> { { "cn", First(r, "cn") }, { "distinguishedName", First(r, "distinguishedName") } })
+                .ToList();
+        }
+
+        /// <summary>
+        /// The security groups under the search base, each with its cn and distinguishedName.
+        /// </summary>
+        public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn)
+        {
+            return GetSecurityGroups(searchBaseDn, string.Empty);
+        }
+
+        /// <summary>
+        /// The security groups under the search base whose cn contains the text.
+        /// </summary>
+        public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText)
+        {
+            return GetSecurityGroups(searchBaseDn, "(cn=*" + EscapeFilterValue(searchText) + "*)");
+        }
+
+        /// <summary>
+        /// The objects of the type under the root (a distinguished name; the scope otherwise) whose
+        /// account name, display name or name contains the text, all of them for an empty text.
+        /// Each is "name;displayName;objectGUID;distinguishedName", with the account name as the
+        /// name of users and groups.
+        /// </summary>
+        public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type)
+        {
+            string typeFilter = type == ObjectType.User ? "(objectCategory=person)(objectClass=user)"
+                : type == ObjectType.Group ? "(objectCategory=group)"
+                : type == ObjectType.OU ? "(objectClass=organizationalUnit)"
+                : "(objectClass=domainDNS)";
+            string text = EscapeFilterValue(searchText);
+            string textFilter = string.IsNullOrEmpty(text) ? string.Empty
+                : string.Format("(|(sAMAccountName=*{0}*)(displayName=*{0}*)(name=*{0}*))", text);
+            string root = rootSid != null && rootSid.Contains("=") ? rootSid : null;
+            return Search(root, "(&" + typeFilter + textFilter + ")")
+                .Select(r => string.Join(";", new[] { First(r, "sAMAccountName").Length > 0 ? First(r, "sAMAccountName") : First(r, "name"),
+                    First(r, "displayName"), DataManagement.GetGUID(r.Path), First(r, "distinguishedName") }))
+                .ToArray();
         }
         #endregion
     }

@@ -60,14 +60,16 @@ namespace UserPasswordSelfServiceCommon
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
-            string value = "Language";
+            // The default questions are the English ones, stored under the culture name that the
+            // readers look up.
+            string value = "en-US";
             System.Xml.Linq.XElement xElement = new System.Xml.Linq.XElement(Questions.questionTitleElt);
             foreach (string current in Questions.DefaultQuestions)
             {
                 System.Xml.Linq.XElement xElement2 = new System.Xml.Linq.XElement(Questions.questionAttribute);
                 xElement2.Add(new System.Xml.Linq.XAttribute(value, current));
-                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.minAnsLengthAttribute, "3"));
                 xElement2.Add(new System.Xml.Linq.XAttribute(Questions.mandatoryAttribute, false));
+                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.minAnsLengthAttribute, "3"));
                 xElement.Add(xElement2);
             }
             if (Constants.isDebugEnabled)

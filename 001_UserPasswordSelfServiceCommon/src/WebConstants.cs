@@ -272,20 +272,21 @@ namespace UserPasswordSelfServiceCommon
         public const string MenuPressExport = "Export";
         public const string MenuResetPolicy = "ResetPolicy";
         public const string MenuSecurityQuestions = "SecurityQuestions";
-        public const string TAB_GENERAL_SETTINGS = "GeneralSettings";
+        public const string TAB_GENERAL_SETTINGS = "SelectScope";
         public const string TAB_SECURITY_QUESTIONS = "SecurityQuestions";
-        public const string ALL_USERS_AD_GROUPS_TAB = "AllUsersADGroups";
-        public const string EDIR_USERS_ORGNZTN_TREE_TAB = "EDirUsersOrganizationTree";
+        public const string ALL_USERS_AD_GROUPS_TAB = "SelectScope";
+        public const string EDIR_USERS_ORGNZTN_TREE_TAB = "SelectScope";
         public const string SECURITY_QUESTIONS_TAB = "SecurityQuestionsTab";
-        public const string CTRL_SELECTSCOPE_RESTRICTION = "ucSelectScope";
-        public const string CTRL_SELECTSCOPE_RESTRICTION_EDIR = "ucSelectScopeEDir";
+        public const string CTRL_SELECTSCOPE_RESTRICTION = "ctrl_SelectScope";
+        public const string CTRL_SELECTSCOPE_RESTRICTION_EDIR = "ctrl_SelectScope";
         public const string CTRL_SECURITY_QUESTIONS = "ucSecurityQuestions";
         public const string CTRL_POLICYSETTINGS = "ctrl_";
         /// <summary>The question-grid columns that are always shown (AddViewQuestions enables them
-        /// first); the English column is also the key of Questions.questionDic that is counted.</summary>
+        /// first); the English questions, stored under their culture name, are the ones counted in
+        /// Questions.questionDic.</summary>
         public const string KEY_SECURITY_QUESTION = LeftForearm;
         public const string KEY_REGULAR_QUESTION = Deutsch;
-        public const string KEY_ADDITIONAL_QUESTION = English;
+        public const string KEY_ADDITIONAL_QUESTION = "en-US";
         public const char DELIM_SEMI_COLON = ';';
         public const string STR_YES = "Yes";
         public const string IsHelpDeskYes = "Yes";

@@ -131,7 +131,8 @@ namespace UserAccountManager
     /// <summary>Session keys of the user picker (Admin/SelectADUsers.ascx); read with ToString().</summary>
     public static class SessionItems
     {
-        public const string FirstSID = "FirstSID";
+        /// <summary>The root the picker searches under: the signed-in administrator's scope.</summary>
+        public const string FirstSID = "userScopeDN";
     }
 
     /// <summary>Session key that marks a signed-in administrator (Admin/PassThroughAuthentication.aspx).</summary>

@@ -12,7 +12,7 @@
     <div>
         <telerik:RadMenu ID="radMenuNewPolicy" runat="server">
             <Items>
-                <telerik:RadMenuItem Text="New policy" NavigateUrl="~/Admin/SelfServicePolicy.aspx?new=true&amp;from=ResetPolicy" />
+                <telerik:RadMenuItem Text="New policy" NavigateUrl="~/Admin/SelfServicePolicy.aspx?new=true&amp;from=ResetPolicy&amp;parameter=Group" />
             </Items>
         </telerik:RadMenu>
         Policy file to import (.xml):
@@ -34,7 +34,7 @@
                 <telerik:GridTemplateColumn UniqueName="Policy" HeaderText="Policy">
                     <ItemTemplate>
                         <asp:HyperLink ID="lbPolicyName" runat="server" Text='<%# Eval("Policy") %>'
-                            NavigateUrl='<%# "~/Admin/SelfServicePolicy.aspx?from=ResetPolicy&policy=" + Server.UrlEncode(Eval("Policy").ToString()) %>' />
+                            NavigateUrl='<%# "~/Admin/SelfServicePolicy.aspx?from=ResetPolicy&parameter=Group&new=Yes&policy=" + Server.UrlEncode(Eval("Policy").ToString()) + "&oldPolicy=" + Server.UrlEncode(Eval("Policy").ToString()) %>' />
                     </ItemTemplate>
                 </telerik:GridTemplateColumn>
                 <telerik:GridBoundColumn UniqueName="ApplyTo" DataField="ApplyTo" HeaderText="Applies to" />

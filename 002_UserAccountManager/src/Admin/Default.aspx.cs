@@ -215,7 +215,8 @@ namespace UserAccountManager.Admin
                         lstApplyTo.AddRange(IUM.GetSamAccountNamesFromGuids(pair.Value));
                         break;
 
-                    case ScopeType.ADUserOrGroup:
+                    case ScopeType.User:
+                    case ScopeType.Group:
                         lstApplyTo.AddRange(IUM.GetSamAccountNamesFromGuids(pair.Value));
                         break;
 
@@ -223,7 +224,7 @@ namespace UserAccountManager.Admin
                         lstApplyTo.AddRange(IUM.GetNameFromGUIDs(pair.Value));
                         break;
 
-                    case ScopeType.ADSite:
+                    case ScopeType.Domain:
                         lstApplyTo.AddRange(IUM.GetNameFromGUIDs(pair.Value));
                         break;
                 }

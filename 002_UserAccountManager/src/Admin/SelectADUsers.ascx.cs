@@ -209,7 +209,7 @@ namespace UserAccountManager.Admin
             // Relies on session values set elsewhere: the IUserManagement object under "Object"
             // and the first SID, which are passed to the search together with the parsed popup
             // type.
-            IUserManagement objIUM = (IUserManagement)Session["Object"];
+            IUserManagement objIUM = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
 
             this.lbUsers.Items.Clear();
 

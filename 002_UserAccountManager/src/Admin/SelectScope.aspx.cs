@@ -2,7 +2,7 @@
  * Keeps the directory objects (domains, OUs, groups, users) that a scope applies to in a
  * session-held DataTable, stored under this control's ClientID plus "Principals", and shows it in
  * a Telerik grid that rebinds from that table through NeedDataSource. Objects come in from a
- * client-side browse popup, which leaves name/GUID pairs in Session["filterobjects"];
+ * client-side browse popup, which leaves name/GUID pairs in Session["selectedObjDic"];
  * AddToObjectGrid and AddDomain merge them into the table and skip GUIDs already present.
  * SetObjects loads an existing policy's scope into the table. Row selections are kept across
  * paging and rebinds as "TYPE;GUID" strings in Session["SELECTEDITEMS"].
@@ -124,16 +124,18 @@ namespace UserAccountManager.Admin
         /// <summary>
         /// Replaces the grid contents with the given scope. Each non-empty GUID becomes a row whose
         /// Name is resolved through GetSamAccNamefromGuid on the IUserManagement object in
-        /// Session["UMSERVER"]. SelectClass and Type both get the ObjectType that matches the key.
+        /// Session[Constants.AUTHENTICATION_SERVICE_INSTANCE]. SelectClass and Type both get the ObjectType that matches the key.
         /// Keys other than the four handled ones add no rows.
         /// </summary>
         public void SetObjects(Dictionary<ScopeType, List<string>> utilizers)
         {
-            IUserManagement objects = (IUserManagement)Session["UMSERVER"];
+            IUserManagement objects = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
             // Clearing this entry makes GetSelfServicePolicySettings use the selected grid rows
             // rather than a default table.
             Session[this.ClientID + "Defaultobjects"] = null;
             
+            // The objects the scope already holds are shown ticked, so saving again keeps them.
+            List<string> selectedItems = new List<string>();
             DataTable ExcludedObjssource = new DataTable();
             ExcludedObjssource.Columns.Add("Name");
             ExcludedObjssource.Columns.Add("GUID");
@@ -167,6 +169,9 @@ namespace UserAccountManager.Admin
             }
             // The key includes ClientID, so several instances of this control keep separate
             // tables.
+            foreach (DataRow row in ExcludedObjssource.Rows)
+                selectedItems.Add(row["Type"] + ";" + row["GUID"]);
+            Session["SELECTEDITEMS"] = selectedItems.Count > 0 ? selectedItems : null;
             Session[this.ClientID + "Principals"] = ExcludedObjssource;
             // Clearing DataSource and rebinding makes the grid raise NeedDataSource, which binds
             // it to the table just stored.
@@ -278,7 +283,7 @@ namespace UserAccountManager.Admin
 
         /// <summary>
         /// Adds the current domain as one row: its GUID comes from the DN in
-        /// Session["AKADNAMESPACE"] and its name from GetDomainName. The row is skipped if that
+        /// Session[Constants.ADMIN_DN] and its name from GetDomainName. The row is skipped if that
         /// GUID is already present. Type and SelectClass come from the drop-down's current value.
         /// Afterwards the browse button is disabled.
         /// </summary>
@@ -286,9 +291,9 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement users = (IUserManagement)Session["UMSERVER"];
+            IUserManagement users = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
             DataTable objectsdt = (DataTable)Session[this.ClientID + "Principals"];
-            Dictionary<string, string> ObjectsToadd = (Dictionary<string, string>)Session["filterobjects"];
+            Dictionary<string, string> ObjectsToadd = (Dictionary<string, string>)Session["selectedObjDic"];
             // With no table in session yet, an empty table with the same four columns is created.
             if (objectsdt == null)
             {
@@ -298,7 +303,7 @@ namespace UserAccountManager.Admin
                 objectsdt.Columns.Add("SelectClass");
                 objectsdt.Columns.Add("Type");
             }
-            string domainGuid = users.GetGuidFromDN(Session["AKADNAMESPACE"].ToString());
+            string domainGuid = users.GetGuidFromDN(Session[Constants.ADMIN_DN].ToString());
             // Duplicate check: any existing row with the same GUID prevents the add.
             DataRow[] excluobject = objectsdt.Select("GUID='" + domainGuid + "'");
             if (excluobject.Length == 0)
@@ -311,7 +316,7 @@ namespace UserAccountManager.Admin
         }
 
         /// <summary>
-        /// Merges the name-to-GUID pairs that the popup left in Session["filterobjects"]. Empty
+        /// Merges the name-to-GUID pairs that the popup left in Session["selectedObjDic"]. Empty
         /// GUIDs and GUIDs already in the table are skipped, so repeating an add creates no
         /// duplicates. For example, {"Sales": "g1", "HR": ""} with g1 already listed adds nothing.
         /// Both SelectClass and Type take the drop-down's selected value.
@@ -320,9 +325,9 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement users = (IUserManagement)Session["UMSERVER"];
+            IUserManagement users = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
             DataTable objectsdt = (DataTable)Session[this.ClientID + "Principals"];
-            Dictionary<string, string> ObjectsToadd = (Dictionary<string, string>)Session["filterobjects"];
+            Dictionary<string, string> ObjectsToadd = (Dictionary<string, string>)Session["selectedObjDic"];
             if (ObjectsToadd != null)
             {
                 if (objectsdt == null)
@@ -388,7 +393,7 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             
-            IUserManagement users = (IUserManagement)Session["UMSERVER"];
+            IUserManagement users = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
             ExcludedObjects exobjs = new ExcludedObjects();
             gridObjects.AllowPaging = false;
             gridObjects.Rebind();

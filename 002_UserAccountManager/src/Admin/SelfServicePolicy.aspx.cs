@@ -52,6 +52,7 @@ namespace UserAccountManager.Admin
                 Session[Common.Constants.CURRENT_ACTIVE_CONTROL] = string.Empty;
                 Session[Common.Constants.SELECTED_RESET_POLICY] = null;
                 Session[Common.Constants.SELECTED_QUESTIONS] = null;
+                Session[Common.Constants.TAB_AD_GROUPS_PATHS] = null;
                 panelResult.Visible = false;
                 try
                 {
