@@ -125,7 +125,7 @@ namespace UserAccountManager.Admin
             selfServicePolicy.SoonToExpireManagerDays = int.Parse(tbManager.Text);
             // Reads back the object stored by InitializeMailConfigure under the same session key.
             // If that entry is missing, the cast gives null.
-            selfServicePolicy.ConfigSettings = (MailConfigurationSettings)Session["EmailConfigForNotifcation"];
+            selfServicePolicy.ConfigSettings = (MailConfigurationSettings)Session["mSettings"];
 			String Xelemment = selfServicePolicy.ConfigSettings.GetXElementFromClass();
 			// The configuration is serialised and searched as raw text. If the text contains
 			// either marker anywhere, the save is refused.
@@ -177,7 +177,7 @@ namespace UserAccountManager.Admin
 
             // Stores a reference to the policy's configuration object under the key that
             // GetSelfServicePolicySettings reads.
-            Session["EmailConfigForNotifcation"] = selfServicePolicy.ConfigSettings;
+            Session["mSettings"] = selfServicePolicy.ConfigSettings;
 
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit();

@@ -50,10 +50,10 @@ namespace UserAccountManager.Admin
         public override void SetSelfServicePolicySettings(SelfServicePolicySettings settings)
         {
             this.rntbValidTime.Value = (double)settings.EmailVerifySettings.UrlValidTime;
-            // The settings start from Session["mServerSettings"] when it is present and otherwise
+            // The settings start from Session["mSettings"] when it is present and otherwise
             // from the parsed default XML; only the email verification dictionary is replaced from
             // the policy.
-            MailConfigurationSettings mailConfigurationSettings = (Session["mServerSettings"] != null) ? (Session["mServerSettings"] as MailConfigurationSettings) : MailConfigurationSettings.GetClassFromXML(MailConfigurationSettings.GetDefaultSettings());
+            MailConfigurationSettings mailConfigurationSettings = (Session["mSettings"] != null) ? (Session["mSettings"] as MailConfigurationSettings) : MailConfigurationSettings.GetClassFromXML(MailConfigurationSettings.GetDefaultSettings());
             mailConfigurationSettings.DicEmailVerification = settings.EmailVerifySettings.DicEmailVerification;
             this.rtbAlterMail.Text = settings.EmailVerifySettings.PrimaryMailId;
             this.rtbSecondary.Text = settings.EmailVerifySettings.SecondaryMailId;
@@ -84,13 +84,13 @@ namespace UserAccountManager.Admin
             selfServicePolicySettings.EmailVerifySettings.UseDefaultSMTPForPrimaryMail=(0 == this.rbSmtpPrimary.SelectedIndex) ? true :false;
 
             // The alternate server is looked up only when at least one address uses it, for the
-            // domain in Session["UserDomain"]. A null or empty result returns false with the key
+            // domain in Session[Constants.ADMIN_DN]. A null or empty result returns false with the key
             // "ALTERNATE_MAIL_SERVER_NOTFOUND", and the policy object has already been updated by
             // then.
             if (1 == this.rbSmtpSecondary.SelectedIndex || 1 == this.rbSmtpPrimary.SelectedIndex)
             {
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-                string userAlternateMailServer = userManagement.GetAlternateMailServerSettingsXML(Session["UserDomain"].ToString());
+                IUserManagement userManagement = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
+                string userAlternateMailServer = userManagement.GetAlternateMailServerSettingsXML(Session[Constants.ADMIN_DN].ToString());
                 isCleared = string.IsNullOrEmpty(userAlternateMailServer) ? false : true;
                 localResourceKey = isCleared ? string.Empty : "ALTERNATE_MAIL_SERVER_NOTFOUND";
             }

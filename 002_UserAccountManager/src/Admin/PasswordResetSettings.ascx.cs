@@ -31,8 +31,9 @@ namespace UserAccountManager.Admin
         protected void Page_Load(object sender, EventArgs e)
         {
             // The lookup is by ID in the parent, so it only finds the control when both panels
-            // share a parent; if nothing is found, the limit keeps its earlier value.
-            Control control = this.Parent.FindControl("QuestionAnswerSettings");
+            // share a parent; if nothing is found (in the policy page the tab's view of that name
+            // is found), the limit keeps its earlier value.
+            Control control = this.Parent.FindControl("QuestionAnswerSettings") as QuestionAnswerSettings;
             if (control != null)
             {
                 QuestionAnswerSettings qaSettings = (QuestionAnswerSettings)control;

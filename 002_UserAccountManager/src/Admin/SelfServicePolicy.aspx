@@ -29,6 +29,13 @@
                 <telerik:RadTabStrip ID="rtsPolicysettings" runat="server" MultiPageID="rmpPolicysettings" OnTabClick="rtsPolicysettings_TabClick">
                     <Tabs>
                         <telerik:RadTab Text="Applies to" Value="SelectScope" />
+                        <telerik:RadTab Text="Questions" Value="QuestionAnswerSettings" />
+                        <telerik:RadTab Text="Reset" Value="PasswordResetSettings" />
+                        <telerik:RadTab Text="Reset methods" Value="MultiFactorAuthentication" />
+                        <telerik:RadTab Text="Security" Value="SecuritySettingsUC" />
+                        <telerik:RadTab Text="Notifications" Value="EmailNotificationSetting" />
+                        <telerik:RadTab Text="E-mail verification" Value="Emailverification" />
+                        <telerik:RadTab Text="Mobile code" Value="~/MobileCodeVerification/MobileCodeVerification" />
                     </Tabs>
                 </telerik:RadTabStrip>
                 <telerik:RadMultiPage ID="rmpPolicysettings" runat="server" OnPageViewCreated="rmpPolicysettings_PageViewCreated" />
