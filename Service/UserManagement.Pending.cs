@@ -19,7 +19,6 @@ namespace UserPasswordSelfServiceService
         public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
         public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
-        public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
         public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
         public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }

@@ -133,6 +133,15 @@ namespace UserPasswordSelfServiceService
         }
         #endregion
     
+        /// <summary>
+        /// The built-in questions in their languages, from the data file shipped beside the
+        /// service; empty when the file is missing.
+        /// </summary>
+        public string GetBuiltInQuestionsXML()
+        {
+            return System.IO.File.Exists(Constants.BuiltInQuestionsXmlPath) ? XElement.Load(Constants.BuiltInQuestionsXmlPath).ToString() : string.Empty;
+        }
+
         #region Directory pickers
         /// <summary>
         /// The objects of the filter under the search base (the scope when the base is empty).

@@ -112,8 +112,10 @@ namespace UserPasswordSelfServiceCommon
                     {
                         QuestionDetails questionDetails = new QuestionDetails();
                         questionDetails.question = current.Attribute(current2).Value;
-                        questionDetails.isManadatory = bool.Parse(current.Attribute(Questions.mandatoryAttribute).Value);
-                        questionDetails.minAnswerLength = int.Parse(current.Attribute(Questions.minAnsLengthAttribute).Value);
+                        // The question editor leaves out the flag and the length of questions that
+                        // do not set them: not mandatory, no shortest answer.
+                        questionDetails.isManadatory = bool.Parse((string)current.Attribute(Questions.mandatoryAttribute) ?? "false");
+                        questionDetails.minAnswerLength = int.Parse((string)current.Attribute(Questions.minAnsLengthAttribute) ?? "0");
                         if (dictionary.ContainsKey(current2))
                         {
                             dictionary[current2].Add(questionDetails);

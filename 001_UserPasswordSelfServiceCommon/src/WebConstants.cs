@@ -256,30 +256,30 @@ namespace UserPasswordSelfServiceCommon
 
         #region Grid columns, control ids, menu values and other texts
 
-        public const string LeftForearm = "LeftForearm";
+        public const string LeftForearm = "ID";
         public const string RightForearm = "RightForearm";
-        public const string MinAnsLength = "MinAnsLength";
+        public const string MinAnsLength = "MinAnswerLength";
         public const string MinimumAnsLength = "0";
         public const string IsEmptyQuestion = "IsEmptyQuestion";
         public const string English = "English";
-        public const string Deutsch = "Deutsch";
+        public const string Deutsch = "Text";
         public const string RiskFactor = "RiskFactor";
         public const string QuestionGroup = "QuestionGroup";
         public const string LockBytecode = "LockBytecode";
-        public const string Color = "Color";
+        public const string Color = "Mandatory";
         public const string Number = "Number";
         public const string ClearData = "ClearData";
         public const string MenuPressExport = "Export";
         public const string MenuResetPolicy = "ResetPolicy";
         public const string MenuSecurityQuestions = "SecurityQuestions";
         public const string TAB_GENERAL_SETTINGS = "SelectScope";
-        public const string TAB_SECURITY_QUESTIONS = "SecurityQuestions";
+        public const string TAB_SECURITY_QUESTIONS = "AddViewQuestions";
         public const string ALL_USERS_AD_GROUPS_TAB = "SelectScope";
         public const string EDIR_USERS_ORGNZTN_TREE_TAB = "SelectScope";
-        public const string SECURITY_QUESTIONS_TAB = "SecurityQuestionsTab";
+        public const string SECURITY_QUESTIONS_TAB = "AddViewQuestions";
         public const string CTRL_SELECTSCOPE_RESTRICTION = "ctrl_SelectScope";
         public const string CTRL_SELECTSCOPE_RESTRICTION_EDIR = "ctrl_SelectScope";
-        public const string CTRL_SECURITY_QUESTIONS = "ucSecurityQuestions";
+        public const string CTRL_SECURITY_QUESTIONS = "ctrl_AddViewQuestions";
         public const string CTRL_POLICYSETTINGS = "ctrl_";
         /// <summary>The question-grid columns that are always shown (AddViewQuestions enables them
         /// first); the English questions, stored under their culture name, are the ones counted in

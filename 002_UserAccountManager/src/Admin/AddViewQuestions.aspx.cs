@@ -669,11 +669,11 @@ namespace UserAccountManager.Admin
         //---------------------------------------------------------------------------
         public void RegeneraDataTable()
         {
-            // Runs ImportData with the stored table as the imported data and the enabled list as
-            // its columns, so the stored table is normalized and merged with itself through
-            // CombineTwoDataTable; the as casts give null when an entry is missing or has another
-            // type.
-            ImportData(Session[Constants.ResultTable] as DataTable, Session[Constants.EnabledColumns] as List<string>);
+            // Runs ImportData with the built-in questions that the built-in question window chose
+            // as the imported data and the enabled list as its columns, so they are normalized and
+            // merged into the stored table through CombineTwoDataTable; the as casts give null when
+            // an entry is missing or has another type.
+            ImportData(Session["availableQuestionsDT"] as DataTable, Session[Constants.EnabledColumns] as List<string>);
         }
         
         //---------------------------------------------------------------------------

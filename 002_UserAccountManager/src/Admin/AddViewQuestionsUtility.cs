@@ -291,7 +291,8 @@ namespace UserAccountManager.Admin
                     for (int i = dataTable.Rows.Count - 1; i >= 0; i--)
                     {
                         string strQustnId = dataTable.Rows[i]["ID"].ToString();
-                        if (lstDuplicateChecker.Contains(strQustnId))
+                        // Questions without an ID (the default ones, added ones) are not duplicates.
+                        if (strQustnId.Length > 0 && lstDuplicateChecker.Contains(strQustnId))
                             dataTable.Rows.RemoveAt(i);
                         else
                             lstDuplicateChecker.Add(strQustnId);
@@ -405,6 +406,14 @@ namespace UserAccountManager.Admin
                 // GetDataTableFromXElement takes columns from the first question, this fixed order
                 // also fixes the column order of the tables built from this output.
                 XElement xElement = XElement.Parse(strElement);
+                // Stored questions name their languages by culture ("en-US"): they are read under
+                // the language names below.
+                foreach (XElement question in xElement.Elements())
+                    foreach (XAttribute culture in question.Attributes().Where(a => CultureToLanguageMapping.ContainsKey(a.Name.LocalName)).ToList())
+                    {
+                        culture.Remove();
+                        question.SetAttributeValue(CultureToLanguageMapping[culture.Name.LocalName], culture.Value);
+                    }
                 XElement retEle = new XElement("Questions");
                 foreach (XElement element in xElement.Nodes())
                 {
@@ -536,6 +545,9 @@ namespace UserAccountManager.Admin
                             Tracer.LogException(ex);
                         ele.Add(new XAttribute("Turkish", ""));
                     }
+                    // The answer length and the mandatory flag that the question readers need stay.
+                    ele.Add(new XAttribute(Constants.MinAnsLength, (string)element.Attribute(Constants.MinAnsLength) ?? "3"));
+                    ele.Add(new XAttribute(Constants.Color, (string)element.Attribute(Constants.Color) ?? "false"));
                     retEle.Add(ele);
                 }
                 if (Constants.isDebugEnabled)

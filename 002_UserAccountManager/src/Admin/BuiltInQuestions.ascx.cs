@@ -44,7 +44,7 @@ namespace UserAccountManager.Admin
 
         private void Initialize()
         {
-            IUserManagement _iUserManagement = (IUserManagement)Session["IUserManagement"];
+            IUserManagement _iUserManagement = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
             this.RadGrid1.DataSource = AddViewQuestionsUtility.GetBuiltInQuestions(_iUserManagement.GetBuiltInQuestionsXML());
             this.RadGrid1.DataBind();
             IList<string> langMenus = (List<string>)Session["AvailableLanguages"];
@@ -65,7 +65,7 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             try
             {
-                IUserManagement _iUserManagement = (IUserManagement)Session["IUserManagement"];
+                IUserManagement _iUserManagement = (IUserManagement)Session[Constants.AUTHENTICATION_SERVICE_INSTANCE];
                 string queryTranslatedString = string.Empty;
 
                 // GetSelectedBuiltInLanguages returns the checked items' values and also adds
@@ -74,6 +74,8 @@ namespace UserAccountManager.Admin
                 DataTable configQestnDT = AddViewQuestionsUtility.ConvertSelectedQnsAsDataTable(_iUserManagement.GetBuiltInQuestionsXML(), GetSelectedBuiltInQuestions(), GetSelectedBuiltInLanguages());
 
                 AddViewQuestionsUtility.ChangeCultureToLanguage(configQestnDT);
+                if (!configQestnDT.Columns.Contains("QuestionID"))
+                    configQestnDT.Columns.Add("QuestionID");
                 foreach (DataRow row in configQestnDT.Rows)
                 {
                     // A DBNull cell also prints as empty, so a blank or null answer length becomes

@@ -1,6 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Admin/Header.master" CodeBehind="SelfServicePolicy.aspx.cs" Inherits="UserAccountManager.Admin.SelfServicePolicy" Title="Self-service policy" %>
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="uc" TagName="SelectADUsers" Src="~/Admin/SelectADUsers.ascx" %>
+<%@ Register TagPrefix="uc" TagName="BuiltInQuestions" Src="~/Admin/BuiltInQuestions.ascx" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <telerik:RadFormDecorator ID="RadFormDecorator1" runat="server" />
@@ -30,6 +31,7 @@
                     <Tabs>
                         <telerik:RadTab Text="Applies to" Value="SelectScope" />
                         <telerik:RadTab Text="Questions" Value="QuestionAnswerSettings" />
+                        <telerik:RadTab Text="Question list" Value="AddViewQuestions" />
                         <telerik:RadTab Text="Reset" Value="PasswordResetSettings" />
                         <telerik:RadTab Text="Reset methods" Value="MultiFactorAuthentication" />
                         <telerik:RadTab Text="Security" Value="SecuritySettingsUC" />
@@ -53,6 +55,11 @@
                     <uc:SelectADUsers ID="ucSelectADUsers" runat="server" />
                 </ContentTemplate>
             </telerik:RadWindow>
+            <telerik:RadWindow ID="rwBuiltInQuestions" runat="server" Title="Built-in questions" Width="600px" Height="450px">
+                <ContentTemplate>
+                    <uc:BuiltInQuestions ID="ucBuiltInQuestions" runat="server" />
+                </ContentTemplate>
+            </telerik:RadWindow>
             <telerik:RadWindow ID="rwInviteConfirmPopup" runat="server" Title="Policy saved" Width="400px" Height="160px">
                 <ContentTemplate>
                     <asp:Label ID="Label2" runat="server" Text="Invite the users of this policy to enrol?" />
@@ -73,6 +80,13 @@
             window.addEventListener('load', function () {
                 window.openSelectObject = function () { radopen(null, 'radWindow'); return false; };
             });
+            // The built-in question window's OK leaves the chosen questions in the session and
+            // calls this, which adds them to the question list.
+            var Parent = window;
+            function CloseBuiltInQuestionWindowJS() {
+                $find('<%= rwBuiltInQuestions.ClientID %>').close();
+                $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('UpdateQuestionsDataTable');
+            }
             function CallHideMethod() {
                 $find('<%= radWindow.ClientID %>').close();
                 $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('SelectScope_AddToObjectGrid');

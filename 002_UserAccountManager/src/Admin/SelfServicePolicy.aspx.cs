@@ -53,6 +53,8 @@ namespace UserAccountManager.Admin
                 Session[Common.Constants.SELECTED_RESET_POLICY] = null;
                 Session[Common.Constants.SELECTED_QUESTIONS] = null;
                 Session[Common.Constants.TAB_AD_GROUPS_PATHS] = null;
+                Session[Common.Constants.ResultTable] = null;
+                Session[Common.Constants.EnabledColumns] = null;
                 panelResult.Visible = false;
                 try
                 {
