@@ -71,13 +71,16 @@ namespace UserPasswordSelfServiceTests
         /// <summary>
         /// Posts the page's form back with the given values over its own; a key that is a control's
         /// ID ending a posted name (e.g. "tbUserName" for "ctl00$Main$tbUserName") is taken for that name.
-        /// Give a button's name and text to click it.
+        /// Give a button's name and text to click it; a null value leaves the field out (an unticked box).
         /// </summary>
         public string Submit(IDictionary<string, string> values)
         {
             Dictionary<string, string> form = Fields();
             foreach (KeyValuePair<string, string> value in values)
-                form[FieldName(value.Key)] = value.Value;
+                if (value.Value == null)
+                    form.Remove(FieldName(value.Key));
+                else
+                    form[FieldName(value.Key)] = value.Value;
             Match action = Regex.Match(Page, "<form\\b[^>]*>", RegexOptions.IgnoreCase);
             string target = WebUtility.HtmlDecode(Attribute(action.Value, "action") ?? Address.AbsolutePath);
             var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Address, target)) { Content = new FormUrlEncodedContent(form) };
@@ -103,6 +106,25 @@ namespace UserPasswordSelfServiceTests
             all["__EVENTTARGET"] = FieldName(target);
             all["__EVENTARGUMENT"] = argument;
             return Submit(all);
+        }
+
+        /// <summary>The page shown now, to come back to (Return) after a pop-up window.</summary>
+        public KeyValuePair<Uri, string> Current { get { return new KeyValuePair<Uri, string>(Address, Page); } }
+
+        /// <summary>Comes back to a page kept with Current, as the main window after a pop-up.</summary>
+        public void Return(KeyValuePair<Uri, string> page)
+        {
+            Address = page.Key;
+            Page = page.Value;
+        }
+
+        /// <summary>A client callback of a control (ICallbackEventHandler) from the page; returns its answer and keeps the page.</summary>
+        public string Callback(string control, string argument)
+        {
+            KeyValuePair<Uri, string> page = Current;
+            string answer = Submit(new Dictionary<string, string> { { "__CALLBACKID", control }, { "__CALLBACKPARAM", argument } });
+            Return(page);
+            return answer;
         }
 
         /// <summary>The posted name of a control whose name is the given one or ends with "$" + it.</summary>

@@ -118,5 +118,91 @@ namespace UserPasswordSelfServiceTests
                 Assert.Contains("PolicyJobRenamed", Listed(browser));
             }
         }
+
+        /// <summary>Opens the policy page's tab of this text.</summary>
+        private static void OpenTab(Browser browser, string text)
+        {
+            string strip = Regex.Match(browser.Page, "__rs\\.tabs\\('[^']*','[^']*',[^,]*,null,'([^']*)'").Groups[1].Value;
+            string index = Regex.Match(browser.Page, "select\\((\\d+),[^\"]*\"[^>]*><span class=\"rtsTxt\">" + Regex.Escape(text) + "</span>").Groups[1].Value;
+            browser.PostBack(strip, "tab:" + index);
+        }
+
+        /// <summary>Follows a link button that posts back (__doPostBack) showing this text.</summary>
+        private static void PostBackLink(Browser browser, string text, Dictionary<string, string> values = null)
+        {
+            browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*)&#39;,&#39;&#39;\\)\"[^>]*>" + text + "</a>").Groups[1].Value, "", values);
+        }
+
+        /// <summary>The pop-up that edits a notification's mail text; comes back to the policy page.</summary>
+        private static void SetMailText(Browser browser, string type, string subject, string text)
+        {
+            KeyValuePair<System.Uri, string> policyPage = browser.Current;
+            browser.Open("Admin/MailConfiguration.aspx?xtp=" + type);
+            Assert.Equal("0|okclick;", browser.Callback("ucMailConfiguration", "mail_okclick;en;" + subject + ";" + text));
+            browser.Click("btnOkConfig");
+            browser.Return(policyPage);
+        }
+
+        /// <summary>The list box state with the items of these values ticked.</summary>
+        private static string Ticked(Browser browser, string state, params string[] values)
+        {
+            return string.Join("\n", browser.Fields()[state].Split('\n').Select(line =>
+            {
+                string[] parts = line.Split('|');
+                parts[2] = values.Contains(parts[1]) ? "1" : "0";
+                return string.Join("|", parts);
+            }));
+        }
+
+        [Fact]
+        public void PolicyTabs_QuestionsMethodsLockoutAndNotifications_SavedAndShownAgain_TooFewQuestionsRefused()
+        {
+            using (Browser browser = SignIn())
+            {
+                browser.Open("Admin/Default.aspx");
+                OpenLink(browser, "SelfServicePolicy\\.aspx\\?new=");
+                OpenTab(browser, "Question list");
+                browser.Click("btBuiltInOk", new Dictionary<string, string> { { Posted(browser, "ucBuiltInQuestions$RadGrid1$sel"), "0,1,2,3" } });
+                AjaxRequest(browser, "UpdateQuestionsDataTable");
+                PostBackLink(browser, "Add a question");
+                PostBackLink(browser, "Insert", new Dictionary<string, string> { { "Edit_4", "Which colour was your first bicycle?" }, { "tbMinAnswerLength", "4" } });
+                OpenTab(browser, "Notifications");
+                SetMailText(browser, "EnrollmentNotification", "Enrolled", "You are enrolled.");
+                SetMailText(browser, "PasswordResetNotification", "Reset", "Your password was reset.");
+                OpenTab(browser, "Reset methods");
+                string methods = Posted(browser, "rlbMethods$state");
+                var values = new Dictionary<string, string> { { methods, Ticked(browser, methods, "SecurityQuestions", "EmailVerification") } };
+                OpenTab(browser, "Security");
+                OpenTab(browser, "Mobile code");
+                OpenTab(browser, "Questions");
+                foreach (var value in new Dictionary<string, string> { { "tbPolicyName", "PolicyTabsJob" }, { "tbNoOfQns", "20" },
+                    { "cbNoteMailAfterEnroll", "on" }, { "cbMailPasswordReset", "on" }, { "tbNoOfIncorrectAns", "3" }, { "tbLockOutMins", "25" },
+                    { "cbUseDefaultMailSettings", null }, { "tbSMTPServer", "127.0.0.1" }, { "rntbPort", "2525" }, { "tbUserName", "mailer@example.local" },
+                    { "tbTo", "sms@example.local" }, { "tbSubject", "Code" }, { "tbBody", "Your code is {code}" } })
+                    values[value.Key] = value.Value;
+                browser.Click("btSave", values);
+                Assert.Contains("The policy has 9 questions but users must answer 20", browser.Page);
+                browser.Click("btSave", new Dictionary<string, string> { { "tbNoOfQns", "3" } });
+                Assert.Contains("The policy is saved.", browser.Page);
+
+                browser.Open("Admin/Default.aspx");
+                OpenLink(browser, "policy=PolicyTabsJob&");
+                OpenTab(browser, "Questions");
+                Assert.Equal("3", browser.Fields()[Posted(browser, "tbNoOfQns")]);
+                OpenTab(browser, "Question list");
+                Assert.Contains("What was the name of your first school?", browser.Page);
+                Assert.Contains("Which colour was your first bicycle?", browser.Page);
+                OpenTab(browser, "Reset methods");
+                Assert.Equal(new[] { "SecurityQuestions|1", "MobileCode|0", "EmailVerification|1" },
+                    browser.Fields()[Posted(browser, "rlbMethods$state")].Split('\n').Select(line => string.Join("|", line.Split('|').Skip(1).Take(2))));
+                OpenTab(browser, "Security");
+                Assert.Equal(new[] { "3", "25" }, new[] { browser.Fields()[Posted(browser, "tbNoOfIncorrectAns")], browser.Fields()[Posted(browser, "tbLockOutMins")] });
+                OpenTab(browser, "Notifications");
+                Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbNoteMailAfterEnroll"));
+                Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbMailPasswordReset"));
+                browser.Open("Admin/MailConfiguration.aspx?xtp=EnrollmentNotification");
+                Assert.Equal("Enrolled", browser.Fields()[Posted(browser, "tbSubject")]);
+            }
+        }
     }
 }
