@@ -71,7 +71,7 @@ namespace UserPasswordSelfServiceTests
         /// <summary>
         /// Posts the page's form back with the given values over its own; a key that is a control's
         /// ID ending a posted name (e.g. "tbUserName" for "ctl00$Main$tbUserName") is taken for that name.
-        /// Give a button's name and text to click it; a null value leaves the field out (an unticked box).
+        /// Give a button's name and text to click it, a null value to leave a field out (a cleared check box).
         /// </summary>
         public string Submit(IDictionary<string, string> values)
         {
