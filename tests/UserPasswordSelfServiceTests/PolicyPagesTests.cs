@@ -113,9 +113,18 @@ namespace UserPasswordSelfServiceTests
                 listed = Listed(browser);
                 Assert.Equal(listed.IndexOf("PolicyJobSecond") + 1, listed.IndexOf("PolicyJobRenamed"));
 
+                // Exported with its groups, deleted, and brought back by importing the file.
+                AjaxRequest(browser, "Export:;PolicyJobSecond;true");
+                byte[] exported = System.Text.Encoding.UTF8.GetBytes(browser.Page);
+                Assert.Contains("policyName=\"PolicyJobSecond\"", browser.Page);
+                browser.Open("Admin/Default.aspx");
                 ClickImage(browser, RowButton(browser, "PolicyJobSecond", "imgDelete"));
                 Assert.DoesNotContain("PolicyJobSecond", Listed(browser));
                 Assert.Contains("PolicyJobRenamed", Listed(browser));
+                browser.Upload("rauImportPolicy", "PolicyJobSecond.xml", exported, Regex.Match(browser.Page, "__rs\\.post\\('([^']*RadAjaxManager1)'").Groups[1].Value, "Import:");
+                Assert.Contains("PolicyJobSecond", Listed(browser));
+                ClickImage(browser, RowButton(browser, "PolicyJobSecond", "imgDelete"));
+                Assert.DoesNotContain("PolicyJobSecond", Listed(browser));
             }
         }
 
