@@ -213,5 +213,37 @@ namespace UserPasswordSelfServiceTests
                 Assert.Equal("Enrolled", browser.Fields()[Posted(browser, "tbSubject")]);
             }
         }
+
+        // The reset methods a policy may offer: at least one, no more asked than chosen, and a mailed
+        // link or mobile code only with what it needs to send the mail.
+        [Fact]
+        public void PolicyTabs_ResetMethodsWithoutWhatTheyNeed_Refused()
+        {
+            using (Browser browser = SignIn())
+            {
+                browser.Open("Admin/SelfServicePolicy.aspx?new=true&from=ResetPolicy&parameter=Group");
+                OpenTab(browser, "Reset methods");
+                string methods = Posted(browser, "rlbMethods$state");
+                Dictionary<string, string> Save(string name, string[] ticked, params string[] values)
+                {
+                    var posted = new Dictionary<string, string> { { "tbPolicyName", name }, { methods, Ticked(browser, methods, ticked) } };
+                    for (int i = 0; i < values.Length; i += 2)
+                        posted[values[i]] = values[i + 1];
+                    browser.Click("btSave", posted);
+                    return posted;
+                }
+
+                Save("PolicyRuleNone", new string[0]);
+                Assert.Contains("Choose at least one way to reset the password.", browser.Page);
+                Save("PolicyRuleAny", new[] { "SecurityQuestions" }, "Methods", "rbAnyNMethods", "rntbNoOfMethods", "2");
+                Assert.Contains("1 reset methods are chosen, but users must use 2.", browser.Page);
+                Save("PolicyRuleLink", new[] { "SecurityQuestions", "EmailVerification" }, "Methods", "rbSelectedMethods");
+                Assert.Contains("The mobile code settings are not complete", browser.Page);
+                Save("PolicyRuleCode", new[] { "MobileCode" });
+                Assert.Contains("Reset by mobile code needs a primary e-mail address", browser.Page);
+                browser.Open("Admin/Default.aspx");
+                Assert.DoesNotContain(Listed(browser), name => name.StartsWith("PolicyRule"));
+            }
+        }
     }
 }
