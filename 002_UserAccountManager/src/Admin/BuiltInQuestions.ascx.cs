@@ -74,6 +74,7 @@ namespace UserAccountManager.Admin
                 DataTable configQestnDT = AddViewQuestionsUtility.ConvertSelectedQnsAsDataTable(_iUserManagement.GetBuiltInQuestionsXML(), GetSelectedBuiltInQuestions(), GetSelectedBuiltInLanguages());
 
                 AddViewQuestionsUtility.ChangeCultureToLanguage(configQestnDT);
+                // The standard question table has no QuestionID column for the default ID below.
                 if (!configQestnDT.Columns.Contains("QuestionID"))
                     configQestnDT.Columns.Add("QuestionID");
                 foreach (DataRow row in configQestnDT.Rows)

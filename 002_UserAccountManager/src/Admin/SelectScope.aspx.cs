@@ -123,9 +123,9 @@ namespace UserAccountManager.Admin
 
         /// <summary>
         /// Replaces the grid contents with the given scope. Each non-empty GUID becomes a row whose
-        /// Name is resolved through GetSamAccNamefromGuid on the IUserManagement object in
-        /// Session[Constants.AUTHENTICATION_SERVICE_INSTANCE]. SelectClass and Type both get the ObjectType that matches the key.
-        /// Keys other than the four handled ones add no rows.
+        /// Name is resolved through GetSamAccNamefromGuid on the IUserManagement object that the
+        /// admin sign-in keeps in the session. SelectClass and Type both get the ObjectType that
+        /// matches the key. Keys other than the four handled ones add no rows; the rows are ticked.
         /// </summary>
         public void SetObjects(Dictionary<ScopeType, List<string>> utilizers)
         {
@@ -167,11 +167,11 @@ namespace UserAccountManager.Admin
                         break;
                 }
             }
-            // The key includes ClientID, so several instances of this control keep separate
-            // tables.
             foreach (DataRow row in ExcludedObjssource.Rows)
                 selectedItems.Add(row["Type"] + ";" + row["GUID"]);
             Session["SELECTEDITEMS"] = selectedItems.Count > 0 ? selectedItems : null;
+            // The key includes ClientID, so several instances of this control keep separate
+            // tables.
             Session[this.ClientID + "Principals"] = ExcludedObjssource;
             // Clearing DataSource and rebinding makes the grid raise NeedDataSource, which binds
             // it to the table just stored.
