@@ -13,10 +13,6 @@ namespace UserPasswordSelfServiceService
     public partial class UserManagement
     {
         public string SchedulerPath() { throw new NotImplementedException(); }
-        public string GetToolBoxXml() { throw new NotImplementedException(); }
-        public void SetToolBoxXml(string xml) { throw new NotImplementedException(); }
-        public Dictionary<string, string> GetRegExpDictionary() { throw new NotImplementedException(); }
-        public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
         public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
@@ -26,10 +22,6 @@ namespace UserPasswordSelfServiceService
         public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
         public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
-        public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
-        public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
         public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
         public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
@@ -51,8 +43,6 @@ namespace UserPasswordSelfServiceService
         public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
         public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
 
-        public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
-        public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
         public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
         public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }

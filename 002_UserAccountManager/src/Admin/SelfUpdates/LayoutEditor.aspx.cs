@@ -34,9 +34,9 @@ namespace UserAccountManager.Admin.SelfUpdates
             {
                 if (Constants.isDebugEnabled)
                     Tracer.LogEntrace(Request.Url.ToString());
-                if (Session["UserManagement"] == null || null == Request.UrlReferrer)
+                if (Session["userManagementInterface"] == null || null == Request.UrlReferrer)
                     Redirect();
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                 myHiddenField.Value = null;
                 if (!Page.IsPostBack)
                 {
@@ -44,19 +44,19 @@ namespace UserAccountManager.Admin.SelfUpdates
                     String Layoutname = (Request.QueryString["layout"]);
                     lbHeader.Text = String.Format(lbHeader.Text, HttpUtility.HtmlEncode(Layoutname));
                     tbLayout.Text = Layoutname;
-                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                     if (Session["layouts"] == null)
                     {
-                        selfUpdateMangement = NewSelfUpdateManagement.GetClassFromXElement(userManagement.GetSelfUpdateXml(Layoutname, Session["activePageScheduleName"].ToString()));
+                        selfUpdateMangement = NewSelfUpdateManagement.GetClassFromXElement(userManagement.GetSelfUpdateXml(Layoutname, Session["userScopeDN"].ToString()));
                         if ("Default".Equals(Request.QueryString["ActionName"].ToString(), StringComparison.InvariantCultureIgnoreCase))
                             selfUpdateMangement.layout = Layoutname;
                         Session["layouts"] = selfUpdateMangement;
                     }
                     else
                         selfUpdateMangement = Session["layouts"] as NewSelfUpdateManagement;
-                    string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                    string PolicyOU = Session["$%UM_PolicyRootTreePath"].ToString();
-                    string selfSetXml = userManagement.GetAllSelfServicePoliciesSettingXML(PolicyOU, Session["$%UM_Domain"].ToString(), Session["$%UM_ClientUserName"].ToString(), password);
+                    string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                    string PolicyOU = Session["userScopeDN"].ToString();
+                    string selfSetXml = userManagement.GetAllSelfServicePoliciesSettingXML(PolicyOU, Session["userDomain"].ToString(), Session["serviceAccountName"].ToString(), password);
                     SelfServicePolicySettings.DictionaryOfResetPolicy(selfSetXml);
                     DataTable dtPolicy = new DataTable();
                     dtPolicy.Columns.Add("displayName");
@@ -124,23 +124,23 @@ namespace UserAccountManager.Admin.SelfUpdates
             Session["urlparams"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled)
                 Tracer.LogExit("urlparameter");
-            Response.Redirect("~/UMLogin.aspx?Action=" + 1);
+            Response.Redirect("~/Admin/Login.aspx");
         }
         private void ValidateLicense()
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["LicensedFeaturesForSelfUpdate"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
             selectScope.ShowPicker = false;
             selectScope.AllowDeleteRows = false;
-            int functionalMode = (int)Session["FunctionalMode"];
+            int functionalMode = (int)Session["InstalledFeaturesCode"];
             if (licenseFeatures == null)
             {
                 if (functionalMode == (int)FunctionalMode.SELFSERVICE_ADREADER)
                 {
-                    Response.Redirect("~/Admin/Features/UpgradeLicense.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
                 }
-                if (functionalMode == (int)FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES)
+                if (functionalMode == (int)FunctionalMode.SelfUpdate)
                 {
                     pnlApplyObjs.Visible = true;
                     pnlLinkPolicy.Visible = false;
@@ -151,10 +151,10 @@ namespace UserAccountManager.Admin.SelfUpdates
                     divApplyObjs.Style.Add(HtmlTextWriterStyle.Display, "block");
                 }
 
-                string errorMessage = CheckLicense(Session["$%UM_ClientDomain"]);
+                string errorMessage = CheckLicense(Session["userManagementInterface"]);
                 List<FunctionalMode> licFunctionalityTypes = GeneralSettings.GetLicenseFeatureType(functionalMode);
-                hidLicense.Value = licFunctionalityTypes.Contains(FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES).ToString();
-                if (licFunctionalityTypes.Contains(FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES))
+                hidLicense.Value = licFunctionalityTypes.Contains(FunctionalMode.SelfUpdate).ToString();
+                if (licFunctionalityTypes.Contains(FunctionalMode.SelfUpdate))
                 {
                     hidLicense.Value = string.IsNullOrEmpty(errorMessage).ToString();
                     selectScope.ShowPicker = string.IsNullOrEmpty(errorMessage);
@@ -203,7 +203,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement oUsrMngt = (IUserManagement)Session["UserManagement"];
+            IUserManagement oUsrMngt = (IUserManagement)Session["userManagementInterface"];
             Dictionary<string, string> regExpDictionary = oUsrMngt.GetRegExpDictionary();
             foreach (KeyValuePair<string, string> pair in regExpDictionary)
                 ddlRegExp.Items.Add(new ListItem(pair.Key, pair.Value));
@@ -221,7 +221,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     Array.Clear(strArray, 0, strArray.Length);
                 for (int j = 0; j < this.RadPanelBar1.Items.Count; j++)
                 {
-                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                     HtmlGenericControl div = new HtmlGenericControl("div");
                     div.Attributes.Add("class", "divtool");
                     if (j == this.RadPanelBar1.Items.Count - 1)
@@ -488,7 +488,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                 Tracer.LogEntrace();
             NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["layouts"];
             Button btnAdgGroup = (Button)sender;
-            string tabName = btnAdgGroup.ID.Remove(0, 11);
+            string tabName = btnAdgGroup.ID.Remove(0, "btnAddGroup_".Length);
             foreach (NewTabManagement tabManagement in selfUpdateManagement.tabManagements)
             {
                 NewGroupManagement groupManagement = new NewGroupManagement();
@@ -911,7 +911,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                         DeleteCustomTool(strEvents[1]);
                     else if ("RenameTab" == strEvents[0])
                         ChangeTabName(strEvents[1], strEvents[2]);
-                    else if ("RenameTab" == strEvents[0])
+                    else if ("RenameGroup" == strEvents[0])
                         ChangeGroupName(strEvents[1], strEvents[2]);
                 }
                 if (e.Argument.StartsWith("AddDomain"))
@@ -1009,7 +1009,8 @@ namespace UserAccountManager.Admin.SelfUpdates
             System.Xml.Linq.XElement tabManagement = null;
             try
             {
-                tabManagement = System.Xml.Linq.XElement.Parse(eventArgument);
+                // The page's CallServer sends the tab's XML, '~' and the context.
+                tabManagement = System.Xml.Linq.XElement.Parse(eventArgument.Substring(0, eventArgument.LastIndexOf('~')));
                 List<String> toolslist = new List<string>();
                 List<XAttribute> attributelist = new List<XAttribute>();
                 foreach (System.Xml.Linq.XElement grpManagement in tabManagement.Elements("GroupManagement"))
@@ -1083,13 +1084,13 @@ namespace UserAccountManager.Admin.SelfUpdates
                 Tracer.LogEntrace();
             if (String.Empty != tbDisName.Text && String.Empty != tbLdap.Text)
             {
-                ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["ToolBoxManagement"];
                 foreach (ToolBoxTabManagement toolBoxTabManagement in toolBoxManagment.tabManagements)
                 {
                     if (toolBoxTabManagement.tabName == "Custom Tools")
                         toolBoxTabManagement.attributeManagement.Add(SetDefaultAttributeValues(tbDisName.Text, tbLdap.Text));
                 }
-                Session["toolBoxManagemnt"] = toolBoxManagment;
+                Session["ToolBoxManagement"] = toolBoxManagment;
                 RadAjaxManager1.ResponseScripts.Add("refreshPage();");
             }
             if (Constants.isDebugEnabled)
@@ -1152,16 +1153,16 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             IUserManagement userManagement = null;
-            string pageScheduleName = Session["activePageScheduleName"].ToString();
+            string pageScheduleName = Session["userScopeDN"].ToString();
             string newlayoutName = tbLayout.Text;
             if (null != pageScheduleName && string.Empty != newlayoutName)
             {
-                userManagement = (IUserManagement)Session["UserManagement"];
-                string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                string selfUpdateXml = userManagement.GetAllSelfUpdateSettingXML(pageScheduleName, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password);
+                userManagement = (IUserManagement)Session["userManagementInterface"];
+                string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                string selfUpdateXml = userManagement.GetAllSelfUpdateSettingXML(pageScheduleName, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password);
                 Dictionary<string, string> selfUpdateDictionary = SelfServicePolicySettings.DictionaryOfResetPolicy(selfUpdateXml);
                 NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["layouts"];
-                ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                 userManagement.SetToolBoxXml(ToolBoxManagement.GetXElementFromClass(toolBoxManagement));
                 Policy policy = new Policy();
                 policy.dicPolicy = selectScope.GetObjects();
@@ -1192,12 +1193,12 @@ namespace UserAccountManager.Admin.SelfUpdates
                             selfUpdateDictionary.Add(tbLayout.Text, str);
                             str = string.Empty;
                             str = SelfServicePolicySettings.GetStringFromDictOfResetPolicy(selfUpdateDictionary);
-                            password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                            userManagement.SaveAllSelfUpdateSettings(str, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password, Session["activePageScheduleName"].ToString());
+                            password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                            userManagement.SaveAllSelfUpdateSettings(str, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password, Session["userScopeDN"].ToString());
                             if (IsSelfUpdateLicensed)
                                 Response.Redirect("~/Admin/SelfUpdates/SelfUpdate.aspx");
                             else
-                                Response.Redirect("~/Admin/Features/UpgradeLicense.aspx");
+                                Response.Redirect("~/LicenseExpired.aspx");
                         }
 
                     }
@@ -1216,8 +1217,8 @@ namespace UserAccountManager.Admin.SelfUpdates
                         selfUpdateDictionary.Add(tbLayout.Text, str);
                         str = string.Empty;
                         str = SelfServicePolicySettings.GetStringFromDictOfResetPolicy(selfUpdateDictionary);
-                        password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                        userManagement.SaveAllSelfUpdateSettings(str, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password, Session["activePageScheduleName"].ToString());
+                        password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                        userManagement.SaveAllSelfUpdateSettings(str, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password, Session["userScopeDN"].ToString());
                         Response.Redirect("~/Admin/SelfUpdates/SelfUpdate.aspx");
 
 
@@ -1232,7 +1233,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement oUsrMngt = (IUserManagement)Session["UserManagement"];
+            IUserManagement oUsrMngt = (IUserManagement)Session["userManagementInterface"];
             Dictionary<string, string> regExpDict = oUsrMngt.GetRegExpDictionary();
             if (regExpDict.ContainsKey(tbRegExpName.Text))
             {
@@ -1257,7 +1258,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["toolBoxManagemnt"];
+            ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["ToolBoxManagement"];
             foreach (ToolBoxTabManagement toolBoxTabManagement in toolBoxManagment.tabManagements)
             {
                 if (toolBoxTabManagement.tabName == "Custom Tools")
@@ -1273,7 +1274,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     break;
                 }
             }
-            Session["toolBoxManagemnt"] = toolBoxManagment;
+            Session["ToolBoxManagement"] = toolBoxManagment;
             RadAjaxManager1.ResponseScripts.Add("refreshPage();");
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();

@@ -66,14 +66,14 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled) Tracer.LogEntrace(Request.Url.ToString());
             // A request with no referrer or no signed-in user clears the session and is sent back
             // to the sign-in page.
-            if (null == Request.UrlReferrer || Session["CurrentUser"] == null)
+            if (null == Request.UrlReferrer || Session["userScopeDN"] == null)
                 Redirect();
             // License checks and the toolbox load run only on the first GET, because the Visible
             // and Enabled settings they make persist through view state on postbacks.
             if (!IsPostBack)
             {
                 ValidateLicense();
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                 ToolBoxManagement toolBox = ToolBoxManagement.GetClassFromXElement(userManagement.GetToolBoxXml());
                 Session["ToolBoxManagement"] = toolBox;
             }
@@ -83,7 +83,9 @@ namespace UserAccountManager.Admin.SelfUpdates
             Header header = (Header)Master;
             header.SelectedPage = 4;
             if (Constants.isDebugEnabled) Tracer.LogExit(Request.Url.ToString());
-            Session["ImportedLayout"] = null;
+            // The layout editor keeps the layout being edited under this key; coming back to the
+            // list ends that edit, so the next one starts from the stored layout.
+            Session["layouts"] = null;
         }
         /// <summary>
         /// Exports the layout named in the hidden field together with its policy links and target
@@ -108,27 +110,27 @@ namespace UserAccountManager.Admin.SelfUpdates
             Session["SigninRedirectUrl"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled) Tracer.Log("Redirecting to Login Page");
             if (Constants.isDebugEnabled) Tracer.Log("Good Bye");
-            Response.Redirect("~/");
+            Response.Redirect("~/Admin/Login.aspx");
         }
         private void ValidateLicense()
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             // A null dictionary means no per-feature license data is in session, so the functional
             // mode decides which controls appear.
-            Dictionary<LicenseFeatureTypes, LicenseStatus> allowedLicense = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["AllowedLicenseFeature"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> allowedLicense = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
             if (allowedLicense == null)
             {
-                int functionalMode = (int)Session["FunctionalMode"];
+                int functionalMode = (int)Session["InstalledFeaturesCode"];
                 // The enum's hash code equals its underlying integer, so this compares the stored
-                // mode number with Live; in that mode the page is left for the conformance page.
+                // mode number with Live; in that mode the page is left for the licence page.
                 if (functionalMode == FunctionalMode.Live.GetHashCode())
-                    Response.Redirect("~/Admin/Config/PasswordPolicyConformance.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
                 List<FunctionalMode> licenseType = GeneralSettings.GetLicenseFeatureType(functionalMode);
-                string checkLicense = this.CheckLicense(Session["Domain"]);
-                // Create and import are shown only when the mode includes Simulation and
+                string checkLicense = this.CheckLicense(Session["userManagementInterface"]);
+                // Create and import are shown only when the mode includes SelfUpdate and
                 // CheckLicense returns an empty message for the domain.
-                btnCreateLayout.Visible = licenseType.Contains(FunctionalMode.Simulation) && string.IsNullOrEmpty(checkLicense);
-                rauImportLayout.Visible = licenseType.Contains(FunctionalMode.Simulation) && string.IsNullOrEmpty(checkLicense);
+                btnCreateLayout.Visible = licenseType.Contains(FunctionalMode.SelfUpdate) && string.IsNullOrEmpty(checkLicense);
+                rauImportLayout.Visible = licenseType.Contains(FunctionalMode.SelfUpdate) && string.IsNullOrEmpty(checkLicense);
             }
             else
             {
@@ -146,7 +148,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     rauImportLayout.Visible = false;
                 }
                 else
-                    Response.Redirect("~/Licensing/ActivateLicense.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }
@@ -180,13 +182,13 @@ namespace UserAccountManager.Admin.SelfUpdates
             dTable.Columns.Add(appliedTo);
             dTable.Columns.Add(intRank);
 
-            SecureString passwordSecStr = (SecureString)Session["AD_AuthUserPassword"];
+            SecureString passwordSecStr = (SecureString)Session["servicePassword"];
             string adminPassword = SecureStringUtil.GetPasswordStringFromSecureString(passwordSecStr);
-            IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-            string allLayoutsXml = userManagement.GetAllSelfUpdateSettingXML(Session["ADMIN_DOMAIN"].ToString(), Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword);
+            IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
+            string allLayoutsXml = userManagement.GetAllSelfUpdateSettingXML(Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword);
             if (Constants.isDebugEnabled) Tracer.Log(allLayoutsXml);
             Dictionary<string, string> policyWithValue = SelfServicePolicySettings.DictionaryOfResetPolicy(allLayoutsXml);
-            string allPoliciesXml = userManagement.GetAllSelfServicePoliciesSettingXML(Session["ADMIN_DOMAIN"].ToString(), Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword);
+            string allPoliciesXml = userManagement.GetAllSelfServicePoliciesSettingXML(Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword);
             Dictionary<string, string> dicAllPolicies = SelfServicePolicySettings.DictionaryOfResetPolicy(allPoliciesXml);
             if (Constants.isDebugEnabled) Tracer.Log("Arranching layouts by their rank.");
             foreach (KeyValuePair<string, int> layout in NewSelfUpdateManagement.ArrangeLayOutByRank(policyWithValue))
@@ -244,7 +246,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(layoutXelement);
             List<string> appliedTo = new List<string>();
-            IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+            IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
             Dictionary<ScopeType, List<String>> allTraceeCounts = Policy.GetClassFromXElementString(NewSelfUpdateManagement.GetClassFromXElement(layoutXelement).appliesTo).dicPolicy;
             foreach (KeyValuePair<ScopeType, List<string>> oneItem in allTraceeCounts)
             {
@@ -324,7 +326,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         private void ExchangeRanks(int choosedRow, int prevOrNextRow)
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
-            object authenticatedUserName = Session["CurrentUser"];
+            object authenticatedUserName = Session["userScopeDN"];
             if (authenticatedUserName == null)
             {
                 if (Constants.isDebugEnabled) Tracer.LogExit("Unauthorized user");
@@ -334,10 +336,10 @@ namespace UserAccountManager.Admin.SelfUpdates
             string changingLayoutName = GetLayoutNameOfARow(prevOrNextRow);
             if (!string.IsNullOrEmpty(selectedLayoutName) && !string.IsNullOrEmpty(changingLayoutName))
             {
-                SecureString passwordSecureString = (SecureString)Session["AD_AuthUserPassword"];
+                SecureString passwordSecureString = (SecureString)Session["servicePassword"];
                 string adminPassword = SecureStringUtil.GetPasswordStringFromSecureString(passwordSecureString);
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-                userManagement.ExchangeRankOfSelfUpdateLayouts(Session["ADMIN_DOMAIN"].ToString(), selectedLayoutName, changingLayoutName, Session["AD_AuthUserName"].ToString(), adminPassword, Session["ADMIN_WEBSITE"].ToString());
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
+                userManagement.ExchangeRankOfSelfUpdateLayouts(Session["userScopeDN"].ToString(), selectedLayoutName, changingLayoutName, Session["serviceAccountName"].ToString(), adminPassword, Session["userDomain"].ToString());
                 PopulateLayouts();
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
@@ -376,18 +378,18 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             ImageButton imageButton = (ImageButton)sender;
-            IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-            object authenticatedUserName = Session["CurrentUser"];
+            IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
+            object authenticatedUserName = Session["userScopeDN"];
 
             if (Constants.isDebugEnabled) Tracer.Log(imageButton.CommandArgument );
 
             if (authenticatedUserName != null)
             {
-                SecureString passwordSecureString = (SecureString)Session["AD_AuthUserPassword"];
+                SecureString passwordSecureString = (SecureString)Session["servicePassword"];
                 string adminPassword = SecureStringUtil.GetPasswordStringFromSecureString(passwordSecureString);
 
                 string allLayoutsYml = userManagement.GetAllSelfUpdateSettingXML(authenticatedUserName.ToString(),
-                    Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword);
+                    Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword);
                 Dictionary<string, string> allLayouts = SelfServicePolicySettings.DictionaryOfResetPolicy(allLayoutsYml);
                 // Removing a name that is not present leaves the dictionary unchanged, so the
                 // remaining layouts are still renumbered and saved.
@@ -401,7 +403,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                 {
                     string newXelementString = SelfServicePolicySettings.GetStringFromDictOfResetPolicy(updateRankOfLayouts);
                     userManagement.SaveAllSelfUpdateSettings(newXelementString, authenticatedUserName.ToString(),
-                        Session["AD_AuthUserName"].ToString(), adminPassword, Session["ADMIN_WEBSITE"].ToString());
+                        Session["serviceAccountName"].ToString(), adminPassword, Session["userDomain"].ToString());
                 }
                 else
                 {
@@ -451,7 +453,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         /// <summary>
         /// Handles client AJAX calls. An argument starting with "Import" triggers the upload
         /// import. Any other non-empty argument is taken as the name of a new layout, which is sent
-        /// to the management page in create mode unless a layout with that name, ignoring case,
+        /// to the layout editor in create mode unless a layout with that name, ignoring case,
         /// already exists.
         /// </summary>
         protected void RadAjaxManager1_AjaxRequest(object sender, AjaxRequestEventArgs e)
@@ -468,16 +470,16 @@ namespace UserAccountManager.Admin.SelfUpdates
                 }
                 else
                 {
-                    SecureString passwordSecureString = (SecureString)Session["AD_AuthUserPassword"];
+                    SecureString passwordSecureString = (SecureString)Session["servicePassword"];
                     string adminPassword = SecureStringUtil.GetPasswordStringFromSecureString(passwordSecureString);
-                    IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-                    string allLayoutsYml = userManagement.GetAllSelfUpdateSettingXML(Session["ADMIN_DOMAIN"].ToString(), Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword);
+                    IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
+                    string allLayoutsYml = userManagement.GetAllSelfUpdateSettingXML(Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword);
                     Dictionary<string, string> allLayouts = SelfServicePolicySettings.DictionaryOfResetPolicy(allLayoutsYml);
                     if (!CheckLayoutExists(allLayouts, e.Argument))
                     {
                         if (Constants.isDebugEnabled) Tracer.LogExit("Redirecting to layout creation");
                         // The entered name is appended to the query string as typed.
-                        Response.Redirect("~/Admin/SelfUpdates/SelfUpdateManagement.aspx?ln=" + e.Argument + "&mode=create");
+                        Response.Redirect("~/Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Default&layout=" + e.Argument);
                     }
                     else
                         RadAjaxManager.GetCurrent(this).Alert(Resources.SelfUpdateMessages.SU_023);
@@ -507,15 +509,15 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (extension.Equals(".xml"))
             {
                 XElement element = XElement.Load(dynamicPath);
-                object authenticatedUserName = Session["ImportedLayout"];
-                SecureString passwordSecureString = (SecureString)Session["AD_AuthUserPassword"];
+                object authenticatedUserName = Session["userScopeDN"];
+                SecureString passwordSecureString = (SecureString)Session["servicePassword"];
                 string adminPassword = SecureStringUtil.GetPasswordStringFromSecureString(passwordSecureString);
                 if (authenticatedUserName != null)
                 {
                     panelResult.Visible = true;
-                    IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                    IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                     ServiceCodes returnCode;
-                    if (!userManagement.AddSelfUpdateLayoutSettings(layoutName, element.ToString(), authenticatedUserName.ToString(), Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword, out returnCode))
+                    if (!userManagement.AddSelfUpdateLayoutSettings(layoutName, element.ToString(), authenticatedUserName.ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword, out returnCode))
                     {
                         panelResult.CssClass = "result-error";
                         // The failure code's name is used as the resource key, so every
@@ -526,7 +528,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                         return;
                     }
 
-                    string allPoliciesYML = userManagement.GetAllSelfServicePoliciesSettingXML(authenticatedUserName.ToString(), Session["AD_AuthUserName"].ToString(), Session["ADMIN_WEBSITE"].ToString(), adminPassword);
+                    string allPoliciesYML = userManagement.GetAllSelfServicePoliciesSettingXML(authenticatedUserName.ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), adminPassword);
                     PopulateLayouts();
                     panelResult.CssClass = "result-success";
                     // SU_005 is formatted with the imported layout name as its first placeholder.
@@ -571,10 +573,10 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(layoutName);
             string layoutPath = string.Empty;
-            object authenticatedUserName = Session["ImportedLayout"];
+            object authenticatedUserName = Session["userScopeDN"];
             if (authenticatedUserName != null)
             {
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                 string xml = userManagement.GetSelfUpdateXml(layoutName, authenticatedUserName.ToString());
                 if (!string.IsNullOrEmpty(xml))
                 {
