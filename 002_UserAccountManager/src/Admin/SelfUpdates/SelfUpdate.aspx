@@ -1,4 +1,4 @@
-<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Admin/Header.master" CodeBehind="SelfUpdate.aspx.cs" Inherits="UserAccountManager.Admin.SelfUpdates.SelfUpdate" Title="Self-update layouts" %>
+<%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Admin/Header.master" CodeBehind="SelfUpdate.aspx.cs" Inherits="UserAccountManager.Admin.SelfUpdates.SelfUpdate" EnableEventValidation="false" Title="Self-update layouts" %>
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
