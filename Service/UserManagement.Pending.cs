@@ -17,11 +17,6 @@ namespace UserPasswordSelfServiceService
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
-        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
-        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
         public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
         public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
@@ -45,9 +40,6 @@ namespace UserPasswordSelfServiceService
 
         public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
-        public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
-        public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
-        public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type) { throw new NotImplementedException(); }
         public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
