@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="ajax" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
 <%@ Register TagPrefix="uc" TagName="SelectScope" Src="~/Admin/SelectScope.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SelectADUsers" Src="~/Admin/SelectADUsers.ascx" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <telerik:RadAjaxManager ID="RadAjaxManager1" runat="server" OnAjaxRequest="RadAjaxManager1_AjaxRequest" />
@@ -155,7 +156,15 @@
         <ajax:ModalPopupExtender ID="addRegExpPopup" runat="server" TargetControlID="lnkAddRegexp" PopupControlID="panelAddRegExp"
             CancelControlID="btnCancelRegExp" />
     </div>
-    <telerik:RadWindowManager ID="RadWindowManager1" runat="server" />
+    <telerik:RadWindowManager ID="RadWindowManager1" runat="server">
+        <Windows>
+            <telerik:RadWindow ID="radWindow" runat="server" Title="Find groups" Width="500px" Height="420px">
+                <ContentTemplate>
+                    <uc:SelectADUsers ID="ucSelectADUsers" runat="server" />
+                </ContentTemplate>
+            </telerik:RadWindow>
+        </Windows>
+    </telerik:RadWindowManager>
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
         <script type="text/javascript">
             // The field the properties show, and the group cell a clicked tool goes to.
@@ -166,6 +175,15 @@
                 helpText: 'line_170', regExp: 'line_171', options: 'line_172', maxLength: 'line_173', minLength: 'line_174',
                 lengthEquals: 'line_175', positionX: 'line_176', positionY: 'line_177' };
             function ajaxManager() { return $find('<%= RadAjaxManager1.ClientID %>'); }
+            // The scope's browse button opens the object picker; its OK leaves the chosen objects in
+            // the session and calls CallHideMethod, which adds them to the scope.
+            window.addEventListener('load', function () {
+                window.openSelectObject = function () { radopen(null, 'radWindow'); return false; };
+            });
+            function CallHideMethod() {
+                $find('<%= radWindow.ClientID %>').close();
+                ajaxManager().ajaxRequest('AddObjects');
+            }
             function refreshPage() { window.location.href = window.location.href; }
             function NYouarenotsuppos_to_edit_this_layout() { return document.getElementById('<%= hidLicense.ClientID %>').value != 'True'; }
             function NYou_are_not_supposed_to_edit_this_layout() { return NYouarenotsuppos_to_edit_this_layout(); }

@@ -35,7 +35,7 @@
                             <telerik:GridTemplateColumn UniqueName="Name" HeaderText="Layout">
                                 <ItemTemplate>
                                     <asp:HyperLink ID="lbName" runat="server" Text='<%# Eval("Name") %>'
-                                        NavigateUrl='<%# "~/Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Edit&layout=" + Server.UrlEncode(Eval("Name").ToString()) %>' />
+                                        NavigateUrl='<%# "~/Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Edit&parameter=Group&layout=" + Server.UrlEncode(Eval("Name").ToString()) %>' />
                                 </ItemTemplate>
                             </telerik:GridTemplateColumn>
                             <telerik:GridBoundColumn UniqueName="AppliedTo" DataField="AppliedTo" HeaderText="Applies to" />

@@ -204,7 +204,8 @@ namespace UserAccountManager.Admin.SelfUpdates
                 row["AppliedTo"] = updateManagementClass.linkToPolicy == true ? string.Empty : GetApplyTo(policyWithValue[layout.Key]);
                 // For a layout linked to policies, the comma-separated ids are turned into the
                 // matching policy names.
-                row["AppliedTo"] = updateManagementClass.linkToPolicy == true && !string.IsNullOrEmpty(updateManagementClass.linkedPolicyIds) ? GetPolicyNamesFromIds(updateManagementClass.linkedPolicyIds, dicAllPolicies) : string.Empty;
+                if (updateManagementClass.linkToPolicy)
+                    row["AppliedTo"] = !string.IsNullOrEmpty(updateManagementClass.linkedPolicyIds) ? GetPolicyNamesFromIds(updateManagementClass.linkedPolicyIds, dicAllPolicies) : string.Empty;
                 dTable.Rows.Add(row);
                 if (Constants.isDebugEnabled) Tracer.Log("       Rank is stored in the table as: " + row["Rank"]);
             }
@@ -479,7 +480,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     {
                         if (Constants.isDebugEnabled) Tracer.LogExit("Redirecting to layout creation");
                         // The entered name is appended to the query string as typed.
-                        Response.Redirect("~/Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Default&layout=" + e.Argument);
+                        Response.Redirect("~/Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Default&parameter=Group&layout=" + e.Argument);
                     }
                     else
                         RadAjaxManager.GetCurrent(this).Alert(Resources.SelfUpdateMessages.SU_023);
