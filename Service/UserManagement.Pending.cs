@@ -22,7 +22,6 @@ namespace UserPasswordSelfServiceService
         public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
         public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
 
-        public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
         public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
