@@ -85,6 +85,24 @@ namespace UserPasswordSelfServiceTests
             return Send(request);
         }
 
+        /// <summary>Posts the page's form back as multipart/form-data, with a file in the file field of the given ID.</summary>
+        public string SubmitFile(string fileField, string fileName, byte[] content, IDictionary<string, string> values)
+        {
+            var form = new MultipartFormDataContent();
+            Dictionary<string, string> fields = Fields();
+            foreach (KeyValuePair<string, string> value in values)
+                fields[FieldName(value.Key)] = value.Value;
+            foreach (KeyValuePair<string, string> field in fields)
+                form.Add(new StringContent(field.Value), field.Key);
+            Match file = Regex.Match(Page, "<input\\b[^>]*type=\"file\"[^>]*name=\"([^\"]*" + Regex.Escape(fileField) + ")\"", RegexOptions.IgnoreCase);
+            form.Add(new ByteArrayContent(content), file.Groups[1].Value, fileName);
+            Match action = Regex.Match(Page, "<form\\b[^>]*>", RegexOptions.IgnoreCase);
+            string target = WebUtility.HtmlDecode(Attribute(action.Value, "action") ?? Address.AbsolutePath);
+            var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Address, target)) { Content = form };
+            request.Headers.Referrer = Address;
+            return Send(request);
+        }
+
         /// <summary>Clicks a button: its ID (or name), with the other values to post.</summary>
         public string Click(string button, IDictionary<string, string> values = null)
         {

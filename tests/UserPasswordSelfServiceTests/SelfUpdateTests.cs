@@ -1,0 +1,117 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>
+    /// Self-update: an administrator designs a layout in the layout editor, an end user updates
+    /// their own directory profile with it.
+    /// </summary>
+    [Collection(RunningProgram.Collection)]
+    public class SelfUpdateTests
+    {
+        private const string AjaxManager = "ctl00$ContentPlaceHolder1$RadAjaxManager1";
+        private readonly RunningProgram program;
+
+        public SelfUpdateTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>A field of a group as the editor's page sends it in its callback.</summary>
+        internal static XElement Field(string ldap, string displayName, int position, string regExp)
+        {
+            var field = new XElement(Constants.line_164, new XAttribute("ldap", ldap));
+            string[] values = { ldap, "Textbox", displayName, "False", "True", "", regExp, "none", "none", "none", "none", position.ToString(), "0" };
+            for (int i = 0; i < values.Length; i++)
+                field.Add(new XAttribute("line_" + (165 + i), values[i]));
+            return field;
+        }
+
+        private static List<string> LayoutNames(Browser browser)
+        {
+            return Regex.Matches(browser.Page, "lbName_\\d+\"[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+        }
+
+        private static void ClickImage(Browser browser, string name)
+        {
+            browser.Submit(new Dictionary<string, string> { { name + ".x", "1" }, { name + ".y", "1" } });
+        }
+
+        /// <summary>Leaves the layout in the store, applied to no one, so that it holds no user of the other tests.</summary>
+        internal static void ApplyToNoOne(string layoutName)
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName();
+            Dictionary<string, string> layouts = SelfServicePolicySettings.DictionaryOfResetPolicy(service.GetAllSelfUpdateSettingXML(scope, null, null, null));
+            NewSelfUpdateManagement layout = NewSelfUpdateManagement.GetClassFromXElement(layouts[layoutName]);
+            layout.appliesTo = string.Empty;
+            layout.linkToPolicy = false;
+            layouts[layoutName] = NewSelfUpdateManagement.GetXElementFromClass(layout);
+            service.SaveAllSelfUpdateSettings(SelfServicePolicySettings.GetStringFromDictOfResetPolicy(layouts), scope, null, null, null);
+        }
+
+        [Fact]
+        public void Administrator_DesignsALayoutForSales_AndRanksExportsAndImportsIt()
+        {
+            using (var browser = new Browser(program.Site))
+            {
+                browser.Open("Admin/Login.aspx");
+                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
+                browser.Open("Admin/SelfUpdates/SelfUpdate.aspx");
+                // "New layout" asks for the name and sends it to the page; the editor opens.
+                browser.PostBack(AjaxManager, "Sales profile");
+                Assert.EndsWith("/Admin/SelfUpdates/LayoutEditor.aspx", browser.Address.AbsolutePath);
+                ClickImage(browser, browser.FieldName("imgAddTab"));
+                browser.PostBack(AjaxManager, "RenameTab;TabName;Contact");
+                browser.Open(browser.Address.ToString());
+                browser.PostBack("btnAddGroup_Contact");
+                browser.Open(browser.Address.ToString());
+                string group = Regex.Match(browser.Page, "id=\"[^\"]*lblText[^\"]*\">([^<]*)<").Groups[1].Value;
+                // The fields clicked into the group, the telephone number with the digits-only expression.
+                var tab = new XElement("tab", new XAttribute("tabName", "Contact"), new XElement("GroupManagement", new XAttribute(Constants.line_163, group),
+                    Field("telephoneNumber", "Telephone number", 0, "Digits only"), Field("title", "Title", 1, "none")));
+                browser.Submit(new Dictionary<string, string> { { "__CALLBACKID", "__Page" }, { "__CALLBACKPARAM", tab.ToString(SaveOptions.DisableFormatting) + "~" } });
+                browser.Open(browser.Address.ToString());
+                Assert.Contains("txt_telephoneNumber", browser.Page);
+                // Applied to the Sales Team group, picked in the group picker.
+                browser.Click("btnNext");
+                browser.Submit(new Dictionary<string, string> { { "tbSearchUser", "Sales" }, { browser.FieldName("ingBtnSearchFor") + ".x", "1" }, { browser.FieldName("ingBtnSearchFor") + ".y", "1" } });
+                string state = browser.Fields().Keys.First(name => name.EndsWith("lbUsers$state"));
+                string[] item = browser.Fields()[state].Split('|');
+                item[3] = "1";
+                browser.Click("btnUserOK", new Dictionary<string, string> { { state, string.Join("|", item) } });
+                browser.PostBack(AjaxManager, "AddObjects");
+                browser.Click("btnSave", new Dictionary<string, string> { { "applyMode", "rbSelectObjects" } });
+                Assert.EndsWith("/Admin/SelfUpdates/SelfUpdate.aspx", browser.Address.AbsolutePath);
+                Assert.Matches("Sales profile</a>\\s*</td><td>Sales Team</td>", browser.Page);
+
+                browser.Click("btnYes", new Dictionary<string, string> { { "hidExpLayout", "Sales profile" } });
+                string exported = browser.Page;
+                Assert.Contains("telephoneNumber", exported);
+                Assert.Contains("Digits only", exported);
+                browser.Open("Admin/SelfUpdates/SelfUpdate.aspx");
+                browser.SubmitFile("rauImportLayout", "Sales copy.xml", Encoding.UTF8.GetBytes(exported),
+                    new Dictionary<string, string> { { "__EVENTTARGET", AjaxManager }, { "__EVENTARGUMENT", "Import" } });
+                List<string> names = LayoutNames(browser);
+                Assert.Equal(names.IndexOf("Sales profile") + 1, names.IndexOf("Sales copy"));
+                Assert.Matches("Sales copy</a>\\s*</td><td>Sales Team</td>", browser.Page);
+
+                // Moved up, the copy comes first; then it is deleted.
+                ClickImage(browser, Regex.Matches(browser.Page, "name=\"([^\"]*imgMoveUp)\"")[names.IndexOf("Sales copy")].Groups[1].Value);
+                names = LayoutNames(browser);
+                Assert.Equal(names.IndexOf("Sales copy") + 1, names.IndexOf("Sales profile"));
+                ClickImage(browser, Regex.Matches(browser.Page, "name=\"([^\"]*imgDelete)\"")[names.IndexOf("Sales copy")].Groups[1].Value);
+                Assert.DoesNotContain("Sales copy", LayoutNames(browser));
+            }
+            ApplyToNoOne("Sales profile");
+        }
+    }
+}
