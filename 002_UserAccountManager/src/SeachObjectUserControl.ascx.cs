@@ -82,9 +82,9 @@ namespace UserAccountManager
                 // Needs earlier code to have stored an object under "ClassDef" and an install path
                 // under "ssinstallpath" in session; if either is missing, a NullReferenceException
                 // follows.
-                IUserManagement userManager = (IUserManagement)Session["ClassDef"];
+                IUserManagement userManager = (IUserManagement)Session["UserManagementInterface"];
                 
-                List<String> users = (List<String>)userManager.GetAllUsersArray(Session["ssinstallpath"].ToString());
+                List<String> users = (List<String>)userManager.GetAllUsersArray(Session["ScopeDN"].ToString());
               
                 foreach (String user in users)
                 {

@@ -6,7 +6,7 @@
  * tables, and CreateControl or CreatePhotoUpload builds each attribute's control with the
  * attribute's ldap name as its ID. On save, ReadDataFromUI finds those controls by the same IDs,
  * CompareChangedAttributes keeps new or changed values, and the result is written before the
- * cached values are reloaded. The session keys "selfupdatemanagement", "selfupdateattributevalues"
+ * cached values are reloaded. The session keys "NewSelfUpdateManagement", "selfupdateattributevalues"
  * and "photoServerFile" carry the shared state between these steps.
  */
 using System;
@@ -77,7 +77,7 @@ namespace UserAccountManager
                 // referrer nor a navigateurl parameter. For example, a request with a session and
                 // ?navigateurl=x but no referrer passes here, while the same request fails the
                 // check in the else branch.
-                if (Session["userManagement"] == null || null == Request.UrlReferrer && null == navigateUrl)
+                if (Session["UserManagementInterface"] == null || null == Request.UrlReferrer && null == navigateUrl)
                 {
                     // The message goes into session so the error page can show it after the
                     // redirect.
@@ -89,7 +89,7 @@ namespace UserAccountManager
             }
             else
             {
-                if (Session["userManagement"] == null || null == Request.UrlReferrer)
+                if (Session["UserManagementInterface"] == null || null == Request.UrlReferrer)
                 {
                     Session["Message"] = DataManager.Instance.GetResourceString(Constants.NOPAGEPOLICY, true);
                     // Response.Redirect with one argument ends the response, so nothing below runs
@@ -99,7 +99,7 @@ namespace UserAccountManager
             }
             // Safe to cast without a null check only because both guards above redirect when this
             // session entry is missing.
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
             string scopeDN = userManagementBase.GetScopeDistinguishedName();
             // Written to a static member, so the value is shared by every request in the
             // application, not just this one.
@@ -118,7 +118,7 @@ namespace UserAccountManager
                     return;
                 // A second licensed-user check for the SelfUpdatePolicy feature; failure shows the
                 // feature-disabled message instead of the form.
-                if (!userManagementBase.IsLicensedUser(Session["authenticatedUser"].ToString(), Session["currentUser"].ToString(), Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode))
+                if (!userManagementBase.IsLicensedUser(Session["UserName"].ToString(), Session["UserName"].ToString(), Session["ScopeDN"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode))
                 {
                     FeatureDisabled();
                     return;
@@ -126,26 +126,26 @@ namespace UserAccountManager
             }
             // This session entry holds the tab, group and attribute layout; without it the page
             // shows only the no-data message and no save button.
-            if (Session["selfupdatemanagement"] != null)
+            if (Session["NewSelfUpdateManagement"] != null)
             {
                 if (Page.IsPostBack == false)
                 {
                     // With self-update switched off for this scope the user is sent to the first
-                    // enabled alternative, in the order enrollment, change password, manager
-                    // connection; each redirect ends the response.
+                    // enabled alternative, in the order enrollment, change password, the home
+                    // page; each redirect ends the response.
                     if (generalSettings.SelfUpdatePolicyFeature == false)
                         if (generalSettings.EnrollementFeature)
-                            Response.Redirect("Enrollment.aspx");
+                            Response.Redirect("Enroll.aspx");
                         else if (generalSettings.ChangePasswordFeature)
                             Response.Redirect("ChangePassword.aspx");
                         else
-                            Response.Redirect("ManagerConnection.aspx");
-                    NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["selfupdatemanagement"];
+                            Response.Redirect("Home.aspx");
+                    NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["NewSelfUpdateManagement"];
                     // The layout is serialized back to XML so the fetch knows exactly which
                     // attributes to read for this user.
                     string xml = NewSelfUpdateManagement.GetXElementFromClass(selfUpdateManagement);
-                    Dictionary<string, object> attributeValue = userManagementBase.GetUsersSelfUpdateValues(Session["currentUser"].ToString(),
-                        Session["currentModule"].ToString(), Session["authenticatedUser"].ToString(), xml);
+                    Dictionary<string, object> attributeValue = userManagementBase.GetUsersSelfUpdateValues(Session["UserName"].ToString(),
+                        Session["ScopeDN"].ToString(), Session["UserName"].ToString(), xml);
                     // The cached values serve twice: as the initial contents of every generated
                     // control and as the baseline CompareChangedAttributes compares against on
                     // save.
@@ -270,11 +270,11 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             bool isUserLicensed = false;
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
 
             // Settings are looked up with the current module name here, not the scope DN used in
             // Page_Load.
-            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagementBase.GetGeneralSettingsXML(Session["currentModule"].ToString()));
+            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagementBase.GetGeneralSettingsXML(Session["ScopeDN"].ToString()));
 
             // Feature off: the form is hidden, the cannot-access message names the self-update
             // policy, and false is returned before any license lookup.
@@ -293,7 +293,7 @@ namespace UserAccountManager
             Dictionary<LicenseFeatureTypes, LicenseStatus> standardFeatures = userManagementBase.CheckLicense(out serviceCode);
             // No feature map: in the enterprise edition access is refused with the application
             // name in the message; otherwise the basic license check decides, where a non-empty
-            // message sends the user to NotLicensed.aspx and an empty one grants access.
+            // message sends the user to LicenseExpired.aspx and an empty one grants access.
             if (standardFeatures == null)
                 if (installedFeatures == FunctionalMode.EnterpriseEdition.GetHashCode())
                 {
@@ -305,17 +305,17 @@ namespace UserAccountManager
                 else
                 {
                     Basic licenseControl = new Basic();
-                    string message = licenseControl.CheckLicense(Session["currentModule"]);
+                    string message = licenseControl.CheckLicense(Session["UserManagementInterface"]);
                     if (!string.IsNullOrEmpty(message))
-                        Response.Redirect("NotLicensed.aspx");
+                        Response.Redirect("LicenseExpired.aspx");
                     else
                         isUserLicensed = true;
                 }
             else
             {
                 // With a feature map, the user must first be licensed for SelfUpdatePolicy.
-                isUserLicensed = userManagementBase.IsLicensedUser(Session["authenticatedUser"].ToString(), Session["currentUser"].ToString(),
-                    Session["currentModule"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode);
+                isUserLicensed = userManagementBase.IsLicensedUser(Session["UserName"].ToString(), Session["UserName"].ToString(),
+                    Session["ScopeDN"].ToString(), LicenseFeatureTypes.SelfUpdate, out serviceCode);
                 if (isUserLicensed)
                 {
                     // A licensed user also needs at least one of the two admin-protection features
@@ -355,7 +355,7 @@ namespace UserAccountManager
             // The layout is read from session on every postback, because dynamically built page
             // view contents must be recreated on every request for their posted values and events
             // to be restored.
-            NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["selfupdatemanagement"];
+            NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["NewSelfUpdateManagement"];
             // Finding corresponding tab for current page and creating tab controls
             foreach (NewTabManagement tabManagement in selfUpdateManagement.tabManagements)
                 if (tabManagement.tabName == e.PageView.ID)
@@ -672,7 +672,7 @@ namespace UserAccountManager
             {
                 if (Constants.isDebugEnabled)
                     Tracer.Log("Regular expression ", attributeManagement.regExp);
-                IUserManagement userManagement = (IUserManagement)Session["userManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["UserManagementInterface"];
                 Dictionary<string, string> regExpDictionary = (Dictionary<string, string>)userManagement.GetRegExpDictionary();
                 // regExp is a key into the dictionary provided by the user management object, and
                 // an unknown key throws KeyNotFoundException.
@@ -803,7 +803,7 @@ namespace UserAccountManager
             textBoxWithSearchButtonTable.Style.Add(HtmlTextWriterStyle.TextAlign, "left");
             textBox.ID = attributeManagement.ldap;
             textBoxWithSearchButtonRowFirst.Width = Unit.Pixel(120);
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
             if (attributeValue.ContainsKey(attributeManagement.ldap))
             {
                 textBox.Attributes.Add("guid", attributeValue[attributeManagement.ldap].ToString());
@@ -881,7 +881,7 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
             ImageButton imgSearch = (ImageButton)sender;
             string controlToSelect = imgSearch.Attributes["Control"]; // Setting target control for search button
             // The hidden field remembers which box the popup is for, so btnOK_Click can write the
@@ -889,7 +889,7 @@ namespace UserAccountManager
             hidAttribute.Value = controlToSelect;
             // The search control is loaded with every user of the current module before the modal
             // popup is shown.
-            ucManager.LoadObjects(userManagementBase.GetAllUsersArray(Session["currentModule"].ToString()));
+            ucManager.LoadObjects(userManagementBase.GetAllUsersArray(Session["ScopeDN"].ToString()));
             mpeSearchBox.Show();
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
@@ -1070,10 +1070,10 @@ namespace UserAccountManager
             // Clears the previous panel style; the success or failure branch below sets a new one.
             this.panelResult.CssClass = "";
             // To write, to get write value from UI
-            if (Session["selfupdatemanagement"] != null && Session["currentModuleType"] != null) // To avoid null refference exception during delegation
+            if (Session["NewSelfUpdateManagement"] != null && Session["ScopeDN"] != null) // To avoid null refference exception during delegation
             {
-                NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["selfupdatemanagement"];
-                IUserManagement userManagementManager = (IUserManagement)Session["userManagement"];
+                NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["NewSelfUpdateManagement"];
+                IUserManagement userManagementManager = (IUserManagement)Session["UserManagementInterface"];
                 // The controls found here exist because PageViewCreated rebuilt them earlier in
                 // this request.
                 Dictionary<string, object> writeAttributeValues = ReadDataFromUI(selfUpdateManagement); // Reading data from UI
@@ -1085,20 +1085,20 @@ namespace UserAccountManager
                     Dictionary<string, object> WriteAttributeValues = CompareChangedAttributes(initialValues, writeAttributeValues);
                     try
                     {
-                        SelfServicePolicySettings policySettings = (SelfServicePolicySettings)Session["policySettingsforPage"];
+                        SelfServicePolicySettings policySettings = (SelfServicePolicySettings)Session["SelfServicePolicySettings"];
                         // The policy name, or an empty string when no policy is in session, is
                         // passed along with the layout and the client's IP address.
                         string xml = policySettings == null ? string.Empty : policySettings.policyName;
-                        userManagementManager.SetUsersAllData(Session["currentUser"].ToString(),
-                            Session["currentModule"].ToString(), Session["authenticatedUser"].ToString(), xml, selfUpdateManagement.layout,
+                        userManagementManager.SetUsersAllData(Session["UserName"].ToString(),
+                            Session["ScopeDN"].ToString(), Session["UserName"].ToString(), xml, selfUpdateManagement.layout,
                             Request.UserHostAddress, WriteAttributeValues);
-                        IUserManagement userManagement = (IUserManagement)Session["userManagement"];
-                        NewSelfUpdateManagement selfUpdateManagementnew = (NewSelfUpdateManagement)Session["selfupdatemanagement"];
+                        IUserManagement userManagement = (IUserManagement)Session["UserManagementInterface"];
+                        NewSelfUpdateManagement selfUpdateManagementnew = (NewSelfUpdateManagement)Session["NewSelfUpdateManagement"];
                         string xmlnew = NewSelfUpdateManagement.GetXElementFromClass(selfUpdateManagementnew);
                         // Values are re-fetched after writing so the cache, and the next save's
                         // comparison, reflect what is now stored.
-                        Dictionary<string, object> attributeValue = userManagement.GetUsersSelfUpdateValues(Session["currentUser"].ToString(),
-                            Session["currentModule"].ToString(), Session["authenticatedUser"].ToString(), xmlnew);
+                        Dictionary<string, object> attributeValue = userManagement.GetUsersSelfUpdateValues(Session["UserName"].ToString(),
+                            Session["ScopeDN"].ToString(), Session["UserName"].ToString(), xmlnew);
                         Session["selfupdateattributevalues"] = attributeValue;
                         this.panelResult.Visible = true;
                         panelResult.CssClass = "Success";
@@ -1156,7 +1156,7 @@ namespace UserAccountManager
             // Defaults to an empty string, which is what is returned when no control with this ID
             // exists or no branch below applies.
             object lstAttributes = string.Empty;
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
             // Relies on every generated control having its attribute's ldap name as its ID.
             Control control = mpSelfUpdate.FindControl(attributeManagement.ldap); // Locating current cotrol
             if (control != null)
@@ -1230,7 +1230,7 @@ namespace UserAccountManager
             // hidAttribute was set by searchButton_Click to identify the box this popup is
             // filling.
             Control textboxControl = mpSelfUpdate.FindControl(hidAttribute.Value);
-            IUserManagement userManagementBase = (IUserManagement)Session["userManagement"];
+            IUserManagement userManagementBase = (IUserManagement)Session["UserManagementInterface"];
             if (textboxControl != null)
             {
                 TextBox writeTextBox = (TextBox)textboxControl;
@@ -1241,7 +1241,7 @@ namespace UserAccountManager
                     writeTextBox.Text = ucManager.GetSeletedObject.Text;
                     // The GUID is resolved from the chosen account name and stored on the box,
                     // because GetUserEnteredValue saves from the GUID, not the text.
-                    writeTextBox.Attributes["guid"] = userManagementBase.GetGuidFromSamAccountName(writeTextBox.Text, Session["currentModule"].ToString());
+                    writeTextBox.Attributes["guid"] = userManagementBase.GetGuidFromSamAccountName(writeTextBox.Text, Session["ScopeDN"].ToString());
                 }
             }
             // The popup closes whether or not a choice was made.

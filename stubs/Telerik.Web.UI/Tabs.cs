@@ -180,9 +180,10 @@ namespace Telerik.Web.UI
     }
     public delegate void RadMultiPageEventHandler(object sender, RadMultiPageEventArgs e);
 
-    /// <summary>A view: a panel whose contents show when it is the selected one.</summary>
+    /// <summary>A view: a panel whose contents show when it is the selected one. Not a naming
+    /// container: the controls of every view are found through the multi-page.</summary>
     [ParseChildren(false), PersistChildren(true)]
-    public class RadPageView : WebControl, INamingContainer
+    public class RadPageView : WebControl
     {
         public RadPageView() : base(HtmlTextWriterTag.Div) { }
         public RadMultiPage MultiPage { get { return Parent as RadMultiPage; } }

@@ -113,5 +113,51 @@ namespace UserPasswordSelfServiceTests
             }
             ApplyToNoOne("Sales profile");
         }
+
+        [Fact]
+        public void Jdoe_SavesANewTelephoneNumberAndTitle_AndLettersInTheNumberAreRefused()
+        {
+            const string name = "Own contact details";
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName();
+            Policy jdoe = new Policy();
+            jdoe.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName("jdoe", service.GetDomainName()) };
+            var group = new XElement("GroupManagement", new XAttribute(Constants.line_163, "Contact"),
+                Field("telephoneNumber", "Telephone number", 0, "Digits only"), Field("title", "Title", 1, "none"));
+            var layout = new NewSelfUpdateManagement { layout = name, linkToPolicy = false, appliesTo = jdoe.GetXElementFromClass() };
+            layout.tabManagements.Add(new NewTabManagement { tabName = "Contact", groupManagement = { NewGroupManagement.GetClassFromXElement(group.ToString()) } });
+            string layoutXml = NewSelfUpdateManagement.GetXElementFromClass(layout);
+            ServiceCodes code;
+            Assert.True(service.AddSelfUpdateLayoutSettings(name, layoutXml, scope, null, null, null, out code));
+            Func<string, string> stored = attribute => service.GetUsersSelfUpdateValues("jdoe", scope, "jdoe", layoutXml)[attribute].ToString();
+            try
+            {
+                HomeSignInTests.WithPolicyFor("jdoe", () =>
+                {
+                    using (var browser = new Browser(program.Site))
+                    {
+                        browser.Open("Login.aspx");
+                        browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
+                        Assert.EndsWith("/SelfUpdate.aspx", browser.Address.AbsolutePath);
+                        Assert.Equal(stored("telephoneNumber"), browser.Fields()[browser.FieldName("telephoneNumber")]);
+                        Assert.Equal(stored("title"), browser.Fields()[browser.FieldName("title")]);
+
+                        browser.Click("btnSave", new Dictionary<string, string> { { "telephoneNumber", "5550123" }, { "title", "Sales lead" } });
+                        Assert.Contains("Your profile has been updated.", browser.Page);
+                        Assert.Equal("5550123", stored("telephoneNumber"));
+                        Assert.Equal("Sales lead", stored("title"));
+
+                        browser.Click("btnSave", new Dictionary<string, string> { { "telephoneNumber", "555 CALL" }, { "title", "Manager" } });
+                        Assert.Contains("Your profile was not updated", browser.Page);
+                        Assert.Equal("5550123", stored("telephoneNumber"));
+                        Assert.Equal("Sales lead", stored("title"));
+                    }
+                });
+            }
+            finally
+            {
+                ApplyToNoOne(name);
+            }
+        }
     }
 }
