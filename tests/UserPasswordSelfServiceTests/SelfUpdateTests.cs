@@ -161,3 +161,81 @@ namespace UserPasswordSelfServiceTests
         }
     }
 }
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>The self-update rules of the service: layouts' names and ranks, and what a user may write.</summary>
+    public class SelfUpdateRuleTests : IClassFixture<ServiceProcess>
+    {
+        private readonly IUserManagement service;
+        private readonly string scope;
+
+        public SelfUpdateRuleTests(ServiceProcess started)
+        {
+            service = started.Service;
+            scope = service.GetScopeDistinguishedName();
+        }
+
+        private static string Layout(string name, bool editable)
+        {
+            var group = new XElement("GroupManagement", new XAttribute(Constants.line_163, "Contact"),
+                SelfUpdateTests.Field("telephoneNumber", "Telephone number", 0, "Digits only"), SelfUpdateTests.Field("title", "Title", 1, "none"));
+            if (!editable)
+                group.Elements().Last().SetAttributeValue("line_169", "False");
+            var layout = new NewSelfUpdateManagement { layout = name, linkToPolicy = false };
+            layout.tabManagements.Add(new NewTabManagement { tabName = "Contact", groupManagement = { NewGroupManagement.GetClassFromXElement(group.ToString()) } });
+            return NewSelfUpdateManagement.GetXElementFromClass(layout);
+        }
+
+        private int Rank(string name)
+        {
+            return NewSelfUpdateManagement.GetClassFromXElement(service.GetSelfUpdateXml(name, scope)).rank;
+        }
+
+        [Fact]
+        public void Layouts_AddedAfterTheOthers_NamesUniqueInAnyCase_RanksExchanged()
+        {
+            ServiceCodes code;
+            Assert.True(service.AddSelfUpdateLayoutSettings("Rank A", Layout("x", true), scope, null, null, null, out code));
+            Assert.True(service.AddSelfUpdateLayoutSettings("Rank B", Layout("x", true), scope, null, null, null, out code));
+            Assert.Equal(Rank("Rank A") + 1, Rank("Rank B"));
+            Assert.Equal("Rank B", NewSelfUpdateManagement.GetClassFromXElement(service.GetSelfUpdateXml("Rank B", scope)).layout);
+
+            Assert.False(service.AddSelfUpdateLayoutSettings("rank a", Layout("x", true), scope, null, null, null, out code));
+            Assert.Equal(ServiceCodes.LayoutNameAlreadyExists, code);
+            Assert.False(service.AddSelfUpdateLayoutSettings("Rank C", "<Policy name=\"not a layout\" />", scope, null, null, null, out code));
+            Assert.Equal(ServiceCodes.InvalidLayoutFormat, code);
+            Assert.Equal(string.Empty, service.GetSelfUpdateXml("Rank C", scope));
+
+            int a = Rank("Rank A"), b = Rank("Rank B");
+            service.ExchangeRankOfSelfUpdateLayouts(scope, "Rank A", "Rank B", null, null, null);
+            Assert.Equal(new[] { b, a }, new[] { Rank("Rank A"), Rank("Rank B") });
+            service.ExchangeRankOfSelfUpdateLayouts(scope, "Rank A", "No such layout", null, null, null);
+            Assert.Equal(new[] { b, a }, new[] { Rank("Rank A"), Rank("Rank B") });
+        }
+
+        [Fact]
+        public void UsersValues_RefusedByTheFieldsExpression_OrNotEditable_WriteNothing()
+        {
+            service.SetRegExpDictionary(new Dictionary<string, string> { { "Digits only", "^[0-9]+$" } });
+            Assert.Equal("^[0-9]+$", service.GetRegExpDictionary()["Digits only"]);
+            ServiceCodes code;
+            service.AddSelfUpdateLayoutSettings("Editable", Layout("x", true), scope, null, null, null, out code);
+            service.AddSelfUpdateLayoutSettings("Title fixed", Layout("x", false), scope, null, null, null, out code);
+            Func<string, object> stored = attribute => service.GetUsersSelfUpdateValues("jdoe", scope, "jdoe", Layout("x", true))[attribute];
+            object title = stored("title");
+
+            Assert.Throws<UnauthorizedAccessException>(() => service.SetUsersAllData("jdoe", scope, "jdoe", "", "Editable", "127.0.0.1",
+                new Dictionary<string, object> { { "telephoneNumber", "555 CALL" }, { "title", "Lead" } }));
+            Assert.Throws<UnauthorizedAccessException>(() => service.SetUsersAllData("jdoe", scope, "jdoe", "", "Title fixed", "127.0.0.1",
+                new Dictionary<string, object> { { "title", "Lead" } }));
+            Assert.Throws<UnauthorizedAccessException>(() => service.SetUsersAllData("jdoe", scope, "jdoe", "", "Editable", "127.0.0.1",
+                new Dictionary<string, object> { { "department", "Board" } }));
+            Assert.Equal(title, stored("title"));
+
+            service.SetUsersAllData("jdoe", scope, "jdoe", "", "Editable", "127.0.0.1", new Dictionary<string, object> { { "telephoneNumber", "5550199" }, { "title", "" } });
+            Assert.Equal("5550199", stored("telephoneNumber"));
+            Assert.False(service.GetUsersSelfUpdateValues("jdoe", scope, "jdoe", Layout("x", true)).ContainsKey("title"));
+        }
+    }
+}
