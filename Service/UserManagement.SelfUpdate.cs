@@ -193,6 +193,7 @@ namespace UserPasswordSelfServiceService
         /// Writes the given values to the user's own entry. Only editable fields of the layout are
         /// written; a text that its field's regular expression refuses stops the whole save with
         /// UnauthorizedAccessException, which names the field. An empty value clears the attribute.
+        /// The audit records the names of the attributes written.
         /// </summary>
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values)
         {
@@ -223,6 +224,7 @@ namespace UserPasswordSelfServiceService
                 }
                 user.CommitChanges();
             }
+            AuditLog.Write(AuditType.SelfService, Activity.SelfUpdate, userName, GetDomainName(), clientIp, string.Empty, string.Join(";", values.Keys.ToArray()));
         }
         #endregion
     }
