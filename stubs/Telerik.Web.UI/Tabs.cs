@@ -180,8 +180,9 @@ namespace Telerik.Web.UI
     }
     public delegate void RadMultiPageEventHandler(object sender, RadMultiPageEventArgs e);
 
-    /// <summary>A view: a panel whose contents show when it is the selected one. Not a naming
-    /// container: the controls of every view are found through the multi-page.</summary>
+    /// <summary>A view: a panel whose contents show when it is the selected one. Neither it nor the
+    /// multi-page is a naming container: the controls of every view are found by their IDs in the
+    /// page's naming container.</summary>
     [ParseChildren(false), PersistChildren(true)]
     public class RadPageView : WebControl
     {
@@ -227,7 +228,7 @@ namespace Telerik.Web.UI
     /// <summary>Holds page views; only the selected one is shown. Views added in code are rebuilt
     /// (same IDs) on postback, and PageViewCreated is raised again for each, so the page can fill them.</summary>
     [ParseChildren(true, "PageViews"), PersistChildren(false)]
-    public class RadMultiPage : WebControl, INamingContainer, IPostBackDataHandler
+    public class RadMultiPage : WebControl, IPostBackDataHandler
     {
         readonly RadPageViewCollection views;
         bool inited;

@@ -107,7 +107,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                 headerControl.SelectedPage = (int)PAGE.LAYOUTS;
                 myHiddenField.Value = String.Join(",", strArray);
                 ClientScriptManager cm = Page.ClientScript;
-                String cbReference = cm.GetCallbackEventReference(this, "arg+'~'+context", "ReceiveServerData", "");
+                String cbReference = cm.GetCallbackEventReference(this, "arg+'~'+context", "ReceiveServerData", "context");
                 String callbackScript = "function CallServer(arg, context)" + "{ " + cbReference + ";}";
                 cm.RegisterClientScriptBlock(this.GetType(),
                     "CallServer", callbackScript, true);
@@ -471,8 +471,8 @@ namespace UserAccountManager.Admin.SelfUpdates
                 groupTablegr.Rows.Add(secondRow);
                 droppableCell.Controls.Add(groupTablegr);
                 row2cell.Controls.Add(tabGroup);
-                CreateDragContainer("ctl00_ContentPlaceHolderBody_" + firstCell.ID);
-                CreateDragContainer("ctl00_ContentPlaceHolderBody_" + secondCell.ID);
+                CreateDragContainer("ctl00_ContentPlaceHolder1_" + firstCell.ID);
+                CreateDragContainer("ctl00_ContentPlaceHolder1_" + secondCell.ID);
             }
             row1.Cells.Add(row1cell);
             row2.Cells.Add(row2cell);
@@ -522,15 +522,16 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton deleteGroup = (ImageButton)sender;
             string controlID = deleteGroup.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
             Control parentControl = thisTable.Parent;
             int controlindex = parentControl.Controls.IndexOf(thisTable);
             RemoveGroup(controlindex);
-            string ctrlID = controlID.Remove(0, 9);
-            int index = Array.IndexOf(strArray, "ctl00_ContentPlaceHolderBody_" + ctrlID);
+            // The group's two cells follow each other in the drag containers.
+            string ctrlID = controlID.Remove(0, "GroupTable".Length);
+            int index = Array.IndexOf(strArray, "ctl00_ContentPlaceHolder1_firstCell_" + ctrlID);
             List<String> tempArray = strArray.ToList();
             tempArray.RemoveAt(index);
             tempArray.RemoveAt(index);
@@ -545,7 +546,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton moveDown = (ImageButton)sender;
             string controlID = moveDown.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
@@ -561,7 +562,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton moveUp = (ImageButton)sender;
             string controlID = moveUp.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
@@ -888,11 +889,8 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             string baseName = "TabName";
-            int i = 0;
-            for (; multiPage.FindControl(baseName) != null; i++)
-            {
-                baseName = baseName.Replace((i - 1).ToString(), i.ToString());
-            }
+            for (int i = 1; multiPage.FindControl(baseName) != null; i++)
+                baseName = "TabName" + i;
             if (Constants.isDebugEnabled)
                 Tracer.LogExit(baseName);
             return baseName;
