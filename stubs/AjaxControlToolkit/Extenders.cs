@@ -1,7 +1,9 @@
 // Stand-in for the outside library AjaxControlToolkit, written for this project: not the vendor's
 // code, only the members the project calls or its markup sets. ModalPopupExtender shows its popup
 // panel over the page (a click on the target control, Show() on the server, or show() on its client
-// object) and hides it (Hide(), the cancel or OK control, hide()); the others only set looks.
+// object) and hides it (Hide(), the cancel or OK control, hide()); a postback from a button inside
+// the open popup, which the vendor's control would make without leaving the page, keeps it open. The
+// others only set looks.
 using System;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -46,6 +48,24 @@ namespace AjaxControlToolkit
 
         /// <summary>Shows the popup in the page that comes back.</summary>
         public void Show() { ViewState["shown"] = true; }
+
+        /// <summary>Whether the popup was open and a button inside it posted the page back.</summary>
+        bool PostedFromInside(Control popup)
+        {
+            if (!Page.IsPostBack || !(bool)(ViewState["open"] ?? false)) return false;
+            var names = new System.Collections.Generic.List<string> { Page.Request.Form["__EVENTTARGET"] };
+            foreach (string key in Page.Request.Form.AllKeys)
+                if (key != null && key.EndsWith(".x", StringComparison.Ordinal)) names.Add(key.Substring(0, key.Length - 2));
+                else if (key != null && key.IndexOf('$') > 0) names.Add(key);
+            foreach (string name in names)
+            {
+                Control c = string.IsNullOrEmpty(name) ? null : Page.FindControl(name);
+                if (!(c is IButtonControl) && !(c is IPostBackEventHandler && name == names[0])) continue;
+                for (; c != null; c = c.Parent)
+                    if (c == popup) return true;
+            }
+            return false;
+        }
         /// <summary>Hides it in the page that comes back.</summary>
         public void Hide() { ViewState["shown"] = false; }
 
@@ -70,13 +90,14 @@ if(!window.__rs){window.$find=function(x){return x==id?o:(f0?f0.apply(this,argum
             var ok = FindNear(OkControlID);
             var cancel = FindNear(CancelControlID);
             if (popup is WebControl) ((WebControl)popup).Style["display"] = "none";
-            bool shown = (bool)(ViewState["shown"] ?? false);
+            bool shown = (bool)(ViewState["shown"] ?? PostedFromInside(popup));
             Page.ClientScript.RegisterStartupScript(typeof(ModalPopupExtender), "mpe", Script, true);
             Page.ClientScript.RegisterStartupScript(typeof(ModalPopupExtender), UniqueID,
                 "__mpe(" + Js(string.IsNullOrEmpty(BehaviorID) ? ClientID : BehaviorID) + "," + Js(popup.ClientID) + "," + Js(target == null ? null : target.ClientID) + ","
                 + Js(ok == null ? null : ok.ClientID) + "," + Js(cancel == null ? null : cancel.ClientID) + "," + Js(BackgroundCssClass) + "," + (shown ? "true" : "false") + ","
                 + Js(OnOkScript) + "," + Js(OnCancelScript) + ");", true);
-            ViewState["shown"] = false;     // shown once, for the page that comes back
+            ViewState["shown"] = null;      // shown once, for the page that comes back
+            ViewState["open"] = shown;
         }
     }
 
