@@ -1099,22 +1099,23 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace(displayName, ldap);
             List<String> tmpOptions = new List<String>();
-            tmpOptions.Add("Option1");
-            string temp = "False";
+            tmpOptions.Add("none");
+            // "none" is what the self-update page reads as a setting not made.
+            string temp = "none";
             NewAttributeManagement attString = new NewAttributeManagement();
             attString.ldap = ldap;
             attString.displayName = displayName;
             attString.editable = false;
             attString.format = NewFormat.Textbox;
-            attString.helpText = temp;
+            attString.helpText = string.Empty;
             attString.lengthEquals = temp;
             attString.mandatory = false;
             attString.maxLength = temp;
             attString.minLength = temp;
             attString.regExp = temp;
             attString.options = tmpOptions;
-            attString.positionX = temp;
-            attString.positionY = temp;
+            attString.positionX = "0";
+            attString.positionY = "0";
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
             return attString;
