@@ -35,6 +35,18 @@
     <ajax:ModalPopupExtender ID="mpeSearchBox" runat="server" TargetControlID="hidAttribute" PopupControlID="panelPopUp"
         CancelControlID="btnNo" />
     <script type="text/javascript">
+        // A photo field: the file chosen goes to the page, which shows it until the profile is saved.
+        function UploadPhoto() {
+            var file = window.event.target;
+            file.onchange = function () {
+                var field = document.createElement('input');
+                field.type = 'hidden';
+                field.name = 'Event';
+                field.value = 'actionImport';
+                file.form.appendChild(field);
+                file.form.submit();
+            };
+        }
         // A field's check: its length limits and the regular expression of its kind.
         function validateTextBox(source, args) {
             var value = args.Value, min = source.getAttribute('minLength'), max = source.getAttribute('maxLength'),

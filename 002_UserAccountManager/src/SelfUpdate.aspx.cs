@@ -210,9 +210,9 @@ namespace UserAccountManager
         private void ImportFile()
         {
             // This method used to Imort image file from client system
-            Control master = (Control)this.Master.FindControl("contactUsControl2");
-            // The upload control and its target image are looked up inside a control on the master
-            // page rather than in this page's own control tree.
+            Control master = (Control)this.Master.FindControl("ContentPlaceHolder1");
+            // The upload control and its target image are looked up in the master's placeholder that
+            // holds this page's controls.
             Control control = master.FindControl("Fileupload1");
             FileUpload fileUploadControl = (FileUpload)control;
             // The upload's "value" attribute carries the ID of the image to update, as set in
@@ -1261,7 +1261,7 @@ namespace UserAccountManager
             // Shows posted file bytes in an image on the master page much like ImportFile, but the
             // target is always the control with ID "RadUploadData" and the bytes are not kept in
             // session, so a save does not use them.
-            Control master = (Control)this.Master.FindControl("contactUsControl2"); // To import image
+            Control master = (Control)this.Master.FindControl("ContentPlaceHolder1"); // To import image
             Control control = master.FindControl("Fileupload1");
             Control control1 = master.FindControl("RadUploadData");
             FileUpload fileUploadControl = (FileUpload)control;
