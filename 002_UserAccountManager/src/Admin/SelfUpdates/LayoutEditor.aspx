@@ -30,6 +30,7 @@
                     <telerik:RadTabStrip ID="radTabStrip" runat="server" MultiPageID="multiPage" />
                     <asp:ImageButton ID="imgAddTab" runat="server" AlternateText="+ Add tab" ToolTip="Add a tab" OnClick="imgAddTab_Click" />
                     <asp:LinkButton ID="lnkEditTab" runat="server" Text="Rename tab" OnClientClick="renameTab(); return false;" />
+                    <a href="#" onclick="tabStripOnClientTabClosing(currentTabName()); return false;">Remove tab</a>
                     <telerik:RadMultiPage ID="multiPage" runat="server" OnPageViewCreated="multiPage_PageViewCreated" />
                 </td>
                 <td style="vertical-align: top">
@@ -204,7 +205,11 @@
                 return false;
             }
             function tabClickListener(name) { return true; }
-            function deleteTab(tool) { if (tool) ajaxManager().ajaxRequest('DeleteTool;' + tool.getAttribute('ldap')); }
+            // A custom tool's delete button: the tool is the element around it that names an attribute.
+            function deleteTab(tool) {
+                tool = tool || window.event.target.closest('[ldap]');
+                if (tool) ajaxManager().ajaxRequest('DeleteTool;' + tool.getAttribute('ldap'));
+            }
             function EditNameOfTheGroup(name) {
                 var newName = prompt('New name of the group:', name);
                 if (newName && newName != name) ajaxManager().ajaxRequest('RenameGroup;' + name + ';' + newName);
@@ -246,7 +251,7 @@
             }
             // A tool of the tool box was clicked: it goes to the picked group cell (else the first one).
             function toolClicked(e) {
-                var tool = e.target.closest ? e.target.closest('.divDrag') : null;
+                var tool = e.target.closest && e.target.tagName != 'INPUT' ? e.target.closest('.divDrag') : null;
                 if (!tool || fieldOf(tool) || NYouarenotsuppos_to_edit_this_layout()) return;
                 var cell = selectedCell || document.querySelector('td.cell1');
                 if (!cell) { alert('Add a group to the tab first.'); return; }
