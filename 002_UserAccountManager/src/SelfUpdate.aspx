@@ -6,9 +6,8 @@
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <telerik:RadAjaxManager ID="radAjaxManager" runat="server" OnAjaxRequest="RadAjaxManager1_AjaxRequest" />
     <telerik:RadWindowManager ID="RadWindowManager1" runat="server" />
-    <asp:Panel ID="panelResult" runat="server">
-        <asp:Label ID="lbResult" runat="server" />
-    </asp:Panel>
+    <asp:Panel ID="panelResult" runat="server" />
+    <asp:Label ID="lbResult" runat="server" />
     <asp:ValidationSummary ID="ValidationSummary1" runat="server" ValidationGroup="vgSelfUpdate" />
     <table id="layout" runat="server">
         <tr>
