@@ -34,9 +34,9 @@ namespace UserAccountManager.Admin.SelfUpdates
             {
                 if (Constants.isDebugEnabled)
                     Tracer.LogEntrace(Request.Url.ToString());
-                if (Session["UserManagement"] == null || null == Request.UrlReferrer)
+                if (Session["userManagementInterface"] == null || null == Request.UrlReferrer)
                     Redirect();
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
                 myHiddenField.Value = null;
                 if (!Page.IsPostBack)
                 {
@@ -44,19 +44,19 @@ namespace UserAccountManager.Admin.SelfUpdates
                     String Layoutname = (Request.QueryString["layout"]);
                     lbHeader.Text = String.Format(lbHeader.Text, HttpUtility.HtmlEncode(Layoutname));
                     tbLayout.Text = Layoutname;
-                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                     if (Session["layouts"] == null)
                     {
-                        selfUpdateMangement = NewSelfUpdateManagement.GetClassFromXElement(userManagement.GetSelfUpdateXml(Layoutname, Session["activePageScheduleName"].ToString()));
+                        selfUpdateMangement = NewSelfUpdateManagement.GetClassFromXElement(userManagement.GetSelfUpdateXml(Layoutname, Session["userScopeDN"].ToString()));
                         if ("Default".Equals(Request.QueryString["ActionName"].ToString(), StringComparison.InvariantCultureIgnoreCase))
                             selfUpdateMangement.layout = Layoutname;
                         Session["layouts"] = selfUpdateMangement;
                     }
                     else
                         selfUpdateMangement = Session["layouts"] as NewSelfUpdateManagement;
-                    string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                    string PolicyOU = Session["$%UM_PolicyRootTreePath"].ToString();
-                    string selfSetXml = userManagement.GetAllSelfServicePoliciesSettingXML(PolicyOU, Session["$%UM_Domain"].ToString(), Session["$%UM_ClientUserName"].ToString(), password);
+                    string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                    string PolicyOU = Session["userScopeDN"].ToString();
+                    string selfSetXml = userManagement.GetAllSelfServicePoliciesSettingXML(PolicyOU, Session["userDomain"].ToString(), Session["serviceAccountName"].ToString(), password);
                     SelfServicePolicySettings.DictionaryOfResetPolicy(selfSetXml);
                     DataTable dtPolicy = new DataTable();
                     dtPolicy.Columns.Add("displayName");
@@ -107,7 +107,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                 headerControl.SelectedPage = (int)PAGE.LAYOUTS;
                 myHiddenField.Value = String.Join(",", strArray);
                 ClientScriptManager cm = Page.ClientScript;
-                String cbReference = cm.GetCallbackEventReference(this, "arg+'~'+context", "ReceiveServerData", "");
+                String cbReference = cm.GetCallbackEventReference(this, "arg+'~'+context", "ReceiveServerData", "context");
                 String callbackScript = "function CallServer(arg, context)" + "{ " + cbReference + ";}";
                 cm.RegisterClientScriptBlock(this.GetType(),
                     "CallServer", callbackScript, true);
@@ -124,23 +124,23 @@ namespace UserAccountManager.Admin.SelfUpdates
             Session["urlparams"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled)
                 Tracer.LogExit("urlparameter");
-            Response.Redirect("~/UMLogin.aspx?Action=" + 1);
+            Response.Redirect("~/Admin/Login.aspx");
         }
         private void ValidateLicense()
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["LicensedFeaturesForSelfUpdate"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
             selectScope.ShowPicker = false;
             selectScope.AllowDeleteRows = false;
-            int functionalMode = (int)Session["FunctionalMode"];
+            int functionalMode = (int)Session["InstalledFeaturesCode"];
             if (licenseFeatures == null)
             {
                 if (functionalMode == (int)FunctionalMode.SELFSERVICE_ADREADER)
                 {
-                    Response.Redirect("~/Admin/Features/UpgradeLicense.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
                 }
-                if (functionalMode == (int)FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES)
+                if (functionalMode == (int)FunctionalMode.SelfUpdate)
                 {
                     pnlApplyObjs.Visible = true;
                     pnlLinkPolicy.Visible = false;
@@ -151,10 +151,10 @@ namespace UserAccountManager.Admin.SelfUpdates
                     divApplyObjs.Style.Add(HtmlTextWriterStyle.Display, "block");
                 }
 
-                string errorMessage = CheckLicense(Session["$%UM_ClientDomain"]);
+                string errorMessage = CheckLicense(Session["userManagementInterface"]);
                 List<FunctionalMode> licFunctionalityTypes = GeneralSettings.GetLicenseFeatureType(functionalMode);
-                hidLicense.Value = licFunctionalityTypes.Contains(FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES).ToString();
-                if (licFunctionalityTypes.Contains(FunctionalMode.SELFSERVICE_GROUP_ATTRIBUTES))
+                hidLicense.Value = licFunctionalityTypes.Contains(FunctionalMode.SelfUpdate).ToString();
+                if (licFunctionalityTypes.Contains(FunctionalMode.SelfUpdate))
                 {
                     hidLicense.Value = string.IsNullOrEmpty(errorMessage).ToString();
                     selectScope.ShowPicker = string.IsNullOrEmpty(errorMessage);
@@ -203,7 +203,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement oUsrMngt = (IUserManagement)Session["UserManagement"];
+            IUserManagement oUsrMngt = (IUserManagement)Session["userManagementInterface"];
             Dictionary<string, string> regExpDictionary = oUsrMngt.GetRegExpDictionary();
             foreach (KeyValuePair<string, string> pair in regExpDictionary)
                 ddlRegExp.Items.Add(new ListItem(pair.Key, pair.Value));
@@ -221,7 +221,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     Array.Clear(strArray, 0, strArray.Length);
                 for (int j = 0; j < this.RadPanelBar1.Items.Count; j++)
                 {
-                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                    ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                     HtmlGenericControl div = new HtmlGenericControl("div");
                     div.Attributes.Add("class", "divtool");
                     if (j == this.RadPanelBar1.Items.Count - 1)
@@ -471,8 +471,8 @@ namespace UserAccountManager.Admin.SelfUpdates
                 groupTablegr.Rows.Add(secondRow);
                 droppableCell.Controls.Add(groupTablegr);
                 row2cell.Controls.Add(tabGroup);
-                CreateDragContainer("ctl00_ContentPlaceHolderBody_" + firstCell.ID);
-                CreateDragContainer("ctl00_ContentPlaceHolderBody_" + secondCell.ID);
+                CreateDragContainer("ctl00_ContentPlaceHolder1_" + firstCell.ID);
+                CreateDragContainer("ctl00_ContentPlaceHolder1_" + secondCell.ID);
             }
             row1.Cells.Add(row1cell);
             row2.Cells.Add(row2cell);
@@ -488,7 +488,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                 Tracer.LogEntrace();
             NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["layouts"];
             Button btnAdgGroup = (Button)sender;
-            string tabName = btnAdgGroup.ID.Remove(0, 11);
+            string tabName = btnAdgGroup.ID.Remove(0, "btnAddGroup_".Length);
             foreach (NewTabManagement tabManagement in selfUpdateManagement.tabManagements)
             {
                 NewGroupManagement groupManagement = new NewGroupManagement();
@@ -522,15 +522,16 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton deleteGroup = (ImageButton)sender;
             string controlID = deleteGroup.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
             Control parentControl = thisTable.Parent;
             int controlindex = parentControl.Controls.IndexOf(thisTable);
             RemoveGroup(controlindex);
-            string ctrlID = controlID.Remove(0, 9);
-            int index = Array.IndexOf(strArray, "ctl00_ContentPlaceHolderBody_" + ctrlID);
+            // The group's two cells follow each other in the drag containers.
+            string ctrlID = controlID.Remove(0, "GroupTable".Length);
+            int index = Array.IndexOf(strArray, "ctl00_ContentPlaceHolder1_firstCell_" + ctrlID);
             List<String> tempArray = strArray.ToList();
             tempArray.RemoveAt(index);
             tempArray.RemoveAt(index);
@@ -545,7 +546,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton moveDown = (ImageButton)sender;
             string controlID = moveDown.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
@@ -561,7 +562,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolderBody");
+            Control contentPlaceHolder = Master.FindControl("ContentPlaceHolder1");
             ImageButton moveUp = (ImageButton)sender;
             string controlID = moveUp.Attributes["NameOfGroup"];
             Table thisTable = (Table)contentPlaceHolder.FindControl(controlID);
@@ -888,11 +889,8 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             string baseName = "TabName";
-            int i = 0;
-            for (; multiPage.FindControl(baseName) != null; i++)
-            {
-                baseName = baseName.Replace((i - 1).ToString(), i.ToString());
-            }
+            for (int i = 1; multiPage.FindControl(baseName) != null; i++)
+                baseName = "TabName" + i;
             if (Constants.isDebugEnabled)
                 Tracer.LogExit(baseName);
             return baseName;
@@ -911,7 +909,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                         DeleteCustomTool(strEvents[1]);
                     else if ("RenameTab" == strEvents[0])
                         ChangeTabName(strEvents[1], strEvents[2]);
-                    else if ("RenameTab" == strEvents[0])
+                    else if ("RenameGroup" == strEvents[0])
                         ChangeGroupName(strEvents[1], strEvents[2]);
                 }
                 if (e.Argument.StartsWith("AddDomain"))
@@ -1009,7 +1007,8 @@ namespace UserAccountManager.Admin.SelfUpdates
             System.Xml.Linq.XElement tabManagement = null;
             try
             {
-                tabManagement = System.Xml.Linq.XElement.Parse(eventArgument);
+                // The page's CallServer sends the tab's XML, '~' and the context.
+                tabManagement = System.Xml.Linq.XElement.Parse(eventArgument.Substring(0, eventArgument.LastIndexOf('~')));
                 List<String> toolslist = new List<string>();
                 List<XAttribute> attributelist = new List<XAttribute>();
                 foreach (System.Xml.Linq.XElement grpManagement in tabManagement.Elements("GroupManagement"))
@@ -1083,13 +1082,13 @@ namespace UserAccountManager.Admin.SelfUpdates
                 Tracer.LogEntrace();
             if (String.Empty != tbDisName.Text && String.Empty != tbLdap.Text)
             {
-                ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["ToolBoxManagement"];
                 foreach (ToolBoxTabManagement toolBoxTabManagement in toolBoxManagment.tabManagements)
                 {
                     if (toolBoxTabManagement.tabName == "Custom Tools")
                         toolBoxTabManagement.attributeManagement.Add(SetDefaultAttributeValues(tbDisName.Text, tbLdap.Text));
                 }
-                Session["toolBoxManagemnt"] = toolBoxManagment;
+                Session["ToolBoxManagement"] = toolBoxManagment;
                 RadAjaxManager1.ResponseScripts.Add("refreshPage();");
             }
             if (Constants.isDebugEnabled)
@@ -1100,22 +1099,23 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace(displayName, ldap);
             List<String> tmpOptions = new List<String>();
-            tmpOptions.Add("Option1");
-            string temp = "False";
+            tmpOptions.Add("none");
+            // "none" is what the self-update page reads as a setting not made.
+            string temp = "none";
             NewAttributeManagement attString = new NewAttributeManagement();
             attString.ldap = ldap;
             attString.displayName = displayName;
             attString.editable = false;
             attString.format = NewFormat.Textbox;
-            attString.helpText = temp;
+            attString.helpText = string.Empty;
             attString.lengthEquals = temp;
             attString.mandatory = false;
             attString.maxLength = temp;
             attString.minLength = temp;
             attString.regExp = temp;
             attString.options = tmpOptions;
-            attString.positionX = temp;
-            attString.positionY = temp;
+            attString.positionX = "0";
+            attString.positionY = "0";
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
             return attString;
@@ -1152,16 +1152,16 @@ namespace UserAccountManager.Admin.SelfUpdates
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             IUserManagement userManagement = null;
-            string pageScheduleName = Session["activePageScheduleName"].ToString();
+            string pageScheduleName = Session["userScopeDN"].ToString();
             string newlayoutName = tbLayout.Text;
             if (null != pageScheduleName && string.Empty != newlayoutName)
             {
-                userManagement = (IUserManagement)Session["UserManagement"];
-                string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                string selfUpdateXml = userManagement.GetAllSelfUpdateSettingXML(pageScheduleName, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password);
+                userManagement = (IUserManagement)Session["userManagementInterface"];
+                string password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                string selfUpdateXml = userManagement.GetAllSelfUpdateSettingXML(pageScheduleName, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password);
                 Dictionary<string, string> selfUpdateDictionary = SelfServicePolicySettings.DictionaryOfResetPolicy(selfUpdateXml);
                 NewSelfUpdateManagement selfUpdateManagement = (NewSelfUpdateManagement)Session["layouts"];
-                ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["toolBoxManagemnt"];
+                ToolBoxManagement toolBoxManagement = (ToolBoxManagement)Session["ToolBoxManagement"];
                 userManagement.SetToolBoxXml(ToolBoxManagement.GetXElementFromClass(toolBoxManagement));
                 Policy policy = new Policy();
                 policy.dicPolicy = selectScope.GetObjects();
@@ -1192,12 +1192,12 @@ namespace UserAccountManager.Admin.SelfUpdates
                             selfUpdateDictionary.Add(tbLayout.Text, str);
                             str = string.Empty;
                             str = SelfServicePolicySettings.GetStringFromDictOfResetPolicy(selfUpdateDictionary);
-                            password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                            userManagement.SaveAllSelfUpdateSettings(str, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password, Session["activePageScheduleName"].ToString());
+                            password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                            userManagement.SaveAllSelfUpdateSettings(str, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password, Session["userScopeDN"].ToString());
                             if (IsSelfUpdateLicensed)
                                 Response.Redirect("~/Admin/SelfUpdates/SelfUpdate.aspx");
                             else
-                                Response.Redirect("~/Admin/Features/UpgradeLicense.aspx");
+                                Response.Redirect("~/LicenseExpired.aspx");
                         }
 
                     }
@@ -1216,8 +1216,8 @@ namespace UserAccountManager.Admin.SelfUpdates
                         selfUpdateDictionary.Add(tbLayout.Text, str);
                         str = string.Empty;
                         str = SelfServicePolicySettings.GetStringFromDictOfResetPolicy(selfUpdateDictionary);
-                        password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["$%UM_ClientPwd"]);
-                        userManagement.SaveAllSelfUpdateSettings(str, Session["$%UM_ClientUserName"].ToString(), Session["$%UM_ClientDomain"].ToString(), password, Session["activePageScheduleName"].ToString());
+                        password = SecureStringUtil.GetPasswordStringFromSecureString((System.Security.SecureString)Session["servicePassword"]);
+                        userManagement.SaveAllSelfUpdateSettings(str, Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), password, Session["userScopeDN"].ToString());
                         Response.Redirect("~/Admin/SelfUpdates/SelfUpdate.aspx");
 
 
@@ -1232,7 +1232,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            IUserManagement oUsrMngt = (IUserManagement)Session["UserManagement"];
+            IUserManagement oUsrMngt = (IUserManagement)Session["userManagementInterface"];
             Dictionary<string, string> regExpDict = oUsrMngt.GetRegExpDictionary();
             if (regExpDict.ContainsKey(tbRegExpName.Text))
             {
@@ -1257,7 +1257,7 @@ namespace UserAccountManager.Admin.SelfUpdates
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["toolBoxManagemnt"];
+            ToolBoxManagement toolBoxManagment = (ToolBoxManagement)Session["ToolBoxManagement"];
             foreach (ToolBoxTabManagement toolBoxTabManagement in toolBoxManagment.tabManagements)
             {
                 if (toolBoxTabManagement.tabName == "Custom Tools")
@@ -1273,7 +1273,7 @@ namespace UserAccountManager.Admin.SelfUpdates
                     break;
                 }
             }
-            Session["toolBoxManagemnt"] = toolBoxManagment;
+            Session["ToolBoxManagement"] = toolBoxManagment;
             RadAjaxManager1.ResponseScripts.Add("refreshPage();");
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
