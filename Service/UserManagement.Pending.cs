@@ -63,14 +63,6 @@ namespace UserPasswordSelfServiceService
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
         public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
 
-        public DataTable GetReport(ReportType reportType, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(ReportType reportType, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(InactiveReportMode mode, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(Activity activity, DateTime from, DateTime to, string a, string b, string c, string d) { throw new NotImplementedException(); }
-        public DataTable LoadAuditData(AuditType auditType) { throw new NotImplementedException(); }
-        public DataTable LoadScheduleFailuresAudit(DateTime from, DateTime to) { throw new NotImplementedException(); }
-        public void GetChartData(string domain, ref int enrolled, ref int enrolledOutOfPolicy, ref int enabled, ref int disabled, ref int passwordExpired, ref int total, ref int locked, ref int unlocked, string adminUser, string server, string password) { throw new NotImplementedException(); }
-        public void SetChartData() { throw new NotImplementedException(); }
         public List<string> LoadAllSchedules(string siteDn, string password, string serviceDn, string connectionUri) { throw new NotImplementedException(); }
         public string GetSelectedSchedule(string id, string configService, string userName, string domain, string password) { throw new NotImplementedException(); }
         public void SaveSchedulesXml(string configService, string xml, string userName, string domain, string password) { throw new NotImplementedException(); }

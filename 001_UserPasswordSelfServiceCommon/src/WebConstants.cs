@@ -136,7 +136,7 @@ namespace UserPasswordSelfServiceCommon
         public const string TO_DATE = "DateTimeTo";
         public const string PERIOD_OPTION = "PERIOD_OPTION";
         public const string PERIOD_TYPE = "PERIOD_TYPE";
-        public const string REPORT_DATA_SOURCE = "REPORT_DATA_SOURCE";
+        public const string REPORT_DATA_SOURCE = "userDomain";
         public const string SESSION_STARTDATE = "DateTimeFrom";
         public const string SESSION_ENDDATE = "DateTimeTo";
         public const string SESSION_DAYOFFSET = "NoOfDays";

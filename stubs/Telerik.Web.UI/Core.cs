@@ -124,6 +124,9 @@ namespace Telerik.Web.UI
         protected override void InsertItem(int index, T item)
         {
             if (item.ParentList != null && item.ParentList != this) ((IList)item.ParentList).Remove(item);
+            // An item added again to its own list moves, as a control added again to its parent does.
+            int old = IndexOf(item);
+            if (old >= 0) { RemoveItem(old); if (old < index) index--; }
             base.InsertItem(index, item);
             item.ParentList = this;
             int pos = index + 1 < Count ? owner.Controls.IndexOf(this[index + 1]) : owner.Controls.Count;

@@ -67,7 +67,7 @@ namespace UserAccountManager.Admin
         {
             HtmlAnchor anchor = sender as HtmlAnchor;
             RepeaterItem container = anchor.NamingContainer as RepeaterItem;
-            anchor.HRef = string.Format("../Reports/ReportDetails.aspx?reportType={0}&userName={1}", this.reportType, System.Web.UI.DataBinder.Eval(container.DataItem, anchor.ID.Remove(0, 1)).ToString());
+            anchor.HRef = string.Format("Report/Reports.aspx?reportType={0}&userName={1}", this.reportType, System.Web.UI.DataBinder.Eval(container.DataItem, anchor.ID.Remove(0, 1)).ToString());
             anchor.Attributes.Add("CssClass", "RotatorLinks");
         }
 
@@ -80,7 +80,7 @@ namespace UserAccountManager.Admin
             // in the row links by that date, not only the first cell. A non-date value throws
             // FormatException during binding.
             DateTime fromdate = (System.DateTime.Parse(System.Web.UI.DataBinder.Eval(container.DataItem, itemVals[0]).ToString()));
-            string hyperlink = string.Format("../Reports/ReportDetails.aspx?reportType={0}&userName={1}", this.reportType, fromdate.ToShortDateString());
+            string hyperlink = string.Format("Report/Reports.aspx?reportType={0}&userName={1}", this.reportType, fromdate.ToShortDateString());
             // Only the first column shows the parsed date in full DateTime form; the other columns
             // show their bound text as it is.
             if (div.ID.Equals(itemVals[0]))

@@ -197,13 +197,13 @@ namespace UserAccountManager.Admin
             RadComboBoxItem all = new
                RadComboBoxItem("All", AuditType.All.ToString());
             RadComboBoxItem UMall = new
-               RadComboBoxItem(this.GetLocalResourceObject("UMLogs_text").ToString(), AuditType.UMLogs.ToString());
+               RadComboBoxItem(this.GetLocalResourceObject("UMLogs_text").ToString(), AuditType.SelfService.ToString());
             RadComboBoxItem PWall = new
                RadComboBoxItem(this.GetLocalResourceObject("PWLogs_text").ToString(), AuditType.PWLogs.ToString());
 
-            // Session["LicenseType"] must hold a boxed int; the unboxing cast throws on null or
+            // Session["InstalledFeaturesCode"] must hold a boxed int; the unboxing cast throws on null or
             // any other type.
-            int licenseType = (int)Session["LicenseType"];
+            int licenseType = (int)Session["InstalledFeaturesCode"];
             Dictionary<LicenseFeatureTypes, LicenseStatus> featuredLicenses = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session[ServerSideConstants.FeatureLicenses];
             enrollChart.Visible = false;
             // The chart starts hidden and is shown only when a mode below turns it on.
@@ -219,7 +219,7 @@ namespace UserAccountManager.Admin
                         if (!(ddlAuditMode.Items.Contains(all)))
                             ddlAuditMode.Items.Add(all);
                         break;
-                    case FunctionalMode.UserManagement:
+                    case FunctionalMode.SelfService:
                         enrollChart.Visible = true;
                         if (!(ddlAuditMode.Items.Contains(UMall)))
                             ddlAuditMode.Items.Add(UMall);

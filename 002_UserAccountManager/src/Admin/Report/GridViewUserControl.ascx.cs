@@ -680,7 +680,7 @@ namespace UserAccountManager.Admin.Report
                 case "schedule":
                     // Redirect ends the response by default, so the selection clearing below is
                     // not reached on this path.
-                    Response.Redirect("ViewSchedules.aspx");
+                    Response.Redirect("~/Admin/Schedules/Schedule.aspx");
                     break;
 
                 case "":
@@ -727,6 +727,15 @@ namespace UserAccountManager.Admin.Report
                     break;
                 case ReportType.RepeatUserAccessUsage:
                     result = Activity.RepeatUserAccess;
+                    break;
+                case ReportType.PasswordResetToday:
+                    result = Activity.ResetPassword;
+                    break;
+                case ReportType.PasswordChangedToday:
+                    result = Activity.ChangePassword;
+                    break;
+                case ReportType.AccountUnlockedToday:
+                    result = Activity.UnlockAccount;
                     break;
                 default:
                     result = Activity.None;

@@ -82,13 +82,13 @@ namespace UserAccountManager.Admin.Report
             // the response by throwing ThreadAbortException, so nothing after it runs.
             if (null == Request.UrlReferrer) Redirect();
             Master.SelectedPage = 0;
-            if (null == Session["Credentials"])
+            if (null == Session["serviceAccountName"])
             {
-                if (Constants.isDebugEnabled) Tracer.Log("Session[\"Credentials\"] was null. Response.Redirected to Login ");
+                if (Constants.isDebugEnabled) Tracer.Log("Session[\"serviceAccountName\"] was null. Response.Redirected to Login ");
                 Redirect();
 
             }
-            IUserManagement management = (IUserManagement)Session["Management"];
+            IUserManagement management = (IUserManagement)Session["userManagementInterface"];
 
             // Licence filtering and query-string preselection run only on the first request; later
             // postbacks work with the tree as the control restored it.
@@ -131,12 +131,12 @@ namespace UserAccountManager.Admin.Report
         {
             bool isSelfUpdateAlone = false;
             //Get the Management
-            IUserManagement management = (IUserManagement)Session["Management"];
+            IUserManagement management = (IUserManagement)Session["userManagementInterface"];
 
             //Get the Registered License
             ServiceCodes sc;
             GeneralSettings SettingsIn = GeneralSettings.GetClassFromXElement(
-                management.GetGeneralSettingsXML(Session["GeneralSettingsFile"].ToString()));
+                management.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
             LicenseSettings registeredLicense = management.GetRegisteredLicense(out sc);
             if (null == registeredLicense) isSelfUpdateAlone =
                 SettingsIn.InstalledFeaturesCode == (int)FunctionalMode.SelfUpdate;
@@ -186,7 +186,7 @@ namespace UserAccountManager.Admin.Report
             {
 
                 // The unboxing expects LicenseOK to hold an int; a missing value throws.
-                int lic = (int)Session["LicenseOK"];
+                int lic = (int)Session["InstalledFeaturesCode"];
                 List<FunctionalMode> ds = GeneralSettings.GetLicenseFeatureType(lic);
                 foreach (FunctionalMode fm in ds)
                 {
@@ -200,13 +200,13 @@ namespace UserAccountManager.Admin.Report
                                 AddGeneral = true;
                             }
                             break;
-                        case FunctionalMode.ResetPassword:
+                        case FunctionalMode.SelfService:
                         case FunctionalMode.SelfUpdate:
                             {
                                 //Special Case: Self-Update Alone
                                 //Leave only Password Aging
                                 rtvReports.Nodes.Add(ndPasswordData);
-                                if (!ds.Contains(FunctionalMode.ResetPassword))
+                                if (!ds.Contains(FunctionalMode.SelfService))
                                 {
 
                                     //Remove the rest of the Child Nodes           
@@ -228,7 +228,7 @@ namespace UserAccountManager.Admin.Report
                 gvUserControl.ShowScheduleButton = AddGeneral;
                 // A non-empty result from CheckLicense disables every node and hides the external
                 // reports link, leaving the tree visible but unusable.
-                string FlagError = CheckLicense(Session["LICastIPPort"]);
+                string FlagError = CheckLicense(Session["userManagementInterface"]);
                 hpExReports.Visible = string.IsNullOrEmpty(FlagError);
                 foreach (RadTreeNode nd in rtvReports.GetAllNodes()) nd.Enabled = string.IsNullOrEmpty(FlagError);
 
@@ -310,7 +310,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             Session["OriginalPage"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled) Tracer.Log("Request.Url.PathAndQuery = ");
             if (Constants.isDebugEnabled) Tracer.Log("Response.Redirect to default page...");
-            Response.Redirect("~/Default.aspx");
+            Response.Redirect("~/Admin/Login.aspx");
         }
 
         /// <summary>
@@ -333,9 +333,9 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             // This session value is passed as the server argument of every service call below; a
             // missing value fails at its first ToString.
-            object ServerIP = Session["LICastIPPort"];
+            object ServerIP = Session["userManagementInterface"];
             if (Constants.isDebugEnabled) Tracer.Log(ServerIP.ToString());
-            IUserManagement mng = (IUserManagement)Session["Management"];
+            IUserManagement mng = (IUserManagement)Session["userManagementInterface"];
             gvUserControl.Visible = true;
             DataTable dtRes = new DataTable();
             // Enum.Parse accepts the numeric node value; with no node selected the value is empty
@@ -344,7 +344,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                 (UserPasswordSelfServiceCommon.ReportType)
                 Enum.Parse(typeof(UserPasswordSelfServiceCommon.ReportType), rtvReports.SelectedValue);
             if (Constants.isDebugEnabled) Tracer.Log(rtReport.ToString());
-            SecureString passS = (System.Security.SecureString)Session["PassService"];
+            SecureString passS = (System.Security.SecureString)Session["servicePassword"];
             // The stored service password is turned into a plain string once and passed to
             // whichever service call runs.
             string passService = SecureStringUtil.GetPasswordStringFromSecureString(passS);
@@ -352,7 +352,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             // query by Activity rather than by ReportType.
             Activity NonStatusActivityReport =
                 gvUserControl.GetActivity(rtReport);
-            IHelpDeskManagement mh = (IHelpDeskManagement)Session["HelpDesk"];
+            IHelpDeskManagement mh = (IHelpDeskManagement)Session["iHelpDeskManagement"];
             gvUserControl.ResetUI(rtReport);
 
             // dtAt defaults to now and changes only for date-based reports. Title stays empty for
@@ -374,8 +374,8 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                     // service account come from session.
                     dtRes = mng.GetReport(rtReport,
                         ServerIP.ToString(),
-                        Session["SearchOu"].ToString(),
-                        Session["ScheduleService"].ToString(),
+                        Session["userScopeDN"].ToString(),
+                        Session["serviceAccountName"].ToString(),
                         passService);
                     // The title is the page's local resource keyed by the enum name.
                     Title = GetLocalResourceObject(rtReport.ToString()).ToString();
@@ -391,8 +391,8 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                     dtRes = mng.GetReport(rtReport,
                         days,
                         ServerIP.ToString(),
-                        Session["SearchOu"].ToString(),
-                        Session["ScheduleService"].ToString(),
+                        Session["userScopeDN"].ToString(),
+                        Session["serviceAccountName"].ToString(),
                         passService);
                     Title = string.Format(GetLocalResourceObject(rtReport.ToString()).ToString(), days);
                     break;
@@ -428,7 +428,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                     // Daily activity reports go to the user management service with the reporting
                     // service account and the audit success event ID from session.
                     dtRes = mng.GetReport(NonStatusActivityReport, dtAt, dtAt, ServerIP.ToString(),
-                         Session["ReportingService"].ToString(), passService, Session["AuditSuccessEventID"].ToString());
+                         Session["serviceAccountName"].ToString(), passService, Session["userDomain"].ToString());
                     Title = string.Format(GetLocalResourceObject(rtReport.ToString()).ToString(), dtAt.ToShortDateString(), dtAt.ToShortDateString());
                     break;
                 case ReportType.AdministratorActivityByAdminYesterday:
@@ -440,7 +440,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                     // the AuditSuccessEnabled value. The Yesterday, LastWeek and LastMonth cases
                     // all send the single parsed day as both start and end.
                     dtRes = mh.GetReport(NonStatusActivityReport, dtAt, dtAt, ServerIP.ToString(),
-                        Session["ReportingService"].ToString(), Session["AuditSuccessEnabled"].ToString(),
+                        Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(),
                         passService);
                     Title = string.Format(GetLocalResourceObject(rtReport.ToString()).ToString(),
                         dtAt.ToShortDateString(), dtAt.ToShortDateString());
@@ -490,11 +490,11 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             string[] args = argument.Split(';').ToArray();
 
 
-            IUserManagement mng = (IUserManagement)Session["Management"];
-            string ServerIP = Session["LICastIPPort"].ToString();
+            IUserManagement mng = (IUserManagement)Session["userManagementInterface"];
+            string ServerIP = Session["userManagementInterface"].ToString();
             if (Constants.isDebugEnabled) Tracer.Log(ServerIP.ToString());
             DataTable dtRes = new DataTable();
-            SecureString passS = (System.Security.SecureString)Session["PassService"];
+            SecureString passS = (System.Security.SecureString)Session["servicePassword"];
             string passService = SecureStringUtil.GetPasswordStringFromSecureString(passS);
             gvUserControl.Visible = true;
             // Selecting this node first matters because the grid title is built from
@@ -510,11 +510,11 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                 if (args[1].ToString() == "AD") reportMode = InactiveReportMode.AAD; else
                     reportMode = InactiveReportMode.UAD;
                 dtRes = mng.GetReport(reportMode, inacDays,
-                         ServerIP.ToString(), Session["SearchOU"].ToString(), Session["ReportingService"].ToString(),
+                         ServerIP.ToString(), Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(),
                          passService);
             }
             else dtRes = mng.GetReport(ReportType.AccountsUnusedForSpecifiedDays, inacDays,
-                            ServerIP.ToString(), Session["SearchOU"].ToString(), Session["ReportingService"].ToString(),
+                            ServerIP.ToString(), Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(),
                             passService);
 
 
