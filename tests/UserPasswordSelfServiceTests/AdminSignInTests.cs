@@ -15,6 +15,8 @@ namespace UserPasswordSelfServiceTests
         public const string Collection = "Running program";
         private readonly string root, stateFolder;
         public readonly string Site;
+        /// <summary>The state folder (the service's settings are in its folder "service").</summary>
+        public string StateFolder { get { return stateFolder; } }
 
         public RunningProgram()
         {
