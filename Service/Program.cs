@@ -39,6 +39,7 @@ namespace UserPasswordSelfServiceService
 
             UserManagement service = new UserManagement(settings);
             service.InstallGeneralSettings();
+            service.StartScheduleRunner(TimeSpan.FromSeconds(30));
 
             Hashtable properties = new Hashtable();
             properties["name"] = "UserPasswordSelfServiceServer";

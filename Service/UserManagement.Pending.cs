@@ -12,7 +12,6 @@ namespace UserPasswordSelfServiceService
 {
     public partial class UserManagement
     {
-        public string SchedulerPath() { throw new NotImplementedException(); }
         public string GetToolBoxXml() { throw new NotImplementedException(); }
         public void SetToolBoxXml(string xml) { throw new NotImplementedException(); }
         public Dictionary<string, string> GetRegExpDictionary() { throw new NotImplementedException(); }
@@ -63,12 +62,6 @@ namespace UserPasswordSelfServiceService
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
         public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
 
-        public List<string> LoadAllSchedules(string siteDn, string password, string serviceDn, string connectionUri) { throw new NotImplementedException(); }
-        public string GetSelectedSchedule(string id, string configService, string userName, string domain, string password) { throw new NotImplementedException(); }
-        public void SaveSchedulesXml(string configService, string xml, string userName, string domain, string password) { throw new NotImplementedException(); }
-        public void RemoveSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password) { throw new NotImplementedException(); }
-        public bool RunSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password, out string message, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string ConvertToGeneraicTime(string dateText, CultureInfo culture) { throw new NotImplementedException(); }
 
         public int StartTask(string taskName, string operation, object[] args) { throw new NotImplementedException(); }
         public LongRunningTaskStatus GetStatus(int taskId) { throw new NotImplementedException(); }

@@ -204,11 +204,11 @@ namespace UserAccountManager.Admin
         public const string U_PWD_CONNECTIONURI = "userDomain";
         /// <summary>The policy being edited, as Admin/SelfServicePolicy.aspx stores it.</summary>
         public const string U_PWD_POLICY_SETTINGS = UserPasswordSelfServiceCommon.Constants.SELECTED_RESET_POLICY;
-        public const string U_PWD_SESSION_OBJECT_NAME = "U_PWD_SESSION_OBJECT_NAME";
+        public const string U_PWD_SESSION_OBJECT_NAME = "userManagementInterface";
         public const string U_PWD_SCHEDULER_DATATABLE = "U_PWD_SCHEDULER_DATATABLE";
 
         public const string U_PWD_LOGIN_URI = "~/Admin/Login.aspx";
-        public const string U_PWD_OVERVIEW_URI = "~/Admin/Schedules/Schedule.aspx";
+        public const string U_PWD_OVERVIEW_URI = "~/Admin/Schedules/Schedule.aspx?TaskID=" + UserPasswordSelfServiceCommon.Constants.NEW;
         /// <summary>Global resource class (App_GlobalResources/ErrorMessages.resx).</summary>
         public const string RESOURCE_FILE_NAME = "ErrorMessages";
 

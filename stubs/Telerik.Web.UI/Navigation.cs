@@ -30,6 +30,12 @@ namespace Telerik.Web.UI
             }
         }
         internal bool HasItems { get { return items != null && items.Count > 0; } }
+        /// <summary>Sub-items added on an earlier request come back with the item's own state.</summary>
+        protected override void LoadViewState(object savedState)
+        {
+            if (items == null) { var list = Items; }
+            base.LoadViewState(savedState);
+        }
         public bool Expanded { get { return Get("Exp", false); } set { Set("Exp", value); } }
         public bool Checked { get { return Get("Chk", false); } set { Set("Chk", value); } }
         public bool Checkable { get { return Get("Ckb", true); } set { Set("Ckb", value); } }

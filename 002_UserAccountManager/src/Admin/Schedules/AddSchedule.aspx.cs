@@ -709,10 +709,9 @@ namespace UserAccountManager.Admin.Schedules
 
                             break;
                         default:
-                            // Any other type takes its name from ReportAttributes.GeneralReports,
-                            // whose indexer throws KeyNotFoundException when the type is not
-                            // listed.
-                            report.reportName = ReportAttributes.GeneralReports[report.reportType];
+                            // Any other type takes its name from the node text, the report's
+                            // label in its category list.
+                            report.reportName = reportNode.Text;
                             break;
 
                     }
@@ -940,7 +939,7 @@ namespace UserAccountManager.Admin.Schedules
                 {
                     // Category
                     RadTreeNode rtn_category = new RadTreeNode();
-                    rtn_category.Text = ReportAttributes.Reports[reportType];
+                    rtn_category.Text = ddlReportCategories.FindItemByValue(report.category).Text;
                     rtn_category.Value = reportType.ToString();
 
                     rtn_category.Nodes.Add(this.GetNodeWithArguments(report));
