@@ -79,18 +79,18 @@ namespace UserAccountManager
             // passes only when loginCheck is true.
             if (doLoginCheck)
             {
-                if ((Session["accountStatus"] == null) || ((null == referrerURI) && (null == userBrowserInput)))
+                if ((Session[Constants.LogedInUsrName] == null) || ((null == referrerURI) && (null == userBrowserInput)))
                 {
                     Session["loginCheck"] = "Denied";
-                    Response.Redirect("Message.aspx?message=YouDontHaveAccess");
+                    Response.Redirect("Home.aspx");
                 }
             }
             else
             {
-                if ((Session["accountStatus"] == null) || ((null == referrerURI)))
+                if ((Session[Constants.LogedInUsrName] == null) || ((null == referrerURI)))
                 {
                     Session["loginCheck"] = "Denied";
-                    Response.Redirect("Message.aspx?message=YouDontHaveAccess");
+                    Response.Redirect("Home.aspx");
                 }
             }
 
@@ -122,11 +122,11 @@ namespace UserAccountManager
                 Session["BackPressedQsnIndex"] = null;
                 pnlMessage.Visible = false;
 
-                UserPasswordSelfServiceInterface.IUserManagement iUserManagement1 = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
+                UserPasswordSelfServiceInterface.IUserManagement iUserManagement1 = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
                 // Per-user licence check. On failure the message text is looked up in the
                 // LanguageSelection global resources by the returned code's enum name, and the
                 // page stops before any wizard state is built.
-                if (!iUserManagement1.IsLicensedUser(Session["userDomain"].ToString(), Session["userName"].ToString(), Session["LDAPHost"].ToString(), LicenseFeatureTypes.SelfService, out statusCode))
+                if (!iUserManagement1.IsLicensedUser(Session["userDomain"].ToString(), Session[Constants.LogedInUsrName].ToString(), Session[Constants.ScopeDN].ToString(), LicenseFeatureTypes.SelfService, out statusCode))
                 {
                     tableQuesAns.Visible = false;
                     tableQuesNum.Visible = false;
@@ -191,7 +191,7 @@ namespace UserAccountManager
 
                 SetInstruction();
                 LoadSummary();
-                SelfServicePolicySettings settings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+                SelfServicePolicySettings settings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
 
                 SetCaptchaSettings(settings, pnlCaptcha.FindControl("RadCaptcha1") as RadCaptcha);
 
@@ -210,7 +210,7 @@ namespace UserAccountManager
 
         /// <summary>
         /// Fetches the general settings from the service for the session's serverPort on every
-        /// call. When enrolment is off, it goes to Default.aspx if self-update is on, otherwise to
+        /// call. When enrolment is off, it goes to SelfUpdate.aspx if self-update is on, otherwise to
         /// ChangePassword.aspx if password change is on. Only when neither is on does it leave the
         /// user on a message-only view.
         /// </summary>
@@ -220,14 +220,14 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
 
-            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session["serverPort"].ToString()));
+            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
 
             if (!gSettings.EnrollementFeature)
             {
                 if (gSettings.SelfUpdatePolicyFeature)
-                    Response.Redirect("Default.aspx");
+                    Response.Redirect("SelfUpdate.aspx");
                 else if (gSettings.ChangePasswordFeature)
                     Response.Redirect("ChangePassword.aspx");
                 else
@@ -400,7 +400,7 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             tableQuesNum.Visible = true;
             tableQuesAns.Visible = true;
             tableQuesAns.Rows[0].Visible = true;
@@ -435,13 +435,13 @@ namespace UserAccountManager
 
 
             code = ServiceCodes.NONE;
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
 
             string policyXml = SelfServicePolicySettings.GetXElementFromClass(selfServiceSettings).ToString();
-            if (null != Session["userName"] && null != Session["Password"])
+            if (null != Session[Constants.LogedInUsrName] && null != Session["Password"])
             {
-                string userDN = iUserManagement.GetUserDNFromUserName(Session["userName"].ToString(), Session["userDomain"].ToString());
+                string userDN = iUserManagement.GetUserDNFromUserName(Session[Constants.LogedInUsrName].ToString(), Session["userDomain"].ToString());
                 currentUserResponse = iUserManagement.LoadFromActiveDirectory(userDN, Constants.UserEnrollDataID,
                                                                                     Constants.ClassStoreAttribute);
 
@@ -476,8 +476,8 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             Questions questions = Questions.GetClassFromXmlString(selfServiceSettings.Questions);
 
 
@@ -595,7 +595,7 @@ namespace UserAccountManager
         private void CheckCustomQuestions()
         {
             OrderedDictionary sQuestionAnswers = (OrderedDictionary)Session["QuestionAnswers"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             List<QuestionDetails> orderedQuestionList = (List<QuestionDetails>)Session["OrderedQuestions"];
 
             int noOfQsnsAdded = 0;
@@ -668,7 +668,7 @@ namespace UserAccountManager
             isCustomQsn = false;
 
             List<QuestionDetails> questionDetails = (List<QuestionDetails>)Session["OrderedQuestions"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
 
             // Side effect: every lookup also resets the show-answer checkbox from the policy's
             // showPassword setting.
@@ -793,7 +793,7 @@ namespace UserAccountManager
                 lblError.Text = string.Format("{0} {1}", GetLocalResourceObject("lblAnsMinLenErr").ToString(), minAnsLength);
                 isValid = false;
             }
-            else if (!((SelfServicePolicySettings)Session["selfServiceSettings"]).allowSameAnswers)
+            else if (!((SelfServicePolicySettings)Session[Constants.ResolvedPolicy]).allowSameAnswers)
             {
                 // The answer is compared case-insensitively with the stored answers of other
                 // questions only, so saving the same answer again for the current question passes.
@@ -830,7 +830,7 @@ namespace UserAccountManager
             Form.DefaultFocus = ctbAnswer.UniqueID;
 
             List<QuestionDetails> orderedQuestionList = (List<QuestionDetails>)Session["OrderedQuestions"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             int currentQAIndex = 0;
             // Absent on the first Next, so it starts at 0.
             if (null != Session["BackPressedQsnIndex"])
@@ -998,7 +998,7 @@ namespace UserAccountManager
             question = string.Empty;
 
             List<QuestionDetails> orderedQuestionList = (List<QuestionDetails>)Session["OrderedQuestions"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             OrderedDictionary availableQsn = (OrderedDictionary)Session["QuestionAnswers"];
             foreach (QuestionDetails item in orderedQuestionList)
             {
@@ -1035,7 +1035,7 @@ namespace UserAccountManager
             btnEnroll.Visible = true;
             tableQuesAns.Visible = true;
 
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
 
             cbSummary.Visible = selfServiceSettings.showPassword;
 
@@ -1149,7 +1149,7 @@ namespace UserAccountManager
             int currentQAIndex = (int)Session["BackPressedQsnIndex"];
 
             List<QuestionDetails> orderedQuestionList = (List<QuestionDetails>)Session["OrderedQuestions"];
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
 
             OrderedDictionary sQuestionAnswers = (OrderedDictionary)Session["QuestionAnswers"];
 
@@ -1184,7 +1184,7 @@ namespace UserAccountManager
             // Filled by ResolvePolicyForUser and EnrollUser, so the final message reflects
             // whichever call last set it.
             ServiceCodes code = ServiceCodes.E0002;
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
             Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusList"];
             pnlResult.CssClass = "ResultSuccess";
 
@@ -1201,7 +1201,7 @@ namespace UserAccountManager
                     Tracer.LogException(ex);
             }
 
-            SelfServicePolicySettings selfServiceSettings = Session["selfServiceSettings"] as SelfServicePolicySettings;
+            SelfServicePolicySettings selfServiceSettings = Session[Constants.ResolvedPolicy] as SelfServicePolicySettings;
             // Applied before validation so the captcha image and the captcha row match the current
             // policy on this postback.
             SetCaptchaSettings(selfServiceSettings, pnlCaptcha.FindControl("RadCaptcha1") as RadCaptcha);
@@ -1214,13 +1214,13 @@ namespace UserAccountManager
                 foreach (DictionaryEntry item in sQuestionAnswers)
                     QuestionAnswers.Add(item.Key.ToString(), item.Value.ToString());
 
-                string decodeRemoteIP = Session["remoteIP"].ToString();
+                string decodeRemoteIP = Request.UserHostAddress;
 
                 // The policy is resolved again for this user so that a change made since the
                 // wizard started is detected before saving.
-                string policyXml = iUserManagement.ResolvePolicyForUser(Session["userDomain"].ToString(),
-                                                                            Session["userName"].ToString(),
-                                                                            Session["LDAPHost"].ToString(),
+                string policyXml = iUserManagement.ResolvePolicyForUser(Session[Constants.LogedInUsrName].ToString(),
+                                                                            Session[Constants.ScopeDN].ToString(),
+                                                                            Session["userDomain"].ToString(),
                                                                             out code);
                 SelfServicePolicySettings recentSettings = SelfServicePolicySettings.GetClassFromXElement(policyXml);
 
@@ -1234,8 +1234,8 @@ namespace UserAccountManager
                     if (null != Session["newUserPassword"])
                         newPassword = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString((SecureString)Session["newUserPassword"]);
                     if (iUserManagement.EnrollUser(policyXml, QuestionAnswers, Session["userDomain"].ToString(),
-                                                                Session["userName"].ToString(), newPassword,
-                                                                Request.UserHostAddress, Session["serverPort"].ToString(),
+                                                                Session[Constants.LogedInUsrName].ToString(), newPassword,
+                                                                Request.UserHostAddress, Session[Constants.ScopeDN].ToString(),
                                                                 decodeRemoteIP, ref code, ref currentUserResponse))
                     {
                         tableQuesAns.Visible = false;
@@ -1455,7 +1455,7 @@ namespace UserAccountManager
         /// hold CurProduct, and the licence must allow self-service. When the service returns a
         /// licence map, its SelfService entry decides. When it returns null, the installed-features
         /// code decides and Basic.CheckLicense is run. A denial hides the tables and shows a
-        /// message, and may redirect to Default.aspx.
+        /// message, and may redirect to SelfUpdate.aspx.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private bool validateLicense()
@@ -1463,9 +1463,9 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             bool isValidated = false;
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
 
-            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session["serverPort"].ToString()));
+            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
 
             if (!gSettings.EnrollementFeature)
             {
@@ -1475,7 +1475,7 @@ namespace UserAccountManager
                 lblError.Visible = false;
                 return isValidated;
             }
-            if (Session["CurProduct"] == null)
+            if (Session[Constants.MyUserManagement] == null)
             {
                 tableQuesAns.Visible = false;
                 tableQuesNum.Visible = false;
@@ -1514,7 +1514,7 @@ namespace UserAccountManager
                     if (flist.Contains(FunctionalMode.SelfUpdate) ||
                         gSettings.SelfUpdatePolicyFeature)
                     {
-                        Response.Redirect("Default.aspx");
+                        Response.Redirect("SelfUpdate.aspx");
                     }
                 }
                 else
@@ -1522,9 +1522,9 @@ namespace UserAccountManager
                     Basic basic = new Basic();
                     // A non-empty string from Basic.CheckLicense is treated as a rejection and
                     // redirects to the message page; only an empty or null result validates.
-                    string strResult = basic.CheckLicense(Session["CurProduct"]);
+                    string strResult = basic.CheckLicense(Session[Constants.MyUserManagement]);
                     if (!string.IsNullOrEmpty(strResult))
-                        Response.Redirect("Message.aspx?Message=RejectLicense");
+                        Response.Redirect("LicenseExpired.aspx");
                     else
                         isValidated = true;
                 }
@@ -1533,7 +1533,7 @@ namespace UserAccountManager
             else
             {
                 // A SelfService entry with any status other than IsValid gives E0085; no entry at
-                // all gives E0074 and may redirect to Default.aspx.
+                // all gives E0074 and may redirect to SelfUpdate.aspx.
                 if (licenseStatus.ContainsKey(LicenseFeatureTypes.SelfService))
                 {
                     //if self service license is valid
@@ -1564,7 +1564,7 @@ namespace UserAccountManager
                     if (licenseStatus.ContainsKey(LicenseFeatureTypes.SelfUpdate) ||
                          gSettings.SelfUpdatePolicyFeature)
                     {
-                        Response.Redirect("Default.aspx");
+                        Response.Redirect("SelfUpdate.aspx");
                     }
                 }
             }
@@ -1583,8 +1583,8 @@ namespace UserAccountManager
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void SetInstruction()
         {
-            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["iUserManagement"];
-            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session["serverPort"].ToString()));
+            UserPasswordSelfServiceInterface.IUserManagement iUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];
+            GeneralSettings gSettings = GeneralSettings.GetClassFromXElement(iUserManagement.GetGeneralSettingsXML(Session[Constants.ScopeDN].ToString()));
             if ((gSettings.specialInstructions.EnableEnrollInstructions) && (!string.IsNullOrEmpty(gSettings.specialInstructions.EnrollInstruction)))
             {
                 cellInstruction.Visible = true;

@@ -467,7 +467,8 @@ namespace UserAccountManager
             if (path.StartsWith("//") || path.StartsWith("/\\") || path.StartsWith("\\"))
                 return false;
             Uri absoluteUri;
-            return !Uri.TryCreate(path, UriKind.Absolute, out absoluteUri);
+            // Mono reads a rooted path such as "/Enroll.aspx" as an absolute file URI.
+            return !Uri.TryCreate(path, UriKind.Absolute, out absoluteUri) || absoluteUri.IsFile && path.StartsWith("/");
         }
 
         /// <summary>

@@ -29,7 +29,7 @@ namespace UserAccountManager
             IUserManagement objmgmt;
 
             // In the Legacy scenario, we are not supporting multi-scope.
-            if (installModeSettings.installMode == InstallationMode.Legacy)
+            if (installModeSettings.installMode == InstallationMode.EvaluationMode)
             {
                 objmgmt = RemotingClient.GetUserManagementInterface();
 
@@ -57,7 +57,7 @@ namespace UserAccountManager
             scopeRow.Visible = ddlScopes.Items.Count > 1 ? true : false;
 
             //for first time to select first scope as default
-            if (Session["scopeChecking"] == null)
+            if (Session["scopeChecking"] == null && installModeSettings.installMode != InstallationMode.EvaluationMode)
             {
                 RemotingScopeDetails curremotingScopeDetail = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlScopes.SelectedValue);
 
@@ -70,7 +70,7 @@ namespace UserAccountManager
             if (!this.Page.IsPostBack)
             {
                 string strCurrentUrl = Request.Url.AbsoluteUri.ToLower();
-                strCurrentUrl = strCurrentUrl.Substring(0, strCurrentUrl.IndexOf("useraccountmanager"));
+                strCurrentUrl = strCurrentUrl.Substring(0, strCurrentUrl.IndexOf(Request.ApplicationPath.ToLower()) + 1);
                 lnkDesktop.NavigateUrl = strCurrentUrl + "default.aspx";
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
@@ -125,7 +125,7 @@ namespace UserAccountManager
 
             ddlLanguageQuestions.Items.Clear();
 
-            if (generalSettings.installationMode == InstallationMode.Legacy)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 string supportedLanguages = generalSettings.supportedLanguages;
 
@@ -215,7 +215,7 @@ namespace UserAccountManager
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
 
             imgLogo.Visible = false;
-            if (InstallationMode.Legacy != installModeSettings.installMode)
+            if (InstallationMode.EvaluationMode != installModeSettings.installMode)
             {
                 System.Configuration.Configuration objconfig = WebConfigurationManager.OpenWebConfiguration(Request.ApplicationPath);
                 ConnectionStringsSection objconnectionstringSectionobject = new ConnectionStringsSection();
@@ -265,7 +265,7 @@ namespace UserAccountManager
                     string verifier = Request.QueryString["verifier"];
                     string sCurrentScope = !string.IsNullOrEmpty(Request.QueryString["CurrentScope"]) ? Request.QueryString["CurrentScope"].Replace(Constants.UrlSpaceJoiner, " ") : string.Empty;
                     string sConfigureData = !string.IsNullOrEmpty(Request.QueryString["configureData"]) ? Request.QueryString["configureData"].Replace(Constants.UrlSpaceJoiner, " ") : string.Empty;
-                    if (InstallationMode.Legacy != installModeSettings.installMode)
+                    if (InstallationMode.EvaluationMode != installModeSettings.installMode)
                     {
                         // When Current Scope DN is equal to one of the scopes stored in Common Settings, then only it will show results.
                         RemotingScopeDetails remotingScopeDetail = RemotingScopeDetails.GetRemotingScopeDetail(sCurrentScope);
@@ -291,7 +291,7 @@ namespace UserAccountManager
 
 
 
-                        string urlToCheck = (InstallationMode.Legacy == installModeSettings.installMode) ? Request.Url.AbsoluteUri : GetUrl();
+                        string urlToCheck = (InstallationMode.EvaluationMode == installModeSettings.installMode) ? Request.Url.AbsoluteUri : GetUrl();
 
                         //'To check for the password reset status.
                         //'To load the password reset methods.
@@ -394,7 +394,7 @@ namespace UserAccountManager
             string message = string.Empty;
             string policyXelement = string.Empty;
 
-            string resetUrl = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
+            string resetUrl = (InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
             PasswordResetState outputPasswordReset = objMgmt.RequestResetPassword(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, resetUrl, out policyXelement, out serviceCode, out message);
 
             SelfServicePolicySettings passwordPolicySelfService = SelfServicePolicySettings.GetClassFromXElement(policyXelement);
@@ -578,7 +578,7 @@ namespace UserAccountManager
             if (licensedFeatures == null)
             {
                 List<FunctionalMode> licensedFeatureTypes = GeneralSettings.GetLicenseFeatureType(licenseFeatureCode);
-                if (!licensedFeatureTypes.Contains(FunctionalMode.PUSubscribed))
+                if (!licensedFeatureTypes.Contains(FunctionalMode.SelfService))
                 {
                     rowResult.Visible = true;
                     pnlResult.CssClass = "NotificationBox";
@@ -588,7 +588,7 @@ namespace UserAccountManager
                 else
                 {
                      Basic basic= new Basic();
-                    string licenseinfo =basic.CheckLicense(WindowsIdentity.GetCurrent());
+                    string licenseinfo =basic.CheckLicense(objMgmt);
                     if (!string.IsNullOrEmpty(licenseinfo))
                     {
                         rowResult.Visible = true;
@@ -646,7 +646,7 @@ namespace UserAccountManager
                 #region Initializing Remoting objects
                 InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
                 
-                if (installModeSettings.installMode == InstallationMode.Legacy)
+                if (installModeSettings.installMode == InstallationMode.EvaluationMode)
                 {
                     objMgmt = RemotingClient.GetUserManagementInterface();
                     Session["scopeCN"] = objMgmt.GetScopeDistinguishedName();
@@ -715,7 +715,7 @@ namespace UserAccountManager
                 if (objMgmt.VerifyUserMobileCode(tbUserName.Text, tbMobileCode.Text, Session["Language"].ToString(), Request.UserHostAddress, selfServiceSettings.policyName))
                 {
 
-                    string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
+                    string urlToCheck = (InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState outputPasswordReset = objMgmt.
                         GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outPut, out message);
 
@@ -771,7 +771,7 @@ namespace UserAccountManager
                 }
                 else if (outputQuestionAns == QuestionAndAnswerState.UnknownUser)
                 {
-                    string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
+                    string urlToCheck = (InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState outputPasswordReset = objMgmt
                         .GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outPut, out message);
 
@@ -842,7 +842,7 @@ namespace UserAccountManager
                     else
                     {
 
-                        string urlToCheck = (InstallationMode.Legacy == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
+                        string urlToCheck = (InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode) ? Request.Url.AbsoluteUri : GetUrl();
                         ServiceCodes outputServiceCode = new ServiceCodes();
                         string strOutput = string.Empty;
                         PasswordResetState outputPasswordReset = objMgmt.GetPasswordResetStatus(tbUserName.Text, Session["Language"].ToString(), Session.SessionID, Request.UserHostAddress, urlToCheck, policyElt, out outputServiceCode, out strOutput);

@@ -185,7 +185,7 @@ namespace UserAccountManager
             var installMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             // Local mode checks the database connection and reads the logo and title; remote mode
             // only fills in the default title constant when the markup left lblTitle empty.
-            if(InstallationMode.Remote != installMode.installMode)
+            if(InstallationMode.EvaluationMode != installMode.installMode)
             {
                // Opens the web.config of this application's virtual path to read its connection
                // strings.
@@ -261,7 +261,7 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             string language;
-            if(generalSettings.installationMode == InstallationMode.Remote)
+            if(generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 language = generalSettings.supportedLanguages;
                 foreach (string lngKey in language.Split(';'))
@@ -293,6 +293,8 @@ namespace UserAccountManager
             // Session["culture"].
             if (Context.Session["culture"] != null)
                 ddlLanguageQuestions.SelectedValue = Context.Session["culture"].ToString();
+            else
+                Context.Session["culture"] = ddlLanguageQuestions.SelectedValue;
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }
 
@@ -330,7 +332,7 @@ namespace UserAccountManager
             var installMode = settingsgen.installationMode;
             // In local mode the service object comes from the scope selected in the drop-down list
             // rather than from the session default.
-            if(InstallationMode.Remote != installMode)
+            if(InstallationMode.EvaluationMode != installMode)
             {
                 var scope = RemotingScope.GetRemotingScopeDetailsFromXElement(GetSelectedScopeValue());
                 remotedObject = RemotingClient.GetUserManagementInterface(scope);
@@ -383,7 +385,7 @@ namespace UserAccountManager
                     if (Constants.isDebugEnabled) Tracer.LogExit("User policy got changed");
                     // Response.Redirect ends the response here, so the lines after it in this
                     // branch do not run.
-                    this.Response.Redirect("Message.aspx?text=UserPolicyChanged");
+                    this.Response.Redirect("UnlockAccount.aspx");
                     code = ServiceCodes.UserPolicyGotChanged;
                 }
                 // GetErrorMessages builds the label text from the service's message and code; the
@@ -407,7 +409,7 @@ namespace UserAccountManager
                     if (string.IsNullOrEmpty(question))
                     {
                         if (Constants.isDebugEnabled) Tracer.LogExit("User has not registered security questions.");
-                        Response.Redirect("UserNotEnrolled.aspx");
+                        Response.Redirect("Home.aspx");
                     }
                     this.txtQuestion.Text = question;
                     // Width follows question length at 7 pixels per character; a 30-character
@@ -427,7 +429,7 @@ namespace UserAccountManager
                         if (Constants.isDebugEnabled) Tracer.LogExit("User has not registered security questions.");
                         // Same redirect as the DisplayQuestion branch, but with a query that tells
                         // the target page re-enrolment was chosen.
-                        Response.Redirect("UserNotEnrolled.aspx?NotEnrolled&text=ReenrollmentSelected");
+                        Response.Redirect("Home.aspx");
                     }
                     this.txtQuestion.Text = question;
                     this.txtQuestion.Width = Unit.Pixel(7 * question.Length);
@@ -528,7 +530,7 @@ namespace UserAccountManager
                 // mode, and the Basic licence check must also pass.
                 var licenseFeature = GeneralSettings.GetLicenseFeatureType(installedFeaturesCode);
                 // Check whether the current Install mode is from the list of Supported functional modes.
-                if (!licenseFeature.Contains(FunctionalMode.Basic))
+                if (!licenseFeature.Contains(FunctionalMode.SelfService))
                 {
                     this.pnlResult.Visible = true;
                     this.pnlResult.CssClass = "actionFailed";
@@ -539,7 +541,7 @@ namespace UserAccountManager
                     Basic basic = new Basic();
                     // Any non-empty string returned for the session's licensing settings is
                     // treated as a failed check; only an empty or null result passes.
-                    string licenseFile = basic.CheckLicense(Session["licensingSettings"]);
+                    string licenseFile = basic.CheckLicense(remotedObject);
                     // Check whether Basic license file exists on the configured webserver.
                     if (!string.IsNullOrEmpty(licenseFile))
                     {
@@ -586,7 +588,7 @@ namespace UserAccountManager
             // Install mode decides whether the scope comes from the single remote service or from
             // the drop-down list.
             var installStettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath); //Get the Install mode from the settings.xml. This is useful in scenario where we need both console and web in the same application.
-            if (installStettings.installMode == InstallationMode.Remote)
+            if (installStettings.installMode == InstallationMode.EvaluationMode)
             {
                 remotedObject = RemotingClient.GetUserManagementInterface();
                 // In remote mode scope and domain come from the service itself, replacing whatever
@@ -662,9 +664,9 @@ namespace UserAccountManager
             // Also loads the first question into txtQuestion, so the question step can be shown
             // without another call.
             UserState userState = CheckEnrolledUser(txtUserName.Text, policyString, out code, out message);
-            // Only the Error state from the first-question call opens the second step here; which
-            // layout it gets depends on the policy.
-            if (UserState.Error == userState)
+            // The question step opens when the first question came back; which layout it gets
+            // depends on the policy.
+            if (UserState.Answering == userState)
             {
                 // Direct unlock: rows 0 to 2 are hidden and only row 3 stays visible.
                 // Button2_Click later reads the hidden rows 0 and 1 as the sign to unlock without
@@ -973,10 +975,10 @@ namespace UserAccountManager
             
             var installStettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath); //Get the Install mode from the settings.xml. This is useful in scenario where we need both console and web in the same application.
             IUserManagement remoteObject;
-            if (installStettings.installMode == InstallationMode.Remote) // If Web needs to be installed 
+            if (installStettings.installMode == InstallationMode.EvaluationMode) // If Web needs to be installed 
             {
                 remoteObject = RemotingClient.GetUserManagementInterface();
-                Session["currentRemoteObject"] = remoteObject;
+                Session["remotedObject"] = Session["currentRemoteObject"] = remoteObject;
                 Session["currentScope"] = remoteObject.GetScopeDistinguishedName();
                 Session["currentScopeDomain"] = remoteObject.GetDomainName();
                 // Checking by value keeps a postback from adding the same scope twice.
