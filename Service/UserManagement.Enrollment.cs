@@ -165,7 +165,8 @@ namespace UserPasswordSelfServiceService
         /// the policy's order, as many as the policy asks on reset or on unlock (all when it names
         /// none). Answering with the first question; Locked while the reset lockout lasts, or with
         /// NotEnrolledUser when nothing is enrolled; Unknown for no such user, or on unlock for an
-        /// account that is not locked out. flag tells whether the user is enrolled.
+        /// account that is not locked out. Asked again while answering, it gives the question due.
+        /// flag tells whether the user is enrolled.
         /// </summary>
         public UserState GetFirstQuestion(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag)
         {
@@ -205,6 +206,12 @@ namespace UserPasswordSelfServiceService
                 return UserState.Locked;
             }
             flag = true;
+            code = ServiceCodes.Success;
+            if (progress.Answered < progress.Questions.Count)
+            {
+                question = progress.Questions[progress.Answered];
+                return UserState.Answering;
+            }
             Questions questions = Questions.GetClassFromXmlString(policy.Questions);
             List<string> order = questions == null || questions.questionDic.Count == 0 ? new List<string>() : questions.questionDic.Values.First().Select(details => details.question.ToLowerInvariant()).ToList();
             enrolled = enrolled.OrderBy(q => order.Contains(q.ToLowerInvariant()) ? order.IndexOf(q.ToLowerInvariant()) : int.MaxValue).ToList();
