@@ -20,35 +20,12 @@ namespace UserPasswordSelfServiceService
         public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
-        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
-        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
         public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
         public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
-        public string ResolvePolicyForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string ResolveLayoutForUser(string userName, string scopeDn, string domain, out ServiceCodes code) { throw new NotImplementedException(); }
-        public Dictionary<PasswordPolicyComponents, string> GetUserPasswordPolicy(string userName, string userDn) { throw new NotImplementedException(); }
 
-        public bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, ref ServiceCodes code, ref object message) { throw new NotImplementedException(); }
-        public object LoadFromActiveDirectory(string userDn, string objectName, string attributeName) { throw new NotImplementedException(); }
-        public UserState GetFirstQuestion(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag) { throw new NotImplementedException(); }
-        public UserState GetFirstQuestionForReenroll(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag) { throw new NotImplementedException(); }
-        public QuestionAndAnswerState GetQuestionAndAnswer(string userName, string language, string question, string answer, string clientIp, string sessionId, string scopeDn, string policyXml, out string nextQuestion, out ServiceCodes code, out object message, bool forUnlock) { throw new NotImplementedException(); }
-        public QuestionAndAnswerState GetQuestionAndAnswerForPolicyChanged(string userName, string language, string question, string answer, string clientIp, string sessionId, string scopeDn, string policyXml, out string nextQuestion, out ServiceCodes code, out object message, bool forUnlock) { throw new NotImplementedException(); }
-        public PasswordResetState RequestResetPassword(string userName, string language, string sessionId, string clientIp, string resetUrl, out string policyXml, out ServiceCodes code, out string message) { throw new NotImplementedException(); }
-        public PasswordResetState GetPasswordResetStatus(string userName, string language, string sessionId, string clientIp, string url, string policyXml, out ServiceCodes code, out string message) { throw new NotImplementedException(); }
-        public bool RegisterUserForReset(string userIdOrName, List<PasswordResetMethods> methods, string scopeDn) { throw new NotImplementedException(); }
-        public ServiceCodes VerifyResetLink(string userGuid, string verifierGuid, int urlValidMinutes, string sessionId, string clientIp, string policyName) { throw new NotImplementedException(); }
-        public bool VerifyUserMobileCode(string userName, string mobileCode, string sessionId, string clientIp, string policyName) { throw new NotImplementedException(); }
-        public bool ResetUserPassword(string scopeDn, string userName, string newPassword, string clientIp, string sessionId, string language, string policyXml, out ServiceCodes code, out object message, bool mustChangeAtNextLogon) { throw new NotImplementedException(); }
-        public bool UnlockAccount(string language, string userName, string clientIp, string sessionId, string scopeDn, bool unlockWithoutQuestions, string policyXml, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
-        public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
-        public bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message) { throw new NotImplementedException(); }
 
         public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
