@@ -90,6 +90,56 @@ namespace UserPasswordSelfServiceTests
         }
     }
 
+    /// <summary>
+    /// The reports after the jobs themselves wrote their records, on a service of its own (its own
+    /// directory copy, so jdoe's password may change here).
+    /// </summary>
+    public class ReportAfterJobsTests : IClassFixture<ServiceProcess>
+    {
+        private readonly IUserManagement service;
+
+        public ReportAfterJobsTests(ServiceProcess started)
+        {
+            service = started.Service;
+        }
+
+        private static string[] Users(DataTable table)
+        {
+            return table.Rows.Cast<DataRow>().Select(r => (string)r["UserName"]).ToArray();
+        }
+
+        [Fact]
+        public void Reports_AfterJdoeEnrolsAndResets_ListHim()
+        {
+            string scope = service.GetScopeDistinguishedName();
+            SelfServicePolicySettings settings = SelfServiceRuleTests.Policy("Reports jdoe");
+            Policy utilizers = new Policy();
+            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName("jdoe", service.GetDomainName()) };
+            settings.utilizers = utilizers.GetXElementFromClass();
+            settings.OrderedResetFeatures[PasswordResetMethods.SecurityQuestions] = true;
+            string policy = SelfServicePolicySettings.GetXElementFromClass(settings);
+            service.AddSelfServiceSettings(settings.policyName, policy, scope, ServiceProcess.Administrator, service.GetDomainName(), ServiceProcess.AdministratorPassword);
+            ServiceCodes code = ServiceCodes.NONE;
+            object message = null;
+            Assert.True(service.EnrollUser(policy, SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim"), service.GetDomainName(), "jdoe", string.Empty, "127.0.0.1", scope, "127.0.0.1", ref code, ref message));
+
+            string resetPolicy, text, question, next;
+            bool enrolled;
+            service.RequestResetPassword("jdoe", "en", "s", "127.0.0.1", "", out resetPolicy, out code, out text);
+            service.GetFirstQuestion(true, "jdoe", "en", "127.0.0.1", "s", scope, resetPolicy, out question, out code, out message, out enrolled);
+            service.GetQuestionAndAnswer("jdoe", "en", question, "Oslo", "127.0.0.1", "s", scope, resetPolicy, out next, out code, out message, false);
+            service.GetQuestionAndAnswer("jdoe", "en", next, "Twelve", "127.0.0.1", "s", scope, resetPolicy, out next, out code, out message, false);
+            Assert.True(service.ResetUserPassword(scope, "jdoe", "Moonrise#2025", "127.0.0.1", "s", "en", resetPolicy, out code, out message, false));
+
+            Assert.Contains("jdoe", Users(service.GetReport(ReportType.EnrolledUsers, "", "", "", "")));
+            Assert.DoesNotContain("jdoe", Users(service.GetReport(ReportType.UnEnrolledUsers, "", "", "", "")));
+            DataTable resets = service.GetReport(ReportType.SelfServiceResetPassword, "", "", "", "");
+            Assert.Equal(new[] { "jdoe" }, Users(resets));
+            Assert.Equal(DateTime.Today, DateTime.Parse((string)resets.Rows[0]["Date"]).Date);
+            Assert.Equal(new[] { "jdoe" }, Users(service.GetReport(Activity.Enroll, DateTime.Today, DateTime.Today, "", "", "", "")));
+        }
+    }
+
     /// <summary>A service of its own with audit records of known dates.</summary>
     public sealed class AuditedService : IDisposable
     {
