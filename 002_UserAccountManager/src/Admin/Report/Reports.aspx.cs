@@ -6,7 +6,7 @@
  * desk service is called with connection values read from session, and the resulting DataTable and
  * a localized title go to the grid user control. Session must already hold the credentials,
  * service objects and settings; a missing referrer or missing credentials clear the session and
- * send the browser to the default page.
+ * send the browser to the admin login page.
  */
 using System;
 using System.Collections.Generic;
@@ -179,18 +179,18 @@ namespace UserAccountManager.Admin.Report
             rtvReports.Nodes.Remove(ndPasswordData);
             rtvReports.Nodes.Remove(ndHelpDesk);
             rtvReports.Nodes.Remove(ndGeneral);
-            // Hidden by default; only the HelpDesk or ResetPassword modes, or the Reporting
+            // Hidden by default; only the HelpDesk or SelfService modes, or the Reporting
             // feature, turn it back on.
             gvUserControl.ShowScheduleButton = false;
             if (null == desiredFeatures)
             {
 
-                // The unboxing expects LicenseOK to hold an int; a missing value throws.
+                // The unboxing expects the installed features code to be an int; a missing value throws.
                 int lic = (int)Session["InstalledFeaturesCode"];
                 List<FunctionalMode> ds = GeneralSettings.GetLicenseFeatureType(lic);
                 foreach (FunctionalMode fm in ds)
                 {
-                    // Modes other than HelpDesk, ResetPassword and SelfUpdate add nothing to the
+                    // Modes other than HelpDesk, SelfService and SelfUpdate add nothing to the
                     // tree.
                     switch (fm)
                     {
@@ -223,7 +223,7 @@ namespace UserAccountManager.Admin.Report
                     }
                 }
                 // The general group and the schedule button are both tied to HelpDesk or
-                // ResetPassword being licensed.
+                // SelfService being licensed.
                 if (AddGeneral) rtvReports.Nodes.Add(ndGeneral);
                 gvUserControl.ShowScheduleButton = AddGeneral;
                 // A non-empty result from CheckLicense disables every node and hides the external
@@ -309,7 +309,7 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             Session.Clear();
             Session["OriginalPage"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled) Tracer.Log("Request.Url.PathAndQuery = ");
-            if (Constants.isDebugEnabled) Tracer.Log("Response.Redirect to default page...");
+            if (Constants.isDebugEnabled) Tracer.Log("Response.Redirect to the login page...");
             Response.Redirect("~/Admin/Login.aspx");
         }
 
