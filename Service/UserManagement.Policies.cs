@@ -78,7 +78,15 @@ namespace UserPasswordSelfServiceService
             lock (policyLock)
             {
                 Dictionary<string, string> policies = LoadPolicies();
-                policies[FindPolicyName(policies, policyName) ?? policyName] = policyXml;
+                string stored = FindPolicyName(policies, policyName);
+                if (stored != null)
+                {
+                    // In its place: the stored rank stays, whatever the given XML says.
+                    SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml);
+                    policy.Rank = SelfServicePolicySettings.GetClassFromXElement(policies[stored]).Rank;
+                    policyXml = SelfServicePolicySettings.GetXElementFromClass(policy);
+                }
+                policies[stored ?? policyName] = policyXml;
                 StorePolicies(policies);
             }
         }

@@ -55,17 +55,19 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal(4, SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("SALES", scope)).noOfQuestions);
         }
 
-        // A saved policy carries the name it is stored under, which the end-user pages read.
+        // A saved policy carries the name it is stored under, which the end-user pages read, and keeps its rank.
         [Fact]
         public void SaveSelfServiceSettings_ReplacesInPlaceAndNamesPolicy()
         {
             Assert.True(service.AddSelfServiceSettings("Named", NewPolicy(), scope, Admin, "", Password));
             SelfServicePolicySettings named = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("Named", scope));
             named.ResetLockoutThreshold = 7;
+            int rank = named.Rank;
+            named.Rank = rank + 50;
             service.SaveSelfServiceSettings("Named", SelfServicePolicySettings.GetXElementFromClass(named), scope, Admin, Password, "");
 
             SelfServicePolicySettings read = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("Named", scope));
-            Assert.Equal(new object[] { "Named", 7, named.Rank }, new object[] { read.policyName, read.ResetLockoutThreshold, read.Rank });
+            Assert.Equal(new object[] { "Named", 7, rank }, new object[] { read.policyName, read.ResetLockoutThreshold, read.Rank });
         }
 
         [Fact]
