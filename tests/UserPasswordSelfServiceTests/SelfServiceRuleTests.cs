@@ -158,9 +158,11 @@ namespace UserPasswordSelfServiceTests
         }
     
         /// <summary>A policy for this user alone that resets by the one method.</summary>
-        private string AddResetPolicy(string user, PasswordResetMethods method)
+        private string AddResetPolicy(string user, PasswordResetMethods method, Action<SelfServicePolicySettings> change = null)
         {
             SelfServicePolicySettings policy = Policy("Reset " + user);
+            if (change != null)
+                change(policy);
             Policy scope = new Policy();
             scope.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName(user, service.GetDomainName()) };
             policy.utilizers = scope.GetXElementFromClass();
@@ -228,6 +230,30 @@ namespace UserPasswordSelfServiceTests
             Assert.True(service.ResetUserPassword(Scope, "mjones", "Newpass#2025", "127.0.0.1", "s", "en", policy, out code, out output, false));
             Assert.Equal(ServiceCodes.PasswordResetted, code);
             Assert.True(service.IsAuthenticatedUser("mjones", Scope, "Newpass#2025", ref code));
+        }
+    
+        // After the right answers a locked-out account gets the new password, is unlocked as the
+        // policy says, and the user is notified.
+        [Fact]
+        public void ResetByQuestions_LockedAccountUnlockedAndUserNotified()
+        {
+            string policy = AddResetPolicy("pwhite", PasswordResetMethods.SecurityQuestions, p => { p.UnlockOnPasswordReset = true; p.EnablePasswordResetNotification = true; });
+            ServiceCodes code;
+            string question, next, message;
+            object output;
+            Assert.True(Enroll("pwhite", policy, Answers("Oslo", "Twelve", "Kim"), out code));
+            LockOut("pwhite");
+            Assert.Equal(PasswordResetState.QuestionAnswering, Request("pwhite", out policy, out code));
+            Assert.Equal(UserState.Answering, First(true, "pwhite", policy, out question, out code));
+            Assert.Equal(QuestionAndAnswerState.Answering, Answer("pwhite", question, "Oslo", policy, false, out next, out code));
+            Assert.Equal(QuestionAndAnswerState.UnknownUser, Answer("pwhite", next, "Twelve", policy, false, out next, out code));
+            Assert.Equal(PasswordResetState.PasswordSetting, service.GetPasswordResetStatus("pwhite", "en", "s", "127.0.0.1", "", policy, out code, out message));
+
+            int mails = sink.Mails.Count;
+            Assert.True(service.ResetUserPassword(Scope, "pwhite", "Newpass#2025", "127.0.0.1", "s", "en", policy, out code, out output, false));
+            Assert.Equal(ServiceCodes.PasswordResetted, code);
+            Assert.True(service.IsAuthenticatedUser("pwhite", Scope, "Newpass#2025", ref code));
+            Assert.Contains("pwhite@example.local", sink.WaitFor(mails + 1).Last());
         }
     }
 }
