@@ -73,7 +73,7 @@ namespace UserAccountManager
 
             Uri referrerURI = Request.UrlReferrer;
             string userBrowserInput = Request.QueryString["isUserBrowserInput"];
-            // When loginCheck is on, a session accountStatus plus either a referrer or an
+            // When loginCheck is on, a signed-in user in the session plus either a referrer or an
             // isUserBrowserInput query value is enough. When it is off, a referrer is always
             // required. Example: a typed URL with ?isUserBrowserInput=true has no referrer, so it
             // passes only when loginCheck is true.
@@ -209,7 +209,7 @@ namespace UserAccountManager
         }
 
         /// <summary>
-        /// Fetches the general settings from the service for the session's serverPort on every
+        /// Fetches the general settings from the service for the session's scope on every
         /// call. When enrolment is off, it goes to SelfUpdate.aspx if self-update is on, otherwise to
         /// ChangePassword.aspx if password change is on. Only when neither is on does it leave the
         /// user on a message-only view.
@@ -1452,7 +1452,7 @@ namespace UserAccountManager
 
         /// <summary>
         /// Returns true only if every check passes. Enrolment must be enabled, the session must
-        /// hold CurProduct, and the licence must allow self-service. When the service returns a
+        /// hold the service, and the licence must allow self-service. When the service returns a
         /// licence map, its SelfService entry decides. When it returns null, the installed-features
         /// code decides and Basic.CheckLicense is run. A denial hides the tables and shows a
         /// message, and may redirect to SelfUpdate.aspx.

@@ -28,7 +28,7 @@ namespace UserAccountManager
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             IUserManagement objmgmt;
 
-            // In the Legacy scenario, we are not supporting multi-scope.
+            // In the evaluation mode, we are not supporting multi-scope.
             if (installModeSettings.installMode == InstallationMode.EvaluationMode)
             {
                 objmgmt = RemotingClient.GetUserManagementInterface();

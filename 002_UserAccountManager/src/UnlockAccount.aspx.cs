@@ -152,9 +152,10 @@ namespace UserAccountManager
 
         /// <summary>
         /// Runs on every request, before the button handlers. It makes sure a scope and service
-        /// object exist, then shows branding in local mode or a default title in remote mode. The
-        /// language list is built only on the first request, and the result panel and error text
-        /// are reset so that only the handler that runs next decides what is shown.
+        /// object exist, then shows branding in the multi-scope mode or a default title in the
+        /// evaluation mode. The language list is built only on the first request, and the result
+        /// panel and error text are reset so that only the handler that runs next decides what is
+        /// shown.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         /// <summary>
@@ -183,8 +184,9 @@ namespace UserAccountManager
             // Install mode comes from a settings file under the application's physical path, not
             // from the service, so local and remote deployments can share this page.
             var installMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
-            // Local mode checks the database connection and reads the logo and title; remote mode
-            // only fills in the default title constant when the markup left lblTitle empty.
+            // The multi-scope mode checks the database connection and reads the logo and title; the
+            // evaluation mode's single service only fills in the default title constant when the
+            // markup left lblTitle empty.
             if(InstallationMode.EvaluationMode != installMode.installMode)
             {
                // Opens the web.config of this application's virtual path to read its connection
@@ -251,7 +253,7 @@ namespace UserAccountManager
 
 
         /// <summary>
-        /// Fills the language selector from a semicolon-separated supported list in remote mode, or
+        /// Fills the language selector from a semicolon-separated supported list in the evaluation mode, or
         /// from LoadLanguages otherwise. Each key is kept only when GeneralSettings.AllLanguages
         /// knows it; the item text is the language name and the value is the key, which is later
         /// stored as the session culture.
@@ -330,8 +332,8 @@ namespace UserAccountManager
             var remotedObject = (IUserManagement)Session["remotedObject"];
             GeneralSettings settingsgen = GeneralSettings.GetClassFromXElement(remotedObject.GetGeneralSettingsXML(Constants.CurrentScopeDN));
             var installMode = settingsgen.installationMode;
-            // In local mode the service object comes from the scope selected in the drop-down list
-            // rather than from the session default.
+            // In the multi-scope mode the service object comes from the scope selected in the
+            // drop-down list rather than from the session default.
             if(InstallationMode.EvaluationMode != installMode)
             {
                 var scope = RemotingScope.GetRemotingScopeDetailsFromXElement(GetSelectedScopeValue());
@@ -585,13 +587,13 @@ namespace UserAccountManager
             // because most exits report a failure.
             pnlResult.CssClass = "actionFailed";
             var remotedObject = (IUserManagement)Session["remotedObject"]; // Get the remote object from the session of page.
-            // Install mode decides whether the scope comes from the single remote service or from
-            // the drop-down list.
+            // Install mode decides whether the scope comes from the evaluation mode's single service
+            // or from the drop-down list.
             var installStettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath); //Get the Install mode from the settings.xml. This is useful in scenario where we need both console and web in the same application.
             if (installStettings.installMode == InstallationMode.EvaluationMode)
             {
                 remotedObject = RemotingClient.GetUserManagementInterface();
-                // In remote mode scope and domain come from the service itself, replacing whatever
+                // In the evaluation mode scope and domain come from the service itself, replacing whatever
                 // LoadScopes stored.
                 Session["currentScope"] = remotedObject.GetScopeDistinguishedName();
                 Session["currentScopeDomain"] = remotedObject.GetInstalledDomain();
@@ -967,10 +969,10 @@ namespace UserAccountManager
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void LoadScopes()
         {
-            // Fills the scope list and makes sure the session has a default service object. Remote
-            // mode has one scope, supplied by the service; local mode lists every configured
-            // scope. The session's remotedObject is created only once, from the selected or first
-            // scope.
+            // Fills the scope list and makes sure the session has a default service object. The
+            // evaluation mode has one scope, supplied by its service; the multi-scope mode lists
+            // every configured scope. The session's remotedObject is created only once, from that
+            // service or from the selected or first scope.
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
             
             var installStettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath); //Get the Install mode from the settings.xml. This is useful in scenario where we need both console and web in the same application.
