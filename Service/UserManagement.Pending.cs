@@ -17,8 +17,6 @@ namespace UserPasswordSelfServiceService
         public void SetToolBoxXml(string xml) { throw new NotImplementedException(); }
         public Dictionary<string, string> GetRegExpDictionary() { throw new NotImplementedException(); }
         public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
-        public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
-        public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
         public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }

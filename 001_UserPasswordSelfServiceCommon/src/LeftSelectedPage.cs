@@ -1,15 +1,13 @@
 /*
  * Menu indexes of the admin master (Admin/Header.master, links 0 Home, 1 Admin, 2 SelfService,
- * 3 HelpDesk, 4 SelfUpdate, 5 Reports, 6 License) that admin option pages select.
+ * 3 HelpDesk, 4 SelfUpdate, 5 Reports, 6 License, then the admin pages' entries from 7 on) that
+ * admin option pages select.
  */
 namespace UserPasswordSelfServiceCommon
 {
     public enum LeftSelectedPage
     {
         ADMIN_OPT = 1,
-        /// <summary>
-        /// The special-instruction page is one of the admin options.
-        /// </summary>
-        SPECIAL_INS = ADMIN_OPT
+        SPECIAL_INS = 8
     }
 }

@@ -11,7 +11,7 @@ namespace UserAccountManager
     /// </summary>
     public enum AdminPages
     {
-        ExcludeObject = 1
+        ExcludeObject = 10
     }
 
     /// <summary>

@@ -46,23 +46,23 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["LicenseStatus"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseStatus = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
             FunctionalMode? availableSolutionInCommunityPage = (FunctionalMode?)Session["availableSolutionInCommunityPageCode"];
 
             if (licenseStatus == null)
             {
                 //scenario 1
-                string errorMessage = CheckLicense(Session["licenseStatusInSession"]);
+                string errorMessage = CheckLicense(Session["userManagementInterface"]);
 
                 //scenario 2
                 if (availableSolutionInCommunityPage == FunctionalMode.HelpDesk)
-                    Response.Redirect("./HelpDesk.aspx");
+                    Response.Redirect("./HelpDesk/Settings.aspx");
             }
             else
             {
                 //scenario 3
                 if (1 == licenseStatus.Keys.Count && licenseStatus.ContainsKey(LicenseFeatureTypes.HelpDesk))
-                    Response.Redirect("./HelpDesk.aspx");
+                    Response.Redirect("./HelpDesk/Settings.aspx");
 
                 //Scenario 4
                 if (!licenseStatus.ContainsKey(LicenseFeatureTypes.ServerAdministrator))

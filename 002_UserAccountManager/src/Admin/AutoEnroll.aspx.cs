@@ -40,7 +40,7 @@ namespace UserAccountManager.Admin
             if (Session[SpecialSessionKey.Services.ToString()] == null || null == Request.UrlReferrer)
             {
                 Session[SpecialSessionKey.ReferredPage.ToString()] = Request.Url.PathAndQuery;
-                Response.Redirect("../Login.aspx");
+                Response.Redirect("Login.aspx");
             }
             if (!this.Page.IsPostBack)
             {

@@ -34,11 +34,11 @@ namespace UserAccountManager.Admin
             // Both a referrer and a session user are required, so opening the page by typing its
             // address also goes to login; Response.Redirect ends the response, so the rest of the
             // method does not run in that case.
-            if ((Request.UrlReferrer == null) || (Session["User"] == null))
+            if ((Request.UrlReferrer == null) || (Session["userScopeDN"] == null))
                     Redirect();
             UserPasswordSelfServiceInterface.IUserManagement objUserManagement;
 
-                objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagement"];
+                objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["userManagementInterface"];
 
             // Hidden on every request so the saved message appears only on the postback that
             // produced it.
@@ -67,17 +67,17 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
 
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["DisplayFeatures"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
 
             // Session must hold an int here on every call, since the value is unboxed before
             // either branch runs.
-            int controlID = (int)Session["MasterControlID"];
+            int controlID = (int)Session["InstalledFeaturesCode"];
 
             if (licFeatures != null)
             {
-                // An account licensed for nothing but User is sent to Statistics.aspx.
+                // An account licensed for nothing but User is sent to the statistics (WebForm1.aspx).
                 if (licFeatures.Keys.Count == 1 && licFeatures.ContainsKey(LicenseFeatureTypes.User))
-                    Response.Redirect("Statistics.aspx");
+                    Response.Redirect("WebForm1.aspx");
 
                 if (licFeatures.ContainsKey(LicenseFeatureTypes.UserSettings))
                 {
@@ -86,23 +86,23 @@ namespace UserAccountManager.Admin
                     btSave.Enabled = licFeatures[LicenseFeatureTypes.UserSettings] == LicenseStatus.Valid || licFeatures[LicenseFeatureTypes.UserSettings] == LicenseStatus.Expiring;
                 }
                 else
-                    Response.Redirect("Statistics.aspx");
+                    Response.Redirect("WebForm1.aspx");
             }
             else
             {
                 // Any non-empty string returned for the stored license code disables saving.
-                string isLicensief = CheckLicense(Session["LisenceCode"]);
+                string isLicensief = CheckLicense(Session["userManagementInterface"]);
                 if (!string.IsNullOrEmpty(isLicensief))
                     btSave.Enabled = false;
                 List<UserPasswordSelfServiceCommon.FunctionalMode> features = GeneralSettings.GetLicenseFeatureType(controlID);
-                // Without UserSettings, Users sends the visitor to Statistics, otherwise Reporting
+                // Without UserSettings, Users sends the visitor to the statistics, otherwise Reporting
                 // sends them to Reports; if neither is present, the page stays.
                 if (!(features.Contains(FunctionalMode.UserSettings)))
                 {
                     if (features.Contains(FunctionalMode.Users))
-                        Response.Redirect("Statistics.aspx");
+                        Response.Redirect("WebForm1.aspx");
                     else if (features.Contains(FunctionalMode.Reporting))
-                        Response.Redirect("Reports.aspx");
+                        Response.Redirect("Report/Reports.aspx");
                     
                   }
             }
@@ -118,11 +118,11 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            UserPasswordSelfServiceInterface.IUserManagement objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagement"];
+            UserPasswordSelfServiceInterface.IUserManagement objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["userManagementInterface"];
 
-            if (Session["User"] != null)
+            if (Session["userScopeDN"] != null)
             {
-                String strGeneralSettings = objUserManagement.GetGeneralSettingsXML(Session["User"].ToString());
+                String strGeneralSettings = objUserManagement.GetGeneralSettingsXML(Session["userScopeDN"].ToString());
                 GeneralSettings objGeneralSettings = GeneralSettings.GetClassFromXElement(strGeneralSettings);
                 cbChangePassword.Checked = objGeneralSettings.ChangePasswordFeature;
                 cbPasswordReset.Checked = objGeneralSettings.PasswordResetFeature;
@@ -181,14 +181,14 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             // If no management object is in session, nothing is saved and no message is shown.
-            if (Session["UserManagement"] != null)
+            if (Session["userManagementInterface"] != null)
             {
-                UserPasswordSelfServiceInterface.IUserManagement objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["UserManagement"];
+                UserPasswordSelfServiceInterface.IUserManagement objUserManagement = (UserPasswordSelfServiceInterface.IUserManagement)Session["userManagementInterface"];
                 // The stored settings are read again so that every field other than the five flags
                 // is written back unchanged.
-                String strGeneralSettings = objUserManagement.GetGeneralSettingsXML(Session["User"].ToString());
+                String strGeneralSettings = objUserManagement.GetGeneralSettingsXML(Session["userScopeDN"].ToString());
 
-                SecureString secpwd = (SecureString)Session["password"];
+                SecureString secpwd = (SecureString)Session["servicePassword"];
                  // The session password is turned back into a plain string because the save call
                  // takes it in that form.
                  String base64pwd = SecureStringUtil.GetPasswordStringFromSecureString(secpwd);
@@ -202,7 +202,7 @@ namespace UserAccountManager.Admin
 
                 // User, domain and hosted attribute values must all be present in session, because
                 // each is converted with ToString.
-                objUserManagement.SaveGeneralSettingsXml(UserPasswordSelfServiceCommon.GeneralSettings.GetXElemetFromClass(objGeneralSettings), Session["User"].ToString(), Session["DomainName"].ToString(), base64pwd, Session["HostedAttributeValues"].ToString());
+                objUserManagement.SaveGeneralSettingsXml(UserPasswordSelfServiceCommon.GeneralSettings.GetXElemetFromClass(objGeneralSettings), Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), base64pwd, Session["userDomain"].ToString());
 
                 if (Constants.isDebugEnabled)
                     Tracer.Log("Change Password: {0}", cbChangePassword.Checked);

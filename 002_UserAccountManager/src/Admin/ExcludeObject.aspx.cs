@@ -32,13 +32,13 @@ namespace UserAccountManager.Admin
             // With no logged-in user, the current URL is kept so login can return here.
             // Response.Redirect(string) ends the response by default, so the rest of the page code
             // does not run.
-            if (Session["UAMUserObj"] == null)
+            if (Session["userManagementInterface"] == null)
             {
                 Session["RedirectURL"] = Request.Url.PathAndQuery;
                 if (Constants.isDebugEnabled)
                     Tracer.LogExit("RedirectToLoginresult");
 
-                Response.Redirect("../UserLogonPage.aspx");
+                Response.Redirect("Login.aspx");
             }
             // This runs on every request, postbacks included, before Initialize fills in the
             // objects.
@@ -71,8 +71,8 @@ namespace UserAccountManager.Admin
 
             // The currentScope session entry is cleared before the stored lists are loaded.
             Session["currentScope"] = null;
-            IUserManagement objUserPasswordSelfServiceDAL = (IUserManagement)Session["objUserPRManagement"];
-            string returnedValue = objUserPasswordSelfServiceDAL.GetGeneralSettingsXML(Session["UAMConnectionString"].ToString());
+            IUserManagement objUserPasswordSelfServiceDAL = (IUserManagement)Session["userManagementInterface"];
+            string returnedValue = objUserPasswordSelfServiceDAL.GetGeneralSettingsXML(Session["userScopeDN"].ToString());
             GeneralSettings gSettigns = GeneralSettings.GetClassFromXElement(returnedValue);
             ExcludedObjects ex = gSettigns.excludedObjects;
             Dictionary<ScopeType, List<string>> _objcts = new Dictionary<ScopeType, List<string>>();
@@ -97,7 +97,7 @@ namespace UserAccountManager.Admin
                 Tracer.LogEntrace();
 
 
-            IUserManagement objUserPasswordSelfServiceDAL = (IUserManagement)Session["objUserPRManagement"];
+            IUserManagement objUserPasswordSelfServiceDAL = (IUserManagement)Session["userManagementInterface"];
 
             // The new object is built from the three lists returned by the control. Any domain
             // entry is ignored.
@@ -110,12 +110,12 @@ namespace UserAccountManager.Admin
 
             // Settings are read again just before saving, so only excludedObjects changes and
             // every other setting keeps its stored value.
-            GeneralSettings gSettigns = GeneralSettings.GetClassFromXElement(objUserPasswordSelfServiceDAL.GetGeneralSettingsXML(Session["UAMConnectionString"].ToString()));
+            GeneralSettings gSettigns = GeneralSettings.GetClassFromXElement(objUserPasswordSelfServiceDAL.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
             gSettigns.excludedObjects = Obj;
             // The save call needs the administrator password as a plain string, so it is taken out
             // of the SecureString.
-            string sPassword = SecureStringUtil.GetPasswordStringFromSecureString((SecureString)Session["AdminPassword"]);
-            objUserPasswordSelfServiceDAL.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(gSettigns), Session["passwordFields"].ToString(), Session["UAMConnectionString"].ToString(), sPassword, Session["UAMadministratorDomain"].ToString());
+            string sPassword = SecureStringUtil.GetPasswordStringFromSecureString((SecureString)Session["servicePassword"]);
+            objUserPasswordSelfServiceDAL.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(gSettigns), Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), sPassword, Session["userDomain"].ToString());
 
             // The success message is reached only if SaveGeneralSettingsXml returns without
             // throwing.
@@ -146,13 +146,13 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-            Dictionary<LicenseFeatureTypes, LicenseStatus> dFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["FeaturesStatus"];
-            int iFeaturesStatus = (int)Session["EvalStatus"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> dFeatures = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
+            int iFeaturesStatus = (int)Session["InstalledFeaturesCode"];
             // Without the feature dictionary, base.CheckLicense decides instead, and any non-empty
             // message disables Save.
             if (dFeatures == null)
             {
-                string sMessages = base.CheckLicense(Session["UAMPasswordPolicyExclusion"]);
+                string sMessages = base.CheckLicense(Session["userManagementInterface"]);
 
                 if (!String.IsNullOrEmpty(sMessages))
                     btnSave.Enabled = false;
@@ -163,7 +163,7 @@ namespace UserAccountManager.Admin
                 // A missing feature entry sends the user to the no-license page. Otherwise Save is
                 // enabled only for Allowed or ExpiredButInGracePeriodState.
                 if (!dFeatures.ContainsKey(LicenseFeatureTypes.PasswordPolicyExceptions))
-                    Response.Redirect("../Admin/NoLicensePage.aspx?feature=PasswordPolicyExceptions");
+                    Response.Redirect("~/LicenseExpired.aspx");
                 btnSave.Enabled = dFeatures[LicenseFeatureTypes.PasswordPolicyExceptions] == LicenseStatus.Allowed || dFeatures[LicenseFeatureTypes.PasswordPolicyExceptions] == LicenseStatus.ExpiredButInGracePeriodState;
             }
 

@@ -28,8 +28,10 @@ namespace UserAccountManager.Admin
     {
         /// <summary>
         /// Ordered list of the navigation links, filled by LoadMenus: 0 Home, 1 Admin, 2
-        /// SelfService, 3 HelpDesk, 4 SelfUpdate, 5 Reports, 6 License. The Basic index arrays, the
-        /// hard-coded indices 4 and 6, and SelectedPage all depend on this order.
+        /// SelfService, 3 HelpDesk, 4 SelfUpdate, 5 Reports, 6 License, then the admin pages' own
+        /// entries from 7 on: 7 MailServer, 8 SpecialInstruction, 9 PassThrough, 10 ExcludeObject,
+        /// 11 SearchSettings, 12 AgentInstallation. The Basic index arrays, the hard-coded indices
+        /// 4 and 6, and SelectedPage all depend on this order.
         /// </summary>
         private List<HyperLink> menus = new List<HyperLink>();
 
@@ -277,6 +279,12 @@ namespace UserAccountManager.Admin
             menus.Add(lnkBtnSelfUpdate);
             menus.Add(lnkBtnReports);
             menus.Add(lnkBtnLicense);
+            menus.Add(lnkBtnMailServer);
+            menus.Add(lnkBtnSpecialInstruction);
+            menus.Add(lnkBtnPassThrough);
+            menus.Add(lnkBtnExcludeObject);
+            menus.Add(lnkBtnSearchSettings);
+            menus.Add(lnkBtnAgentInstallation);
         }
 
         /// <summary>
@@ -332,6 +340,9 @@ namespace UserAccountManager.Admin
                 foreach (LicenseFeatureTypes feature in expiredDictionary.Keys.ToArray())
                     ShowHideItemsByLicense(feature);
             }
+            // The admin pages' entries are shown with the Admin entry.
+            for (int i = 7; i < menus.Count; i++)
+                menus[i].Visible = menus[1].Visible;
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit();
         }
@@ -421,7 +432,7 @@ namespace UserAccountManager.Admin
 
         /// <summary>
         /// Rebuilds menus before marking the link at the given index, so it works even when set
-        /// before ValidateLicense has run. The value must be between 0 and 6.
+        /// before ValidateLicense has run. The value must be an index of menus.
         /// </summary>
         public int SelectedPage
         {

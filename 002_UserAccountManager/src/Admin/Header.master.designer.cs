@@ -26,6 +26,12 @@ namespace UserAccountManager.Admin
         protected global::System.Web.UI.WebControls.HyperLink lnkBtnSelfUpdate;
         protected global::System.Web.UI.WebControls.HyperLink lnkBtnReports;
         protected global::System.Web.UI.WebControls.HyperLink lnkBtnLicense;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnMailServer;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnSpecialInstruction;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnPassThrough;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnExcludeObject;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnSearchSettings;
+        protected global::System.Web.UI.WebControls.HyperLink lnkBtnAgentInstallation;
         protected global::Telerik.Web.UI.RadMenu rmLanguage;
         protected global::System.Web.UI.WebControls.ContentPlaceHolder ContentPlaceHolder1;
         protected global::Telerik.Web.UI.RadWindowManager RadWindowManager1;

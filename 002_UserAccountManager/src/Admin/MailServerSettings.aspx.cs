@@ -19,16 +19,16 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
 
-            if (Session["elrevanAccessConfig"] == null)
+            if (Session["userManagementInterface"] == null)
             {
                 this.Session["fromPage"] = this.Request.Url.PathAndQuery;
-                Response.Redirect("ConvertConfigSpSspr.aspx");
+                Response.Redirect("Login.aspx");
             }
 
             panelResult.Visible = false;
             lbTest.Text = string.Empty;
 
-            IUserManagement obj = (IUserManagement)Session["UserManagement"];
+            IUserManagement obj = (IUserManagement)Session["userManagementInterface"];
             ((Header)(object)Master).SelectedPage = 7;
 
             if (!this.Page.IsPostBack)
@@ -143,7 +143,7 @@ namespace UserAccountManager.Admin
             else
             {
                 if (featureStatus.Keys.Count == 1 && featureStatus.ContainsKey(LicenseFeatureTypes.OldLicense))
-                    Response.Redirect("OldLicense.aspx");
+                    Response.Redirect("~/LicenseExpired.aspx");
 
                 bool valid = false;
 
@@ -163,8 +163,8 @@ namespace UserAccountManager.Admin
         private void Initialize()
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
-            IUserManagement obj = (IUserManagement)Session["UserManagement"];
-            string xmlData = obj.GetMailServerSettingsXML(Session["connectionString"].ToString());
+            IUserManagement obj = (IUserManagement)Session["userManagementInterface"];
+            string xmlData = obj.GetMailServerSettingsXML(Session["userScopeDN"].ToString());
             MailServerSettings mailSetting = MailServerSettings.GetClassFromXML(xmlData);
             if (mailSetting != null)
             {
@@ -187,7 +187,7 @@ namespace UserAccountManager.Admin
                 if (Constants.isDebugEnabled) Tracer.LogExit("Invalid Parameters");
                 return;
             }
-            IUserManagement obj = (IUserManagement)Session["UserManagement"];
+            IUserManagement obj = (IUserManagement)Session["userManagementInterface"];
             string password = tbPassword.Text;
             MailServerSettings setting = new MailServerSettings();
             setting.mailServer = tbMailServer.Text;
@@ -196,11 +196,11 @@ namespace UserAccountManager.Admin
             setting.password = SecureStringUtil.GetSecureStringFromPasswordString(password);
             setting.isSSLEnabled = cbSSLEnabled.Checked;
 
-            SecureString ssPass = (SecureString)Session["DBPassword"];
+            SecureString ssPass = (SecureString)Session["servicePassword"];
             string converted = SecureStringUtil.GetPasswordStringFromSecureString(ssPass);
 
             string xmlData = MailServerSettings.GetMailServerSettingXElement(setting);
-            obj.SaveMailServerSettingsXml(xmlData, Session["DBServer"].ToString(), Session["DBCatalog"].ToString(), Session["DBUser"].ToString(), converted);
+            obj.SaveMailServerSettingsXml(xmlData, Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), converted);
             panelResult.Visible = true;
             lbResult.Style.Remove("width");
             lbResult.Style.Add(HtmlTextWriterStyle.Width, "300px");

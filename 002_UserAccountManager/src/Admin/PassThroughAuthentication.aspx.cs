@@ -41,7 +41,7 @@ namespace UserAccountManager.Admin
             // PathAndQuery keeps any query string.
             Session["BasicRetUrl"] = Request.Url.PathAndQuery;
             if (Constants.isDebugEnabled) Tracer.LogExit("Redirect");
-            Response.Redirect("../login.aspx");
+            Response.Redirect("Login.aspx");
         }
     }
 }

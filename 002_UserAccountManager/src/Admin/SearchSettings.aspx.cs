@@ -63,7 +63,7 @@ namespace UserAccountManager.Admin
             // Without a referrer or a management service in session, the page cannot load
             // settings. Response.Redirect(string) ends the response, so the rest of the load does
             // not run.
-            if (null == Request.UrlReferrer || null == Session["Session_MainServer"])
+            if (null == Request.UrlReferrer || null == Session["userManagementInterface"])
                 Redirect();
 
             // The result panel is shown only by btnSave_Click. Hiding it on every load clears the
@@ -95,19 +95,19 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
 
-            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseCheckResult = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["Session_LicenseCheckResult"];
+            Dictionary<LicenseFeatureTypes, LicenseStatus> licenseCheckResult = (Dictionary<LicenseFeatureTypes, LicenseStatus>)Session["licenseStatusInSession"];
 
             if (null == licenseCheckResult)
             {
-                string resultString = this.CheckLicense(Session["Session_MainServer"]);
+                string resultString = this.CheckLicense(Session["userManagementInterface"]);
                 // A non-empty result from CheckLicense is treated as a licence problem, and saving
                 // is blocked.
                 if (!string.IsNullOrEmpty(resultString))
                     btnSave.Enabled = false;
 
-                // The cast requires Session_ProductVersion to hold an int whenever no licence
+                // The cast requires InstalledFeaturesCode to hold an int whenever no licence
                 // result is cached.
-                int productVer = (int)Session["Session_ProductVersion"];
+                int productVer = (int)Session["InstalledFeaturesCode"];
                 List<FunctionalMode> funMod = GeneralSettings.GetLicenseFeatureType(productVer);
                 cbHelpDesk.Visible = funMod.Contains(FunctionalMode.HelpDesk);
                 cbSelfService.Visible = funMod.Contains(FunctionalMode.SelfService);
@@ -136,9 +136,9 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
 
-            IUserManagement IWebservice = (IUserManagement)Session["Session_MainServer"];
+            IUserManagement IWebservice = (IUserManagement)Session["userManagementInterface"];
 
-            GeneralSettings GeneralSetting = GeneralSettings.GetClassFromXElement(IWebservice.GetGeneralSettingsXML(Session["Session_Domain"].ToString()));
+            GeneralSettings GeneralSetting = GeneralSettings.GetClassFromXElement(IWebservice.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
 
             String attributes = IWebservice.LoadSearchAttributesSettingsXml();
 
@@ -183,7 +183,7 @@ namespace UserAccountManager.Admin
         private void Redirect()
         {
             if (Constants.isDebugEnabled)
-                ElreVan.Utilities.Tracer.LogEntrace("Session is end and redirect to Login.aspx.");
+                ElreVan.Utilities.Tracer.LogEntrace("Session is end and redirect to Admin/Login.aspx.");
 
             // The session is cleared before BackUrl is written, so the return address is the only
             // value that survives into the login page.
@@ -193,7 +193,7 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit("Session BackUrl is save, call:BackToPage.aspx.");
 
-            Response.Redirect("~/Login.aspx?target=BackToPage.aspx");
+            Response.Redirect("~/Admin/Login.aspx");
         }
 
         /// <summary>
@@ -231,14 +231,14 @@ namespace UserAccountManager.Admin
                 ElreVan.Utilities.Tracer.LogEntrace();
 
             // Without a current customer in session, the click does nothing and shows no message.
-            if (null == Session["Session_CustomerCurrent"])
+            if (null == Session["serviceAccountName"])
                 return;
 
-            IUserManagement IWebservice = (IUserManagement)Session["Session_MainServer"];
+            IUserManagement IWebservice = (IUserManagement)Session["userManagementInterface"];
 
             // The general settings are fetched fresh and only the search fields are changed, so
             // other settings saved elsewhere are kept.
-            GeneralSettings GeneralSetting = GeneralSettings.GetClassFromXElement(IWebservice.GetGeneralSettingsXML(Session["Session_Domain"].ToString()));
+            GeneralSettings GeneralSetting = GeneralSettings.GetClassFromXElement(IWebservice.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
 
             GeneralSetting.AllowSearchForSelfUpdate = cbSelfUpdate.Checked;
             GeneralSetting.AllowSearchForSelfService = cbSelfService.Checked;
@@ -274,14 +274,14 @@ namespace UserAccountManager.Admin
 
             // The administrator's password is kept as a SecureString in session and is converted
             // to a plain string only to pass it to the save call.
-            System.Security.SecureString password = (System.Security.SecureString)Session["SessionSecurePassword"];
+            System.Security.SecureString password = (System.Security.SecureString)Session["servicePassword"];
             string o = SecureStringUtil.GetPasswordStringFromSecureString(password);
 
             GeneralSetting.selectedAttributes = allItems;
             // The general settings are saved first and the attribute catalogue second. The success
             // message is shown only after both calls return.
-            IWebservice.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(GeneralSetting), Session["Session_Domain"].ToString(), Session["Session_UserName"].ToString(), o, Session["Session_SelectedOU"].ToString());
-            IWebservice.SaveSearchAttributesSettingsXml(this.GetAllAttributesDetails(), Session["Session_Domain"].ToString());
+            IWebservice.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(GeneralSetting), Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), o, Session["userDomain"].ToString());
+            IWebservice.SaveSearchAttributesSettingsXml(this.GetAllAttributesDetails(), Session["userScopeDN"].ToString());
 
             panelResult.Visible = true;
             lblResult.Style.Remove("display");

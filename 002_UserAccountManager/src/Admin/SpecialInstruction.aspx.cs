@@ -41,7 +41,7 @@ namespace UserAccountManager.Admin
                 // redirecting.
                 Session[SessionVariables.ReturnURL.ToString()] = Request.Url.PathAndQuery;
                 // Response.Redirect ends the response here, so the rest of Page_Load does not run.
-                Response.Redirect("/Login/Login.aspx");
+                Response.Redirect("~/Admin/Login.aspx");
             }
 
             if (!Page.IsPostBack)
@@ -76,15 +76,15 @@ namespace UserAccountManager.Admin
             // The unboxing cast needs this session entry to be present; a missing value throws.
             int LicenseFeatureType = (int)Session[SessionVariables.LicenseFeatureType.ToString()];
             // Without cached statuses, the numeric feature type decides access. Lacking
-            // PasswordSynchronization redirects away; otherwise Save is enabled only when
+            // SelfService redirects away; otherwise Save is enabled only when
             // CheckLicense returns an empty message. With cached statuses, Save is enabled only
             // when the ChallengeAndResponse licence is Activated or in Grace, and a dictionary
             // without that key redirects to the expired-licence page.
             if (licenseStatuses == null)
             {
                 List<FunctionalMode> featureTypes = GeneralSettings.GetLicenseFeatureType(LicenseFeatureType);
-                if (!featureTypes.Contains(FunctionalMode.PasswordSynchronization))
-                    Response.Redirect("/NoAdminPage.aspx");
+                if (!featureTypes.Contains(FunctionalMode.SelfService))
+                    Response.Redirect("~/LicenseExpired.aspx");
 
                 string strMessage = CheckLicense(Session[SessionVariables.UserNameOrgin.ToString()]);
                 btnSave.Enabled = string.IsNullOrEmpty(strMessage);
@@ -93,7 +93,7 @@ namespace UserAccountManager.Admin
             else if (licenseStatuses.ContainsKey(LicenseFeatureTypes.ChallengeAndResponse))
                 btnSave.Enabled = licenseStatuses[LicenseFeatureTypes.ChallengeAndResponse] == LicenseStatus.Activated || licenseStatuses[LicenseFeatureTypes.ChallengeAndResponse] == LicenseStatus.Grace ? true : false;
             else
-                Response.Redirect("/Advanced_ExpiredLicense.aspx");
+                Response.Redirect("~/LicenseExpired.aspx");
 
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
