@@ -71,13 +71,16 @@ namespace UserPasswordSelfServiceTests
         /// <summary>
         /// Posts the page's form back with the given values over its own; a key that is a control's
         /// ID ending a posted name (e.g. "tbUserName" for "ctl00$Main$tbUserName") is taken for that name.
-        /// Give a button's name and text to click it.
+        /// Give a button's name and text to click it, a null value to leave a field out (a cleared check box).
         /// </summary>
         public string Submit(IDictionary<string, string> values)
         {
             Dictionary<string, string> form = Fields();
             foreach (KeyValuePair<string, string> value in values)
-                form[FieldName(value.Key)] = value.Value;
+                if (value.Value == null)
+                    form.Remove(FieldName(value.Key));
+                else
+                    form[FieldName(value.Key)] = value.Value;
             Match action = Regex.Match(Page, "<form\\b[^>]*>", RegexOptions.IgnoreCase);
             string target = WebUtility.HtmlDecode(Attribute(action.Value, "action") ?? Address.AbsolutePath);
             var request = new HttpRequestMessage(HttpMethod.Post, new Uri(Address, target)) { Content = new FormUrlEncodedContent(form) };

@@ -1,0 +1,154 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.RegularExpressions;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>
+    /// The admin settings pages walked through the running program: each saved value is shown
+    /// again when the page is opened anew.
+    /// </summary>
+    [Collection(RunningProgram.Collection)]
+    public class AdminSettingsTests
+    {
+        private readonly RunningProgram program;
+
+        public AdminSettingsTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        /// <summary>A browser signed in as the seed administrator, on the page given.</summary>
+        private Browser SignedIn(string page)
+        {
+            var browser = new Browser(program.Site);
+            browser.Open("Admin/Login.aspx");
+            browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+            browser.Open(page);
+            Assert.EndsWith("/" + page, browser.Address.AbsolutePath);
+            return browser;
+        }
+
+        private static string Field(Browser browser, string id)
+        {
+            string value;
+            return browser.Fields().TryGetValue(browser.FieldName(id), out value) ? value : null;
+        }
+
+        [Fact]
+        public void MailServer_IsSavedAndShownAgain_ItsTestMailArrives_AndAnUnreachablePortGivesTheError()
+        {
+            using (var sink = new MailSink())
+            using (Browser browser = SignedIn("Admin/MailServerSettings.aspx"))
+            {
+                // Other jobs' tests set the mail server to their own sink before they mail.
+                browser.Click("btnSave", new Dictionary<string, string> { { "tbMailServer", "127.0.0.1" }, { "tbPortAddresss", sink.Port.ToString() }, { "tbUserName", "admin@example.local" }, { "tbPassword", "" } });
+                Assert.Contains("The mail server settings are saved.", browser.Page);
+
+                browser.Open("Admin/MailServerSettings.aspx");
+                Assert.Equal("127.0.0.1", Field(browser, "tbMailServer"));
+                Assert.Equal(sink.Port.ToString(), Field(browser, "tbPortAddresss"));
+                browser.Click("btnTestSetting");
+                Assert.Contains("The test mail was sent.", browser.Page);
+                string mail = sink.WaitFor(1).Single();
+                Assert.Contains("Subject: Mail server settings test", mail);
+                Assert.Contains("To: admin@example.local", mail);
+
+                browser.Click("btnTestSetting", new Dictionary<string, string> { { "tbPortAddresss", ServiceProcess.FreePort().ToString() } });
+                Assert.DoesNotContain("The test mail was sent.", browser.Page);
+                Assert.Contains("could not be sent", browser.Page);
+                Assert.Single(sink.Mails);
+            }
+        }
+
+        [Fact]
+        public void FeatureSwitch_TurnedOffIsShownOff_AndOnAgain()
+        {
+            using (Browser browser = SignedIn("Admin/EnableDisableSettings.aspx"))
+            {
+                try
+                {
+                    browser.Click("btSave", new Dictionary<string, string> { { "cbUnlock", null } });
+                    Assert.Contains("The features are saved.", browser.Page);
+                    browser.Open("Admin/EnableDisableSettings.aspx");
+                    Assert.Null(Field(browser, "cbUnlock"));
+                    Assert.Equal("on", Field(browser, "cbPasswordReset"));
+                }
+                finally
+                {
+                    browser.Open("Admin/EnableDisableSettings.aspx");
+                    browser.Click("btSave", new Dictionary<string, string> { { "cbUnlock", "on" } });
+                }
+                browser.Open("Admin/EnableDisableSettings.aspx");
+                Assert.Equal("on", Field(browser, "cbUnlock"));
+            }
+        }
+
+        [Fact]
+        public void SpecialInstructionForTheResetPage_IsSavedAndShownAgain()
+        {
+            string instruction = "<b>Call 555-0100</b> " + Guid.NewGuid().ToString("N");
+            using (Browser browser = SignedIn("Admin/SpecialInstruction.aspx"))
+            {
+                browser.Click("btnSave", new Dictionary<string, string> { { "cbPasswordReset", "on" }, { "reReset", instruction } });
+                Assert.Contains("The special instructions are saved.", browser.Page);
+                browser.Open("Admin/SpecialInstruction.aspx");
+                Assert.Equal("on", Field(browser, "cbPasswordReset"));
+                Assert.Equal(instruction, Field(browser, "reReset").Trim());
+            }
+        }
+
+        [Fact]
+        public void SearchAttributeMovedToTheSelection_IsSavedAndShownAgain_AndAnEmptySelectionIsRefused()
+        {
+            using (Browser browser = SignedIn("Admin/SearchSettings.aspx"))
+            {
+                // A list's posted state holds one line an item: text|value|checked|selected|index,
+                // index -1 for an item moved in from the other list.
+                string left = ListName(browser, "rlbLeft"), right = ListName(browser, "rlbRight");
+                List<string> available = browser.Fields()[left].Split('\n').Where(line => line.Length > 0).ToList();
+                string moved = available.First();
+                string[] parts = moved.Split('|');
+                browser.Click("btnSave", new Dictionary<string, string>
+                {
+                    { left, string.Join("\n", available.Skip(1)) },
+                    { right, string.Join("|", parts[0], parts[1], "0", "0", "-1") }
+                });
+                Assert.Contains("The search settings are saved.", browser.Page);
+
+                browser.Open("Admin/SearchSettings.aspx");
+                Dictionary<string, string> fields = browser.Fields();
+                Assert.Equal(new[] { Uri.UnescapeDataString(parts[1]) }, fields[right].Split('\n').Select(line => Uri.UnescapeDataString(line.Split('|')[1])).ToArray());
+                Assert.DoesNotContain(fields[left].Split('\n'), line => line.Split('|')[1] == parts[1]);
+
+                browser.Click("btnSave", new Dictionary<string, string> { { right, "" } });
+                Assert.Contains("Select at least one attribute.", browser.Page);
+            }
+        }
+
+        private static string ListName(Browser browser, string id)
+        {
+            return Regex.Match(browser.Page, "name=\"([^\"]*\\$" + id + "\\$state)\"").Groups[1].Value;
+        }
+
+        [Fact]
+        public void PassThroughAndAgentPages_ShowTheirContent_AndSendASignedOutVisitorToTheAdminLogin()
+        {
+            using (Browser browser = SignedIn("Admin/PassThroughAuthentication.aspx"))
+            {
+                Assert.Contains("Windows authentication", browser.Page);
+                Assert.Contains("/UserPasswordResetSuite/Admin/License.aspx", browser.Page);
+                browser.Open("Admin/AgentInstallation.aspx");
+                Assert.EndsWith("/Admin/AgentInstallation.aspx", browser.Address.AbsolutePath);
+                Assert.Contains("logon screen", browser.Page);
+            }
+            using (var visitor = new Browser(program.Site))
+            {
+                visitor.Open("Admin/PassThroughAuthentication.aspx");
+                Assert.EndsWith("/Admin/Login.aspx", visitor.Address.AbsolutePath);
+            }
+        }
+    }
+}
