@@ -60,6 +60,13 @@ namespace UserPasswordSelfServiceTests
                 Assert.DoesNotContain("The test mail was sent.", browser.Page);
                 Assert.Contains("could not be sent", browser.Page);
                 Assert.Single(sink.Mails);
+
+                // The alternate server, on the same page's control.
+                browser.Open("Admin/MailServerSettings.aspx?type=alternate");
+                browser.Click("ucAlternateMailServer$btnSave", new Dictionary<string, string> { { Name(browser, "ucAlternateMailServer$tbMailServer"), "127.0.0.1" }, { Name(browser, "ucAlternateMailServer$tbPortAddresss"), sink.Port.ToString() }, { Name(browser, "ucAlternateMailServer$tbUserName"), "alternate@example.local" } });
+                browser.Open("Admin/MailServerSettings.aspx?type=alternate");
+                Assert.Equal("alternate@example.local", Field(browser, Name(browser, "ucAlternateMailServer$tbUserName")));
+                Assert.Equal("admin@example.local", Field(browser, "tbUserName"));
             }
         }
 
@@ -107,7 +114,7 @@ namespace UserPasswordSelfServiceTests
             {
                 // A list's posted state holds one line an item: text|value|checked|selected|index,
                 // index -1 for an item moved in from the other list.
-                string left = ListName(browser, "rlbLeft"), right = ListName(browser, "rlbRight");
+                string left = Name(browser, "rlbLeft$state"), right = Name(browser, "rlbRight$state");
                 List<string> available = browser.Fields()[left].Split('\n').Where(line => line.Length > 0).ToList();
                 string moved = available.First();
                 string[] parts = moved.Split('|');
@@ -128,9 +135,10 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
-        private static string ListName(Browser browser, string id)
+        /// <summary>The posted name of a field whose name ends with "$" + the given part.</summary>
+        private static string Name(Browser browser, string part)
         {
-            return Regex.Match(browser.Page, "name=\"([^\"]*\\$" + id + "\\$state)\"").Groups[1].Value;
+            return Regex.Match(browser.Page, "name=\"([^\"]*\\$" + Regex.Escape(part) + ")\"").Groups[1].Value;
         }
 
         [Fact]

@@ -1,6 +1,9 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Admin/Header.master" CodeBehind="MailServerSettings.aspx.cs" Inherits="UserAccountManager.Admin.MailServerSettingsPage" Title="Mail server" %>
 <%@ Register TagPrefix="cwc" Namespace="CustomWebControls" Assembly="UserAccountManager" %>
+<%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
+<%@ Register TagPrefix="uc" TagName="MailServerSetting" Src="~/Admin/usercontrols/MailServerSetting.ascx" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
+    <telerik:RadAjaxManager ID="RadAjaxManager1" runat="server" />
     <h2>Mail server</h2>
     <asp:Panel ID="panelResult" runat="server" Visible="false">
         <asp:Label ID="lbResult" runat="server" />
@@ -39,4 +42,10 @@
         <asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" />
         <asp:Button ID="btnCancel" runat="server" Text="Cancel" OnClick="btnCancel_Click" CausesValidation="false" />
     </div>
+    <% if (string.IsNullOrEmpty(Request.QueryString["type"])) { %>
+    <p><a href="MailServerSettings.aspx?type=alternate">Alternate mail server</a></p>
+    <% } else { %>
+    <h2>Alternate mail server</h2>
+    <uc:MailServerSetting ID="ucAlternateMailServer" runat="server" />
+    <% } %>
 </asp:Content>

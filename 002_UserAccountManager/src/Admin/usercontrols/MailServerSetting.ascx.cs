@@ -73,7 +73,7 @@ namespace UserAccountManager.Admin.usercontrols
             }
             else
             {
-                xmlString = manager.GetAlternateMailServerSettingsXML(Session["CiaaaaCRS0101qaoaaCns0w"].ToString());
+                xmlString = manager.GetAlternateMailServerSettingsXML(Session["userScopeDN"].ToString());
             }
             mailSettings = MailServerSettings.GetClassFromXML(xmlString);
             if (mailSettings != null)
@@ -110,11 +110,11 @@ namespace UserAccountManager.Admin.usercontrols
             string xml = MailServerSettings.GetMailServerSettingXElement(settings);
             if (string.IsNullOrEmpty(Request.QueryString["type"]))
             {
-                manager.SaveMailServerSettingsXml(xml, Session[Constants.CallerID].ToString(), Session["Iauaaaai9110812Caci"].ToString(), Session[Constants.User.DomainName].ToString(), marshalAccountPassword);
+                manager.SaveMailServerSettingsXml(xml, Session[Constants.CallerID].ToString(), Session["serviceAccountName"].ToString(), Session[Constants.User.DomainName].ToString(), marshalAccountPassword);
             }
             else
             {
-                manager.SaveAlternateMailServerSettingsXml(xml, Session["CiaaaaCRS0101qaoaaCns0w"].ToString(), Session["Iauaaaai9110812Caci"].ToString(), Session["EraseSASGts"].ToString(), marshalAccountPassword);
+                manager.SaveAlternateMailServerSettingsXml(xml, Session["userScopeDN"].ToString(), Session["serviceAccountName"].ToString(), Session["userDomain"].ToString(), marshalAccountPassword);
             }
 
             lbTest.Style.Remove(HTMLStyle.display);
