@@ -19,11 +19,6 @@ namespace UserPasswordSelfServiceService
         public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
         public string GetBuiltInQuestionsXML() { throw new NotImplementedException(); }
 
-        public string GetSelfServiceSettingsXML(string policyName, string scopeDn) { throw new NotImplementedException(); }
-        public void SaveSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public bool AddSelfServiceSettings(string policyName, string policyXml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public void SaveAllSelfServiceSettings(string allPolicies, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfServicePolicies(string scopeDn, string policyA, string policyB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
         public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
         public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
         public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
@@ -53,9 +48,6 @@ namespace UserPasswordSelfServiceService
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
         public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
-        public List<Dictionary<string, string>> GetAllSecurityGroupsDetails(string searchBaseDn) { throw new NotImplementedException(); }
-        public List<Dictionary<string, string>> GetDisplayNameOfSecurityGroups(string searchBaseDn, string searchText) { throw new NotImplementedException(); }
-        public string[] GetUsersOrGroupsBySearch(string searchText, string rootSid, ObjectType type) { throw new NotImplementedException(); }
         public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
