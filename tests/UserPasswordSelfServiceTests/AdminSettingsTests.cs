@@ -27,7 +27,7 @@ namespace UserPasswordSelfServiceTests
             browser.Open("Admin/Login.aspx");
             browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
             browser.Open(page);
-            Assert.EndsWith("/" + page, browser.Address.AbsolutePath);
+            Assert.EndsWith("/" + page, browser.Address.PathAndQuery);
             return browser;
         }
 
@@ -139,6 +139,29 @@ namespace UserPasswordSelfServiceTests
         private static string Name(Browser browser, string part)
         {
             return Regex.Match(browser.Page, "name=\"([^\"]*\\$" + Regex.Escape(part) + ")\"").Groups[1].Value;
+        }
+
+        [Fact]
+        public void ExcludedGroup_PickedAndSaved_IsShownAgain()
+        {
+            // The menu's entry names the picker's object type.
+            using (Browser browser = SignedIn("Admin/ExcludeObject.aspx?parameter=Group"))
+            {
+                browser.Click("btnAllGroups");
+                string picked = Name(browser, "lbUsers$state");
+                List<string> groups = browser.Fields()[picked].Split('\n').ToList();
+                string group = groups.Single(line => line.StartsWith("Domain%20Computers|"));
+                string guid = Uri.UnescapeDataString(group.Split('|')[1]).Split(';')[2];
+                browser.Click("btnUserOK", new Dictionary<string, string> { { picked, string.Join("\n", groups.Select(line => line == group ? line.Replace("|0|0|", "|0|1|") : line)) } });
+                Assert.Contains("CallHideMethod()", browser.Page);
+                // What the picker's CallHideMethod asks of the page's ajax manager.
+                browser.PostBack(Regex.Match(browser.Page, "'([^']*\\$RadAjaxManager1)'").Groups[1].Value, "addClicked");
+                browser.Click("btnSave");
+                Assert.Contains("The excluded objects are saved.", browser.Page);
+
+                browser.Open("Admin/ExcludeObject.aspx?parameter=Group");
+                Assert.Matches("Domain Computers\\s*</td>\\s*<td[^>]*>\\s*Group\\s*</td>\\s*<td[^>]*>\\s*" + guid, browser.Page);
+            }
         }
 
         [Fact]
