@@ -82,6 +82,9 @@ namespace UserPasswordSelfServiceTests
                     browser.Open("Admin/EnableDisableSettings.aspx");
                     Assert.Null(Field(browser, "cbUnlock"));
                     Assert.Equal("on", Field(browser, "cbPasswordReset"));
+                    // The end users' home page leaves the feature out.
+                    Assert.DoesNotContain("id=\"hlUnlock\"", EndUserHome());
+                    Assert.Contains("id=\"hlReset\"", EndUserHome());
                 }
                 finally
                 {
@@ -90,7 +93,14 @@ namespace UserPasswordSelfServiceTests
                 }
                 browser.Open("Admin/EnableDisableSettings.aspx");
                 Assert.Equal("on", Field(browser, "cbUnlock"));
+                Assert.Contains("id=\"hlUnlock\"", EndUserHome());
             }
+        }
+
+        private string EndUserHome()
+        {
+            using (var user = new Browser(program.Site))
+                return user.Open("Home.aspx");
         }
 
         [Fact]
