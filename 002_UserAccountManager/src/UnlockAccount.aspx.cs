@@ -241,6 +241,10 @@ namespace UserAccountManager
                 // A single language leaves nothing to choose, so the selector is hidden; for
                 // example, a supported list with only one known key hides it.
                 ddlLanguageQuestions.Visible = this.ddlLanguageQuestions.Items.Count > 1;
+                // Once Button1_Click has chosen the scope (and sent the user back here when the
+                // feature is off), the page says whether unlocking is turned on.
+                if (Session["currentScope"] != null)
+                    CheckFeatureAvailability();
             }
             pnlResult.Visible = false;
             // Clears text left over from view state so that a stale message never shows when no

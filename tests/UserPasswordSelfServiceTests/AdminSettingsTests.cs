@@ -82,9 +82,10 @@ namespace UserPasswordSelfServiceTests
                     browser.Open("Admin/EnableDisableSettings.aspx");
                     Assert.Null(Field(browser, "cbUnlock"));
                     Assert.Equal("on", Field(browser, "cbPasswordReset"));
-                    // The end users' home page leaves the feature out.
+                    // The end users' home page leaves the feature out, its page says it is off.
                     Assert.DoesNotContain("id=\"hlUnlock\"", EndUserHome());
                     Assert.Contains("id=\"hlReset\"", EndUserHome());
+                    Assert.Contains("Unlocking accounts is turned off.", UnlockNext());
                 }
                 finally
                 {
@@ -94,6 +95,17 @@ namespace UserPasswordSelfServiceTests
                 browser.Open("Admin/EnableDisableSettings.aspx");
                 Assert.Equal("on", Field(browser, "cbUnlock"));
                 Assert.Contains("id=\"hlUnlock\"", EndUserHome());
+                Assert.DoesNotContain("Unlocking accounts is turned off.", UnlockNext());
+            }
+        }
+
+        /// <summary>An end user on the unlock page clicks Next.</summary>
+        private string UnlockNext()
+        {
+            using (var user = new Browser(program.Site))
+            {
+                user.Open("UnlockAccount.aspx");
+                return user.Click("Button1");
             }
         }
 
@@ -104,17 +116,25 @@ namespace UserPasswordSelfServiceTests
         }
 
         [Fact]
-        public void SpecialInstructionForTheResetPage_IsSavedAndShownAgain()
+        public void SpecialInstructions_AreSavedAndShownAgain_AndOnTheChangePasswordPage()
         {
-            string instruction = "<b>Call 555-0100</b> " + Guid.NewGuid().ToString("N");
+            string reset = "<b>Call 555-0100</b> " + Guid.NewGuid().ToString("N"), change = "<i>Use a passphrase</i> " + Guid.NewGuid().ToString("N");
             using (Browser browser = SignedIn("Admin/SpecialInstruction.aspx"))
             {
-                browser.Click("btnSave", new Dictionary<string, string> { { "cbPasswordReset", "on" }, { "reReset", instruction } });
+                browser.Click("btnSave", new Dictionary<string, string> { { "cbPasswordReset", "on" }, { "reReset", reset }, { "cbPasswordChange", "on" }, { "reChange", change } });
                 Assert.Contains("The special instructions are saved.", browser.Page);
                 browser.Open("Admin/SpecialInstruction.aspx");
                 Assert.Equal("on", Field(browser, "cbPasswordReset"));
-                Assert.Equal(instruction, Field(browser, "reReset").Trim());
+                Assert.Equal(reset, Field(browser, "reReset").Trim());
             }
+            HomeSignInTests.WithPolicyFor(() =>
+            {
+                using (Browser user = HomeSignInTests.SignIn(program.Site, "jdoe", "Sunrise#2024"))
+                {
+                    Assert.EndsWith("/ChangePassword.aspx", user.Address.AbsolutePath);
+                    Assert.Contains(change, user.Page);
+                }
+            }, "jdoe");
         }
 
         [Fact]
