@@ -12,8 +12,6 @@ namespace UserPasswordSelfServiceService
 {
     public partial class UserManagement
     {
-        public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
-        public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
 
 
 
