@@ -2,6 +2,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Text.RegularExpressions;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
 using Xunit;
 
 namespace UserPasswordSelfServiceTests
@@ -206,6 +208,10 @@ namespace UserPasswordSelfServiceTests
                     browser.Fields()[Posted(browser, "rlbMethods$state")].Split('\n').Select(line => string.Join("|", line.Split('|').Skip(1).Take(2))));
                 OpenTab(browser, "Security");
                 Assert.Equal(new[] { "3", "25" }, new[] { browser.Fields()[Posted(browser, "tbNoOfIncorrectAns")], browser.Fields()[Posted(browser, "tbLockOutMins")] });
+                // The captcha levels are stored as the level names that the end-user pages' captcha parses.
+                IUserManagement service = RemotingClient.GetUserManagementInterface();
+                SelfServicePolicySettings stored = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("PolicyTabsJob", service.GetScopeDistinguishedName()));
+                Assert.Equal(new[] { "None", "None", "None" }, new[] { stored.BackNoiseCaptcha, stored.LinenoiseCaptcha, stored.WarphingLevel });
                 OpenTab(browser, "Notifications");
                 Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbNoteMailAfterEnroll"));
                 Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbMailPasswordReset"));

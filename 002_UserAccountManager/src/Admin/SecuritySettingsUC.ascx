@@ -23,23 +23,31 @@
     <asp:Label ID="lbBackNoise" runat="server" Text="Background noise:" />
     <telerik:RadComboBox ID="ddlBacknoise" runat="server">
         <Items>
-            <telerik:RadComboBoxItem Text="Default" Value="0-255" />
-            <telerik:RadComboBoxItem Text="None" Value="NOT_ALLOW" />
-            <telerik:RadComboBoxItem Text="Wave" Value="WAVEPROCESS" />
+            <telerik:RadComboBoxItem Text="None" Value="None" />
+            <telerik:RadComboBoxItem Text="Low" Value="Low" />
+            <telerik:RadComboBoxItem Text="Medium" Value="Medium" />
+            <telerik:RadComboBoxItem Text="High" Value="High" />
+            <telerik:RadComboBoxItem Text="Extreme" Value="Extreme" />
         </Items>
     </telerik:RadComboBox>
     <asp:Label ID="lbLineNoise" runat="server" Text="Line noise:" />
     <telerik:RadComboBox ID="ddlLineNoise" runat="server">
         <Items>
-            <telerik:RadComboBoxItem Text="Default" Value="0-255" />
-            <telerik:RadComboBoxItem Text="None" Value="NOT_ALLOW" />
+            <telerik:RadComboBoxItem Text="None" Value="None" />
+            <telerik:RadComboBoxItem Text="Low" Value="Low" />
+            <telerik:RadComboBoxItem Text="Medium" Value="Medium" />
+            <telerik:RadComboBoxItem Text="High" Value="High" />
+            <telerik:RadComboBoxItem Text="Extreme" Value="Extreme" />
         </Items>
     </telerik:RadComboBox>
     <asp:Label ID="lbFontWarping" runat="server" Text="Font warping:" />
     <telerik:RadComboBox ID="ddlFontwarphing" runat="server">
         <Items>
-            <telerik:RadComboBoxItem Text="Default" Value="0-255" />
-            <telerik:RadComboBoxItem Text="Off" Value="Off" />
+            <telerik:RadComboBoxItem Text="None" Value="None" />
+            <telerik:RadComboBoxItem Text="Low" Value="Low" />
+            <telerik:RadComboBoxItem Text="Medium" Value="Medium" />
+            <telerik:RadComboBoxItem Text="High" Value="High" />
+            <telerik:RadComboBoxItem Text="Extreme" Value="Extreme" />
         </Items>
     </telerik:RadComboBox>
     <asp:Label ID="lbLengthText" runat="server" Text="Characters:" AssociatedControlID="tbLengthText" />
