@@ -120,6 +120,9 @@ http {
         listen 127.0.0.1:$PORT;
         root $WEB_DIR;
         location = /UserPasswordResetSuite { return 301 /UserPasswordResetSuite/; }
+        # Web.OnPreInit sends a first-time mobile browser to the address it computes, relative to
+        # the page it asked for: it goes on to the mobile home page.
+        location ~ "^/UserPasswordResetSuite/(.*/)?\x7d\xee\x8b\xbd\xea\x9a\x8f\xea\x9a\x8f\xec\x88\x83\x7b\xea\x99\xbf\xe5\xba\x91\xea\x9a\x83\xec\x87\xb3\xe9\xa4\x98\x7c\xeb\xbe\x9e\xeb\x9f\xac\x76\$" { return 302 /UserPasswordResetSuite/User/Mobile/Home.aspx; }
         location /UserPasswordResetSuite/ {
             include /etc/nginx/fastcgi_params;
             fastcgi_param SCRIPT_FILENAME \$document_root\$fastcgi_script_name;
