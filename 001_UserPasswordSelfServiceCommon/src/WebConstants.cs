@@ -104,7 +104,6 @@ namespace UserPasswordSelfServiceCommon
         public const string SessionIDcustom = "scopeDn";
         public const string CurrentDomain = "domainName";
         public const string DOMAIN_NAME = "domainName";
-        public const string checkLicense = "isLicensed";
         public const string USER_LANGUAGE = "requiredLanguage";
         public const string SelectedLanguage = "requiredLanguage";
         public const string currentCulture = "requiredLanguage";
@@ -124,6 +123,8 @@ namespace UserPasswordSelfServiceCommon
 
         #region Session keys that one page writes and reads
 
+        /// <summary>Written by the mobile change-password page's sign-in step, which it marks as passed.</summary>
+        public const string checkLicense = "checkLicense";
         public const string ResultTable = "ResultTable";
         public const string EnabledColumns = "EnabledColumns";
         public const string LastSelfSettingPolicyXML = "LastSelfSettingPolicyXML";

@@ -115,7 +115,7 @@ namespace UserAccountManager.User.Mobile
         private void SetTitle()
         {
             InstallModeSettings installationSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
-            if (InstallationMode.SERVER != installationSettings.installMode)
+            if (InstallationMode.EvaluationMode != installationSettings.installMode)
             {
                 // PhysicalApplicationPath ends in a separator, so GetParent yields the application
                 // folder itself and Parent its containing folder. For C:\sites\suite\selfservice\
@@ -202,7 +202,7 @@ namespace UserAccountManager.User.Mobile
             // cannot be parsed as remoting details, and the local interface is asked for domain
             // and scope instead. In other modes the list value is the serialized remoting details
             // string built by LoadScopes.
-            if (InstallationMode.SERVER != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
+            if (InstallationMode.EvaluationMode != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
             {
                 RemotingScopeDetails remotingScopeDetails = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                 objSelfUpdate = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
@@ -360,7 +360,7 @@ namespace UserAccountManager.User.Mobile
             IUserManagement objUserSelfUpdate;
 
             //Stand alone mode 
-            if (installationSettings.installMode == InstallationMode.SERVER)
+            if (installationSettings.installMode == InstallationMode.EvaluationMode)
             {
                 //Load Server scope
                 objUserSelfUpdate = RemotingClient.GetUserManagementInterface();
@@ -465,7 +465,7 @@ namespace UserAccountManager.User.Mobile
             // Clearing first keeps the list from growing when ChangeDomain reloads it for another
             // scope.
             ddlLanguage.Items.Clear();
-            if (generalSettings.installationMode == InstallationMode.SERVER)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 foreach (string s in generalSettings.supportedLanguages.Split(';'))
                     if (GeneralSettings.AllLanguages.ContainsKey(s))
@@ -829,7 +829,7 @@ namespace UserAccountManager.User.Mobile
                 if (dicLicenseStatus == null)
                 {
                     List<FunctionalMode> liobjLicenseFeatureTypes = GeneralSettings.GetLicenseFeatureType(insalledFeatures);
-                    if (!liobjLicenseFeatureTypes.Contains(FunctionalMode.ChangePassword))
+                    if (!liobjLicenseFeatureTypes.Contains(FunctionalMode.SelfService))
                     {
                         lblError.Visible = true;
                         lblError.CssClass = "errormessage";
@@ -841,7 +841,7 @@ namespace UserAccountManager.User.Mobile
                         Basic objUserManagement = new Basic();
                         // A non-empty returned message counts as a license failure; an empty or
                         // null one validates.
-                        string message = objUserManagement.CheckLicense(Session[Constants.DOMAIN_NAME]);
+                        string message = objUserManagement.CheckLicense(objSelfUpdate);
                         if (!string.IsNullOrEmpty(message)) //Terminate Service
                         {
                             lblError.Visible = true;
@@ -924,7 +924,7 @@ namespace UserAccountManager.User.Mobile
         protected void lnkLogout_Click(object sender, EventArgs e)
         {
             Session.Clear();
-            Response.Redirect("login.aspx");
+            Response.Redirect(MobileBase.loginPageURLMobile);
         }
 
     }

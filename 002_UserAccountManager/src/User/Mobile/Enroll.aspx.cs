@@ -169,7 +169,7 @@ namespace UserAccountManager.User.Mobile
         {
             InstallModeSettings installationMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             //if installationMode is done through Wizard Screen, install mode will not be local or network
-            if (installationMode.installMode != InstallationMode.LocalSettings)
+            if (installationMode.installMode != InstallationMode.EvaluationMode)
             {
                 WebCommonSettings webCommonSettings = WebCommonSettings.GetClass(Directory.GetParent(Request.PhysicalApplicationPath).Parent.FullName);
                 if (webCommonSettings != null)
@@ -293,7 +293,7 @@ namespace UserAccountManager.User.Mobile
             // load from config files will be uses in local, here the configuration already updated in the server not loaded from the config file
             InstallModeSettings installationMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             IUserManagement service;
-            if (installationMode.installMode == InstallationMode.LocalSettings)
+            if (installationMode.installMode == InstallationMode.EvaluationMode)
             {
                 service = RemotingClient.GetUserManagementInterface();
                 Session[ResourceHandler.GetTextByKey(SV.RemotingObject)] = service; //local
@@ -314,7 +314,8 @@ namespace UserAccountManager.User.Mobile
             }
 
             RemotingScopeDetails objRemotingScope;
-            if (Session[ResourceHandler.GetTextByKey(SV.UserName)] == null)
+            // Without a scope chosen (the local service above sets one), the list's first scope.
+            if (Session[ResourceHandler.GetTextByKey(SV.DomainBase)] == null)
             {
                 objRemotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                 Session[ResourceHandler.GetTextByKey(SV.UserName)] = ddlDomain.SelectedValue;
@@ -344,7 +345,7 @@ namespace UserAccountManager.User.Mobile
                 Tracer.LogEntrace();
             ddlLanguage.Items.Clear();
 
-            if (generalSettings.installationMode == InstallationMode.LocalSettings)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 string[] languages = generalSettings.supportedLanguages.Split(';');
                 foreach (string languageCode in languages)
@@ -373,10 +374,10 @@ namespace UserAccountManager.User.Mobile
 
             tdLanguage.Visible = ddlLanguage.Items.Count > 1;
 
-            if (Session["lang"] != null)
+            if (Session[ResourceHandler.GetTextByKey(SV.DefaultLang)] != null)
             {
-                if (Constants.isDebugEnabled) Tracer.Log("Selecting the Session Value" + Session["lang"].ToString());
-                ddlLanguage.SelectedValue = Session["lang"].ToString();
+                if (Constants.isDebugEnabled) Tracer.Log("Selecting the Session Value" + Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString());
+                ddlLanguage.SelectedValue = Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString();
             }
 
             if (Constants.isDebugEnabled)
@@ -402,7 +403,7 @@ namespace UserAccountManager.User.Mobile
             IUserManagement service = (IUserManagement)Session[ResourceHandler.GetTextByKey(SV.RemotingObject)];
             GeneralSettings objGeneralSettings = GeneralSettings.GetClassFromXElement(service.GetGeneralSettingsXML(Constants.CurrentScopeDN));
             NewSelfUpdateManagement objSelfUpdate = null;
-            if (InstallationMode.LocalSettings != objGeneralSettings.installationMode)
+            if (InstallationMode.EvaluationMode != objGeneralSettings.installationMode)
             {
                 RemotingScopeDetails objRemotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                 service = RemotingClient.GetUserManagementInterface(objRemotingScope);
@@ -419,6 +420,8 @@ namespace UserAccountManager.User.Mobile
             ServiceCodes strStatusCode = ServiceCodes.ErrServiceFailed;
             ServiceCodes strErrCode = ServiceCodes.ErrServiceFailed;
             Session[ResourceHandler.GetTextByKey(SV.Pageaccesspasswordchange)] = ResourceHandler.GetTextByKey(CR.UserPage);
+            // The client's address that the enrolment sends on (btnEnroll_Click).
+            Session[ResourceHandler.GetTextByKey(SV.ClientAddress)] = Request.UserHostAddress;
             Session[ResourceHandler.GetTextByKey(SV.UserName)] = tbUserName.Text.Trim();
             Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(tbPassword.Text);
            
@@ -516,7 +519,7 @@ namespace UserAccountManager.User.Mobile
 
                     //To get agent id                
                     string strDecideParameter = string.Empty;
-                    if (InstallationMode.LocalSettings != generalSettings.installationMode)
+                    if (InstallationMode.EvaluationMode != generalSettings.installationMode)
                     {
                         RemotingScopeDetails objRemotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                         obj = RemotingClient.GetUserManagementInterface(objRemotingScope);
@@ -1109,7 +1112,7 @@ namespace UserAccountManager.User.Mobile
 
                 InstallModeSettings installationMode = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
                 //SettingDomain according to settings
-                if (installationMode.installMode != InstallationMode.LocalSettings)
+                if (installationMode.installMode != InstallationMode.EvaluationMode)
                 {
                     RemotingScopeDetails objRemotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                     objSelf = RemotingClient.GetUserManagementInterface(objRemotingScope);
@@ -1542,7 +1545,7 @@ namespace UserAccountManager.User.Mobile
                     if (Session[ResourceHandler.GetTextByKey(SV.UserCache)] != null)
                         strCachedPassword = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString((SecureString)Session[ResourceHandler.GetTextByKey(SV.UserCache)]);
 
-                    if (service.EnrollUser(policyPattern, qstAndAnsPairs, Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), Session[ResourceHandler.GetNullorEmptyTextByKey(SV.DomainBase)].ToString(), strCachedPassword, Request.UserHostAddress, Session[ResourceHandler.GetTextByKey(SV.Pageaccesspasswordchange)].ToString(), strClientAddress, ref code, ref model))
+                    if (service.EnrollUser(policyPattern, qstAndAnsPairs, Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), strCachedPassword, Request.UserHostAddress, Session[ResourceHandler.GetNullorEmptyTextByKey(SV.DomainBase)].ToString(), strClientAddress, ref code, ref model))
                     {
                         this.tableQuesAns.Visible = false;
                         this.lblNoOfQuestion.Visible = false;
@@ -1728,7 +1731,7 @@ namespace UserAccountManager.User.Mobile
             if (null == dictLicenseStatus)
             {
                 List<FunctionalMode> lstLicenseTyps = GeneralSettings.GetLicenseFeatureType(iLicesenseFlags);
-                if (!lstLicenseTyps.Contains(FunctionalMode.PasswordSelfService))
+                if (!lstLicenseTyps.Contains(FunctionalMode.SelfService))
                 {
                     this.lblError.Visible = true;
                     this.lblError.CssClass = ResourceHandler.GetTextByKey(CR.ErrorCss);
@@ -1738,7 +1741,7 @@ namespace UserAccountManager.User.Mobile
                 else
                 {
                     Basic objBasic = new Basic();
-                    string errMsg = objBasic.CheckLicense(this.Session["Baselicense"]);
+                    string errMsg = objBasic.CheckLicense(service);
                     if (!string.IsNullOrEmpty(errMsg))
                     {
                         this.lblError.Visible = true;
@@ -1801,7 +1804,7 @@ namespace UserAccountManager.User.Mobile
         {
             Session.Clear();
 
-            Response.Redirect("../login.aspx?lang=");
+            Response.Redirect(MobileBase.loginPageURLMobile);
         }
         #endregion
 

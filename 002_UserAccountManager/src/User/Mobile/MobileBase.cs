@@ -35,9 +35,9 @@ namespace UserAccountManager.User.Mobile
     public class MobileBase : System.Web.UI.Page
     {
         /// <summary>
-        /// The end users' sign-in page, where a mobile user lands after logging out.
+        /// The mobile pages' start page, where a mobile user lands after logging out.
         /// </summary>
-        public const string loginPageURLMobile = "~/Login.aspx";
+        public const string loginPageURLMobile = "~/User/Mobile/Home.aspx";
 
         protected override void OnPreInit(EventArgs e)
         {

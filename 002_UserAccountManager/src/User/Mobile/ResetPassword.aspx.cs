@@ -426,7 +426,7 @@ namespace UserAccountManager.User.Mobile
                 // InstalledFeaturesCode is decoded into a list of functional modes. If Desktop is
                 // not among them, the BasicLicense message is shown and the method returns.
                 List<FunctionalMode> modetype = GeneralSettings.GetLicenseFeatureType(modevalue);
-                if (!modetype.Contains(FunctionalMode.Desktop))
+                if (!modetype.Contains(FunctionalMode.SelfService))
                 {
                     lblError.Visible = true;
                     lblError.CssClass = "errorMessage";
@@ -438,7 +438,7 @@ namespace UserAccountManager.User.Mobile
                 Basic licenseProtection = new Basic();
                 // An empty message from the desktop check grants the licence. Any returned text
                 // shows the HostChanged resource, whatever that text says.
-                string message = licenseProtection.CheckLicense(Session[Constants.SessionMAdesktopType]);
+                string message = licenseProtection.CheckLicense(Rclient);
 
                 if (!string.IsNullOrEmpty(message))
                 {

@@ -5,7 +5,7 @@
  * btnNext_Click then runs a two-stage flow, chosen by which table row is visible. In the user
  * stage it checks the licence and the user, resolves their policy, and then either unlocks the
  * account or shows the first question. In the question stage it submits each answer until the
- * service reports Done. Requests share their state only through session keys such as
+ * service reports the account unlocked (Wait). Requests share their state only through session keys such as
  * userManagement, ScopeDN, DomainName, ResolvedPolicy, ResolvedPolicyElement, Lang and
  * SelectedScope.
  */
@@ -68,7 +68,7 @@ namespace UserAccountManager.User.Mobile
         /// Class key passed to GetGlobalResourceObject for every shared, localised message on this
         /// page.
         /// </summary>
-        private static readonly string agent;
+        private static readonly string agent = Constants.GlobalRes;
  /// <summary>
  /// Runs on every request, postbacks included. LoadScopes must come first so that the drop-down
  /// items and the session connection exist before the session userManagement is read. First-load
@@ -98,7 +98,7 @@ namespace UserAccountManager.User.Mobile
             // Outside automation mode the selected drop-down value holds the serialized scope
             // details, which are parsed to open a remote connection. In automation mode the domain
             // and scope come from the local connection.
-            if ( InstallationMode.Automation != installModeSettings.installMode )
+            if ( InstallationMode.EvaluationMode != installModeSettings.installMode )
             {
                 RemotingScopeDetails remotingScopeDetails = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlScope.SelectedValue);
                 userManagement = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
@@ -141,7 +141,7 @@ namespace UserAccountManager.User.Mobile
         {
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(  ( this.Request.PhysicalApplicationPath) );
           
-            if ( InstallationMode.Automation != installModeSettings.installMode )
+            if ( InstallationMode.EvaluationMode != installModeSettings.installMode )
             { 
                 // The web settings are read from the folder two levels above the application path,
                 // found with GetParent and then Parent.
@@ -186,7 +186,7 @@ namespace UserAccountManager.User.Mobile
             // In automation mode there is a single local connection. Its scope DN becomes both the
             // value and the look-up key of the only drop-down item, and its domain name is the
             // item text.
-            if ( installModeSettings.installMode == InstallationMode.Automation )
+            if ( installModeSettings.installMode == InstallationMode.EvaluationMode )
             {
                 userManagement = RemotingClient.GetUserManagementInterface();
                 Session[ "userManagement" ] = userManagement;
@@ -243,7 +243,7 @@ namespace UserAccountManager.User.Mobile
             // Clearing first keeps items from doubling when the list is reloaded after a scope
             // change.
             ddlLanguageQuestions.Items.Clear();
-            if ( generalSettings.installationMode == InstallationMode.Automation )
+            if ( generalSettings.installationMode == InstallationMode.EvaluationMode )
             {
                 string[] languages = generalSettings.supportedLanguages.Split(';');
 
@@ -276,7 +276,7 @@ namespace UserAccountManager.User.Mobile
 
             // Restores the language chosen earlier in the session, so the selection survives the
             // Server.Transfer done by the language handler.
-            if ( this.Session[ "Lang" ] != null ) ddlLanguageQuestions.SelectedValue = this.Session[ "Lang" ].ToString();
+            if ( this.Session[ Constants.USER_LANGUAGE ] != null ) ddlLanguageQuestions.SelectedValue = this.Session[ Constants.USER_LANGUAGE ].ToString();
             tdLanguage.Visible = ddlLanguageQuestions.Items.Count > 1;
 
             
@@ -319,7 +319,7 @@ namespace UserAccountManager.User.Mobile
             if ( status == null )
             {
                 List<FunctionalMode> modes = GeneralSettings.GetLicenseFeatureType( InstalledServiceId );
-                if ( !modes.Contains( FunctionalMode.ContactBased ) )
+                if ( !modes.Contains( FunctionalMode.SelfService ) )
                 {
                     this.lblError.Visible = true; this.lblError.CssClass = Constants.CC_Information;
                     this.tblUnlock.Visible = false;
@@ -332,7 +332,7 @@ namespace UserAccountManager.User.Mobile
                     // In contact-based mode Basic.CheckLicense checks the session SampleCode
                     // value. Any non-empty string it returns is treated as an expired or corrupted
                     // licence, and only an empty result lets the request continue.
-                    string license = basic.CheckLicense(Session["SampleCode"]);
+                    string license = basic.CheckLicense(userManagement);
                     
                     if ( !string.IsNullOrEmpty( license ) )
                     {
@@ -387,7 +387,7 @@ namespace UserAccountManager.User.Mobile
             // DomainName and userManagement are overwritten before any check reads them.
             if ( this.trowUser.Visible )
             {
-                if ( InstallationMode.Automation != InstallModeSettings.GetClass( this.Request.PhysicalApplicationPath).installMode )
+                if ( InstallationMode.EvaluationMode != InstallModeSettings.GetClass( this.Request.PhysicalApplicationPath).installMode )
                 {
                     RemotingScopeDetails remotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlScope.SelectedValue);
 
@@ -466,11 +466,11 @@ namespace UserAccountManager.User.Mobile
                         else
                         {
                             // CheckEnrolledUser asks for the first question to learn the user's
-                            // enrolment state. Recognized leads to the question stage; License
+                            // enrolment state. Answering leads to the question stage; License
                             // together with UnEnrolled leads to the re-enrolment branch; any other
                             // result shows an error.
                             UserState enrolled = this.CheckEnrolledUser( textUserName, settingsString, out code, out message );
-                            if ( UserState.Recognized == enrolled )
+                            if ( UserState.Answering == enrolled )
                             {
                                 this.lblError.Text = "";
                                 if ( !string.IsNullOrEmpty( this.tbUserName.Text) )
@@ -572,9 +572,9 @@ namespace UserAccountManager.User.Mobile
                     // questions follow.
                     QuestionAndAnswerState state = userManagement.GetQuestionAndAnswer( this.tbUserName.Text.Trim(), this.Session[ "DomainName" ].ToString(), this.txtQuestion.Text, this.txtAnswer.Text, this.Request.UserHostAddress, this.Session.SessionID, this.Session[ "ScopeDN" ].ToString(), policyElt, out string outQuestion, out code, out message, true );
 
-                    // For NextQuestion or LastQuestion the next question is shown and the answer
+                    // For DisplayQuestion or LastQuestion the next question is shown and the answer
                     // box cleared. On the last question the button label changes from Next to OK.
-                    if ( state == QuestionAndAnswerState.NextQuestion || state == QuestionAndAnswerState.LastQuestion )
+                    if ( state == QuestionAndAnswerState.DisplayQuestion || state == QuestionAndAnswerState.LastQuestion )
                     {
                         this.trowQuestions.Visible = true;
                         this.txtQuestion.Text = outQuestion;
@@ -584,7 +584,7 @@ namespace UserAccountManager.User.Mobile
                         this.btnNext.Text = state == QuestionAndAnswerState.LastQuestion ? GetGlobalResourceObject( agent, "buttonOK" ).ToString() : GetGlobalResourceObject( agent, "buttonNext" ).ToString();
 
                     }
-                    else if(state == QuestionAndAnswerState.Done)
+                    else if(state == QuestionAndAnswerState.Wait)
                     {
                         this.trowBtns.Visible = false;
                         this.trowQuestions.Visible = false;
@@ -623,7 +623,7 @@ namespace UserAccountManager.User.Mobile
             IUserManagement userManagement = (IUserManagement)Session[ "userManagement" ];
             string domainName = string.Empty; string scope = string.Empty;
             GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement( userManagement.GetGeneralSettingsXML( Constants.CurrentScopeDN ) );
-            if ( InstallationMode.Automation != generalSettings.installationMode )
+            if ( InstallationMode.EvaluationMode != generalSettings.installationMode )
             {
                 RemotingScopeDetails remotingScopeDetails = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlScope.SelectedValue);
                 userManagement = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
@@ -705,7 +705,7 @@ namespace UserAccountManager.User.Mobile
             if ( Constants.isDebugEnabled ) Tracer.LogEntrace( userName );
             IUserManagement userManagement = (IUserManagement)this.Session[ "userManagement" ];
             string question;
-            string displayLanguage = this.Session[ "Lang" ].ToString();
+            string displayLanguage = this.Session[ Constants.USER_LANGUAGE ].ToString();
             bool isSingleQuestion = false;
             UserState state = userManagement.GetFirstQuestion( false, userName, this.Session[ "ScopeDN" ].ToString(), Request.UserHostAddress, Session.SessionID, displayLanguage, policyElt, out question, out code, out message, out isSingleQuestion );
             this.txtQuestion.Text = question;
@@ -760,7 +760,7 @@ namespace UserAccountManager.User.Mobile
             // Stores the chosen language in session and runs the same page path again with
             // Server.Transfer. LoadLanguagesToDropDownList then selects it from Session Lang.
             if ( Constants.isDebugEnabled ) Tracer.LogEntrace( this.ddlLanguageQuestions.SelectedValue );
-            this.Session[ "Lang" ] = this.ddlLanguageQuestions.SelectedValue;
+            this.Session[ Constants.USER_LANGUAGE ] = this.ddlLanguageQuestions.SelectedValue;
             if ( Constants.isDebugEnabled )Tracer.LogExit( this.Context.Request.Path );
             this.Context.Server.Transfer( this.Context.Request.Path );
             
@@ -823,7 +823,7 @@ namespace UserAccountManager.User.Mobile
         protected void lnkLogout_Click(object sender, EventArgs e)
         {
             Session.Clear();
-            Response.Redirect("~/User/Start.aspx");
+            Response.Redirect(MobileBase.loginPageURLMobile);
         }
 
         #endregion
