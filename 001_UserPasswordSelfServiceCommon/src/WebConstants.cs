@@ -112,7 +112,7 @@ namespace UserPasswordSelfServiceCommon
         public const string USER_SELF_SERVICE_POLICY = "SelfServicePolicySettings";
         public const string SelfServicePolicySettings = "SelfServicePolicySettings";
         public const string USER_SELF_UPDATE_MANAGEMENT = "NewSelfUpdateManagement";
-        public const string OldPolicySession = "OldPolicySession";
+        public const string OldPolicySession = "SelfServicePolicySettings";
         public const string DOMAIN_NAME_SELECTED = "DOMAIN_NAME_SELECTED";
         public const string checkLicenseErrorCode = "checkLicenseErrorCode";
         public const string change_password_page = "change_password_page";

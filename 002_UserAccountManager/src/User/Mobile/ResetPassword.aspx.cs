@@ -155,7 +155,7 @@ namespace UserAccountManager.User.Mobile
                         // In failover mode the current absolute URI is passed as the reset URL;
                         // otherwise GetUrl supplies it. The same rule is repeated at every status
                         // call.
-                        string url = InstallationMode.Failover == installModeSettings.installMode ? Request.Url.AbsoluteUri : GetUrl();
+                        string url = InstallationMode.EvaluationMode == installModeSettings.installMode ? Request.Url.AbsoluteUri : GetUrl();
                         string message;
                         // The status call returns the next state and writes a new code and message
                         // through out parameters. Because code is reused, the check below tests
@@ -222,7 +222,7 @@ namespace UserAccountManager.User.Mobile
             // Install mode is read from the application path again here instead of being passed in
             // from Page_Load.
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
-            if (InstallationMode.Failover != installModeSettings.installMode)
+            if (InstallationMode.EvaluationMode != installModeSettings.installMode)
             {
                  //This is In User WebSite
                 WebCommonSettings webCommon = WebCommonSettings.GetClass(Directory.GetParent(Request.PhysicalApplicationPath).Parent.FullName);
@@ -279,7 +279,7 @@ namespace UserAccountManager.User.Mobile
             // Failover installs serve one scope through the default client. Other installs list
             // every configured remoting scope.
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
-            if (installModeSettings.installMode == InstallationMode.Failover)
+            if (installModeSettings.installMode == InstallationMode.EvaluationMode)
             {
                 // The failover client is stored in Session together with its scope DN and domain,
                 // so Page_Load can use it as soon as LoadScopes returns.
@@ -601,7 +601,7 @@ namespace UserAccountManager.User.Mobile
             {
                 // Outside failover, the selected scope decides the client, domain and scope DN. In
                 // failover the default client is always used.
-                if (InstallationMode.Failover != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
+                if (InstallationMode.EvaluationMode != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
                 {
                     RemotingScopeDetails singleScopeInfo = RemotingScope.GetRemotingScopeDetailsFromXElement(rcbScopes.SelectedValue);
                     Rclient = RemotingClient.GetUserManagementInterface(singleScopeInfo);
@@ -665,7 +665,7 @@ namespace UserAccountManager.User.Mobile
                 // keeps this row visible so the user can try again.
                 if (Rclient.VerifyUserMobileCode(GetSessionUserName(), tbMobileCode.Text, Session[Constants.SessionIDcustom].ToString(), Request.UserHostAddress, policySettings.policyName))
                 {
-                    string url = InstallationMode.Failover == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
+                    string url = InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState status = Rclient.GetPasswordResetStatus(GetSessionUserName(), Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, url, policyElt, out code, out message);
                     SetState(status, policyElt, message, code);
                 }
@@ -685,7 +685,7 @@ namespace UserAccountManager.User.Mobile
                 // new or changed question, the question text comes back in message.
                 QuestionAndAnswerState State = Rclient.GetQuestionAndAnswer(GetSessionUserName(), Session[Constants.CurrentDomain].ToString(), txtQuestion.Text, txtAnswer.Text, Request.UserHostAddress, Session.SessionID, Session[Constants.SessionIDcustom].ToString(), policyElt, out message, out code, out human, false);
 
-                if (State == QuestionAndAnswerState.NewQuestionAndAnswerHasArrived || State == QuestionAndAnswerState.ChangeQuestion)
+                if (State == QuestionAndAnswerState.Answering || State == QuestionAndAnswerState.ChangeQuestion)
                 {
                     // A new-question state with no text cannot be shown. The message for the code
                     // is displayed instead and the whole content table is hidden, which ends the
@@ -713,11 +713,11 @@ namespace UserAccountManager.User.Mobile
                         lblError.Text = "";
                     }
                 }
-                else if (State == QuestionAndAnswerState.Correct)
+                else if (State == QuestionAndAnswerState.UnknownUser)
                 {
                     // A correct answer fetches the next reset state, using the same URL rule as
                     // elsewhere, and passes it to SetState.
-                    string url = InstallationMode.Failover == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
+                    string url = InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
                     PasswordResetState status = Rclient.GetPasswordResetStatus(GetSessionUserName(), Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, url, policyElt, out code, out message);
                     SetState(status, policyElt, message, code);
                 }
@@ -794,7 +794,7 @@ namespace UserAccountManager.User.Mobile
                     }
                     else
                     {
-                        string url = InstallationMode.Failover == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
+                        string url = InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
                         PasswordResetState status = Rclient.GetPasswordResetStatus(GetSessionUserName(), Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, url, policyResult, out code, out message);
                         // A License state goes to SetState even when the code is not Ok, because
                         // SetState shows the licence message itself.
@@ -832,7 +832,7 @@ namespace UserAccountManager.User.Mobile
             string sso = string.Empty;
             string policySettings = string.Empty;
             // The reset URL follows the same failover rule as in Page_Load.
-            string url = InstallationMode.Failover == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
+            string url = InstallationMode.EvaluationMode == InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode ? Request.Url.AbsoluteUri : GetUrl();
             // RequestResetPassword returns the first state and writes the policy XML, a service
             // code and the message text (kept in sso) through out parameters.
             PasswordResetState state = Rclient.RequestResetPassword(tbUserName.Text.Trim(), Session[Constants.CurrentDomain].ToString(), Session[Constants.SessionIDcustom].ToString(), Request.UserHostAddress, url, out policySettings, out code, out sso);
@@ -907,9 +907,9 @@ namespace UserAccountManager.User.Mobile
                     }
 
                     break;
-                // NoLicense opens the texted-code row and hides the user name and question rows.
-                // The MobileCodeSend text is shown in the neutral style.
-                case (PasswordResetState.NoLicense):
+                // MobileCodeVerifying opens the texted-code row and hides the user name and question
+                // rows. The MobileCodeSend text is shown in the neutral style.
+                case (PasswordResetState.MobileCodeVerifying):
                     trowMobileCodeVerification.Visible = true;
                     trowQuesAns.Visible = false;
                     trowUser.Visible = false;
@@ -917,9 +917,9 @@ namespace UserAccountManager.User.Mobile
                     lblError.CssClass = "noErrMsg";
                     lblError.Text = GetErrorMessages(message, ServiceCodes.MobileCodeSend); 
                     break;
-                // QuestionandAnswer leads to the reset option picker, ordered and styled by policy
-                // as in btnNext_Click.
-                case (PasswordResetState.QuestionandAnswer):
+                // OptionChoosing leads to the reset option picker, ordered and styled by policy as
+                // in btnNext_Click.
+                case (PasswordResetState.OptionChoosing):
                     ResetContentTableRows();
                     int i = 0;
 
@@ -943,9 +943,9 @@ namespace UserAccountManager.User.Mobile
                     lblError.Text = string.Format(GetLocalResourceObject("resetOptionsToPickUpLabel").ToString(), policySettings.NoOfResetMethods);
                     trowOptionPicker.Visible = true;
                     break;
-                // Correct asks the service for the first security question, and the reply decides
-                // whether a question or a message is shown.
-                case (PasswordResetState.Correct):
+                // QuestionAnswering asks the service for the first security question, and the reply
+                // decides whether a question or a message is shown.
+                case (PasswordResetState.QuestionAnswering):
                     IUserManagement Rclient = (IUserManagement)Session[Constants.RemotingClient];
                     message = "";
                     // General settings are read here for their EnableReenroll flag, which the
@@ -961,7 +961,7 @@ namespace UserAccountManager.User.Mobile
                     // message object and a policy-changed flag.
                     UserState ChangedQuestion = Rclient.GetFirstQuestion(true, GetSessionUserName(), Session[Constants.CurrentDomain].ToString(), Request.UserHostAddress, Session.SessionID, Session[Constants.SessionIDcustom].ToString(), policyElt, out question, out code, out human, out policyChanged);
                     // A new question opens the question row, sized at 7 pixels per character.
-                    if (ChangedQuestion == UserState.NewQuestionAndAnswerHasArrived)
+                    if (ChangedQuestion == UserState.Answering)
                     {
                         ResetContentTableRows();
                         trowQuesAns.Visible = true;
@@ -1047,9 +1047,9 @@ namespace UserAccountManager.User.Mobile
                     }
 
                     break;
-                // PasswordReset is the last step: it shows the password fields, captcha and Reset
+                // PasswordSetting is the last step: it shows the password fields, captcha and Reset
                 // button, and hides Next.
-                case (PasswordResetState.PasswordReset):
+                case (PasswordResetState.PasswordSetting):
                     ResetContentTableRows();
                     trowPassword.Visible = true;
                     btnNext.Visible = false;
@@ -1090,7 +1090,7 @@ namespace UserAccountManager.User.Mobile
             // The list is cleared first so that repeated calls, such as after a scope change, do
             // not add the languages twice.
             ddlLanguageQuestions.Items.Clear();
-            if (generalSettings.installationMode == InstallationMode.Failover)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 // supportedLanguages is a ';'-separated list of codes, and only codes found in
                 // AllLanguages are added. With "a;b;c" and no "c" key, two items appear.

@@ -207,10 +207,10 @@ namespace UserAccountManager.User.Mobile
                 }
             }
 
-            // SelectedScope acts as a once-per-session marker. On the first request the selected
-            // item, which is the first item on a fresh page, sets the session domain and
-            // connection. Later requests keep whatever the scope drop-down handler stored.
-            if ( this.Session[ "SelectedScope" ] == null )
+            // Without a scope in session (the local service above sets one), the selected item,
+            // which is the first item on a fresh page, sets the session domain and connection.
+            // Later requests keep whatever the scope drop-down handler stored.
+            if ( this.Session[ "ScopeDN" ] == null )
             {
                 RemotingScopeDetails remotingScope = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlScope.SelectedValue);
                 Session[ "SelectedScope" ] = remotingScope.scopeDn;
