@@ -42,7 +42,7 @@ namespace UserPasswordSelfServiceTests
         }
 
         /// <summary>The code the captcha image shows (its text elements).</summary>
-        private static string Captcha(string page)
+        internal static string Captcha(string page)
         {
             string svg = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(page, "data:image/svg\\+xml;base64,([^\"]+)").Groups[1].Value));
             return string.Concat(Regex.Matches(svg, "<text[^>]*>([^<]*)</text>").Cast<Match>().Select(m => m.Groups[1].Value));

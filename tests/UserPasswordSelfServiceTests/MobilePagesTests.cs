@@ -1,0 +1,158 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
+using Xunit;
+
+namespace UserPasswordSelfServiceTests
+{
+    /// <summary>The mobile pages (User/Mobile/) walked with a phone's user agent, as tkim.</summary>
+    [Collection(RunningProgram.Collection)]
+    public class MobilePagesTests
+    {
+        /// <summary>A user agent that Mono's browser capabilities take for a mobile device.</summary>
+        private const string Phone = "Mozilla/4.0 (iPhone; U; CPU like Mac OS X; en)";
+        private const string PolicyName = "Mobile pages";
+        private readonly RunningProgram program;
+
+        public MobilePagesTests(RunningProgram program)
+        {
+            this.program = program;
+        }
+
+        private static Dictionary<string, string> Values(params string[] pairs)
+        {
+            var values = new Dictionary<string, string>();
+            for (int i = 0; i < pairs.Length; i += 2)
+                values[pairs[i]] = pairs[i + 1];
+            return values;
+        }
+
+        /// <summary>A policy for tkim with two of the default questions to enrol, answer on a reset and on an unlock.</summary>
+        private static void WithPolicy(Action test)
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName();
+            Policy utilizers = new Policy();
+            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName("tkim", service.GetDomainName()) };
+            SelfServicePolicySettings policy = new SelfServicePolicySettings
+            {
+                policyName = PolicyName, utilizers = utilizers.GetXElementFromClass(), Questions = Questions.GetDefaultQuestions(),
+                noOfQuestions = 2, noOfQnsToAnswerOnReset = 2, noOfQnsToAnswerOnUnlock = 2, ResetLockoutThreshold = 3, ResetLockoutDuration = 10,
+                EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low"
+            };
+            Assert.True(service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null));
+            try
+            {
+                test();
+            }
+            finally
+            {
+                policy.utilizers = string.Empty;
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
+            }
+        }
+
+        /// <summary>Signs in on the mobile enrolment page; true when the sign-in passed.</summary>
+        private bool SignsIn(string password)
+        {
+            using (Browser browser = new Browser(program.Site, Phone))
+            {
+                browser.Open("User/Mobile/Enroll.aspx");
+                browser.Click("btnNext", Values("tbUserName", "tkim", "tbPassword", password));
+                return !browser.Page.Contains("The user name or the password is wrong.");
+            }
+        }
+
+        [Fact]
+        public void APhone_IsSentToTheMobileHome_WhichListsTheLanguagesAndFeatures()
+        {
+            // A phone is sent to the address the page computes (a desktop browser stays); the
+            // header holds it in UTF-8, as a browser reads it, where the test's client reads Latin-1.
+            string address;
+            using (HttpClient client = new HttpClient(new HttpClientHandler { AllowAutoRedirect = false }))
+            {
+                client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", Phone);
+                HttpResponseMessage response = client.GetAsync(program.Site + "Login.aspx").Result;
+                Assert.Equal(HttpStatusCode.Found, response.StatusCode);
+                client.DefaultRequestHeaders.Remove("User-Agent");
+                Assert.Equal(HttpStatusCode.OK, client.GetAsync(program.Site + "Login.aspx").Result.StatusCode);
+                address = Encoding.UTF8.GetString(Encoding.GetEncoding("ISO-8859-1").GetBytes(Uri.UnescapeDataString(response.Headers.Location.OriginalString)));
+            }
+            using (Browser browser = new Browser(program.Site, Phone))
+            {
+                browser.Open(new Uri(new Uri(program.Site), address).AbsoluteUri);
+                Assert.EndsWith("/User/Mobile/Home.aspx", browser.Address.AbsolutePath);
+                Assert.Contains("<option selected=\"selected\" value=\"en\">English</option>", browser.Page);
+                Assert.Contains("<option value=\"fr\">French</option>", browser.Page);
+                foreach (string feature in new[] { "Enroll.aspx", "ResetPassword.aspx", "UnlockAccount.aspx", "ChangePassword.aspx" })
+                    Assert.Contains("href=\"" + feature + "\"", browser.Page);
+            }
+        }
+
+        [Fact]
+        public void Tkim_ChangesThePassword_Enrols_ResetsItWithTheAnswers_AndUnlocksTheAccount()
+        {
+            WithPolicy(() =>
+            {
+                using (Browser browser = new Browser(program.Site, Phone))
+                {
+                    // Change: a mismatched confirmation is refused, then the change goes through.
+                    browser.Open("User/Mobile/Home.aspx");
+                    browser.Open("User/Mobile/ChangePassword.aspx");
+                    browser.Click("btnLogin", Values("tbUserName", "tkim"));
+                    browser.Click("Button1", Values("txtOldPassword", "Willow#2024", "txtNewPassword", "Aspen#2025", "txtConfirmPassword", "Aspen#2026"));
+                    Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    browser.Click("Button1", Values("txtOldPassword", "Willow#2024", "txtNewPassword", "Aspen#2025", "txtConfirmPassword", "Aspen#2025"));
+                }
+                Assert.False(SignsIn("Willow#2024"));
+                Assert.True(SignsIn("Aspen#2025"));
+
+                // Enrol: signed in with the new password, two answers, then the summary and enrol.
+                using (Browser browser = new Browser(program.Site, Phone))
+                {
+                    browser.Open("User/Mobile/Enroll.aspx");
+                    browser.Click("btnNext", Values("tbUserName", "tkim", "tbPassword", "Aspen#2025"));
+                    Assert.Contains("Question 1 of 2", browser.Page);
+                    browser.Click("btnNext", Values("ctbAnswer", "Lisbon"));
+                    browser.Click("btnNext", Values("ctbAnswer", "Twelve"));
+                    browser.Click("btnEnroll");
+                    Assert.Contains("Enrollment completed.", browser.Page);
+                }
+
+                // Reset: a wrong answer is refused; the right ones lead to the new password.
+                using (Browser browser = new Browser(program.Site, Phone))
+                {
+                    browser.Open("User/Mobile/Home.aspx");
+                    browser.Open("User/Mobile/ResetPassword.aspx");
+                    browser.Click("btnNext", Values("tbUserName", "tkim"));
+                    browser.Click("btnNext", Values("txtAnswer", "Porto"));
+                    Assert.Contains("Wrong answer.", browser.Page);
+                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
+                    browser.Click("btnNext", Values("txtAnswer", "Twelve"));
+                    browser.Click("btReset", Values("txtNewPassword", "Cypress#2026", "txtConfirmPassword", "Cypress#2026", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
+                }
+                Assert.True(SignsIn("Cypress#2026"));
+
+                // Unlock: five bad sign-ins lock the account; the answers unlock it.
+                for (int i = 0; i < 5; i++)
+                    SignsIn("Wrong#0000");
+                Assert.False(SignsIn("Cypress#2026"));
+                using (Browser browser = new Browser(program.Site, Phone))
+                {
+                    browser.Open("User/Mobile/Home.aspx");
+                    browser.Open("User/Mobile/UnlockAccount.aspx");
+                    browser.Click("btnNext", Values("tbUserName", "tkim"));
+                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
+                    browser.Click("btnNext", Values("txtAnswer", "Twelve"));
+                    Assert.Contains("Unlocked successfully.", browser.Page);
+                }
+                Assert.True(SignsIn("Cypress#2026"));
+            });
+        }
+    }
+}
