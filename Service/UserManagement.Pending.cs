@@ -12,42 +12,15 @@ namespace UserPasswordSelfServiceService
 {
     public partial class UserManagement
     {
-        public string SchedulerPath() { throw new NotImplementedException(); }
-        public string GetToolBoxXml() { throw new NotImplementedException(); }
-        public void SetToolBoxXml(string xml) { throw new NotImplementedException(); }
-        public Dictionary<string, string> GetRegExpDictionary() { throw new NotImplementedException(); }
-        public void SetRegExpDictionary(Dictionary<string, string> regExpDictionary) { throw new NotImplementedException(); }
-        public string LoadSearchAttributesSettingsXml() { throw new NotImplementedException(); }
-        public void SaveSearchAttributesSettingsXml(string xml, string scopeDn) { throw new NotImplementedException(); }
-
-        public string GetSelfUpdateXml(string layoutName, string scopeDn) { throw new NotImplementedException(); }
-        public bool AddSelfUpdateLayoutSettings(string layoutName, string layoutXml, string scopeDn, string adminUser, string adminDomain, string adminPassword, out ServiceCodes code) { throw new NotImplementedException(); }
-        public void SaveAllSelfUpdateSettings(string allLayouts, string scopeDn, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
-        public void ExchangeRankOfSelfUpdateLayouts(string scopeDn, string layoutA, string layoutB, string adminUser, string adminPassword, string adminDomain) { throw new NotImplementedException(); }
 
 
 
-        public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
-        public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
+
 
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
         public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
 
-        public DataTable GetReport(ReportType reportType, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(ReportType reportType, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(InactiveReportMode mode, int days, string a, string b, string c, string password) { throw new NotImplementedException(); }
-        public DataTable GetReport(Activity activity, DateTime from, DateTime to, string a, string b, string c, string d) { throw new NotImplementedException(); }
-        public DataTable LoadAuditData(AuditType auditType) { throw new NotImplementedException(); }
-        public DataTable LoadScheduleFailuresAudit(DateTime from, DateTime to) { throw new NotImplementedException(); }
-        public void GetChartData(string domain, ref int enrolled, ref int enrolledOutOfPolicy, ref int enabled, ref int disabled, ref int passwordExpired, ref int total, ref int locked, ref int unlocked, string adminUser, string server, string password) { throw new NotImplementedException(); }
-        public void SetChartData() { throw new NotImplementedException(); }
-        public List<string> LoadAllSchedules(string siteDn, string password, string serviceDn, string connectionUri) { throw new NotImplementedException(); }
-        public string GetSelectedSchedule(string id, string configService, string userName, string domain, string password) { throw new NotImplementedException(); }
-        public void SaveSchedulesXml(string configService, string xml, string userName, string domain, string password) { throw new NotImplementedException(); }
-        public void RemoveSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password) { throw new NotImplementedException(); }
-        public bool RunSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password, out string message, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string ConvertToGeneraicTime(string dateText, CultureInfo culture) { throw new NotImplementedException(); }
 
         public int StartTask(string taskName, string operation, object[] args) { throw new NotImplementedException(); }
         public LongRunningTaskStatus GetStatus(int taskId) { throw new NotImplementedException(); }
