@@ -1,6 +1,6 @@
 /*
  * Drives a two-stage password change page whose state lives in the ASP.NET session. On the first
- * request the page resolves the directory scope and fills the domain and language lists. In SERVER
+ * request the page resolves the directory scope and fills the domain and language lists. In the evaluation
  * mode that is the single local scope; in other install modes it is a list of remote scopes. It
  * then shows the user-name table, or the password table when a license check result is already in
  * session. The login button runs license and policy checks, then stores the remoting interface,
@@ -77,7 +77,7 @@ namespace UserAccountManager.User.Mobile
             {
 
                 // Clearing the scope makes LoadScopes pick the default list entry in remote mode;
-                // in SERVER mode LoadScopes sets it again straight away.
+                // in the evaluation mode LoadScopes sets it again straight away.
                 Session[Constants.SCOPE_DN] = null;
 
                 SetTitle();
@@ -107,8 +107,8 @@ namespace UserAccountManager.User.Mobile
 
 
         /// <summary>
-        /// Outside SERVER mode, branding comes from common settings in the folder above the
-        /// application, plus a per-page subtitle from the alignment settings. In SERVER mode only
+        /// Outside the evaluation mode, branding comes from common settings in the folder above the
+        /// application, plus a per-page subtitle from the alignment settings. In the evaluation mode only
         /// the main title gets a default.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -198,7 +198,7 @@ namespace UserAccountManager.User.Mobile
             string domainName = string.Empty;
             string scopeDN = string.Empty;
             NewSelfUpdateManagement userSelfUpdatemanagement = null;
-            // In SERVER mode the domain list value is a plain scope DN (see LoadScopes), so it
+            // In the evaluation mode the domain list value is a plain scope DN (see LoadScopes), so it
             // cannot be parsed as remoting details, and the local interface is asked for domain
             // and scope instead. In other modes the list value is the serialized remoting details
             // string built by LoadScopes.
@@ -347,7 +347,7 @@ namespace UserAccountManager.User.Mobile
 
         /// <summary>
         /// Fills the domain list, makes sure session holds a remoting interface, then loads the
-        /// languages of that interface's scope. In SERVER mode the single local scope is added with
+        /// languages of that interface's scope. In the evaluation mode the single local scope is added with
         /// the scope DN as value. Otherwise there is one entry per configured remote scope, valued
         /// by its serialized details.
         /// </summary>

@@ -258,7 +258,7 @@ namespace UserAccountManager.User.Mobile
             }
             else
             {
-                //This is In install Failover
+                //This is the evaluation mode
                 lblTitle.Text = string.IsNullOrEmpty(lblTitle.Text) ? Constants.ElreVanPasswordResetSuite : lblTitle.Text;
                 // In failover mode only empty labels fall back to the suite name constant, so text
                 // already set in markup is kept.
@@ -276,7 +276,7 @@ namespace UserAccountManager.User.Mobile
                 Tracer.LogEntrace();
             }
 
-            // Failover installs serve one scope through the default client. Other installs list
+            // The evaluation mode serves one scope through the default client. Other installs list
             // every configured remoting scope.
             InstallModeSettings installModeSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
             if (installModeSettings.installMode == InstallationMode.EvaluationMode)
@@ -418,13 +418,13 @@ namespace UserAccountManager.User.Mobile
             int modevalue = generalSettings.InstalledFeaturesCode;
             ServiceCodes code;
 
-            // A null dictionary from the service sends control to the desktop check below.
+            // A null dictionary from the service sends control to the installed-feature check below.
             // Otherwise the PasswordReset entry decides the result.
             Dictionary<UserPasswordSelfServiceCommon.LicenseFeatureTypes, LicenseStatus> statslist = Rclient.CheckLicense(out code);
             if (statslist == null)
             {
-                // InstalledFeaturesCode is decoded into a list of functional modes. If Desktop is
-                // not among them, the BasicLicense message is shown and the method returns.
+                // InstalledFeaturesCode is decoded into a list of functional modes. If SelfService
+                // is not among them, the BasicLicense message is shown and the method returns.
                 List<FunctionalMode> modetype = GeneralSettings.GetLicenseFeatureType(modevalue);
                 if (!modetype.Contains(FunctionalMode.SelfService))
                 {
@@ -436,7 +436,7 @@ namespace UserAccountManager.User.Mobile
                 }
 
                 Basic licenseProtection = new Basic();
-                // An empty message from the desktop check grants the licence. Any returned text
+                // An empty message from the trial check grants the licence. Any returned text
                 // shows the HostChanged resource, whatever that text says.
                 string message = licenseProtection.CheckLicense(Rclient);
 
@@ -481,7 +481,7 @@ namespace UserAccountManager.User.Mobile
                 Tracer.LogExit(chkLicense);
             }
 
-            // The result is true only after an Available PasswordReset entry or a passed desktop
+            // The result is true only after an Available PasswordReset entry or a passed trial
             // check.
             return chkLicense;
         }
@@ -1108,7 +1108,7 @@ namespace UserAccountManager.User.Mobile
             }
             else
             {
-                // Non-failover installs fill the list in exactly the same way.
+                // Other installs fill the list in exactly the same way.
                 string[] selLangCodesarray = generalSettings.supportedLanguages.Split(';');
                 foreach (string lang in selLangCodesarray)
                 {

@@ -315,7 +315,7 @@ namespace UserAccountManager.User.Mobile
 
             // A null status dictionary means no licence data was returned. The feature modes
             // decoded from InstalledFeaturesCode then decide which check applies: without the
-            // contact-based mode the trial-expiry message is shown.
+            // self-service feature the trial-expiry message is shown.
             if ( status == null )
             {
                 List<FunctionalMode> modes = GeneralSettings.GetLicenseFeatureType( InstalledServiceId );
@@ -329,9 +329,9 @@ namespace UserAccountManager.User.Mobile
                 else
                 {
                     Basic basic = new Basic();
-                    // In contact-based mode Basic.CheckLicense checks the session SampleCode
-                    // value. Any non-empty string it returns is treated as an expired or corrupted
-                    // licence, and only an empty result lets the request continue.
+                    // With the self-service feature installed, Basic.CheckLicense checks the trial
+                    // through the service object. Any non-empty string it returns is treated as an
+                    // expired or corrupted licence, and only an empty result lets the request continue.
                     string license = basic.CheckLicense(userManagement);
                     
                     if ( !string.IsNullOrEmpty( license ) )
