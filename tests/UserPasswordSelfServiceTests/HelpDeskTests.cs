@@ -13,9 +13,8 @@ namespace UserPasswordSelfServiceTests
     /// <summary>
     /// The help-desk jobs through the running program: the administrator grants the Help Desk group
     /// resetting and unlocking and sets the random password rules; the agent hdagent resets asmith's
-    /// password and unlocks rking. A page's result message comes from a resource class whose name the
-    /// code computes at run time, so the jobs are checked where they land: the settings the pages show
-    /// again, and the accounts in the directory.
+    /// password and unlocks rking. The jobs are checked on the agent's page (its result message) and
+    /// where they land: the settings the pages show again, and the accounts in the directory.
     /// </summary>
     [Collection(RunningProgram.Collection)]
     public class HelpDeskTests
@@ -46,19 +45,19 @@ namespace UserPasswordSelfServiceTests
         }
 
         /// <summary>Grants the Help Desk group resetting (and unlocking) for the whole domain through the service.</summary>
-        private void GrantHelpDeskGroup()
+        private void GrantHelpDeskGroup(bool unlock = true)
         {
             HelpDeskSettings settings = HelpDeskSettings.LoadSettings(HelpDesk.GetHelpDeskSettingsXml(null));
-            settings.showUnlock = true;
+            settings.showUnlock = unlock;
             settings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Show;
             settings.permissions = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(
                 service.GetGuidFromSamAccountName("Help Desk", null), service.GetGuidFromDN(service.GetScopeDistinguishedName())) };
             HelpDesk.SaveHelpDeskSettings(HelpDeskSettings.GetXElementFromClass(settings).ToString(), null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
         }
 
-        private Browser AgentSignedIn()
+        private Browser AgentSignedIn(bool unlock = true)
         {
-            GrantHelpDeskGroup();
+            GrantHelpDeskGroup(unlock);
             var browser = new Browser(program.Site);
             browser.Open("HelpDesk/Default.aspx");
             browser.Click("btnSignIn", new Dictionary<string, string> { { "tbUserName", "hdagent" }, { "tbPassword", "Support#2024" } });
@@ -78,7 +77,7 @@ namespace UserPasswordSelfServiceTests
 
                 browser.Open("Admin/HelpDesk/Permissions.aspx");
                 browser.PostBack(LinkTarget(browser, "Add permission"));
-                string manager = browser.FieldName("RadAjaxManager1");
+                string manager = Regex.Match(browser.Page, "__rs\\.post\\('([^']*RadAjaxManager1)'").Groups[1].Value;
                 browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromSamAccountName("Help Desk", null) + "_x_admin");
                 browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromDN(service.GetScopeDistinguishedName()) + "_x_managed");
                 browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*UpdateButton)&#39;").Groups[1].Value);
@@ -113,10 +112,12 @@ namespace UserPasswordSelfServiceTests
                 Assert.Equal("asmith", browser.Fields()[browser.FieldName("txtUserName")]);
 
                 browser.Click("Button1", new Dictionary<string, string> { { "txtPassword", "" }, { "txtPassword0", "" } });
+                Assert.Contains("Enter the user name, the new password and its confirmation.", browser.Page);
                 Assert.Equal(ServiceCodes.Success, SignIn("asmith", "Meadow#2024"));
 
                 browser.Click("Button1", new Dictionary<string, string> {
                     { "txtPassword", "River#2025" }, { "txtPassword0", "River#2025" }, { "cbChangePasswordAtNextLogon", "on" } });
+                Assert.Contains("Password resetted.", browser.Page);
             }
             Assert.Equal(ServiceCodes.PasswordChangeAtNextLogonSet, SignIn("asmith", "River#2025"));
 
@@ -129,16 +130,25 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
+        // An empty user name and, with unlocking not granted, the locked user are refused with the
+        // page's message; once granted, the unlock is done and said.
         [Fact]
         public void Agent_UnlocksLockedUser_WhoThenSignsIn()
         {
             for (int i = 0; i < 6; i++)
                 SignIn("rking", "wrong");
-            Assert.Equal(ServiceCodes.LockedUser, SignIn("rking", "Cedar#2024"));
-            using (var browser = AgentSignedIn())
+            using (var browser = AgentSignedIn(false))
             {
                 browser.Open("HelpDesk/UnlockAccount.aspx");
+                browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "" } });
+                Assert.Contains("Enter the user name of the account to unlock.", browser.Page);
                 browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "rking" } });
+                Assert.Contains("Not authorized user.", browser.Page);
+                Assert.Equal(ServiceCodes.LockedUser, SignIn("rking", "Cedar#2024"));
+
+                GrantHelpDeskGroup();
+                browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "rking" } });
+                Assert.Contains("Unlocked successfully.", browser.Page);
             }
             Assert.Equal(ServiceCodes.Success, SignIn("rking", "Cedar#2024"));
         }

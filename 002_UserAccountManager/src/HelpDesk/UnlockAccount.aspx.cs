@@ -95,7 +95,7 @@ namespace UserAccountManager.HelpDesk
                 IUserManagement proxy = (IUserManagement)Session[Constants.QSPROXY];
                 strDisplayName = proxy.GetDisplayNameFromSamAccountName(eventArgument, Session[Constants.QSDESTINATION_DOMAIN].ToString());
                 if (StringConstants.ERROR == strDisplayName)
-                    strDisplayName = this.GetGlobalResourceObject(string.Empty, "LariErrorSystemErrOccuredOnServer").ToString();
+                    strDisplayName = this.GetGlobalResourceObject("elrevan_Messages", "LariErrorSystemErrOccuredOnServer").ToString();
                 else if (string.IsNullOrEmpty(strDisplayName))
                     strDisplayName = this.GetLocalResourceObject("DisplayName").ToString();
                 else
@@ -139,7 +139,7 @@ namespace UserAccountManager.HelpDesk
 
             if (string.IsNullOrEmpty(txtUserName.Text))
             {
-                lblError.Text = this.GetGlobalResourceObject(string.Empty, "LariErrorEnterUsernameToUnlockAccount").ToString();
+                lblError.Text = this.GetGlobalResourceObject("elrevan_Messages", "LariErrorEnterUsernameToUnlockAccount").ToString();
                 pnlResult.CssClass = "pnlResultError";
                 return;
             }
