@@ -35,6 +35,17 @@ namespace UserAccountManager.Admin
         /// </summary>
         private List<HyperLink> menus = new List<HyperLink>();
 
+        /// <summary>
+        /// Runs before the content page's Page_Load. Admin/Login.aspx keeps its scope under
+        /// "userScopeDN" and "userManagementInterface" before anyone signs in, so a signed-out
+        /// session passes the pages' own checks; only a sign-in writes InstalledFeaturesCode.
+        /// </summary>
+        protected void Page_Init(object sender, EventArgs e)
+        {
+            if (this.Session["InstalledFeaturesCode"] == null)
+                this.Response.Redirect("~/Admin/Login.aspx");
+        }
+
         protected void Page_Load(object sender, EventArgs e)
         {
             // Runs on every request, postbacks included. The first-load block below needs the
