@@ -194,8 +194,7 @@ namespace UserPasswordSelfServiceService
                 userDn = GetValue(user, "distinguishedName");
                 if (!forReset && !IsLockedOut(user))
                 {
-                    code = ServiceCodes.Failed;
-                    message = "The account is not locked out.";
+                    code = ServiceCodes.AccountNotLocked;
                     return UserState.Unknown;
                 }
             }
@@ -545,8 +544,7 @@ namespace UserPasswordSelfServiceService
             {
                 if (!IsLockedOut(user))
                 {
-                    code = ServiceCodes.Failed;
-                    message = "The account is not locked out.";
+                    code = ServiceCodes.AccountNotLocked;
                     return false;
                 }
                 user.Properties["lockoutTime"].Value = 0L;

@@ -530,7 +530,9 @@ namespace UserPasswordSelfServiceCommon
         passwordMinLowercase = 189,
         passwordMinNumericChar = 190,
         passwordMinSpecialChar = 191,
-        passwordMinUppercase = 192
+        passwordMinUppercase = 192,
+        // The service's own: an unlock asked for an account that is not locked out.
+        AccountNotLocked = 193
     }
 
     /// <summary>
