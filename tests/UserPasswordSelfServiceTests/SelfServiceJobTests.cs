@@ -29,8 +29,8 @@ namespace UserPasswordSelfServiceTests
 
         /// <summary>
         /// Runs the test while a policy of its own (three of the default questions, one reset method
-        /// of three to choose, no captcha) holds the users, then empties its scope for the other
-        /// jobs' tests.
+        /// of three to choose, two questions to unlock, the mobile code mailed, no captcha) holds
+        /// the users, then empties its scope for the other jobs' tests.
         /// </summary>
         private void WithPolicyFor(Action test, params string[] users)
         {
@@ -41,7 +41,7 @@ namespace UserPasswordSelfServiceTests
             policy.EnableCaptcha = false;
             policy.WarphingLevel = policy.LinenoiseCaptcha = policy.BackNoiseCaptcha = "Low";
             policy.noOfQnsToAnswerOnReset = 2;
-            policy.noOfQnsToAnswerOnUnlock = 1;
+            policy.mobileCodeSettings = new MobileCodeVerificationSettings { to = "sms@example.local", subject = "Code", body = "Your code: {code}" };
             foreach (PasswordResetMethods method in new[] { PasswordResetMethods.SecurityQuestions, PasswordResetMethods.MobileCode, PasswordResetMethods.EmailVerification })
                 policy.OrderedResetFeatures[method] = true;
             string xml = SelfServicePolicySettings.GetXElementFromClass(policy);
@@ -59,19 +59,26 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
-        /// <summary>Signs in on Home through the enrol link and answers the three questions.</summary>
-        private Browser Enroll(string user, string password)
+        private Browser SignInToEnroll(string user, string password)
         {
             Browser browser = new Browser(program.Site);
             browser.Open("Home.aspx");
             browser.PostBack("lnkBtnEnroll");
             browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
+            return browser;
+        }
+
+        /// <summary>Signs in on Home through the enrol link and answers the three questions.</summary>
+        private Browser Enroll(string user, string password)
+        {
+            Browser browser = SignInToEnroll(user, password);
             Assert.EndsWith("/Enroll.aspx", browser.Address.AbsolutePath);
             Assert.Contains("Question 1 of 3", browser.Page);
             foreach (string answer in new[] { "Oslo", "Twelve", "Kim Lee" })
                 browser.Click("btnNext", new Dictionary<string, string> { { "ctbAnswer", answer } });
             Assert.Contains("Name of your best friend in school?", browser.Page);
             browser.Click("btnEnroll");
+            Assert.Contains("Enrollment completed.", browser.Page);
             return browser;
         }
 
@@ -96,11 +103,17 @@ namespace UserPasswordSelfServiceTests
             return service.IsAuthenticatedUser(user, Scope, password, ref code);
         }
 
+        // Outside every policy jdoe is told so; in one he is told to enrol on the reset page, enrols,
+        // sees the re-enrolment path, where an empty and a short answer are refused.
         [Fact]
         public void Jdoe_EnrollsThreeAnswers_AndTheResetPageAsksTheFirst()
         {
+            using (Browser browser = SignInToEnroll("jdoe", "Sunrise#2024"))
+                Assert.Contains("No self-service policy applies to your account.", browser.Page);
             WithPolicyFor(() =>
             {
+                using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
+                    Assert.Contains("Not enrolled user.", browser.Page);
                 using (Browser browser = Enroll("jdoe", "Sunrise#2024"))
                 {
                     object stored = service.LoadFromActiveDirectory(service.GetUserDNFromUserName("jdoe", service.GetDomainName()), Constants.UserEnrollDataID, Constants.ClassStoreAttribute);
@@ -108,22 +121,6 @@ namespace UserPasswordSelfServiceTests
                     browser.Open("Enroll.aspx");
                     Assert.Contains("You are enrolled with these questions.", browser.Page);
                     Assert.Contains("Enroll.aspx?selfupdate=True", browser.Page);
-                }
-                using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
-                    Assert.Equal(SelfServiceRuleTests.DefaultQuestions[0], Question(browser));
-            }, "jdoe");
-        }
-
-        [Fact]
-        public void Enroll_EmptyAndShortAnswers_Refused()
-        {
-            WithPolicyFor(() =>
-            {
-                using (Browser browser = new Browser(program.Site))
-                {
-                    browser.Open("Home.aspx");
-                    browser.PostBack("lnkBtnEnroll");
-                    browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
                     browser.Open("Enroll.aspx?selfupdate=True");
                     foreach (string answer in new[] { "", "ab" })
                     {
@@ -132,33 +129,42 @@ namespace UserPasswordSelfServiceTests
                         Assert.Contains("Question 1 of 3", browser.Page);
                     }
                 }
+                using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
+                    Assert.Equal(SelfServiceRuleTests.DefaultQuestions[0], Question(browser));
             }, "jdoe");
         }
 
-        // mjones enrols, answers two of the questions, sets a new password and signs in with it.
+        // mjones, enrolled, answers two of the questions (a wrong answer refused), sets a new password
+        // (a mismatched and a short one refused) and signs in with it.
         [Fact]
         public void Mjones_ResetsByTheQuestions_AndSignsInWithTheNewPassword()
         {
             WithPolicyFor(() =>
             {
-                // The link test may have reset the password first.
-                Enroll("mjones", SignsIn("mjones", "Coral#2024") ? "Coral#2024" : "Linkpass#2025").Dispose();
+                // Enrolled through the service: the other reset tests may have changed the password.
+                Dictionary<string, string> answers = SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim Lee");
+                ServiceCodes code = ServiceCodes.NONE;
+                object message = null;
+                Assert.True(service.EnrollUser(service.GetSelfServiceSettingsXML(PolicyName, Scope), answers, service.GetDomainName(), "mjones", string.Empty, "127.0.0.1", Scope, "127.0.0.1", ref code, ref message));
                 using (Browser browser = StartReset("mjones", "cbSecurityQuestions"))
                 {
-                    Dictionary<string, string> answers = SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim Lee");
+                    browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", "Bergen" } });
+                    Assert.Contains("Wrong answer.", browser.Page);
                     for (int i = 0; i < 2; i++)
                         browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", answers[Question(browser)] } });
                     browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2024" } });
                     Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "short" }, { "txtConfirmPassword", "short" } });
+                    Assert.Contains("Domain min password error.", browser.Page);
                     browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" } });
+                    Assert.Contains("Password resetted.", browser.Page);
                 }
                 Assert.True(SignsIn("mjones", "Newpass#2025"));
             }, "mjones");
         }
 
-        // mjones asks for a link, opens the mailed link once, sets a new password and signs in.
-        [Fact]
-        public void Mjones_ResetsByTheMailedLink_UsableOnce()
+        /// <summary>Runs the test with the mail server settings pointed at a sink of its own, then puts them back.</summary>
+        private void WithMailSink(Action<MailSink> test)
         {
             string mailServer = service.GetMailServerSettingsXML(Scope);
             using (MailSink sink = new MailSink())
@@ -167,22 +173,7 @@ namespace UserPasswordSelfServiceTests
                 service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), Scope, null, null, null);
                 try
                 {
-                    WithPolicyFor(() =>
-                    {
-                        using (Browser browser = StartReset("mjones", "cbEmailVerification"))
-                            Assert.Contains("A link to reset your password was mailed to mjones@example.local.", browser.Page);
-                        string text = sink.WaitFor(1).Single().Replace("=\r\n", string.Empty).Replace("=3D", "=");
-                        string link = Regex.Match(text, "http://\\S*verifier=\\S+").Value;
-                        using (Browser browser = new Browser(program.Site))
-                        {
-                            browser.Open(link);
-                            Assert.Contains("txtNewPassword", browser.Page);
-                            browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Linkpass#2025" }, { "txtConfirmPassword", "Linkpass#2025" } });
-                        }
-                        Assert.True(SignsIn("mjones", "Linkpass#2025"));
-                        using (Browser browser = new Browser(program.Site))
-                            Assert.DoesNotContain("txtNewPassword", browser.Open(link));
-                    }, "mjones");
+                    WithPolicyFor(() => test(sink), "mjones");
                 }
                 finally
                 {
@@ -192,9 +183,53 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
-        // pwhite enrols, is locked out by five wrong passwords, and unlocks with the answer.
+        // mjones asks for a link, opens the mailed link once, sets a new password and signs in.
         [Fact]
-        public void Pwhite_LockedOut_UnlocksWithTheAnswer_AndSignsIn()
+        public void Mjones_ResetsByTheMailedLink_UsableOnce()
+        {
+            WithMailSink(sink =>
+            {
+                using (Browser browser = StartReset("mjones", "cbEmailVerification"))
+                    Assert.Contains("A link to reset your password was mailed to mjones@example.local.", browser.Page);
+                string text = sink.WaitFor(1).Single().Replace("=\r\n", string.Empty).Replace("=3D", "=");
+                string link = Regex.Match(text, "http://\\S*verifier=\\S+").Value;
+                using (Browser browser = new Browser(program.Site))
+                {
+                    browser.Open(link);
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Linkpass#2025" }, { "txtConfirmPassword", "Linkpass#2025" } });
+                    Assert.Contains("Password resetted.", browser.Page);
+                }
+                Assert.True(SignsIn("mjones", "Linkpass#2025"));
+                using (Browser browser = new Browser(program.Site))
+                    Assert.Contains("Url not valid.", browser.Open(link));
+            });
+        }
+
+        // mjones asks for a code, types a wrong one (refused) and the mailed one, sets a new password and signs in.
+        [Fact]
+        public void Mjones_ResetsByTheMobileCode()
+        {
+            WithMailSink(sink =>
+            {
+                using (Browser browser = StartReset("mjones", "cbMobileCode"))
+                {
+                    string code = Regex.Match(sink.WaitFor(1).Single(), "To: sms@example.local[\\s\\S]*Your code: (\\d+)").Groups[1].Value;
+                    browser.Click("btnNext", new Dictionary<string, string> { { "tbMobileCode", code == "123456" ? "654321" : "123456" } });
+                    Assert.Contains("tbMobileCode", browser.Page);
+                    Assert.DoesNotContain("txtNewPassword", browser.Page);
+                    browser.Click("btnNext", new Dictionary<string, string> { { "tbMobileCode", code } });
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Codepass#2025" }, { "txtConfirmPassword", "Codepass#2025" } });
+                    Assert.Contains("Password resetted.", browser.Page);
+                }
+                Assert.True(SignsIn("mjones", "Codepass#2025"));
+            });
+        }
+
+        // pwhite enrols; the unlock page refuses an empty name and says the account is not locked;
+        // locked out by five wrong passwords, pwhite answers two questions (a wrong answer refused),
+        // is unlocked and signs in.
+        [Fact]
+        public void Pwhite_LockedOut_UnlocksWithTheAnswers_AndSignsIn()
         {
             WithPolicyFor(() =>
             {
@@ -204,12 +239,19 @@ namespace UserPasswordSelfServiceTests
                     browser.Open("UnlockAccount.aspx");
                     browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "" } });
                     Assert.Contains("Enter your user name.", browser.Page);
+                    browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "pwhite" } });
+                    Assert.Contains("Your account is not locked.", browser.Page);
                     for (int i = 0; i < 5; i++)
                         SignsIn("pwhite", "Wrong#2024");
                     Assert.False(SignsIn("pwhite", "Maple#2024"));
                     browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "pwhite" } });
                     Assert.Equal(SelfServiceRuleTests.DefaultQuestions[0], Question(browser));
+                    browser.Click("Button2", new Dictionary<string, string> { { "txtAnswer", "Bergen" } });
+                    Assert.Contains("Wrong answer.", browser.Page);
                     browser.Click("Button2", new Dictionary<string, string> { { "txtAnswer", "Oslo" } });
+                    Assert.Equal(SelfServiceRuleTests.DefaultQuestions[1], Question(browser));
+                    browser.Click("Button2", new Dictionary<string, string> { { "txtAnswer", "Twelve" } });
+                    Assert.Contains("Unlocked successfully.", browser.Page);
                 }
                 Assert.True(SignsIn("pwhite", "Maple#2024"));
             }, "pwhite");

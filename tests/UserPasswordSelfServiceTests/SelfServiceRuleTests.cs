@@ -136,6 +136,7 @@ namespace UserPasswordSelfServiceTests
             string question, next;
             Assert.True(Enroll("rking", policy, Answers("Oslo", "Twelve", "Kim"), out code));
             Assert.Equal(UserState.Unknown, First(false, "rking", policy, out question, out code));
+            Assert.Equal(ServiceCodes.AccountNotLocked, code);
 
             LockOut("rking");
             Assert.Equal(UserState.Answering, First(false, "rking", policy, out question, out code));
