@@ -114,15 +114,15 @@
                         <tr>
                             <td id="tdMust" runat="server" colspan="3"><asp:CheckBox ID="cbUserMustChangePassword" runat="server" Text="Change the password at next sign-in" Visible="false" /></td>
                         </tr>
+                        <tr id="rowCaptcha" runat="server">
+                            <td colspan="3">
+                                <asp:Panel ID="pnlCaptcha" runat="server" />
+                                <asp:Label ID="Label1" runat="server" Text="Type the code shown:" AssociatedControlID="TextBox1" />
+                                <asp:TextBox ID="TextBox1" runat="server" />
+                                <asp:ValidationSummary ID="ValidationSummary1" runat="server" ValidationGroup="validation" />
+                            </td>
+                        </tr>
                     </table>
-                </td>
-            </tr>
-            <tr id="rowCaptcha" runat="server">
-                <td>
-                    <asp:Panel ID="pnlCaptcha" runat="server" />
-                    <asp:Label ID="Label1" runat="server" Text="Type the code shown:" AssociatedControlID="TextBox1" />
-                    <asp:TextBox ID="TextBox1" runat="server" />
-                    <asp:ValidationSummary ID="ValidationSummary1" runat="server" ValidationGroup="validation" />
                 </td>
             </tr>
             <tr id="rowBtns" runat="server">

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
+using System.Text;
 using System.Text.RegularExpressions;
 using UserPasswordSelfServiceCommon;
 using UserPasswordSelfServiceInterface;
@@ -82,6 +83,13 @@ namespace UserPasswordSelfServiceTests
             return browser;
         }
 
+        /// <summary>The code that the captcha's picture shows.</summary>
+        private static string Captcha(Browser browser)
+        {
+            string svg = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(browser.Page, "svg\\+xml;base64,([^\"]+)").Groups[1].Value));
+            return string.Concat(Regex.Matches(svg, ">([^<]+)</text>").Cast<Match>().Select(m => m.Groups[1].Value));
+        }
+
         private string Question(Browser browser)
         {
             return WebUtility.HtmlDecode(Regex.Match(browser.Page, "value=\"([^\"]*)\"[^>]*name=\"txtQuestion\"").Groups[1].Value);
@@ -135,7 +143,7 @@ namespace UserPasswordSelfServiceTests
         }
 
         // mjones, enrolled, answers two of the questions (a wrong answer refused), sets a new password
-        // (a mismatched and a short one refused) and signs in with it.
+        // (a mismatched and a short one refused, and one without the captcha's code) and signs in with it.
         [Fact]
         public void Mjones_ResetsByTheQuestions_AndSignsInWithTheNewPassword()
         {
@@ -145,18 +153,23 @@ namespace UserPasswordSelfServiceTests
                 Dictionary<string, string> answers = SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim Lee");
                 ServiceCodes code = ServiceCodes.NONE;
                 object message = null;
+                SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, Scope));
                 Assert.True(service.EnrollUser(service.GetSelfServiceSettingsXML(PolicyName, Scope), answers, service.GetDomainName(), "mjones", string.Empty, "127.0.0.1", Scope, "127.0.0.1", ref code, ref message));
+                policy.EnableCaptcha = true;
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
                 using (Browser browser = StartReset("mjones", "cbSecurityQuestions"))
                 {
                     browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", "Bergen" } });
                     Assert.Contains("Wrong answer.", browser.Page);
                     for (int i = 0; i < 2; i++)
                         browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", answers[Question(browser)] } });
-                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2024" } });
-                    Assert.Contains("The new password and its confirmation do not match.", browser.Page);
-                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "short" }, { "txtConfirmPassword", "short" } });
-                    Assert.Contains("Domain min password error.", browser.Page);
                     browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" } });
+                    Assert.Contains("The code you typed does not match the one shown.", browser.Page);
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2024" }, { "TextBox1", Captcha(browser) } });
+                    Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "short" }, { "txtConfirmPassword", "short" }, { "TextBox1", Captcha(browser) } });
+                    Assert.Contains("Domain min password error.", browser.Page);
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" }, { "TextBox1", Captcha(browser) } });
                     Assert.Contains("Password resetted.", browser.Page);
                 }
                 Assert.True(SignsIn("mjones", "Newpass#2025"));
