@@ -1,6 +1,6 @@
 /*
  * Drives a two-stage password change page whose state lives in the ASP.NET session. On the first
- * request the page resolves the directory scope and fills the domain and language lists. In SERVER
+ * request the page resolves the directory scope and fills the domain and language lists. In the evaluation
  * mode that is the single local scope; in other install modes it is a list of remote scopes. It
  * then shows the user-name table, or the password table when a license check result is already in
  * session. The login button runs license and policy checks, then stores the remoting interface,
@@ -77,7 +77,7 @@ namespace UserAccountManager.User.Mobile
             {
 
                 // Clearing the scope makes LoadScopes pick the default list entry in remote mode;
-                // in SERVER mode LoadScopes sets it again straight away.
+                // in the evaluation mode LoadScopes sets it again straight away.
                 Session[Constants.SCOPE_DN] = null;
 
                 SetTitle();
@@ -107,15 +107,15 @@ namespace UserAccountManager.User.Mobile
 
 
         /// <summary>
-        /// Outside SERVER mode, branding comes from common settings in the folder above the
-        /// application, plus a per-page subtitle from the alignment settings. In SERVER mode only
+        /// Outside the evaluation mode, branding comes from common settings in the folder above the
+        /// application, plus a per-page subtitle from the alignment settings. In the evaluation mode only
         /// the main title gets a default.
         /// </summary>
         [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
         private void SetTitle()
         {
             InstallModeSettings installationSettings = InstallModeSettings.GetClass(Request.PhysicalApplicationPath);
-            if (InstallationMode.SERVER != installationSettings.installMode)
+            if (InstallationMode.EvaluationMode != installationSettings.installMode)
             {
                 // PhysicalApplicationPath ends in a separator, so GetParent yields the application
                 // folder itself and Parent its containing folder. For C:\sites\suite\selfservice\
@@ -198,11 +198,11 @@ namespace UserAccountManager.User.Mobile
             string domainName = string.Empty;
             string scopeDN = string.Empty;
             NewSelfUpdateManagement userSelfUpdatemanagement = null;
-            // In SERVER mode the domain list value is a plain scope DN (see LoadScopes), so it
+            // In the evaluation mode the domain list value is a plain scope DN (see LoadScopes), so it
             // cannot be parsed as remoting details, and the local interface is asked for domain
             // and scope instead. In other modes the list value is the serialized remoting details
             // string built by LoadScopes.
-            if (InstallationMode.SERVER != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
+            if (InstallationMode.EvaluationMode != InstallModeSettings.GetClass(Request.PhysicalApplicationPath).installMode)
             {
                 RemotingScopeDetails remotingScopeDetails = RemotingScope.GetRemotingScopeDetailsFromXElement(ddlDomain.SelectedValue);
                 objSelfUpdate = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
@@ -347,7 +347,7 @@ namespace UserAccountManager.User.Mobile
 
         /// <summary>
         /// Fills the domain list, makes sure session holds a remoting interface, then loads the
-        /// languages of that interface's scope. In SERVER mode the single local scope is added with
+        /// languages of that interface's scope. In the evaluation mode the single local scope is added with
         /// the scope DN as value. Otherwise there is one entry per configured remote scope, valued
         /// by its serialized details.
         /// </summary>
@@ -360,7 +360,7 @@ namespace UserAccountManager.User.Mobile
             IUserManagement objUserSelfUpdate;
 
             //Stand alone mode 
-            if (installationSettings.installMode == InstallationMode.SERVER)
+            if (installationSettings.installMode == InstallationMode.EvaluationMode)
             {
                 //Load Server scope
                 objUserSelfUpdate = RemotingClient.GetUserManagementInterface();
@@ -465,7 +465,7 @@ namespace UserAccountManager.User.Mobile
             // Clearing first keeps the list from growing when ChangeDomain reloads it for another
             // scope.
             ddlLanguage.Items.Clear();
-            if (generalSettings.installationMode == InstallationMode.SERVER)
+            if (generalSettings.installationMode == InstallationMode.EvaluationMode)
             {
                 foreach (string s in generalSettings.supportedLanguages.Split(';'))
                     if (GeneralSettings.AllLanguages.ContainsKey(s))
@@ -829,7 +829,7 @@ namespace UserAccountManager.User.Mobile
                 if (dicLicenseStatus == null)
                 {
                     List<FunctionalMode> liobjLicenseFeatureTypes = GeneralSettings.GetLicenseFeatureType(insalledFeatures);
-                    if (!liobjLicenseFeatureTypes.Contains(FunctionalMode.ChangePassword))
+                    if (!liobjLicenseFeatureTypes.Contains(FunctionalMode.SelfService))
                     {
                         lblError.Visible = true;
                         lblError.CssClass = "errormessage";
@@ -841,7 +841,7 @@ namespace UserAccountManager.User.Mobile
                         Basic objUserManagement = new Basic();
                         // A non-empty returned message counts as a license failure; an empty or
                         // null one validates.
-                        string message = objUserManagement.CheckLicense(Session[Constants.DOMAIN_NAME]);
+                        string message = objUserManagement.CheckLicense(objSelfUpdate);
                         if (!string.IsNullOrEmpty(message)) //Terminate Service
                         {
                             lblError.Visible = true;
@@ -924,7 +924,7 @@ namespace UserAccountManager.User.Mobile
         protected void lnkLogout_Click(object sender, EventArgs e)
         {
             Session.Clear();
-            Response.Redirect("login.aspx");
+            Response.Redirect(MobileBase.loginPageURLMobile);
         }
 
     }
