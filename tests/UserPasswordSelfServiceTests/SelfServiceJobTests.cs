@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Net;
-using System.Text;
 using System.Text.RegularExpressions;
 using UserPasswordSelfServiceCommon;
 using UserPasswordSelfServiceInterface;
@@ -83,13 +82,6 @@ namespace UserPasswordSelfServiceTests
             return browser;
         }
 
-        /// <summary>The code that the captcha's picture shows.</summary>
-        private static string Captcha(Browser browser)
-        {
-            string svg = Encoding.UTF8.GetString(Convert.FromBase64String(Regex.Match(browser.Page, "svg\\+xml;base64,([^\"]+)").Groups[1].Value));
-            return string.Concat(Regex.Matches(svg, ">([^<]+)</text>").Cast<Match>().Select(m => m.Groups[1].Value));
-        }
-
         private string Question(Browser browser)
         {
             return WebUtility.HtmlDecode(Regex.Match(browser.Page, "value=\"([^\"]*)\"[^>]*name=\"txtQuestion\"").Groups[1].Value);
@@ -117,7 +109,7 @@ namespace UserPasswordSelfServiceTests
         public void Jdoe_EnrollsThreeAnswers_AndTheResetPageAsksTheFirst()
         {
             using (Browser browser = SignInToEnroll("jdoe", "Sunrise#2024"))
-                Assert.Contains("No self-service policy applies to your account.", browser.Page);
+                Assert.Contains("No self-service policy applies to you.", browser.Page);
             WithPolicyFor(() =>
             {
                 using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
@@ -165,11 +157,11 @@ namespace UserPasswordSelfServiceTests
                         browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", answers[Question(browser)] } });
                     browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" } });
                     Assert.Contains("The code you typed does not match the one shown.", browser.Page);
-                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2024" }, { "TextBox1", Captcha(browser) } });
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2024" }, { "TextBox1", ChangePasswordTests.Captcha(browser.Page) } });
                     Assert.Contains("The new password and its confirmation do not match.", browser.Page);
-                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "short" }, { "txtConfirmPassword", "short" }, { "TextBox1", Captcha(browser) } });
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "short" }, { "txtConfirmPassword", "short" }, { "TextBox1", ChangePasswordTests.Captcha(browser.Page) } });
                     Assert.Contains("Domain min password error.", browser.Page);
-                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" }, { "TextBox1", Captcha(browser) } });
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Newpass#2025" }, { "txtConfirmPassword", "Newpass#2025" }, { "TextBox1", ChangePasswordTests.Captcha(browser.Page) } });
                     Assert.Contains("Password resetted.", browser.Page);
                 }
                 Assert.True(SignsIn("mjones", "Newpass#2025"));
