@@ -113,7 +113,7 @@ namespace UserPasswordSelfServiceTests
             WithPolicyFor(() =>
             {
                 using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
-                    Assert.Contains("Not enrolled user.", browser.Page);
+                    Assert.Contains("You have not enrolled your security questions: enrol first.", browser.Page);
                 using (Browser browser = Enroll("jdoe", "Sunrise#2024"))
                 {
                     object stored = service.LoadFromActiveDirectory(service.GetUserDNFromUserName("jdoe", service.GetDomainName()), Constants.UserEnrollDataID, Constants.ClassStoreAttribute);
