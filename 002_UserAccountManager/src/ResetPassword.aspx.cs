@@ -71,7 +71,7 @@ namespace UserAccountManager
             {
                 string strCurrentUrl = Request.Url.AbsoluteUri.ToLower();
                 strCurrentUrl = strCurrentUrl.Substring(0, strCurrentUrl.IndexOf(Request.ApplicationPath.ToLower()) + 1);
-                lnkDesktop.NavigateUrl = strCurrentUrl + "default.aspx";
+                lnkDesktop.NavigateUrl = strCurrentUrl + Constants.strUserPasswordSelfServiceHomapage.TrimStart('/');
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }

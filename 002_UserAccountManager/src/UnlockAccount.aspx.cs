@@ -235,8 +235,8 @@ namespace UserAccountManager
             if (!this.Page.IsPostBack)
             {
                 string resetURL = Request.Url.AbsoluteUri.ToLower();
-                resetURL = resetURL.Substring(0, resetURL.IndexOf("/"));
-                lnkDesktop.NavigateUrl = resetURL + "/DesktopModules/Members/PasswordResetAndSspr.bgv";
+                resetURL = resetURL.Substring(0, resetURL.IndexOf(Constants.SlashURL));
+                lnkDesktop.NavigateUrl = resetURL + Constants.strUserPasswordSelfServiceHomapage;
 
                 // Builds the language items and restores the session culture as the selection.
                 LoadLanguagesToDropDownList(settingsgen);
