@@ -29,9 +29,7 @@ namespace UserPasswordSelfServiceService
 
         public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
-        public List<string> GetAllUsersArray(string scopeDn) { throw new NotImplementedException(); }
 
-        public DataTable GetUserDetailsBySearch(string searchText, string domain) { throw new NotImplementedException(); }
         public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
         public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
         public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
@@ -48,12 +46,5 @@ namespace UserPasswordSelfServiceService
         public void StopTask(int taskId) { throw new NotImplementedException(); }
 
         // IHelpDeskManagement
-        public string GetHelpDeskSettingsXml(string scopeDn) { throw new NotImplementedException(); }
-        public void SaveHelpDeskSettings(string xml, string scopeDn, string adminUser, string adminDomain, string adminPassword) { throw new NotImplementedException(); }
-        public bool ResetUserPassword(string userGuid, string domain, string userName, string newPassword, string adminName, string adminDomain, string adminPassword, string clientIp, out string result, bool mustChangeAtNextLogon, bool unlock, out ServiceCodes code) { throw new NotImplementedException(); }
-        public bool UnlockAccount(string operatorName, string domain, string userName, string targetDomain, string adminName, string adminPassword, string clientIp, out object calledFrom, out ServiceCodes code) { throw new NotImplementedException(); }
-        public string GenerateRandomPassword() { throw new NotImplementedException(); }
-        public string LoadRandomPasswordSettings() { throw new NotImplementedException(); }
-        public void SaveRandomPasswordSettings(string xml) { throw new NotImplementedException(); }
     }
 }
