@@ -30,9 +30,6 @@ namespace UserPasswordSelfServiceService
         public Dictionary<string, object> GetUsersSelfUpdateValues(string userName, string scopeDn, string authenticatedUser, string layoutXml) { throw new NotImplementedException(); }
         public void SetUsersAllData(string userName, string scopeDn, string authenticatedUser, string policyXml, string layoutName, string clientIp, Dictionary<string, object> values) { throw new NotImplementedException(); }
 
-        public List<string> GetUserSchemaAttributes() { throw new NotImplementedException(); }
-        public List<string> GetEnrolledOrUnenrolledUsersFormUsersList(List<string> users, string domain, bool enrolled) { throw new NotImplementedException(); }
-        public List<string> GetUsersWithoutMailList(List<string> users, string gal1Path, string gal2Path) { throw new NotImplementedException(); }
 
         public List<string> LoadAllSchedules(string siteDn, string password, string serviceDn, string connectionUri) { throw new NotImplementedException(); }
         public string GetSelectedSchedule(string id, string configService, string userName, string domain, string password) { throw new NotImplementedException(); }
@@ -41,9 +38,6 @@ namespace UserPasswordSelfServiceService
         public bool RunSchedule(string id, string siteDn, string serviceDn, string connectionUri, string password, out string message, out ServiceCodes code) { throw new NotImplementedException(); }
         public string ConvertToGeneraicTime(string dateText, CultureInfo culture) { throw new NotImplementedException(); }
 
-        public int StartTask(string taskName, string operation, object[] args) { throw new NotImplementedException(); }
-        public LongRunningTaskStatus GetStatus(int taskId) { throw new NotImplementedException(); }
-        public void StopTask(int taskId) { throw new NotImplementedException(); }
 
         // IHelpDeskManagement
     }

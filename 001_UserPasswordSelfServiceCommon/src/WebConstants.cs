@@ -208,7 +208,7 @@ namespace UserPasswordSelfServiceCommon
         public const string FILE_SELFSERVICEPOLICYDETAILS = "~/Admin/Default.aspx";
         public const string HOME = "~/Admin/Default.aspx";
         public const string CANCEL = "~/Admin/Schedules/Schedule.aspx";
-        public const string FILE_AD_INVITE_USERS = "~/Admin/InviteUnenrolledUsers.aspx";
+        public const string FILE_AD_INVITE_USERS = "~/Admin/AutoEnrollUsers1.aspx";
         public const string HubName = "~/Admin/Report/";
         public const string root = "~/Admin";
         public const string Redirect = "";

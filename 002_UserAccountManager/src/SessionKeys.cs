@@ -101,9 +101,10 @@ namespace UserAccountManager
         public const string SaveSelfServicePolicySettingsMode = "SaveSelfServicePolicySettings";
         public const string ConnectionTypeActiveDirectory = "ActiveDirectory";
 
-        /// <summary>No page of the project shows a task's progress in a window.</summary>
+        /// <summary>No page of the project lists a policy's users in a window.</summary>
         public const string ViewListOfUsers = "";
-        public const string SelfServicePolicySettingsLoading = "";
+        /// <summary>The progress window of the enrolment task (Admin/AutoEnrolledDetails.ascx).</summary>
+        public const string SelfServicePolicySettingsLoading = "Common/AutoEnrollmentProgress.aspx?" + Admin.UserManagementConstant.QueryStrAutoEnrolled + "=" + Admin.UserManagementConstant.QueryStrAuotoEnrolledModify;
 
         /// <summary>The marker GetDisplayNameFromSamAccountName returns on a server failure.</summary>
         public const string ERROR = "#badserver";

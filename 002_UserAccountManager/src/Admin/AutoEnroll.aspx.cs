@@ -184,7 +184,7 @@ namespace UserAccountManager.Admin
 
             // Kept in Session so the ID outlives this request.
             Session[SpecialSessionKey.TaskID.ToString()] = taskID;
-            this.radWindow2.NavigateUrl = "Common/AutoEnrollmentProgress.aspx";
+            this.radWindow2.NavigateUrl = StringConstants.SelfServicePolicySettingsLoading;
             this.radWindow2.Height = Unit.Parse("550px");
             this.radWindow2.Width = Unit.Parse("510px");
             this.radWindow2.Title = @"Progress";

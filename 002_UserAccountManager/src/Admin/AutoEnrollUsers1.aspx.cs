@@ -6,7 +6,7 @@
  * can rebind it on each postback, and GridBind then rebuilds the dynamic question and attribute
  * controls in every row before their posted values and events are needed. Choosing a question in
  * one row removes it from the other rows' lists. Re-enroll and skip follow the same steps: fetch
- * the policy chosen by the TargetUser query value, rebuild its question-answer XML and user scope
+ * the policy chosen by the po query value (the policy name), rebuild its question-answer XML and user scope
  * from the page, and start a background save task whose id goes to session for the progress
  * window.
  */
@@ -212,7 +212,7 @@ namespace UserAccountManager.Admin
         }
 
         /// <summary>
-        /// Opens the pop-up listing the users the selected policy affects. The TargetUser query
+        /// Opens the pop-up listing the users the selected policy affects. The po query
         /// value is both the key into the reset-policy map and the first task argument. The indexer
         /// throws KeyNotFoundException when that key is missing. The task id goes to session under
         /// TaskId before the window is pointed at ViewListOfUsers and shown. This handler uses the
@@ -224,15 +224,15 @@ namespace UserAccountManager.Admin
         {
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            var fullName = Request.QueryString["TargetUser"];
+            var fullName = Request.QueryString["po"];
 
             IUserManagement iUserManagement = (IUserManagement)Session[StringConstants.SessionProxy];
             SecureString instanceManPass = (SecureString)Session[StringConstants.InstanceManSearchPassword];
             string passWord = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString(instanceManPass);
             // Each Session[...].ToString() throws NullReferenceException if that session entry is
             // missing.
-            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session["GlobalAdminSearchUser"].ToString(), Session["GlobalAdminDomain"].ToString(),
-     Session["IntanceManagerDomain"].ToString(), passWord);
+            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session[StringConstants.GlobalAdminSearchUser].ToString(), Session[StringConstants.GlobalAdminDomain].ToString(),
+     Session[StringConstants.GlobalAdminDomain].ToString(), passWord);
             Dictionary<string, string> dict = SelfServicePolicySettings.DictionaryOfResetPolicy(selfServicePolicySettings);
             string selectedResetPolicy = dict[fullName];
             int taskId = iUserManagement.StartTask(StringConstants.GetViewUsersListMode, StringConstants.ConnectionTypeActiveDirectory, new object[] { fullName, selectedResetPolicy });
@@ -543,10 +543,10 @@ namespace UserAccountManager.Admin
 
         /// <summary>
         /// Saves the policy with the page's question-to-attribute mapping and user scope. When the
-        /// TargetUser value is not a key in the reset-policy map, nothing is saved and no window
+        /// po value is not a key in the reset-policy map, nothing is saved and no window
         /// opens. GetQuestions must run before GetQuestionAnswersXmlString because it supplies the
         /// language. The StartTask arguments are positional, so their order has to stay as it is:
-        /// policy XML, TargetUser value, answers XML, admin user, minimum answer lengths, false,
+        /// policy XML, po value, answers XML, admin user, minimum answer lengths, true (enrol again the users already enrolled),
         /// admin domain, password, admin password.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -556,12 +556,12 @@ namespace UserAccountManager.Admin
 
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            var objectGuid = Request.QueryString["TargetUser"];
+            var objectGuid = Request.QueryString["po"];
             SecureString instanceManPass = (SecureString)Session[StringConstants.InstanceManPassword];
             string passWord = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString(instanceManPass);
             IUserManagement iUserManagement = (IUserManagement)Session[StringConstants.SessionProxy];
-            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session["GlobalAdminSearchUser"].ToString(), Session["GlobalAdminDomain"].ToString(),
-     Session["IntanceManagerDomain"].ToString(), passWord);
+            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session[StringConstants.GlobalAdminSearchUser].ToString(), Session[StringConstants.GlobalAdminDomain].ToString(),
+     Session[StringConstants.GlobalAdminDomain].ToString(), passWord);
             Dictionary<string, string> dict = SelfServicePolicySettings.DictionaryOfResetPolicy(selfServicePolicySettings);
             if (dict.ContainsKey(objectGuid))
             {
@@ -578,7 +578,7 @@ namespace UserAccountManager.Admin
                 int taskId = iUserManagement.StartTask(StringConstants.SaveSelfServicePolicySettingsMode,
                     StringConstants.ConnectionTypeActiveDirectory, 
                     new object[] { value, objectGuid, questionAnswers, Session[StringConstants.GlobalAdminSearchUser].ToString(), questionAnswerlength, 
-                        false, Session[StringConstants.GlobalAdminDomain].ToString(), passWord, Session[StringConstants.GlobalAdminPassword].ToString() });
+                        true, Session[StringConstants.GlobalAdminDomain].ToString(), passWord, Session[StringConstants.GlobalAdminPassword].ToString() });
                 Session[StringConstants.TaskId] = taskId;
                 radWindow.NavigateUrl = StringConstants.SelfServicePolicySettingsLoading;
                 radWindow.VisibleOnPageLoad = true;
@@ -684,8 +684,8 @@ namespace UserAccountManager.Admin
         }
 
         /// <summary>
-        /// Goes through the same save steps and task arguments as btnReenroll_Click. Here the
-        /// reset-policy map is read with the indexer and no ContainsKey check, so a TargetUser
+        /// Goes through the same save steps and task arguments as btnReenroll_Click, except that
+        /// the users already enrolled are skipped (false). Here the reset-policy map is read with the indexer and no ContainsKey check, so a po
         /// value that is not a key throws KeyNotFoundException and no task starts.
         /// </summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -694,12 +694,12 @@ namespace UserAccountManager.Admin
             //Skip
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
-            var objectGuid= Request.QueryString["TargetUser"];
+            var objectGuid= Request.QueryString["po"];
             SecureString instanceManPass = (SecureString)Session[StringConstants.InstanceManPassword];
             string passWord = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString(instanceManPass);
             IUserManagement iUserManagement = (IUserManagement)Session[StringConstants.SessionProxy];
-            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session["GlobalAdminSearchUser"].ToString(), Session["GlobalAdminDomain"].ToString(),
-     Session["IntanceManagerDomain"].ToString(), passWord);
+            string selfServicePolicySettings = iUserManagement.GetAllSelfServicePoliciesSettingXML(Session[StringConstants.GlobalAdminSearchUser].ToString(), Session[StringConstants.GlobalAdminDomain].ToString(),
+     Session[StringConstants.GlobalAdminDomain].ToString(), passWord);
             Dictionary<string, string> dict = SelfServicePolicySettings.DictionaryOfResetPolicy(selfServicePolicySettings);
             string value = dict[objectGuid];
             SelfServicePolicySettings selfServicePolicySettingDetails = SelfServicePolicySettings.GetClassFromXElement(value);
