@@ -70,15 +70,18 @@ namespace UserAccountManager
         public const string UnenrollListAfterRest = "UnenrollListAfterRest";
         public const string UnenrollReportViewMode = "UnenrollReportViewMode";
         public const string InviteInvalidUsers = "InviteInvalidUsers";
-        public const string InviteNotification = "InviteNotification";
+        /// <summary>The users to invite are the users ticked in the list.</summary>
+        public const string InviteNotification = UnenrolledUsersReport;
         public const string TmpInviteMailSettings = "TmpInviteMailSettings";
         public const string TmpLanguage = "TmpLanguage";
         public const string SelfRegGeneralSetting = "SelfRegGeneralSetting";
         public const string LRTTaskID = "LRTTaskID";
-        public const string TaskIDForDisplayObjectList = "TaskIDForDisplayObjectList";
+        /// <summary>The page follows one task at a time: the resolve, then the invitations.</summary>
+        public const string TaskIDForDisplayObjectList = LRTTaskID;
         public const string ADUsers = "ADUsers";
-        public const string GAL1Path = "GAL1Path";
-        public const string GAL2Path = "GAL2Path";
+        /// <summary>Where the users are looked up: the signed-in administrator's scope.</summary>
+        public const string GAL1Path = "userScopeDN";
+        public const string GAL2Path = "userScopeDN";
         public const string LastPage = "LastPage";
     }
 

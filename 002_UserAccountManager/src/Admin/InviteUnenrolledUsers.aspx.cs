@@ -145,8 +145,8 @@ namespace UserAccountManager.Admin
 
             ClientScriptManager cs = ClientScript;
             // Builds the script call that starts a server callback. Its client result handler is
-            // CollectArgsSuccess, and the empty context argument is passed through unchanged.
-            String cbReference = cs.GetCallbackEventReference(this, "args", "CollectArgsSuccess", "");
+            // CollectArgsSuccess, and the context argument is passed through unchanged.
+            String cbReference = cs.GetCallbackEventReference(this, "args", "CollectArgsSuccess", "context");
             String ClientPostBackScript =
                         "function StartCallBack(args, context) {" + cbReference + "};";
             // Registers a client function StartCallBack(args, context). The client passes the
@@ -178,9 +178,9 @@ namespace UserAccountManager.Admin
                     listUsers = (List<string>)Session[SessionStrings.UnenrolledUsersReport];
                 String[] tmp = arg.Split(';');
                 bool isAdd = Boolean.Parse(tmp[1]);
-                // The user name is taken as the first ';' part with its first three characters
+                // The user name is taken as the first ';' part with its "add~" prefix
                 // dropped; the second part must parse as a Boolean, or Boolean.Parse throws.
-                String userName = tmp[0].Substring(3, tmp[0].Length - 3);
+                String userName = tmp[0].Substring(4, tmp[0].Length - 4);
                 if (isAdd)
                 {
                     // The Contains check keeps the list free of duplicates when the same box is
