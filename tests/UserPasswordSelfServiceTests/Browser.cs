@@ -125,6 +125,18 @@ namespace UserPasswordSelfServiceTests
             return Send(request);
         }
 
+        /// <summary>Raises a control's client callback (WebForm_DoCallback) with the form, as the page's
+        /// script does; returns the callback's answer and keeps the page.</summary>
+        public string Callback(string target, string argument)
+        {
+            Dictionary<string, string> form = Fields();
+            form["__CALLBACKID"] = target;
+            form["__CALLBACKPARAM"] = argument;
+            var request = new HttpRequestMessage(HttpMethod.Post, Address) { Content = new FormUrlEncodedContent(form) };
+            request.Headers.Referrer = Address;
+            return client.SendAsync(request).Result.Content.ReadAsStringAsync().Result;
+        }
+
         /// <summary>The posted name of a control whose name is the given one or ends with "$" + it.</summary>
         public string FieldName(string id)
         {
