@@ -9,7 +9,7 @@
         </tr>
     </table>
     <telerik:RadGrid ID="RadGrid1" runat="server" />
-    <asp:Button ID="btnClose" runat="server" Text="Close" OnClientClick="window.close(); return false;" />
+    <asp:Button ID="btnClose" runat="server" Text="Close" OnClientClick="var f = window.frameElement; if (f) f.radWindow.close(); else window.close(); return false;" />
 </asp:Panel>
 <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
     <script type="text/javascript">

@@ -39,45 +39,46 @@
                     </asp:Panel>
                 </asp:Panel>
                 <asp:Panel ID="pnlInviteUsers" runat="server">
-                    <table id="tabResolveProgress" runat="server" visible="false">
-                        <tr>
-                            <td><asp:Label ID="lblResolveProgress" runat="server" Text="Finding the users..." /></td>
-                            <td><asp:Button ID="btnStopResolve" runat="server" Text="Stop" OnClick="btnStopResolve_Click" /></td>
-                        </tr>
-                    </table>
-                    <asp:Panel ID="pnlListView" runat="server">
-                        <telerik:RadListView ID="rlvUsers" runat="server" AllowPaging="true" PageSize="50"
-                            OnNeedDataSource="rlvUsers_NeedDataSource" OnItemDataBound="rlvUsers_ItemDataBound"
-                            OnPageIndexChanged="rlvUsers_PageIndexChanged" OnPageSizeChanged="rlvUsers_PageSizeChanged">
-                            <LayoutTemplate>
-                                <p>
-                                    Show:
-                                    <telerik:RadComboBox ID="rcbUsers" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlUsers_SelectedIndexChanged">
-                                        <Items>
-                                            <telerik:RadComboBoxItem Text="Users not enrolled" Value="Unenrolled" />
-                                            <telerik:RadComboBoxItem Text="Users enrolled" Value="Enrolled" />
-                                            <telerik:RadComboBoxItem Text="All users" Value="All" />
-                                            <telerik:RadComboBoxItem Text="Users without a mail address" Value="WithoutMail" />
-                                        </Items>
-                                    </telerik:RadComboBox>
-                                    <asp:TextBox ID="textUsers" runat="server" />
-                                    <asp:ImageButton ID="imgBtnSearch" runat="server" AlternateText="Search" OnClick="imgBtnSearch_Click" />
-                                    <asp:ImageButton ID="imgBtnClrSearch" runat="server" AlternateText="Clear" OnClick="imgBtnClrSearch_Click" />
-                                </p>
-                                <p>
-                                    <asp:CheckBox ID="checkboxWhole" runat="server" Text="Select the whole list" AutoPostBack="true" OnCheckedChanged="cbWhole_CheckedChanged" />
-                                    <asp:CheckBox ID="cbSelectAll" runat="server" Text="Select this page" AutoPostBack="true" OnCheckedChanged="cbSelectAll_CheckedChanged" />
-                                    <asp:CheckBox ID="checkboxItems" runat="server" Visible="false" />
-                                    <asp:Label ID="LabelCount" runat="server" />
-                                </p>
-                                <asp:PlaceHolder ID="itemPlaceholder" runat="server" />
-                            </LayoutTemplate>
-                            <ItemTemplate>
-                                <div><asp:CheckBox ID="checkboxItems" runat="server" Text='<%# Eval("sUserName") %>' onclick="SelectUser(this)" /></div>
-                            </ItemTemplate>
-                        </telerik:RadListView>
-                        <asp:Label ID="lblSelVals" runat="server" />
-                    </asp:Panel>
+                    <asp:Label ID="Label10" runat="server" Text="Find the users, then tick those to invite." />
+                </asp:Panel>
+                <table id="tabResolveProgress" runat="server" visible="false">
+                    <tr>
+                        <td><asp:Label ID="lblResolveProgress" runat="server" Text="Finding the users..." /></td>
+                        <td><asp:Button ID="btnStopResolve" runat="server" Text="Stop" OnClick="btnStopResolve_Click" /></td>
+                    </tr>
+                </table>
+                <asp:Panel ID="pnlListView" runat="server">
+                    <telerik:RadListView ID="rlvUsers" runat="server" AllowPaging="true" PageSize="50"
+                        OnNeedDataSource="rlvUsers_NeedDataSource" OnItemDataBound="rlvUsers_ItemDataBound"
+                        OnPageIndexChanged="rlvUsers_PageIndexChanged" OnPageSizeChanged="rlvUsers_PageSizeChanged">
+                        <LayoutTemplate>
+                            <p>
+                                Show:
+                                <telerik:RadComboBox ID="rcbUsers" runat="server" AutoPostBack="true" OnSelectedIndexChanged="ddlUsers_SelectedIndexChanged">
+                                    <Items>
+                                        <telerik:RadComboBoxItem Text="Users not enrolled" Value="Unenrolled" />
+                                        <telerik:RadComboBoxItem Text="Users enrolled" Value="Enrolled" />
+                                        <telerik:RadComboBoxItem Text="All users" Value="All" />
+                                        <telerik:RadComboBoxItem Text="Users without a mail address" Value="WithoutMail" />
+                                    </Items>
+                                </telerik:RadComboBox>
+                                <asp:TextBox ID="textUsers" runat="server" />
+                                <asp:ImageButton ID="imgBtnSearch" runat="server" AlternateText="Search" OnClick="imgBtnSearch_Click" />
+                                <asp:ImageButton ID="imgBtnClrSearch" runat="server" AlternateText="Clear" OnClick="imgBtnClrSearch_Click" />
+                            </p>
+                            <p>
+                                <asp:CheckBox ID="checkboxWhole" runat="server" Text="Select the whole list" AutoPostBack="true" OnCheckedChanged="cbWhole_CheckedChanged" />
+                                <asp:CheckBox ID="cbSelectAll" runat="server" Text="Select this page" AutoPostBack="true" OnCheckedChanged="cbSelectAll_CheckedChanged" />
+                                <asp:CheckBox ID="checkboxItems" runat="server" Visible="false" />
+                                <asp:Label ID="LabelCount" runat="server" />
+                            </p>
+                            <asp:PlaceHolder ID="itemPlaceholder" runat="server" />
+                        </LayoutTemplate>
+                        <ItemTemplate>
+                            <div><asp:CheckBox ID="checkboxItems" runat="server" Text='<%# Eval("sUserName") %>' onclick="SelectUser(this)" /></div>
+                        </ItemTemplate>
+                    </telerik:RadListView>
+                    <asp:Label ID="lblSelVals" runat="server" />
                 </asp:Panel>
                 <asp:Panel ID="pnlInviteResult" runat="server" style="display:none">
                     <table id="tabInviteProgress" runat="server">
@@ -120,7 +121,6 @@
                         <td><asp:Button ID="btnSave" runat="server" Text="Save" OnClick="btnSave_Click" /></td>
                     </tr>
                 </table>
-                <asp:Label ID="Label10" runat="server" Text="The users found are listed; tick those to invite." />
                 <asp:Label ID="Label11" runat="server" />
                 <asp:Label ID="Label12" runat="server" />
                 <asp:Label ID="Label28" runat="server" />
