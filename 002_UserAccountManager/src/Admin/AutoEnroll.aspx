@@ -2,6 +2,7 @@
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="ajaxToolkit" Namespace="AjaxControlToolkit" Assembly="AjaxControlToolkit" %>
 <%@ Register TagPrefix="uc" TagName="SelectScope" Src="~/Admin/SelectScope.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SelectADUsers" Src="~/Admin/SelectADUsers.ascx" %>
 <%@ Register TagPrefix="uc" TagName="UserWithoutMail" Src="~/Admin/UserWithoutMail.ascx" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
@@ -48,7 +49,25 @@
     <telerik:RadWindowManager ID="RadWindowManager2" runat="server">
         <Windows>
             <telerik:RadWindow ID="radWindow2" runat="server" />
+            <telerik:RadWindow ID="rwPicker" runat="server" Title="Find objects" Width="500px" Height="420px">
+                <ContentTemplate>
+                    <uc:SelectADUsers ID="ucSelectADUsers" runat="server" />
+                </ContentTemplate>
+            </telerik:RadWindow>
         </Windows>
     </telerik:RadWindowManager>
-    <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server" />
+    <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
+        <script type="text/javascript">
+            // The scope's browse button opens the object picker (of the type that the page's
+            // "parameter" names); the picker's OK leaves the chosen objects in the session and calls
+            // CallHideMethod, which adds them to the scope.
+            window.addEventListener('load', function () {
+                window.openSelectObject = function () { radopen(null, 'rwPicker'); return false; };
+            });
+            function CallHideMethod() {
+                $find('<%= rwPicker.ClientID %>').close();
+                $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('AddObjects');
+            }
+        </script>
+    </telerik:RadScriptBlock>
 </asp:Content>

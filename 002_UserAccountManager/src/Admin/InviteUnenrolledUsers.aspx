@@ -1,6 +1,7 @@
 <%@ Page Language="C#" AutoEventWireup="true" MasterPageFile="~/Admin/Header.master" CodeBehind="InviteUnenrolledUsers.aspx.cs" Inherits="UserAccountManager.Admin.InviteUnenrolledUsers" Title="Invite users to enrol" %>
 <%@ Register TagPrefix="telerik" Namespace="Telerik.Web.UI" Assembly="Telerik.Web.UI" %>
 <%@ Register TagPrefix="uc" TagName="SelectScope" Src="~/Admin/SelectScope.ascx" %>
+<%@ Register TagPrefix="uc" TagName="SelectADUsers" Src="~/Admin/SelectADUsers.ascx" %>
 <asp:Content ID="Content1" ContentPlaceHolderID="ContentPlaceHolder1" runat="server">
     <asp:ScriptManager ID="ScriptManager1" runat="server" />
     <telerik:RadFormDecorator ID="RadFormDecorator1" runat="server" />
@@ -131,10 +132,25 @@
     <telerik:RadWindowManager ID="RadWindowManager1" runat="server">
         <Windows>
             <telerik:RadWindow ID="radWindow" runat="server" />
+            <telerik:RadWindow ID="rwPicker" runat="server" Title="Find objects" Width="500px" Height="420px">
+                <ContentTemplate>
+                    <uc:SelectADUsers ID="ucSelectADUsers" runat="server" />
+                </ContentTemplate>
+            </telerik:RadWindow>
         </Windows>
     </telerik:RadWindowManager>
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
         <script type="text/javascript">
+            // The scope's browse button opens the object picker (of the type that the page's
+            // "parameter" names); the picker's OK leaves the chosen objects in the session and calls
+            // CallHideMethod, which adds them to the scope.
+            window.addEventListener('load', function () {
+                window.openSelectObject = function () { radopen(null, 'rwPicker'); return false; };
+            });
+            function CallHideMethod() {
+                $find('<%= rwPicker.ClientID %>').close();
+                $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('add-');
+            }
             // A ticked or cleared user joins or leaves the selection the service keeps in the session.
             function SelectUser(box) {
                 StartCallBack('add~' + box.parentNode.getElementsByTagName('label')[0].innerHTML + ';' + box.checked);
