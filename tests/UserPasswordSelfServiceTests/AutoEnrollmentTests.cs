@@ -99,9 +99,10 @@ namespace UserPasswordSelfServiceTests
         private static void Poll(Browser browser, string target, string argument, string done)
         {
             DateTime until = DateTime.Now.AddMinutes(2);
-            while (!browser.Callback(target, argument).Contains(done))
+            string answer;
+            while (!(answer = browser.Callback(target, argument)).Contains(done))
             {
-                Assert.True(DateTime.Now < until, "The task did not finish.");
+                Assert.True(DateTime.Now < until, "The task did not finish: " + answer);
                 Thread.Sleep(500);
             }
         }
@@ -113,6 +114,12 @@ namespace UserPasswordSelfServiceTests
             Poll(browser, "ucAutoEnrolledDetails", "Enrollment", "EnrollmentComplete");
             AjaxRequest(browser, "Enrollment");
             return Text(browser);
+        }
+
+        /// <summary>Follows the admin menu's link to the page.</summary>
+        private static void OpenMenu(Browser browser, string page)
+        {
+            browser.Open("Admin/" + WebUtility.HtmlDecode(Regex.Match(browser.Page, "href=\"(" + page + "[^\"]*)\"").Groups[1].Value));
         }
 
         private static string Question(Browser browser)
@@ -159,7 +166,7 @@ namespace UserPasswordSelfServiceTests
                 using (Browser browser = SignIn())
                 {
                     browser.Open("Admin/Default.aspx");
-                    browser.Open("Admin/AutoEnroll.aspx");
+                    OpenMenu(browser, "AutoEnroll\\.aspx");
                     string policies = Posted(browser, "ddlPolicies");
                     browser.PostBack(policies, "", new Dictionary<string, string> { { policies, Option(browser, policies, "AutoEnrolSales") } });
                     browser.Click("btnUnenroll", new Dictionary<string, string> { { Posted(browser, "gridObjects$sel"), "0,1" } });
@@ -184,7 +191,7 @@ namespace UserPasswordSelfServiceTests
                     {
                         using (Browser browser = SignIn())
                         {
-                            browser.Open("Admin/InviteUnenrolledUsers.aspx");
+                            OpenMenu(browser, "InviteUnenrolledUsers\\.aspx");
                             browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*lbMailConfig)&#39;").Groups[1].Value);
                             browser.Callback("__Page", "ddl_dropdown;Enrol now;en;Please enrol your security questions.");
                             browser.Click("btnSave");
