@@ -70,11 +70,11 @@ namespace UserAccountManager
             if (!this.Page.IsPostBack)
             {
                 // The lowercased absolute URL is cut before the first occurrence of SlashURL, and
-                // the desktop link is built from that prefix. If SlashURL does not occur, IndexOf
+                // the desktop link is the home page under that prefix. If SlashURL does not occur, IndexOf
                 // returns -1 and Substring throws.
                 string rootPath = Request.Url.AbsoluteUri.ToLower();
                 rootPath = rootPath.Substring(0, rootPath.IndexOf(Constants.SlashURL));
-                lnkDesktop.NavigateUrl = rootPath + Constants.SlashURL;
+                lnkDesktop.NavigateUrl = rootPath + Constants.strUserPasswordSelfServiceHomapage;
                 pnlMessage.Visible = false;
 
                 // Scope lists, the session service binding, features and languages are set up only

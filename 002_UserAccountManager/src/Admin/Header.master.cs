@@ -158,13 +158,13 @@ namespace UserAccountManager.Admin
                 }
             }
 
-            string path = this.Request.Url.AbsoluteUri.ToLower();
-            path = path.Substring(0, path.IndexOf("/admin/"));
-            hlEndUser.NavigateUrl = path + "/";
+            string path = this.Request.Url.AbsoluteUri;
+            path = path.Substring(0, path.ToLower().IndexOf("/admin/"));
+            hlEndUser.NavigateUrl = path + "/Home.aspx";
 
-            hlHelpDesk.NavigateUrl = path + "/HelpDesk/";
+            hlHelpDesk.NavigateUrl = path + "/HelpDesk/Default.aspx";
 
-            hlEndUserMobile.NavigateUrl = path + "/User/";
+            hlEndUserMobile.NavigateUrl = path + "/User/Mobile/Home.aspx";
 
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit(this.Request.Url.ToString());

@@ -86,7 +86,7 @@
                                     <telerik:RadNumericTextBox ID="tbLengthEquals" runat="server" onchange="propertyChanged('lengthEquals', this.value || 'none');" /><br />
                                     <asp:Label ID="lbRegExp" runat="server" Text="Regular expression" />
                                     <asp:DropDownList ID="ddlRegExp" runat="server" AppendDataBoundItems="true"
-                                        onchange="propertyChanged('regExp', this.selectedIndex > 0 ? this.options[this.selectedIndex].text : 'none');">
+                                        onchange="propertyChanged('regExp', this.selectedIndex ? this.options[this.selectedIndex].text : 'none');">
                                         <asp:ListItem Text="(none)" Value="none" />
                                     </asp:DropDownList>
                                     <asp:LinkButton ID="lnkAddRegexp" runat="server" Text="+ New" OnClientClick="return false;" />
