@@ -130,7 +130,7 @@ namespace UserAccountManager
                                 Session[CommonServiceConstants.SESSION_ChangedPassword] = (System.Security.SecureString)ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
                                 Session[CommonServiceConstants.SESSION_LDAPServer] = LDAPServer;
                                 Session[CommonServiceConstants.SESSION_AccessInfo] = AccessInfo;
-                                Session["SelfPolicySettingsClass"] = PolicyClassX;
+                                Session[UserPasswordSelfServiceCommon.Constants.ResolvedPolicy] = PolicyClassX;
                                 Session["NewSelfUpdateManagement"] = NewSelfUpdateManagementClass;
                                 Session["InstalledFeaturesCode"] = GeneralSettingsClass.InstalledFeaturesCode;
                                 Session["LicenseRights"] = service.CheckLicense(out serviceCode);

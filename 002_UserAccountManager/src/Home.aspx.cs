@@ -439,6 +439,9 @@ namespace UserAccountManager
                     Session[CommonServiceConstants.SESSION_LDAPServer] = selectedDomainDN;
                     Session[CommonServiceConstants.SESSION_AccessInfo] = selectedDomain;
                     Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = userManagement;
+                    // Once changed there, the user goes on to the page the link named.
+                    Session[CommonServiceConstants.SESSION_RedirectTo] = CommonServiceConstants.URL_FairPasswordComparator;
+                    Session[CommonServiceConstants.SESSION_OtherInformation] = this.hfUrl.Value;
                     (rwChangePassword as RadWindow).VisibleOnPageLoad = true;
                 }
                 else

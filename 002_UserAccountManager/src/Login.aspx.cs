@@ -365,6 +365,9 @@ namespace UserAccountManager
                     Session[CommonServiceConstants.SESSION_LDAPServer] = selectedScopeDN;
                     Session[CommonServiceConstants.SESSION_AccessInfo] = Session[Constants.DomainName];
                     Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = usrMngmt;
+                    // Once changed there, the user goes on to the self-update page.
+                    Session[CommonServiceConstants.SESSION_RedirectTo] = CommonServiceConstants.URL_FairPasswordComparator;
+                    Session[CommonServiceConstants.SESSION_OtherInformation] = "~/SelfUpdate.aspx";
                     rwChangePassword.VisibleOnPageLoad = true;
                 }
                 else

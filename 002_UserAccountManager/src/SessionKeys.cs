@@ -150,7 +150,7 @@ namespace UserAccountManager
     }
 
     /// <summary>Session keys and addresses of the change-password-at-logon control
-    /// (ChangePasswordAtLogon.ascx), which Admin/Login.aspx opens when the password must change.</summary>
+    /// (ChangePasswordAtLogon.ascx), which Admin/Login.aspx, Home.aspx and Login.aspx open when the password must change.</summary>
     public static class CommonServiceConstants
     {
         public const string PROPERTY_UserServiceConnection = "userManagementInterface";

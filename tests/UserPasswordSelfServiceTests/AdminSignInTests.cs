@@ -88,7 +88,9 @@ namespace UserPasswordSelfServiceTests
             Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*administrator", home.Value);
             // The master shows the trial's days and the menu of the installed features.
             Assert.Matches("Evaluation: 30 days left\\.", home.Value);
-            Assert.Matches("<a[^>]*href=\"[^\"]*HelpDesk[^\"]*\"[^>]*>Help desk</a>", home.Value);
+            // Its links to the other portals name their home pages.
+            Assert.Matches("<a[^>]*href=\"[^\"]*/UserPasswordResetSuite/HelpDesk/Default\\.aspx\"[^>]*>Help desk</a>", home.Value);
+            Assert.Matches("<a[^>]*href=\"[^\"]*/UserPasswordResetSuite/Home\\.aspx\"[^>]*>End-user site</a>", home.Value);
         }
 
         [Fact]

@@ -62,9 +62,11 @@ namespace UserPasswordSelfServiceTests
                     Dictionary<string, string> values = Passwords("Welcome#2024", "Orchard#2025", "Orchard#2025");
                     values["TextBox4"] = Captcha(browser.Page);
                     browser.Click("btnChange", values);
-                    browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", "dnew" }, { "tbPassword", "Orchard#2025" } });
                     Assert.EndsWith("/ChangePassword.aspx", browser.Address.AbsolutePath);
+                    Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*dnew", browser.Page);
                 }
+                using (Browser browser = HomeSignInTests.SignIn(program.Site, "dnew", "Orchard#2025"))
+                    Assert.EndsWith("/ChangePassword.aspx", browser.Address.AbsolutePath);
             }, "dnew");
         }
     }
