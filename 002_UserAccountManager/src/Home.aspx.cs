@@ -439,9 +439,9 @@ namespace UserAccountManager
                     Session[CommonServiceConstants.SESSION_LDAPServer] = selectedDomainDN;
                     Session[CommonServiceConstants.SESSION_AccessInfo] = selectedDomain;
                     Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = userManagement;
-                    // Once changed there, the user goes on to the page the link named.
+                    // Once changed there, the user goes on to the page a sign-in goes to.
                     Session[CommonServiceConstants.SESSION_RedirectTo] = CommonServiceConstants.URL_FairPasswordComparator;
-                    Session[CommonServiceConstants.SESSION_OtherInformation] = this.hfUrl.Value;
+                    Session[CommonServiceConstants.SESSION_OtherInformation] = IsLocalRedirectUrl(this.hfUrl.Value) ? this.hfUrl.Value : "~/ChangePassword.aspx";
                     (rwChangePassword as RadWindow).VisibleOnPageLoad = true;
                 }
                 else
