@@ -70,11 +70,11 @@ namespace UserAccountManager
             if (!this.Page.IsPostBack)
             {
                 // The lowercased absolute URL is cut before the first occurrence of SlashURL, and
-                // the desktop link is built from that prefix. If SlashURL does not occur, IndexOf
+                // the desktop link is the home page under that prefix. If SlashURL does not occur, IndexOf
                 // returns -1 and Substring throws.
                 string rootPath = Request.Url.AbsoluteUri.ToLower();
                 rootPath = rootPath.Substring(0, rootPath.IndexOf(Constants.SlashURL));
-                lnkDesktop.NavigateUrl = rootPath + Constants.SlashURL;
+                lnkDesktop.NavigateUrl = rootPath + Constants.strUserPasswordSelfServiceHomapage;
                 pnlMessage.Visible = false;
 
                 // Scope lists, the session service binding, features and languages are set up only
@@ -439,6 +439,9 @@ namespace UserAccountManager
                     Session[CommonServiceConstants.SESSION_LDAPServer] = selectedDomainDN;
                     Session[CommonServiceConstants.SESSION_AccessInfo] = selectedDomain;
                     Session[CommonServiceConstants.PROPERTY_UserServiceConnection] = userManagement;
+                    // Once changed there, the user goes on to the page a sign-in goes to.
+                    Session[CommonServiceConstants.SESSION_RedirectTo] = CommonServiceConstants.URL_FairPasswordComparator;
+                    Session[CommonServiceConstants.SESSION_OtherInformation] = IsLocalRedirectUrl(this.hfUrl.Value) ? this.hfUrl.Value : "~/ChangePassword.aspx";
                     (rwChangePassword as RadWindow).VisibleOnPageLoad = true;
                 }
                 else
