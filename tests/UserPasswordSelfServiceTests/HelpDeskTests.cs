@@ -72,13 +72,27 @@ namespace UserPasswordSelfServiceTests
             {
                 browser.Open("Admin/Login.aspx");
                 browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+                // The administrator's sign-in is no agent's.
+                browser.Open("HelpDesk/ResetPassword.aspx");
+                Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);
                 browser.Open("Admin/HelpDesk/Settings.aspx");
                 browser.Click("btnSave", new Dictionary<string, string> { { "cbShowUnlockOption", "on" }, { "cbEnablePwdSettings", "on" } });
 
-                browser.Open("Admin/HelpDesk/Permissions.aspx");
+                browser.Open("Admin/HelpDesk/Permissions.aspx?parameter=Group");
                 browser.PostBack(LinkTarget(browser, "Add permission"));
+                // The agents' Browse, set to "Members of groups", has the page's picker look for
+                // groups for the agents' list; the group is found by its name and picked.
+                string search = browser.FieldName("ingBtnSearchFor");
+                browser.Submit(new Dictionary<string, string> {
+                    { "hdPopUpType", "Group" }, { "hdPermissionType", "admin" }, { "tbSearchUser", "Help Desk" }, { search + ".x", "1" }, { search + ".y", "1" } });
+                string found = Regex.Match(browser.Page, "name=\"([^\"]*\\$lbUsers\\$state)\"").Groups[1].Value;
+                string group = browser.Fields()[found].Split('\n').Single(line => line.StartsWith("Help%20Desk|"));
+                browser.Click("btnUserOK", new Dictionary<string, string> { { found, group.Replace("|0|0|", "|0|1|") } });
+                string guid = service.GetGuidFromSamAccountName("Help Desk", null);
+                Assert.Contains("returnOKMsgWithPermissionType('Help Desk[Keys]" + guid + "[Values]admin')", browser.Page);
+                // What the page's returnOKMsgWithPermissionType asks of its ajax manager.
                 string manager = Regex.Match(browser.Page, "__rs\\.post\\('([^']*RadAjaxManager1)'").Groups[1].Value;
-                browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromSamAccountName("Help Desk", null) + "_x_admin");
+                browser.PostBack(manager, "[AP]|||x_x_" + guid + "_x_admin");
                 browser.PostBack(manager, "[AP]|||x_x_" + service.GetGuidFromDN(service.GetScopeDistinguishedName()) + "_x_managed");
                 browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*UpdateButton)&#39;").Groups[1].Value);
                 browser.Click("btnSave");
@@ -87,7 +101,7 @@ namespace UserPasswordSelfServiceTests
                 browser.Click("btnSave", new Dictionary<string, string> {
                     { "rntPwdMinLength", "12" }, { "rntPwdMaxLength", "12" }, { "rntNoOfNumerals", "2" }, { "rntNoOfSplChars", "2" } });
 
-                browser.Open("Admin/HelpDesk/Permissions.aspx");
+                browser.Open("Admin/HelpDesk/Permissions.aspx?parameter=Group");
                 Assert.Contains("Help Desk", browser.Page);
                 Assert.Contains("example", browser.Page);
                 browser.Open("Admin/HelpDesk/Settings.aspx");
@@ -123,7 +137,11 @@ namespace UserPasswordSelfServiceTests
 
             using (var browser = new Browser(program.Site))
             {
-                browser.Open("HelpDesk/Default.aspx");
+                // A failed administrator's sign-in opens no agent's page either.
+                browser.Open("Admin/Login.aspx");
+                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
+                browser.Open("HelpDesk/UnlockAccount.aspx");
+                Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);
                 browser.Click("btnSignIn", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
                 Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);
                 Assert.Contains("Not authorized", browser.Page);

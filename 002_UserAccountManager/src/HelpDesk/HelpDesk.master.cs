@@ -28,6 +28,17 @@ namespace UserAccountManager.HelpDesk
         #region Page events
         #region Page load
         /// <summary>
+        /// Runs before the content page's Page_Load. An administrator's sign-in writes the keys the
+        /// agents' pages check too, and a failed one leaves some of them; only the agents' sign-in
+        /// writes the agent's GUID.
+        /// </summary>
+        protected void Page_Init(object sender, EventArgs e)
+        {
+            if (Session[Constants.UserGUID] == null)
+                Response.Redirect("~/HelpDesk/Default.aspx");
+        }
+
+        /// <summary>
         /// Page load
         /// </summary>
         /// <param name="sender"></param>

@@ -15,7 +15,7 @@
                     <telerik:RadComboBoxItem Text="Domain" Value="3" />
                 </Items>
             </telerik:RadComboBox>
-            <span id="spanBrowsefor" runat="server"><asp:Button ID="btnBrowseFor" runat="server" Text="Browse" OnClientClick="SelectSelectedObject({text:'admin'}); return false;" /></span>
+            <span id="spanBrowsefor" runat="server"><asp:Button ID="btnBrowseFor" runat="server" Text="Browse" OnClientClick="SelectSelectedObject({text:'admin'}, this); return false;" /></span>
             <span id="spanDomainFor" runat="server"><asp:Button ID="btnDomainFor" runat="server" Text="Domain" OnClick="btbDomainFor_Click" CausesValidation="false" /></span>
             <telerik:RadListBox ID="rlbAdmins" runat="server" />
         </td>
@@ -29,7 +29,7 @@
                     <telerik:RadComboBoxItem Text="Domain" Value="3" />
                 </Items>
             </telerik:RadComboBox>
-            <asp:Button ID="btnToReset" runat="server" Text="Browse" OnClientClick="SelectSelectedObject({text:'managed'}); return false;" />
+            <asp:Button ID="btnToReset" runat="server" Text="Browse" OnClientClick="SelectSelectedObject({text:'managed'}, this); return false;" />
             <telerik:RadListBox ID="rlbManaged" runat="server" />
         </td>
     </tr>
