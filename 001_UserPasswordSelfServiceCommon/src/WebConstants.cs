@@ -312,7 +312,7 @@ namespace UserPasswordSelfServiceCommon
         public const string smtpAdmin = "the administrator";
         public const string AdminMail = "";
         public const string SMSRESET_SELECTED = "Reset by mobile code needs a primary e-mail address in the e-mail verification settings.";
-        public const string VALIDATE_REPORTS = "Select at least one report.";
+        public const string VALIDATE_REPORTS = "A schedule needs at least one report, a valid time and at least one recipient.";
         public const string ErrorInvalidSession = "Invalid session.";
         public const string ConnectionErrorMessage = "Connection to the service failed.";
 

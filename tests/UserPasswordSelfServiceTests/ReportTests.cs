@@ -43,11 +43,11 @@ namespace UserPasswordSelfServiceTests
             return Regex.Match(browser.Page, "id=\"([^\"]*_" + id + ")\"").Groups[1].Value.Replace('_', '$');
         }
 
-        /// <summary>Chooses a report in the tree and runs it as its link's script does.</summary>
-        private static string Run(Browser browser, string report)
+        /// <summary>Chooses a report in the tree and runs it as its link's script does, with the page's From and To days.</summary>
+        private static string Run(Browser browser, string report, string from = "", string to = "")
         {
             string path = Regex.Match(browser.Page, "value='([0-9:]+)';return true;\">" + Regex.Escape(report) + "<").Groups[1].Value;
-            return browser.PostBack(UniqueId(browser, "RadAjaxManager1"), "ACTIVATE",
+            return browser.PostBack(UniqueId(browser, "RadAjaxManager1"), "ACTIVATE;" + from + ";" + to,
                 new Dictionary<string, string> { { UniqueId(browser, "rtvReports_sel"), path } });
         }
 
@@ -62,6 +62,7 @@ namespace UserPasswordSelfServiceTests
         public void Reports_AfterReset_ListedPrintedExported()
         {
             AuditRecords.Add(Path.Combine(program.StateFolder, "service"), DateTime.Now, AuditType.SelfService, Activity.ResetPassword, "jdoe");
+            AuditRecords.Add(Path.Combine(program.StateFolder, "service"), DateTime.Now, AuditType.ScheduleFailures, Activity.ScheduleFailed, "Nightly");
             using (var browser = new Browser(program.Site))
             {
                 browser.Open("Admin/Login.aspx");
@@ -86,6 +87,13 @@ namespace UserPasswordSelfServiceTests
                 // A day with no activity.
                 browser.Open("Admin/Report/Reports.aspx?node=" + (int)ReportType.PasswordResetToday + "&DATE=2001-01-01");
                 Assert.Contains("No records.", browser.PostBack(UniqueId(browser, "RadAjaxManager1"), "RUN"));
+
+                // A range picked on the page: today's failure in it; none in a range with no activity.
+                string today = DateTime.Today.ToString("yyyy-MM-dd");
+                Assert.Contains("<td>Nightly</td>", Run(browser, "Schedule failures in a period", today, today));
+                Assert.Contains(",Nightly,example.local,ScheduleFailed,127.0.0.1,", Menu(browser, "Export to CSV"));
+                browser.Open("Admin/Report/Reports.aspx");
+                Assert.Contains("No records.", Run(browser, "Schedule failures in a period", "2001-01-01", "2001-01-31"));
             }
         }
     }

@@ -15,6 +15,10 @@
             <telerik:RadPanelItem Text="Refresh" Value="REFRESH" />
         </Items>
     </telerik:RadPanelBar>
+    <div>
+        From <input type="date" id="dateFrom" value="<%= DateTime.Today.ToString("yyyy-MM-dd") %>" />
+        to <input type="date" id="dateTo" value="<%= DateTime.Today.ToString("yyyy-MM-dd") %>" />
+    </div>
     <telerik:RadTreeView ID="rtvReports" runat="server" OnNodeClick="rtvReports_NodeClick">
         <Nodes>
             <telerik:RadTreeNode Text="Self-service" Value="129" Expanded="true" PostBack="false">
@@ -57,6 +61,7 @@
             <telerik:RadTreeNode Text="General" Value="792" Expanded="true" PostBack="false">
                 <Nodes>
                     <telerik:RadTreeNode Text="Schedule failures" Value="31" />
+                    <telerik:RadTreeNode Text="Schedule failures in a period" Value="115" NavigateUrl="javascript:activateReport()" />
                 </Nodes>
             </telerik:RadTreeNode>
         </Nodes>
@@ -79,9 +84,11 @@
     </telerik:RadWindowManager>
     <telerik:RadScriptBlock ID="RadScriptBlock1" runat="server">
         <script type="text/javascript">
-            // Reports run by the grid control: the tree's selection goes with the request.
+            // Reports run by the grid control: the tree's selection and the From and To days go
+            // with the request.
             function activateReport() {
-                $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('ACTIVATE');
+                $find('<%= RadAjaxManager1.ClientID %>').ajaxRequest('ACTIVATE;'
+                    + document.getElementById('dateFrom').value + ';' + document.getElementById('dateTo').value);
             }
             function showPrintPageMoldal(width, height) {
                 window.open('<%= ResolveUrl("~/Admin/Report/Print.aspx") %>', 'print', 'width=' + width + ',height=' + height + ',scrollbars=yes');

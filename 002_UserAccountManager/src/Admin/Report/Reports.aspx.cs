@@ -552,7 +552,9 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
             {
                 // Without a stored DATE the grid control is asked to generate with an empty
                 // argument. A stored value containing Inactive goes to the inactive-accounts
-                // report; any other stored value goes to the grid control.
+                // report; any other stored value goes to the grid control. The page's From and To
+                // fields come after the word as ";from;to" and are stored as that value.
+                if (e.Argument.StartsWith("ACTIVATE;")) Session["DATE"] = e.Argument.Substring("ACTIVATE;".Length);
                 if (Session["DATE"] != null)
                 {
                     if (Session["DATE"].ToString().Contains("Inactive"))

@@ -27,7 +27,8 @@ namespace ElreVan.Reports
     public static class CSVExport
     {
         /// <summary>
-        /// A row that lacks a column gets an empty field there.
+        /// A row that lacks a column gets an empty field there. The rows are keyed by the column
+        /// names without their blanks, as the grid's export writes them.
         /// </summary>
         public static void Export(CSVData data, string filePath)
         {
@@ -37,7 +38,7 @@ namespace ElreVan.Reports
                 foreach (Dictionary<string, string> row in data.Data)
                 {
                     string value;
-                    writer.WriteLine(string.Join(",", data.ColumnNames.Select(c => Quote(row.TryGetValue(c, out value) ? value : string.Empty))));
+                    writer.WriteLine(string.Join(",", data.ColumnNames.Select(c => Quote(row.TryGetValue(c.Replace(" ", ""), out value) ? value : string.Empty))));
                 }
             }
         }

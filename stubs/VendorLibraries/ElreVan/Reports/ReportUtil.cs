@@ -38,15 +38,15 @@ namespace ElreVan.Reports
             AppendRow(xml, captions);
             foreach (Dictionary<string, object> row in rows)
             {
-                // The row keys are the grid captions, which may still hold the <br> taken out of
-                // the captions passed here.
+                // The row keys are the grid captions without their blanks, which may still hold
+                // the <br> taken out of the captions passed here.
                 Dictionary<string, object> byCaption = new Dictionary<string, object>();
                 foreach (KeyValuePair<string, object> cell in row)
                     byCaption[cell.Key.Replace("<br>", "")] = cell.Value;
                 string[] cells = new string[captions.Length];
                 object value;
                 for (int i = 0; i < captions.Length; i++)
-                    cells[i] = byCaption.TryGetValue(captions[i], out value) && value != null ? value.ToString() : string.Empty;
+                    cells[i] = byCaption.TryGetValue(captions[i].Replace(" ", ""), out value) && value != null ? value.ToString() : string.Empty;
                 AppendRow(xml, cells);
             }
             return new MemoryStream(Encoding.UTF8.GetBytes(xml.ToString()));
