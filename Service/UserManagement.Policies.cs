@@ -67,6 +67,8 @@ namespace UserPasswordSelfServiceService
             policy.policyName = policyName ?? string.Empty;
             foreach (PasswordResetMethods method in Enum.GetValues(typeof(PasswordResetMethods)))
                 policy.OrderedResetFeatures[method] = method == PasswordResetMethods.SecurityQuestions;
+            // The captcha levels are the first the Security tab offers: level names the end-user pages' captcha parses.
+            policy.BackNoiseCaptcha = policy.LinenoiseCaptcha = policy.WarphingLevel = "None";
             return SelfServicePolicySettings.GetXElementFromClass(policy);
         }
 

@@ -74,7 +74,8 @@ namespace UserPasswordSelfServiceTests
         public void GetSelfServiceSettingsXML_NameNotStored_NewPolicySettings()
         {
             SelfServicePolicySettings read = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("NotStored", scope));
-            Assert.Equal(new object[] { "NotStored", string.Empty, 1 }, new object[] { read.policyName, read.Questions, read.Rank });
+            Assert.Equal(new object[] { "NotStored", string.Empty, 1, "None", "None", "None" },
+                new object[] { read.policyName, read.Questions, read.Rank, read.BackNoiseCaptcha, read.LinenoiseCaptcha, read.WarphingLevel });
             Assert.DoesNotContain("NotStored", Ranks().Keys.ToList());
         }
     }
