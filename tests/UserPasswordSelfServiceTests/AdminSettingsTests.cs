@@ -23,9 +23,7 @@ namespace UserPasswordSelfServiceTests
         /// <summary>A browser signed in as the seed administrator, on the page given.</summary>
         private Browser SignedIn(string page)
         {
-            var browser = new Browser(program.Site);
-            browser.Open("Admin/Login.aspx");
-            browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+            Browser browser = program.SignInAsAdministrator();
             browser.Open(page);
             Assert.EndsWith("/" + page, browser.Address.PathAndQuery);
             return browser;

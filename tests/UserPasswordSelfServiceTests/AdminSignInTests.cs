@@ -45,6 +45,15 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
+        /// <summary>A browser signed in to the admin portal as the seed administrator.</summary>
+        public Browser SignInAsAdministrator()
+        {
+            var browser = new Browser(Site);
+            browser.Open("Admin/Login.aspx");
+            browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+            return browser;
+        }
+
         public void Dispose()
         {
             StartScript("stop", 0);

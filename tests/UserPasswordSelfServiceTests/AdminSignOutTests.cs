@@ -20,10 +20,8 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void SignedOutAdministrator_OpeningTheAdminHomePage_LandsOnTheLoginPage()
         {
-            using (var browser = new Browser(program.Site))
+            using (Browser browser = program.SignInAsAdministrator())
             {
-                browser.Open("Admin/Login.aspx");
-                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
                 browser.PostBack(WebUtility.HtmlDecode(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*lnkbtnLogOut)&#39;").Groups[1].Value));
                 Assert.EndsWith("/Admin/Login.aspx", browser.Address.AbsolutePath);
 

@@ -57,13 +57,6 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
-        private Browser SignIn()
-        {
-            var browser = new Browser(program.Site);
-            browser.Open("Admin/Login.aspx");
-            browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
-            return browser;
-        }
 
         private static string Posted(Browser browser, string suffix)
         {
@@ -133,7 +126,7 @@ namespace UserPasswordSelfServiceTests
             string[] questions = SelfServiceRuleTests.DefaultQuestions;
             WithPolicy("AutoEnrolSales", ScopeType.User, new[] { "jdoe", "asmith" }, () =>
             {
-                using (Browser browser = SignIn())
+                using (Browser browser = program.SignInAsAdministrator())
                 {
                     // The policy editor's window: each question mapped to an attribute, the policy's users.
                     browser.Open("Admin/Default.aspx");
@@ -163,7 +156,7 @@ namespace UserPasswordSelfServiceTests
                     Assert.Equal(questions[1], Question(user));
                 }
 
-                using (Browser browser = SignIn())
+                using (Browser browser = program.SignInAsAdministrator())
                 {
                     browser.Open("Admin/Default.aspx");
                     OpenMenu(browser, "AutoEnroll\\.aspx");
@@ -189,7 +182,7 @@ namespace UserPasswordSelfServiceTests
                 {
                     WithPolicy("InviteEngineering", ScopeType.Group, new[] { "Engineering Team" }, () =>
                     {
-                        using (Browser browser = SignIn())
+                        using (Browser browser = program.SignInAsAdministrator())
                         {
                             OpenMenu(browser, "InviteUnenrolledUsers\\.aspx");
                             browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*lbMailConfig)&#39;").Groups[1].Value);

@@ -68,10 +68,8 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void Administrator_GrantsHelpDeskGroupResetAndUnlock_AndRandomPasswordRules_SeesThemAgain()
         {
-            using (var browser = new Browser(program.Site))
+            using (Browser browser = program.SignInAsAdministrator())
             {
-                browser.Open("Admin/Login.aspx");
-                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
                 // The administrator's sign-in is no agent's.
                 browser.Open("HelpDesk/ResetPassword.aspx");
                 Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);

@@ -31,10 +31,8 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void Administrator_SeesTheTrial_RequestsTwoFeatures_AndRegisteringIsRefused()
         {
-            using (var browser = new Browser(program.Site))
+            using (Browser browser = program.SignInAsAdministrator())
             {
-                browser.Open("Admin/Login.aspx");
-                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
                 string license = Text(browser.Open("Admin/License.aspx"));
                 Assert.EndsWith("/Admin/License.aspx", browser.Address.AbsolutePath);
                 Assert.Matches("Evaluation: \\d+ days left\\.", license);

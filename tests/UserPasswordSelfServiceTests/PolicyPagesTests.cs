@@ -24,13 +24,6 @@ namespace UserPasswordSelfServiceTests
             this.program = program;
         }
 
-        private Browser SignIn()
-        {
-            var browser = new Browser(program.Site);
-            browser.Open("Admin/Login.aspx");
-            browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
-            return browser;
-        }
 
         private static string Posted(Browser browser, string suffix)
         {
@@ -86,7 +79,7 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void NewPolicies_ListedMovedEditedAndDeleted_SameNameRefused()
         {
-            using (Browser browser = SignIn())
+            using (Browser browser = program.SignInAsAdministrator())
             {
                 browser.Open("Admin/Default.aspx");
                 OpenLink(browser, "SelfServicePolicy\\.aspx\\?new=");
@@ -168,7 +161,7 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void PolicyTabs_QuestionsMethodsLockoutAndNotifications_SavedAndShownAgain_TooFewQuestionsRefused()
         {
-            using (Browser browser = SignIn())
+            using (Browser browser = program.SignInAsAdministrator())
             {
                 browser.Open("Admin/Default.aspx");
                 OpenLink(browser, "SelfServicePolicy\\.aspx\\?new=");
@@ -225,7 +218,7 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void PolicyTabs_ResetMethodsWithoutWhatTheyNeed_Refused()
         {
-            using (Browser browser = SignIn())
+            using (Browser browser = program.SignInAsAdministrator())
             {
                 browser.Open("Admin/SelfServicePolicy.aspx?new=true&from=ResetPolicy&parameter=Group");
                 OpenTab(browser, "Reset methods");

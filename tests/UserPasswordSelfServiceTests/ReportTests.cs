@@ -63,10 +63,8 @@ namespace UserPasswordSelfServiceTests
         {
             AuditRecords.Add(Path.Combine(program.StateFolder, "service"), DateTime.Now, AuditType.SelfService, Activity.ResetPassword, "jdoe");
             AuditRecords.Add(Path.Combine(program.StateFolder, "service"), DateTime.Now, AuditType.ScheduleFailures, Activity.ScheduleFailed, "Nightly");
-            using (var browser = new Browser(program.Site))
+            using (Browser browser = program.SignInAsAdministrator())
             {
-                browser.Open("Admin/Login.aspx");
-                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
                 browser.Open("Admin/Report/Reports.aspx");
 
                 // cgray is disabled and takes part in no job: never enrolled.

@@ -61,10 +61,8 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void Administrator_DesignsALayoutForSales_AndRanksExportsAndImportsIt()
         {
-            using (var browser = new Browser(program.Site))
+            using (Browser browser = program.SignInAsAdministrator())
             {
-                browser.Open("Admin/Login.aspx");
-                browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } });
                 browser.Open("Admin/SelfUpdates/SelfUpdate.aspx");
                 // "New layout" asks for the name and sends it to the page; the editor opens.
                 browser.PostBack(AjaxManager, "Sales profile");
