@@ -353,7 +353,9 @@ namespace UserPasswordSelfServiceService
             progress.ResetUrl = resetUrl;
             List<PasswordResetMethods> methods = GetResetMethods(policy);
             code = ServiceCodes.Success;
-            if (policy.EnableSelectedPasswordResetMethods && methods.Count > Math.Max(1, policy.NoOfResetMethods))
+            // "Any N of the ticked methods" (EnableSelectedPasswordResetMethods off) lets the user choose
+            // when more are ticked; with it on the user goes through every ticked method.
+            if (!policy.EnableSelectedPasswordResetMethods && methods.Count > Math.Max(1, policy.NoOfResetMethods))
                 return PasswordResetState.OptionChoosing;
             progress.Methods = methods;
             return GetPasswordResetStatus(userName, language, sessionId, clientIp, resetUrl, policyXml, out code, out message);

@@ -44,6 +44,9 @@ namespace UserPasswordSelfServiceTests
             policy.mobileCodeSettings = new MobileCodeVerificationSettings { to = "sms@example.local", subject = "Code", body = "Your code: {code}" };
             foreach (PasswordResetMethods method in new[] { PasswordResetMethods.SecurityQuestions, PasswordResetMethods.MobileCode, PasswordResetMethods.EmailVerification })
                 policy.OrderedResetFeatures[method] = true;
+            // The user goes through any one of the ticked methods: the page offers the choice.
+            policy.EnableSelectedPasswordResetMethods = false;
+            policy.NoOfResetMethods = 1;
             string xml = SelfServicePolicySettings.GetXElementFromClass(policy);
             if (!service.AddSelfServiceSettings(PolicyName, xml, Scope, null, null, null))
                 service.SaveSelfServiceSettings(PolicyName, xml, Scope, null, null, null);
