@@ -112,16 +112,24 @@ namespace UserPasswordSelfServiceTests
                 Assert.False(SignsIn("Willow#2024"));
                 Assert.True(SignsIn("Aspen#2025"));
 
-                // Enrol: signed in with the new password, two answers, then the summary and enrol.
+                // Enrol: signed in with the new password, two answers to questions other than the
+                // list's first (the first picked by the list's postback, the second with Next alone),
+                // then the summary and enrol; a second sign-in is told the questions are enrolled.
                 using (Browser browser = new Browser(program.Site, Phone))
                 {
                     browser.Open("User/Mobile/Enroll.aspx");
                     browser.Click("btnNext", Values("tbUserName", "tkim", "tbPassword", "Aspen#2025"));
                     Assert.Contains("Question 1 of 2", browser.Page);
+                    browser.PostBack("ddlQuestion", "", Values("ddlQuestion", "Name of your pet?"));
                     browser.Click("btnNext", Values("ctbAnswer", "Lisbon"));
-                    browser.Click("btnNext", Values("ctbAnswer", "Twelve"));
+                    browser.Click("btnNext", Values("ddlQuestion", "Name of your best friend in school?", "ctbAnswer", "Twelve"));
+                    Assert.Contains("Name of your pet?", browser.Page);
+                    Assert.Contains("Name of your best friend in school?", browser.Page);
                     browser.Click("btnEnroll");
                     Assert.Contains("Enrollment completed.", browser.Page);
+                    browser.Open("User/Mobile/Enroll.aspx");
+                    browser.Click("btnNext", Values("tbUserName", "tkim", "tbPassword", "Aspen#2025"));
+                    Assert.Contains("You have already enrolled your security questions.", browser.Page);
                 }
 
                 // Reset: a wrong answer is refused; the right ones lead to the new password.
@@ -132,8 +140,10 @@ namespace UserPasswordSelfServiceTests
                     browser.Click("btnNext", Values("tbUserName", "tkim"));
                     browser.Click("btnNext", Values("txtAnswer", "Porto"));
                     Assert.Contains("Wrong answer.", browser.Page);
-                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
+                    Assert.Contains("Name of your best friend in school?", browser.Page);
                     browser.Click("btnNext", Values("txtAnswer", "Twelve"));
+                    Assert.Contains("Name of your pet?", browser.Page);
+                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
                     browser.Click("btReset", Values("txtNewPassword", "Cypress#2026", "txtConfirmPassword", "Cypress#2026", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
                 }
                 Assert.True(SignsIn("Cypress#2026"));
@@ -147,8 +157,8 @@ namespace UserPasswordSelfServiceTests
                     browser.Open("User/Mobile/Home.aspx");
                     browser.Open("User/Mobile/UnlockAccount.aspx");
                     browser.Click("btnNext", Values("tbUserName", "tkim"));
-                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
                     browser.Click("btnNext", Values("txtAnswer", "Twelve"));
+                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
                     Assert.Contains("Unlocked successfully.", browser.Page);
                 }
                 Assert.True(SignsIn("Cypress#2026"));

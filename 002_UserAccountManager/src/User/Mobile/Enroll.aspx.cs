@@ -747,7 +747,9 @@ namespace UserAccountManager.User.Mobile
             string strStrLangQS = Request.QueryString[ResourceHandler.GetTextByKey(QS.Lang)];
 
 
-            if (Session[ResourceHandler.GetTextByKey(SV.StartIndex)] == null)
+            // UIMode marks the first question loaded (the GET clears it); StartIndex stays empty until
+            // the first Next, so reading it here reloaded the list over the user's choice.
+            if (Session[ResourceHandler.GetTextByKey(SV.UIMode)] == null)
             {
                 LoadFirstQuestion();
                 Session[ResourceHandler.GetTextByKey(SV.UIMode)] = ResourceHandler.GetTextByKey(CR.UseeEnrollMode);
