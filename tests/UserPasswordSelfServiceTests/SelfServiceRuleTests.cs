@@ -113,8 +113,12 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal(QuestionAndAnswerState.Error, Answer("blee", DefaultQuestions[1], "Fourteen", policy, false, out next, out code));
             Assert.Equal(ServiceCodes.ResetLockOutError, code);
 
-            Assert.Equal(UserState.Locked, First(true, "blee", policy, out question, out code));
+            // The minutes left go with the code, for the page's text.
+            object minutes;
+            bool enrolled;
+            Assert.Equal(UserState.Locked, service.GetFirstQuestion(true, "blee", "en", "127.0.0.1", "s", Scope, policy, out question, out code, out minutes, out enrolled));
             Assert.Equal(ServiceCodes.TryAfterNminutes, code);
+            Assert.Equal("10", minutes);
         }
 
         [Fact]
