@@ -424,12 +424,9 @@ namespace UserAccountManager
                         (char)(53154-215),(char)(49390-159)}), code.ToString()).ToString(), (string[])(message as string[]));
                     break;
                 default:
-                    // Every other code maps directly to its resource text, and message is ignored but for
-                    // TryAfterNminutes, whose minutes from the service fill the text's {0}.
+                    // Every other code maps directly to its resource text, and message is ignored.
                     translatedError = this.GetGlobalResourceObject(new string(new char[]{(char)(44836-18),(char)(42920/424-9),
                         (char)(51053+165),(char)(55945/381-105),(char)(21093+99),(char)(18048+144),(char)(48029-293)}), code.ToString()).ToString();
-                    if (code == ServiceCodes.TryAfterNminutes)
-                        translatedError = string.Format(translatedError, message);
                     break;
             }
             if (Constants.isDebugEnabled)
