@@ -422,7 +422,7 @@ namespace UserPasswordSelfServiceService
                     progress.LinkSent = DateTime.Now;
                     string link = (string.IsNullOrEmpty(progress.ResetUrl) ? url : progress.ResetUrl).Split('?')[0]
                         + "?" + Constants.QueryStringVerifier + "=" + progress.Verifier + "&tokenid=" + DataManagement.GetGUID(result.Path)
-                        + "&configureData=" + Uri.EscapeDataString(policy.policyName);
+                        + "&configureData=" + Uri.EscapeDataString(policy.policyName) + "&CurrentScope=" + Uri.EscapeDataString(GetScopeDistinguishedName());
                     string subject, text;
                     MailConfigurationSettings.GetMailContent(email.DicEmailVerification, language ?? string.Empty, out subject, out text);
                     string to = GetValue(user, string.IsNullOrEmpty(email.PrimaryMailId) ? "mail" : email.PrimaryMailId);

@@ -180,9 +180,9 @@ namespace UserPasswordSelfServiceCommon
         public const string DisabledFeature = "feature";
         public const string queryTicket = "ticket";
         public const string queryLicenseWarning = "licenseWarning";
-        public const string RequestQueryStringForReset = "tokenid";
-        public const string RequestQueryScopeDN = "scope";
-        public const string RequestWebRemoting = "remoting";
+        public const string RequestQueryStringForReset = "verifier";
+        public const string RequestQueryScopeDN = "CurrentScope";
+        public const string RequestWebRemoting = "configureData";
         public const string checkTicketFromQueryString = "CheckTicketFromQueryString";
         public const int BHDSConnNameInWebConfig = 0;
 

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
+using System.Text.RegularExpressions;
 using UserPasswordSelfServiceCommon;
 using UserPasswordSelfServiceInterface;
 using Xunit;
@@ -32,8 +33,11 @@ namespace UserPasswordSelfServiceTests
             return values;
         }
 
-        /// <summary>A policy for tkim with two of the default questions to enrol, answer on a reset and on an unlock.</summary>
-        private static void WithPolicy(Action test)
+        /// <summary>
+        /// A policy for tkim with two of the default questions to enrol, answer on a reset and on an
+        /// unlock; or, with the mailed link, a reset by the link alone.
+        /// </summary>
+        private static void WithPolicy(Action test, bool mailedLink = false)
         {
             IUserManagement service = RemotingClient.GetUserManagementInterface();
             string scope = service.GetScopeDistinguishedName();
@@ -45,7 +49,10 @@ namespace UserPasswordSelfServiceTests
                 noOfQuestions = 2, noOfQnsToAnswerOnReset = 2, noOfQnsToAnswerOnUnlock = 2, ResetLockoutThreshold = 3, ResetLockoutDuration = 10,
                 EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low"
             };
-            Assert.True(service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null));
+            if (mailedLink)
+                policy.OrderedResetFeatures[PasswordResetMethods.EmailVerification] = true;
+            if (!service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null))
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
             try
             {
                 test();
@@ -95,7 +102,7 @@ namespace UserPasswordSelfServiceTests
         }
 
         [Fact]
-        public void Tkim_ChangesThePassword_Enrols_ResetsItWithTheAnswers_AndUnlocksTheAccount()
+        public void Tkim_ChangesThePassword_Enrols_ResetsItWithTheAnswers_UnlocksTheAccount_AndResetsItByTheMailedLink()
         {
             WithPolicy(() =>
             {
@@ -163,6 +170,43 @@ namespace UserPasswordSelfServiceTests
                 }
                 Assert.True(SignsIn("Cypress#2026"));
             });
+
+            // Reset by the mailed link: asked for on the mobile reset page, the mail's link opens
+            // that page (in the phone's browser, which went through Home), and the new password works.
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName();
+            string mailServer = service.GetMailServerSettingsXML(scope);
+            using (MailSink sink = new MailSink())
+            {
+                MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
+                service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), scope, null, null, null);
+                try
+                {
+                    WithPolicy(() =>
+                    {
+                        using (Browser browser = new Browser(program.Site, Phone))
+                        {
+                            browser.Open("User/Mobile/Home.aspx");
+                            browser.Open("User/Mobile/ResetPassword.aspx");
+                            browser.Click("btnNext", Values("tbUserName", "tkim"));
+                        }
+                        string text = sink.WaitFor(1).Single().Replace("=\r\n", string.Empty).Replace("=3D", "=");
+                        string link = Regex.Match(text, "http://\\S*/User/Mobile/ResetPassword.aspx\\?\\S+").Value;
+                        using (Browser browser = new Browser(program.Site, Phone))
+                        {
+                            browser.Open("User/Mobile/Home.aspx");
+                            browser.Open(link);
+                            browser.Click("btReset", Values("txtNewPassword", "Maple#2027", "txtConfirmPassword", "Maple#2027", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
+                        }
+                    }, true);
+                }
+                finally
+                {
+                    if (!string.IsNullOrEmpty(mailServer))
+                        service.SaveMailServerSettingsXml(mailServer, scope, null, null, null);
+                }
+            }
+            Assert.True(SignsIn("Maple#2027"));
         }
     }
 }

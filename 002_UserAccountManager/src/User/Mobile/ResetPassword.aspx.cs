@@ -117,7 +117,7 @@ namespace UserAccountManager.User.Mobile
                     // An emailed link carries the reset key in the query string. The language cell
                     // is hidden on this path because the user arrives partway through the flow.
                     tdLanguage.Visible = false;
-                    string configrationGUID = Request.QueryString[Constants.RequestQueryScopeDN];
+                    string configrationGUID = Request.QueryString["tokenid"];
                     string emailGUID = Request.QueryString[Constants.RequestQueryStringForReset];
                     // Spaces in the scope DN and remoting details were written as
                     // Constants.UrlSpaceJoiner in the link. Replacing each joiner with a single
