@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
 using Xunit;
 
 namespace UserPasswordSelfServiceTests
@@ -42,6 +44,50 @@ namespace UserPasswordSelfServiceTests
                 string output = process.StandardOutput.ReadToEnd();
                 process.WaitForExit();
                 return output + error;
+            }
+        }
+
+        /// <summary>
+        /// Runs the test while the policy (added, or saved over the stored one of its name) holds
+        /// its users, then empties that policy's scope, so that it holds nobody for the other
+        /// jobs' tests.
+        /// </summary>
+        internal static void WithPolicy(SelfServicePolicySettings policy, Action test)
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName(), xml = SelfServicePolicySettings.GetXElementFromClass(policy);
+            if (!service.AddSelfServiceSettings(policy.policyName, xml, scope, null, null, null))
+                service.SaveSelfServiceSettings(policy.policyName, xml, scope, null, null, null);
+            try
+            {
+                test();
+            }
+            finally
+            {
+                SelfServicePolicySettings stored = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(policy.policyName, scope));
+                stored.utilizers = string.Empty;
+                service.SaveSelfServiceSettings(policy.policyName, SelfServicePolicySettings.GetXElementFromClass(stored), scope, null, null, null);
+            }
+        }
+
+        /// <summary>Runs the test with the mail server settings pointed at a sink of its own, then puts them back.</summary>
+        internal static void WithMailSink(Action<MailSink> test)
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName(), mailServer = service.GetMailServerSettingsXML(scope);
+            using (MailSink sink = new MailSink())
+            {
+                MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
+                service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), scope, null, null, null);
+                try
+                {
+                    test(sink);
+                }
+                finally
+                {
+                    if (!string.IsNullOrEmpty(mailServer))
+                        service.SaveMailServerSettingsXml(mailServer, scope, null, null, null);
+                }
             }
         }
 

@@ -42,19 +42,7 @@ namespace UserPasswordSelfServiceTests
             Policy scope = new Policy();
             scope.dicPolicy[type] = objects.Select(o => service.GetGuidFromSamAccountName(o, service.GetDomainName())).ToList();
             policy.utilizers = scope.GetXElementFromClass();
-            string xml = SelfServicePolicySettings.GetXElementFromClass(policy);
-            if (!service.AddSelfServiceSettings(name, xml, Scope, null, null, null))
-                service.SaveSelfServiceSettings(name, xml, Scope, null, null, null);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(name, Scope));
-                policy.utilizers = string.Empty;
-                service.SaveSelfServiceSettings(name, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
-            }
+            RunningProgram.WithPolicy(policy, test);
         }
 
 
@@ -173,55 +161,44 @@ namespace UserPasswordSelfServiceTests
         [Fact]
         public void EngineeringUnenrolled_Invited_OneMailEach_TheUserWithoutMailListedApart()
         {
-            string mailServer = service.GetMailServerSettingsXML(Scope);
-            using (MailSink sink = new MailSink())
+            RunningProgram.WithMailSink(sink =>
             {
-                MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
-                service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), Scope, null, null, null);
-                try
+                WithPolicy("InviteEngineering", ScopeType.Group, new[] { "Engineering Team" }, () =>
                 {
-                    WithPolicy("InviteEngineering", ScopeType.Group, new[] { "Engineering Team" }, () =>
+                    using (Browser browser = program.SignInAsAdministrator())
                     {
-                        using (Browser browser = program.SignInAsAdministrator())
+                        OpenMenu(browser, "InviteUnenrolledUsers\\.aspx");
+                        browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*lbMailConfig)&#39;").Groups[1].Value);
+                        browser.Callback("__Page", "ddl_dropdown;Enrol now;en;Please enrol your security questions.");
+                        browser.Click("btnSave");
+                        Assert.Contains("The invitation texts are saved.", browser.Page);
+
+                        string policies = Posted(browser, "ddlPolicies");
+                        browser.PostBack(policies, "", new Dictionary<string, string> { { policies, Option(browser, policies, "InviteEngineering") } });
+                        browser.Click("btnResolveUsers");
+                        Poll(browser, "__Page", "stop~", "stopped");
+                        AjaxRequest(browser, "res-");
+                        List<string> listed = Regex.Matches(browser.Page, "checkboxItems\"[^>]*/><label[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
+                        Assert.Contains("cgray", listed);
+                        Assert.Empty(service.GetEnrolledOrUnenrolledUsersFormUsersList(listed, Scope, true));
+
+                        string whole = browser.FieldName("checkboxWhole");
+                        browser.PostBack(whole, "", new Dictionary<string, string> { { whole, "on" } });
+                        browser.Click("btnNotify");
+                        Poll(browser, "__Page", "get~", "stopped");
+                        AjaxRequest(browser, "invite-");
+                        string results = Text(browser);
+                        Assert.Contains("cgray NoMailAddress", results);
+                        List<string> mails = sink.WaitFor(listed.Count - 1);
+                        Assert.Equal(listed.Count - 1, mails.Count);
+                        foreach (string user in listed.Where(u => u != "cgray"))
                         {
-                            OpenMenu(browser, "InviteUnenrolledUsers\\.aspx");
-                            browser.PostBack(Regex.Match(browser.Page, "__doPostBack\\(&#39;([^&]*lbMailConfig)&#39;").Groups[1].Value);
-                            browser.Callback("__Page", "ddl_dropdown;Enrol now;en;Please enrol your security questions.");
-                            browser.Click("btnSave");
-                            Assert.Contains("The invitation texts are saved.", browser.Page);
-
-                            string policies = Posted(browser, "ddlPolicies");
-                            browser.PostBack(policies, "", new Dictionary<string, string> { { policies, Option(browser, policies, "InviteEngineering") } });
-                            browser.Click("btnResolveUsers");
-                            Poll(browser, "__Page", "stop~", "stopped");
-                            AjaxRequest(browser, "res-");
-                            List<string> listed = Regex.Matches(browser.Page, "checkboxItems\"[^>]*/><label[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value).ToList();
-                            Assert.Contains("cgray", listed);
-                            Assert.Empty(service.GetEnrolledOrUnenrolledUsersFormUsersList(listed, Scope, true));
-
-                            string whole = browser.FieldName("checkboxWhole");
-                            browser.PostBack(whole, "", new Dictionary<string, string> { { whole, "on" } });
-                            browser.Click("btnNotify");
-                            Poll(browser, "__Page", "get~", "stopped");
-                            AjaxRequest(browser, "invite-");
-                            string results = Text(browser);
-                            Assert.Contains("cgray NoMailAddress", results);
-                            List<string> mails = sink.WaitFor(listed.Count - 1);
-                            Assert.Equal(listed.Count - 1, mails.Count);
-                            foreach (string user in listed.Where(u => u != "cgray"))
-                            {
-                                Assert.Contains(user + " Invited", results);
-                                Assert.Single(mails, m => m.Contains("To: " + user + "@example.local") && m.Contains("Subject: Enrol now"));
-                            }
+                            Assert.Contains(user + " Invited", results);
+                            Assert.Single(mails, m => m.Contains("To: " + user + "@example.local") && m.Contains("Subject: Enrol now"));
                         }
-                    });
-                }
-                finally
-                {
-                    if (!string.IsNullOrEmpty(mailServer))
-                        service.SaveMailServerSettingsXml(mailServer, Scope, null, null, null);
-                }
-            }
+                    }
+                });
+            });
         }
     }
 

@@ -27,23 +27,12 @@ namespace UserPasswordSelfServiceTests
         internal static void WithPolicyFor(Action test, params string[] users)
         {
             IUserManagement service = RemotingClient.GetUserManagementInterface();
-            string domain = service.GetDomainName(), scope = service.GetScopeDistinguishedName();
+            string domain = service.GetDomainName();
             Policy utilizers = new Policy();
             utilizers.dicPolicy[ScopeType.User] = users.Select(u => service.GetGuidFromSamAccountName(u, domain)).ToList();
             SelfServicePolicySettings policy = new SelfServicePolicySettings { policyName = PolicyName, utilizers = utilizers.GetXElementFromClass(),
                 EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low" };
-            if (!service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null))
-                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, scope));
-                policy.utilizers = string.Empty;
-                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
-            }
+            RunningProgram.WithPolicy(policy, test);
         }
 
         /// <summary>Opens Home, follows the change-password link to the sign-in panel and signs in.</summary>

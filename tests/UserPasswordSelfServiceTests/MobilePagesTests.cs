@@ -40,7 +40,6 @@ namespace UserPasswordSelfServiceTests
         private static void WithPolicy(Action test, bool mailedLink = false)
         {
             IUserManagement service = RemotingClient.GetUserManagementInterface();
-            string scope = service.GetScopeDistinguishedName();
             Policy utilizers = new Policy();
             utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName("tkim", service.GetDomainName()) };
             SelfServicePolicySettings policy = new SelfServicePolicySettings
@@ -51,17 +50,7 @@ namespace UserPasswordSelfServiceTests
             };
             if (mailedLink)
                 policy.OrderedResetFeatures[PasswordResetMethods.EmailVerification] = true;
-            if (!service.AddSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null))
-                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                policy.utilizers = string.Empty;
-                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), scope, null, null, null);
-            }
+            RunningProgram.WithPolicy(policy, test);
         }
 
         /// <summary>Signs in on the mobile enrolment page; true when the sign-in passed.</summary>
@@ -173,39 +162,26 @@ namespace UserPasswordSelfServiceTests
 
             // Reset by the mailed link: asked for on the mobile reset page, the mail's link opens
             // that page (in the phone's browser, which went through Home), and the new password works.
-            IUserManagement service = RemotingClient.GetUserManagementInterface();
-            string scope = service.GetScopeDistinguishedName();
-            string mailServer = service.GetMailServerSettingsXML(scope);
-            using (MailSink sink = new MailSink())
+            RunningProgram.WithMailSink(sink =>
             {
-                MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
-                service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), scope, null, null, null);
-                try
+                WithPolicy(() =>
                 {
-                    WithPolicy(() =>
+                    using (Browser browser = new Browser(program.Site, Phone))
                     {
-                        using (Browser browser = new Browser(program.Site, Phone))
-                        {
-                            browser.Open("User/Mobile/Home.aspx");
-                            browser.Open("User/Mobile/ResetPassword.aspx");
-                            browser.Click("btnNext", Values("tbUserName", "tkim"));
-                        }
-                        string text = sink.WaitFor(1).Single().Replace("=\r\n", string.Empty).Replace("=3D", "=");
-                        string link = Regex.Match(text, "http://\\S*/User/Mobile/ResetPassword.aspx\\?\\S+").Value;
-                        using (Browser browser = new Browser(program.Site, Phone))
-                        {
-                            browser.Open("User/Mobile/Home.aspx");
-                            browser.Open(link);
-                            browser.Click("btReset", Values("txtNewPassword", "Maple#2027", "txtConfirmPassword", "Maple#2027", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
-                        }
-                    }, true);
-                }
-                finally
-                {
-                    if (!string.IsNullOrEmpty(mailServer))
-                        service.SaveMailServerSettingsXml(mailServer, scope, null, null, null);
-                }
-            }
+                        browser.Open("User/Mobile/Home.aspx");
+                        browser.Open("User/Mobile/ResetPassword.aspx");
+                        browser.Click("btnNext", Values("tbUserName", "tkim"));
+                    }
+                    string text = sink.WaitFor(1).Single().Replace("=\r\n", string.Empty).Replace("=3D", "=");
+                    string link = Regex.Match(text, "http://\\S*/User/Mobile/ResetPassword.aspx\\?\\S+").Value;
+                    using (Browser browser = new Browser(program.Site, Phone))
+                    {
+                        browser.Open("User/Mobile/Home.aspx");
+                        browser.Open(link);
+                        browser.Click("btReset", Values("txtNewPassword", "Maple#2027", "txtConfirmPassword", "Maple#2027", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
+                    }
+                }, true);
+            });
             Assert.True(SignsIn("Maple#2027"));
         }
     }

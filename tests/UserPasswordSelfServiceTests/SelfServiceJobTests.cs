@@ -47,19 +47,7 @@ namespace UserPasswordSelfServiceTests
             // The user goes through any one of the ticked methods: the page offers the choice.
             policy.EnableSelectedPasswordResetMethods = false;
             policy.NoOfResetMethods = 1;
-            string xml = SelfServicePolicySettings.GetXElementFromClass(policy);
-            if (!service.AddSelfServiceSettings(PolicyName, xml, Scope, null, null, null))
-                service.SaveSelfServiceSettings(PolicyName, xml, Scope, null, null, null);
-            try
-            {
-                test();
-            }
-            finally
-            {
-                policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, Scope));
-                policy.utilizers = string.Empty;
-                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
-            }
+            RunningProgram.WithPolicy(policy, test);
         }
 
         private Browser SignInToEnroll(string user, string password)
@@ -174,21 +162,7 @@ namespace UserPasswordSelfServiceTests
         /// <summary>Runs the test with the mail server settings pointed at a sink of its own, then puts them back.</summary>
         private void WithMailSink(Action<MailSink> test)
         {
-            string mailServer = service.GetMailServerSettingsXML(Scope);
-            using (MailSink sink = new MailSink())
-            {
-                MailServerSettings mail = new MailServerSettings { mailServer = "127.0.0.1", portAddress = sink.Port, isSSLEnabled = false };
-                service.SaveMailServerSettingsXml(MailServerSettings.GetMailServerSettingXElement(mail), Scope, null, null, null);
-                try
-                {
-                    WithPolicyFor(() => test(sink), "mjones");
-                }
-                finally
-                {
-                    if (!string.IsNullOrEmpty(mailServer))
-                        service.SaveMailServerSettingsXml(mailServer, Scope, null, null, null);
-                }
-            }
+            RunningProgram.WithMailSink(sink => WithPolicyFor(() => test(sink), "mjones"));
         }
 
         // mjones asks for a link, opens the mailed link once, sets a new password and signs in.
