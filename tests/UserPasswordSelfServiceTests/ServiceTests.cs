@@ -44,15 +44,24 @@ namespace UserPasswordSelfServiceTests
             if (prepareState != null)
                 prepareState(StateFolder);
 
-            int port = FreePort();
-            process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" Port={1} \"StateFolder={2}\" \"DirectoryStandInFile={3}\"",
-                Path.Combine(program, "UserPasswordSelfServiceService.exe"), port, StateFolder, directory))
-            { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
-            string line;
-            while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("Listening"))
-            { }
+            // The free port is released before the service binds it, so another process may take it
+            // in between: then the service exits with the address in use, and starts on another port.
+            int port;
+            string line, error = null;
+            do
+            {
+                port = FreePort();
+                process = Process.Start(new ProcessStartInfo("mono", string.Format("\"{0}\" Port={1} \"StateFolder={2}\" \"DirectoryStandInFile={3}\"",
+                    Path.Combine(program, "UserPasswordSelfServiceService.exe"), port, StateFolder, directory))
+                { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+                while ((line = process.StandardOutput.ReadLine()) != null && !line.StartsWith("Listening"))
+                { }
+                if (line == null)
+                    error = process.StandardError.ReadToEnd();
+            }
+            while (line == null && error.Contains("Address already in use"));
             if (line == null)
-                throw new InvalidOperationException("The service did not start: " + process.StandardError.ReadToEnd());
+                throw new InvalidOperationException("The service did not start: " + error);
             Service = RemotingClient.GetUserManagementInterface(new RemotingScopeDetails { url = string.Format("tcp://127.0.0.1:{0}/{1}", port, RemotingClient.ObjectUri) });
         }
 
