@@ -189,7 +189,8 @@ namespace Telerik.Web.UI
     // ----- RadWindow -----
 
     /// <summary>A popup: a fixed panel with a title bar and an iframe showing NavigateUrl (or its
-    /// ContentTemplate). VisibleOnPageLoad opens it when the page loads; radopen() opens it on the client.</summary>
+    /// ContentTemplate). VisibleOnPageLoad opens it when the page loads; radopen() opens it on the client. An
+    /// open window whose content holds the page's ajax manager stays open on a postback from inside it.</summary>
     [ParseChildren(true), PersistChildren(false)]
     public class RadWindow : WebControl, INamingContainer
     {
@@ -229,9 +230,27 @@ namespace Telerik.Web.UI
         PlaceHolder contentContainer;
         public Control ContentContainer { get { return contentContainer ?? (Control)this; } }
 
+        bool wasOpen;
+        protected override void LoadViewState(object savedState) { base.LoadViewState(savedState); wasOpen = VisibleOnPageLoad; }
+        /// <summary>Whether the postback is an ajax request from inside the window: its source (__EVENTTARGET or
+        /// the clicked button) is inside, as is the page's ajax manager, which ajaxifies the window's content.</summary>
+        bool AjaxRequestFromInside()
+        {
+            string inside = UniqueID + IdSeparator, target = Page.Request.Form["__EVENTTARGET"];
+            RadAjaxManager manager = RadAjaxManager.GetCurrent(Page);
+            if (manager == null || !manager.UniqueID.StartsWith(inside)) return false;
+            if (!string.IsNullOrEmpty(target)) return target.StartsWith(inside);
+            foreach (string name in Page.Request.Form.AllKeys)
+                if (name != null && name.StartsWith(inside) && Page.FindControl(name) is IButtonControl) return true;
+            return false;
+        }
+
         protected override void OnPreRender(EventArgs e)
         {
             base.OnPreRender(e);
+            // An ajax request from inside the open window updates its content only: the window is not
+            // rendered anew, so it stays open whatever the page's load code set.
+            if (wasOpen && AjaxRequestFromInside()) VisibleOnPageLoad = true;
             ClientScript.Register(this, "__rs.win('" + ClientID + "'," + ClientScript.Js(ID) + "," + (VisibleOnPageLoad ? "true" : "false") + ");");
         }
         protected override void AddAttributesToRender(HtmlTextWriter writer)

@@ -51,17 +51,31 @@ namespace UserPasswordSelfServiceTests
             return string.Concat(Regex.Matches(svg, "<text[^>]*>([^<]*)</text>").Cast<Match>().Select(m => m.Groups[1].Value));
         }
 
+        /// <summary>Each refused change comes back with the window open and its message in it, as the
+        /// window's ajax request leaves it; the good change then signs dnew in. (dnew must change the
+        /// password only once on the running program, so one test walks both.)</summary>
         [Fact]
-        public void Dnew_MustChangeAtSignIn_ChangesInTheWindow_ThenSignsIn()
+        public void Dnew_MustChangeAtSignIn_IsToldInTheOpenWindowWhatIsRefused_ThenChangesAndSignsIn()
         {
             HomeSignInTests.WithPolicyFor(() =>
             {
                 using (Browser browser = HomeSignInTests.SignIn(program.Site, "dnew", "Welcome#2024"))
                 {
-                    Assert.Contains("__rs.win('rwChangePassword','rwChangePassword',true)", browser.Page);
-                    Dictionary<string, string> values = Passwords("Welcome#2024", "Orchard#2025", "Orchard#2025");
-                    values["TextBox4"] = Captcha(browser.Page);
-                    browser.Click("btnChange", values);
+                    var changes = new[]
+                    {
+                        Tuple.Create(Passwords("Welcome#2024", "Orchard#2025", "Orchard#2026"), "The new password and its confirmation do not match."),
+                        Tuple.Create(Passwords("Wrong#2024", "Orchard#2025", "Orchard#2025"), "The old password is not correct."),
+                        Tuple.Create(Passwords("Welcome#2024", "abc", "abc"), "The password does not meet the password policy requirements."),
+                        Tuple.Create(Passwords("Welcome#2024", "Orchard#2025", "Orchard#2025"), (string)null),
+                    };
+                    foreach (Tuple<Dictionary<string, string>, string> change in changes)
+                    {
+                        Assert.Contains("__rs.win('rwChangePassword','rwChangePassword',true)", browser.Page);
+                        change.Item1["TextBox4"] = Captcha(browser.Page);
+                        browser.Click("btnChange", change.Item1);
+                        if (change.Item2 != null)
+                            Assert.Contains(change.Item2, browser.Page.Substring(browser.Page.IndexOf("id=\"rwChangePassword\"")));
+                    }
                     Assert.EndsWith("/ChangePassword.aspx", browser.Address.AbsolutePath);
                     Assert.Matches("Signed in as:\\s*(<[^>]+>\\s*)*dnew", browser.Page);
                 }
