@@ -128,13 +128,14 @@ namespace UserPasswordSelfServiceService
         }
 
         /// <summary>
-        /// The account names of the scope's users that the utilizers (a Policy string) hold.
+        /// The account names of the scope's users that the utilizers (a Policy string) hold,
+        /// without the excluded ones unless withExcluded.
         /// </summary>
-        private List<string> GetUsersInScope(string utilizers)
+        private List<string> GetUsersInScope(string utilizers, bool withExcluded)
         {
             return Search(string.Empty, "(&(objectCategory=person)(objectClass=user))")
                 .Select(result => First(result, "sAMAccountName"))
-                .Where(name => IsInScope(utilizers, GetUserScope(name)))
+                .Where(name => { UserScope user = GetUserScope(name); return IsInScope(utilizers, user) && (withExcluded || !IsExcluded(user)); })
                 .ToList();
         }
 
@@ -154,7 +155,7 @@ namespace UserPasswordSelfServiceService
             SaveSelfServiceSettings(policyName, policyXml, GetScopeDistinguishedName(), null, null, null);
             Dictionary<string, string> attributes = QuestionsAndAnswers.LoadQuestionsAndAnswers(answersXml).questionsAndAnswers
                 .ToDictionary(pair => pair.Key, pair => pair.Value[AnswerType.CaseSensitive].Replace(Constants.EnrollmentAnswerAttirbuteEncloseStart, string.Empty).Replace(Constants.EnrollmentAnswerAttirbuteEncloseEnd, string.Empty));
-            List<string> users = GetUsersInScope(SelfServicePolicySettings.GetClassFromXElement(policyXml).utilizers);
+            List<string> users = GetUsersInScope(SelfServicePolicySettings.GetClassFromXElement(policyXml).utilizers, false);
             for (int i = 0; i < users.Count && !task.Stopped; i++)
             {
                 ServiceCodes code = ServiceCodes.EnrollmentSkipped;
@@ -176,7 +177,7 @@ namespace UserPasswordSelfServiceService
         /// </summary>
         private void UnenrollUsers(LongRunningTask task, string policyXml, string domain)
         {
-            List<string> users = GetUsersInScope(SelfServicePolicySettings.GetClassFromXElement(policyXml).utilizers);
+            List<string> users = GetUsersInScope(SelfServicePolicySettings.GetClassFromXElement(policyXml).utilizers, true);
             for (int i = 0; i < users.Count && !task.Stopped; i++)
             {
                 object message;
@@ -189,7 +190,7 @@ namespace UserPasswordSelfServiceService
 
         private void ResolveUsers(LongRunningTask task, string utilizers)
         {
-            List<string> users = GetUsersInScope(utilizers);
+            List<string> users = GetUsersInScope(utilizers, false);
             for (int i = 0; i < users.Count && !task.Stopped; i++)
                 task.Report(string.Format("{0} users found", i + 1), users[i]);
         }

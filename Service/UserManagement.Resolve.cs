@@ -1,7 +1,8 @@
 /*
  * The part of the service object that finds what applies to a user: the self-service policy and
  * the self-update layout whose scope (users, groups, OUs, domain, each named by GUID) holds the
- * user, first by rank, and the domain's password policy.
+ * user, first by rank (no policy for a user of the excluded objects), and the domain's password
+ * policy.
  */
 using System;
 using System.Collections.Generic;
@@ -77,10 +78,26 @@ namespace UserPasswordSelfServiceService
         }
 
         /// <summary>
-        /// The XML of the first policy, by rank, whose scope holds the user, or empty.
+        /// Whether the general settings' excluded objects (users, groups and OUs, by GUID) hold the user.
+        /// </summary>
+        private bool IsExcluded(UserScope user)
+        {
+            ExcludedObjects excluded = GetGeneralSettings().excludedObjects;
+            Policy scope = new Policy();
+            scope.dicPolicy[ScopeType.User] = excluded.users;
+            scope.dicPolicy[ScopeType.Group] = excluded.groups;
+            scope.dicPolicy[ScopeType.OU] = excluded.ous;
+            return IsInScope(scope.GetXElementFromClass(), user);
+        }
+
+        /// <summary>
+        /// The XML of the first policy, by rank, whose scope holds the user, or empty; empty for
+        /// an excluded user.
         /// </summary>
         private string FindPolicy(UserScope user)
         {
+            if (IsExcluded(user))
+                return string.Empty;
             Dictionary<string, string> policies = SelfServicePolicySettings.DictionaryOfResetPolicy(GetAllSelfServicePoliciesSettingXML(GetScopeDistinguishedName(), null, null, null));
             foreach (string name in SelfServicePolicySettings.ArrangePolicyByRank(policies).Keys)
                 if (IsInScope(SelfServicePolicySettings.GetClassFromXElement(policies[name]).utilizers, user))

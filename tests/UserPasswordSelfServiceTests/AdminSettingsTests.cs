@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
+using UserPasswordSelfServiceCommon;
+using UserPasswordSelfServiceInterface;
 using Xunit;
 
 namespace UserPasswordSelfServiceTests
@@ -190,6 +192,68 @@ namespace UserPasswordSelfServiceTests
                 browser.Open("Admin/ExcludeObject.aspx?parameter=Group");
                 Assert.Matches("Domain Computers\\s*</td>\\s*<td[^>]*>\\s*Group\\s*</td>\\s*<td[^>]*>\\s*" + guid, browser.Page);
             }
+        }
+
+        // Excluded by their group, Engineering members are told that no policy applies, on Home's sign-in
+        // (pwhite: the change-password test changes blee's password) and on the reset page (blee), and are
+        // served once the exclusion is removed; with asmith alone excluded, jdoe of his group is served
+        // and auto-enrolling the group's policy leaves asmith out.
+        [Fact]
+        public void ExcludedObjects_HaveNoPolicy_AndAreLeftOutOfAutoEnrolment()
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            string scope = service.GetScopeDistinguishedName(), domain = service.GetDomainName(), saved = service.GetGeneralSettingsXML(scope);
+            Func<string, string> guid = name => service.GetGuidFromSamAccountName(name, domain);
+            // Saved as the page saves them: the stored general settings with only the excluded objects replaced.
+            Action<ExcludedObjects> exclude = excluded =>
+            {
+                GeneralSettings settings = GeneralSettings.GetClassFromXElement(saved);
+                settings.excludedObjects = excluded;
+                service.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(settings), scope, ServiceProcess.Administrator, ServiceProcess.AdministratorPassword, domain);
+            };
+            Func<string, string> resetNext = user =>
+            {
+                using (var browser = new Browser(program.Site))
+                {
+                    browser.Open("ResetPassword.aspx");
+                    return browser.Click("btnNext", new Dictionary<string, string> { { "tbUserName", user } });
+                }
+            };
+            SelfServicePolicySettings policy = SelfServiceRuleTests.Policy("Excluded objects");
+            policy.EnableCaptcha = false;
+            Policy teams = new Policy();
+            teams.dicPolicy[ScopeType.Group] = new List<string> { guid("Engineering Team"), guid("Sales Team") };
+            policy.utilizers = teams.GetXElementFromClass();
+            RunningProgram.WithPolicy(policy, () =>
+            {
+                try
+                {
+                    exclude(new ExcludedObjects { groups = { guid("Engineering Team") } });
+                    using (Browser user = HomeSignInTests.SignIn(program.Site, "pwhite", "Maple#2024"))
+                        Assert.Contains("No self-service policy applies to you.", user.Page);
+                    Assert.Contains("No policy available.", resetNext("blee"));
+
+                    service.SaveGeneralSettingsXml(saved, scope, ServiceProcess.Administrator, ServiceProcess.AdministratorPassword, domain);
+                    using (Browser user = HomeSignInTests.SignIn(program.Site, "pwhite", "Maple#2024"))
+                        Assert.EndsWith("/ChangePassword.aspx", user.Address.AbsolutePath);
+                    Assert.DoesNotContain("No policy available.", resetNext("blee"));
+
+                    exclude(new ExcludedObjects { users = { guid("asmith") } });
+                    using (Browser user = HomeSignInTests.SignIn(program.Site, "jdoe", "Sunrise#2024"))
+                        Assert.EndsWith("/ChangePassword.aspx", user.Address.AbsolutePath);
+                    // The Sales Team's policy, with no question mapped to an attribute: nobody is enrolled.
+                    teams.dicPolicy[ScopeType.Group] = new List<string> { guid("Sales Team") };
+                    policy.utilizers = teams.GetXElementFromClass();
+                    List<string> results = AutoEnrollmentTaskTests.WaitFor(service, service.StartTask("SaveSelfServicePolicySettings", "ActiveDirectory", new object[] { SelfServicePolicySettings.GetXElementFromClass(policy),
+                        policy.policyName, new QuestionsAndAnswers().GetXElement().ToString(), null, new Dictionary<string, int>(), false, domain, null, null })).Result;
+                    Assert.Contains(results, line => line.StartsWith("jdoe "));
+                    Assert.DoesNotContain(results, line => line.StartsWith("asmith "));
+                }
+                finally
+                {
+                    service.SaveGeneralSettingsXml(saved, scope, ServiceProcess.Administrator, ServiceProcess.AdministratorPassword, domain);
+                }
+            });
         }
 
         [Fact]

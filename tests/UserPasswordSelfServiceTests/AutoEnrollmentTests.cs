@@ -216,6 +216,12 @@ namespace UserPasswordSelfServiceTests
 
         private LongRunningTaskStatus WaitFor(int taskId)
         {
+            return WaitFor(service, taskId);
+        }
+
+        /// <summary>Waits for the task to finish, then stops it and returns its last status.</summary>
+        internal static LongRunningTaskStatus WaitFor(IUserManagement service, int taskId)
+        {
             DateTime until = DateTime.Now.AddMinutes(2);
             LongRunningTaskStatus status;
             while (!(status = service.GetStatus(taskId)).IsFinished)

@@ -75,6 +75,32 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal(ServiceCodes.NoPolicyAvailable, code);
         }
 
+        // The excluded objects of the general settings leave a user out of every policy: by the user, a group of his or an OU above him.
+        [Theory]
+        [InlineData(ScopeType.User, "CN=John Doe,OU=Sales,DC=example,DC=local")]
+        [InlineData(ScopeType.Group, "CN=Sales Team,OU=Sales,DC=example,DC=local")]
+        [InlineData(ScopeType.OU, "OU=Sales,DC=example,DC=local")]
+        public void ExcludedUser_GetsNoPolicy(ScopeType type, string dn)
+        {
+            WritePolicies(NewPolicy("Domain", 1, Scope(ScopeType.Domain, Guid("DC=example,DC=local"))));
+            string scope = Service.GetScopeDistinguishedName(), saved = Service.GetGeneralSettingsXML(scope);
+            GeneralSettings settings = GeneralSettings.GetClassFromXElement(saved);
+            settings.excludedObjects = new ExcludedObjects();
+            (type == ScopeType.User ? settings.excludedObjects.users : type == ScopeType.Group ? settings.excludedObjects.groups : settings.excludedObjects.ous).Add(Guid(dn));
+            Service.SaveGeneralSettingsXml(GeneralSettings.GetXElemetFromClass(settings), scope, ServiceProcess.Administrator, ServiceProcess.AdministratorPassword, Service.GetDomainName());
+            try
+            {
+                ServiceCodes code;
+                Assert.Null(Resolve("jdoe", out code));
+                Assert.Equal(ServiceCodes.NoPolicyAvailable, code);
+                Assert.Equal("Domain", Resolve("blee", out code));
+            }
+            finally
+            {
+                Service.SaveGeneralSettingsXml(saved, scope, ServiceProcess.Administrator, ServiceProcess.AdministratorPassword, Service.GetDomainName());
+            }
+        }
+
         // A layout linked to policies holds the users of those policies; another holds the users of its own scope.
         [Fact]
         public void Layout_LinkedToTheUsersPolicy_OrHoldingTheUser()
