@@ -60,7 +60,7 @@ namespace UserPasswordSelfServiceInterface
         Dictionary<PasswordPolicyComponents, string> GetUserPasswordPolicy(string userName, string userDn);
 
         // End-user flows
-        bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, ref ServiceCodes code, ref object message);
+        bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, string language, ref ServiceCodes code, ref object message);
         object LoadFromActiveDirectory(string userDn, string objectName, string attributeName);
         string GetUserDNFromUserName(string userName, string domain);
         UserState GetFirstQuestion(bool forReset, string userName, string language, string clientIp, string sessionId, string scopeDn, string policyXml, out string question, out ServiceCodes code, out object message, out bool flag);
@@ -74,7 +74,7 @@ namespace UserPasswordSelfServiceInterface
         bool VerifyUserMobileCode(string userName, string mobileCode, string sessionId, string clientIp, string policyName);
         bool ResetUserPassword(string scopeDn, string userName, string newPassword, string clientIp, string sessionId, string language, string policyXml, out ServiceCodes code, out object message, bool mustChangeAtNextLogon);
         bool UnlockAccount(string language, string userName, string clientIp, string sessionId, string scopeDn, bool unlockWithoutQuestions, string policyXml, out ServiceCodes code, out object message);
-        bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message);
+        bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, string language, out ServiceCodes code, out object message);
         bool HelpDeskChangePassword(string userName, string domain, string oldPassword, string newPassword, out ServiceCodes code, out object message);
 
         // Self-update

@@ -165,7 +165,7 @@ namespace UserPasswordSelfServiceService
                         foreach (KeyValuePair<string, string> pair in attributes)
                             answers[pair.Key] = GetValue(user, pair.Value);
                     object message = null;
-                    EnrollUser(policyXml, answers, domain, users[i], null, string.Empty, GetScopeDistinguishedName(), string.Empty, ref code, ref message);
+                    EnrollUser(policyXml, answers, domain, users[i], null, string.Empty, GetScopeDistinguishedName(), string.Empty, string.Empty, ref code, ref message);
                 }
                 task.Report(string.Format("{0} of {1} users", i + 1, users.Count), users[i] + Constants.AutoEnrollDataJoiner + code);
             }

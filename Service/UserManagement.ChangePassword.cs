@@ -42,7 +42,7 @@ namespace UserPasswordSelfServiceService
             return true;
         }
 
-        public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, out ServiceCodes code, out object message)
+        public bool ChangePassword(string scopeDn, string domain, string policyXml, string userName, string oldPassword, string newPassword, string clientIp, string language, out ServiceCodes code, out object message)
         {
             string userDn;
             if (!ChangeUserPassword(userName, oldPassword, newPassword, out userDn, out code, out message))
@@ -50,7 +50,7 @@ namespace UserPasswordSelfServiceService
             AuditLog.Write(AuditType.SelfService, Activity.ChangePassword, userName, GetDomainName(), clientIp, string.Empty, string.Empty);
             SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml);
             if (policy != null && policy.EnablePasswordChangeNotification)
-                SendNotification(userName, userDn, Activity.ChangePasswordNotification, policy.ConfigSettings.DicChangePwdNotification, null);
+                SendNotification(userName, userDn, Activity.ChangePasswordNotification, policy.ConfigSettings.DicChangePwdNotification, language);
             return true;
         }
 

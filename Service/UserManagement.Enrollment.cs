@@ -124,7 +124,7 @@ namespace UserPasswordSelfServiceService
             return code == ServiceCodes.Success;
         }
 
-        public bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, ref ServiceCodes code, ref object message)
+        public bool EnrollUser(string policyXml, Dictionary<string, string> questionAnswers, string domain, string userName, string password, string clientIp, string scopeDn, string clientAddress, string language, ref ServiceCodes code, ref object message)
         {
             SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml);
             string userDn = GetUserDNFromUserName(userName, domain);
@@ -149,7 +149,7 @@ namespace UserPasswordSelfServiceService
             message = string.Empty;
             AuditLog.Write(AuditType.SelfService, Activity.Enroll, userName, domain, clientIp, string.Empty, string.Empty);
             if (policy.EnableEnrollmentNotification)
-                SendNotification(userName, userDn, Activity.EnrollmentNotification, policy.ConfigSettings.DicEnrollmentNotification, answers.language);
+                SendNotification(userName, userDn, Activity.EnrollmentNotification, policy.ConfigSettings.DicEnrollmentNotification, language);
             return true;
         }
 

@@ -259,7 +259,7 @@ namespace UserAccountManager
                         // Passes the freshly resolved policy XML rather than the session copy,
                         // along with the client address. The success flag, scode and errorMessages
                         // come back from the service.
-                        bool returnVal = userManagement.ChangePassword(consumerID, userGuid, policyRecent, uniqueName, txtOldPassword.Text, txtNewPassword.Text, Request.UserHostAddress, out scode, out errorMessages);
+                        bool returnVal = userManagement.ChangePassword(consumerID, userGuid, policyRecent, uniqueName, txtOldPassword.Text, txtNewPassword.Text, Request.UserHostAddress, ((DropDownList)Master.FindControl("ddlLanguages")).SelectedValue, out scode, out errorMessages);
                         if (Constants.isDebugEnabled) Tracer.Log("Change Password method called for GUID - {0} and Unique Name - {1}", userGuid, uniqueName);
                         if (returnVal == true)
                         {

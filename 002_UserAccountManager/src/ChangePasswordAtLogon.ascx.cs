@@ -93,6 +93,7 @@ namespace UserAccountManager
                                                         txtOldPassword.Text,
                                                         txtNewPassword.Text,
                                                         Request.UserHostAddress,
+                                                        (string)Session[UserPasswordSelfServiceCommon.Constants.culture],
                                                         out serviceCode,
                                                         out exRes))
                             {

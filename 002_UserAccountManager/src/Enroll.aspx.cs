@@ -1236,7 +1236,7 @@ namespace UserAccountManager
                     if (iUserManagement.EnrollUser(policyXml, QuestionAnswers, Session["userDomain"].ToString(),
                                                                 Session[Constants.LogedInUsrName].ToString(), newPassword,
                                                                 Request.UserHostAddress, Session[Constants.ScopeDN].ToString(),
-                                                                decodeRemoteIP, ref code, ref currentUserResponse))
+                                                                decodeRemoteIP, ((DropDownList)Master.FindControl("ddlLanguages")).SelectedValue, ref code, ref currentUserResponse))
                     {
                         tableQuesAns.Visible = false;
                         tableQuesNum.Visible = false;

@@ -889,7 +889,7 @@ namespace UserAccountManager
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Reset_Click: this.Page.IsValid");
 
-                string language = Session["Language"].ToString();
+                string language = ddlLanguageQuestions.SelectedValue;
                 string scopeCN = Session["scopeCN"].ToString();
                 if (txtNewPassword.Text.Equals(txtConfirmPassword.Text))
                 {

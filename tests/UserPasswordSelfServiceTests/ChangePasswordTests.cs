@@ -84,7 +84,7 @@ namespace UserPasswordSelfServiceTests
         private bool Change(string user, string old, string fresh, out ServiceCodes code)
         {
             object message;
-            return service.ChangePassword(service.GetScopeDistinguishedName(), service.GetDomainName(), string.Empty, user, old, fresh, "127.0.0.1", out code, out message);
+            return service.ChangePassword(service.GetScopeDistinguishedName(), service.GetDomainName(), string.Empty, user, old, fresh, "127.0.0.1", "en", out code, out message);
         }
 
         [Fact]

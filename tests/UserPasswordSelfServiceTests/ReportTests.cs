@@ -127,7 +127,7 @@ namespace UserPasswordSelfServiceTests
             service.AddSelfServiceSettings(settings.policyName, policy, scope, ServiceProcess.Administrator, service.GetDomainName(), ServiceProcess.AdministratorPassword);
             ServiceCodes code = ServiceCodes.NONE;
             object message = null;
-            Assert.True(service.EnrollUser(policy, SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim"), service.GetDomainName(), "jdoe", string.Empty, "127.0.0.1", scope, "127.0.0.1", ref code, ref message));
+            Assert.True(service.EnrollUser(policy, SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim"), service.GetDomainName(), "jdoe", string.Empty, "127.0.0.1", scope, "127.0.0.1", "en", ref code, ref message));
 
             string resetPolicy, text, question, next;
             bool enrolled;

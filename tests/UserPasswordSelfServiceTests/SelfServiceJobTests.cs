@@ -125,6 +125,43 @@ namespace UserPasswordSelfServiceTests
             }, "jdoe");
         }
 
+        /// <summary>Removes the enrolment of the job's policy's users, as the auto-enrolment page's clean-up does.</summary>
+        private void Unenroll()
+        {
+            int task = service.StartTask("AutoCertificateEnrollment", "ActiveDirectory", new object[] { service.GetSelfServiceSettingsXML(PolicyName, Scope), null, service.GetDomainName() });
+            while (!service.GetStatus(task).IsFinished)
+                System.Threading.Thread.Sleep(200);
+            service.StopTask(task);
+        }
+
+        // With the enrolment and reset notifications ticked and their English texts written, jdoe's
+        // enrolment and then his reset by the questions each mail him their subject and text.
+        [Fact]
+        public void Jdoe_EnrollsAndResets_AndIsMailedThePolicysTexts()
+        {
+            RunningProgram.WithMailSink(sink => WithPolicyFor(() =>
+            {
+                SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, Scope));
+                policy.EnableEnrollmentNotification = policy.EnablePasswordResetNotification = true;
+                policy.ConfigSettings.DicEnrollmentNotification["en"] = new[] { "Welcome to Sales self-service", "You are enrolled now." };
+                policy.ConfigSettings.DicResetPwdNotification["en"] = new[] { "Password reset", "Your password was reset." };
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
+                Unenroll();
+                Enroll("jdoe", "Sunrise#2024").Dispose();
+                Assert.Matches("To: jdoe@example.local[\\s\\S]*Subject: Welcome to Sales self-service[\\s\\S]*You are enrolled now\\.", sink.WaitFor(1).Last());
+                Dictionary<string, string> answers = SelfServiceRuleTests.Answers("Oslo", "Twelve", "Kim Lee");
+                using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
+                {
+                    for (int i = 0; i < 2; i++)
+                        browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", answers[Question(browser)] } });
+                    browser.Click("btReset", new Dictionary<string, string> { { "txtNewPassword", "Sunrise#2024" }, { "txtConfirmPassword", "Sunrise#2024" } });
+                    Assert.Contains("Password resetted.", browser.Page);
+                }
+                Assert.Matches("To: jdoe@example.local[\\s\\S]*Subject: Password reset[\\s\\S]*Your password was reset\\.", sink.WaitFor(2).Last());
+                Unenroll();
+            }, "jdoe"));
+        }
+
         // mjones, enrolled, answers two of the questions (a wrong answer refused), sets a new password
         // (a mismatched and a short one refused, and one without the captcha's code) and signs in with it.
         [Fact]
@@ -137,7 +174,7 @@ namespace UserPasswordSelfServiceTests
                 ServiceCodes code = ServiceCodes.NONE;
                 object message = null;
                 SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, Scope));
-                Assert.True(service.EnrollUser(service.GetSelfServiceSettingsXML(PolicyName, Scope), answers, service.GetDomainName(), "mjones", string.Empty, "127.0.0.1", Scope, "127.0.0.1", ref code, ref message));
+                Assert.True(service.EnrollUser(service.GetSelfServiceSettingsXML(PolicyName, Scope), answers, service.GetDomainName(), "mjones", string.Empty, "127.0.0.1", Scope, "127.0.0.1", "en", ref code, ref message));
                 policy.EnableCaptcha = true;
                 service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
                 using (Browser browser = StartReset("mjones", "cbSecurityQuestions"))

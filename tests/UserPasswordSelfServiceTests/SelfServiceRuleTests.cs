@@ -48,7 +48,7 @@ namespace UserPasswordSelfServiceTests
         {
             code = ServiceCodes.NONE;
             object message = null;
-            return service.EnrollUser(policyXml, answers, service.GetDomainName(), user, string.Empty, "127.0.0.1", Scope, "127.0.0.1", ref code, ref message);
+            return service.EnrollUser(policyXml, answers, service.GetDomainName(), user, string.Empty, "127.0.0.1", Scope, "127.0.0.1", "en", ref code, ref message);
         }
 
         private UserState First(bool forReset, string user, string policyXml, out string question, out ServiceCodes code)

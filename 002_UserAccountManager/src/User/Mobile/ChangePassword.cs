@@ -622,7 +622,7 @@ namespace UserAccountManager.User.Mobile
                         // the directory, and the client address comes from the request. The remote
                         // call fills serviceCode and errorMessage as out arguments for GetErrorMessages.
                         bool result = objSelfUpdate.ChangePassword(scopeDN, domainName, policyXml, userName, this.txtOldPassword.Text.Trim(), this.txtNewPassword.Text.Trim(),
-                            Request.UserHostAddress, out serviceCode, out errorMessage);
+                            Request.UserHostAddress, ddlLanguage.SelectedValue, out serviceCode, out errorMessage);
                         lblError.Visible = true;
                         lblError.CssClass = "successmsg";
                         if (Constants.isDebugEnabled)

@@ -513,7 +513,7 @@ namespace UserAccountManager.User.Mobile
 
                     //changing method to refresh cache
                     string strClientAddress = Request.UserHostAddress;
-                    bool boolResult = obj.ChangePassword(strScopeDn, strDomain, policyPattern, strUserName, txtOldPassword.Text, txtNewPassword.Text, strClientAddress, out code, out errMessage);
+                    bool boolResult = obj.ChangePassword(strScopeDn, strDomain, policyPattern, strUserName, txtOldPassword.Text, txtNewPassword.Text, strClientAddress, ddlLanguage.SelectedValue, out code, out errMessage);
 
                     GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(obj.GetGeneralSettingsXML(Constants.CurrentScopeDN));
 
@@ -1547,7 +1547,7 @@ namespace UserAccountManager.User.Mobile
                     if (Session[ResourceHandler.GetTextByKey(SV.UserCache)] != null)
                         strCachedPassword = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString((SecureString)Session[ResourceHandler.GetTextByKey(SV.UserCache)]);
 
-                    if (service.EnrollUser(policyPattern, qstAndAnsPairs, Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), strCachedPassword, Request.UserHostAddress, Session[ResourceHandler.GetNullorEmptyTextByKey(SV.DomainBase)].ToString(), strClientAddress, ref code, ref model))
+                    if (service.EnrollUser(policyPattern, qstAndAnsPairs, Session[ResourceHandler.GetTextByKey(SV.Domain)].ToString(), Session[ResourceHandler.GetTextByKey(SV.UserName)].ToString(), strCachedPassword, Request.UserHostAddress, Session[ResourceHandler.GetNullorEmptyTextByKey(SV.DomainBase)].ToString(), strClientAddress, ddlLanguage.SelectedValue, ref code, ref model))
                     {
                         this.tableQuesAns.Visible = false;
                         this.lblNoOfQuestion.Visible = false;

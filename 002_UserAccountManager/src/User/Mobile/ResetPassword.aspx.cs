@@ -1192,7 +1192,7 @@ namespace UserAccountManager.User.Mobile
                     {
                         // The reset call takes the policy XML and returns a success flag, a
                         // service code and a message object.
-                        Status = Rclient.ResetUserPassword(domain, GetSessionUserName(), txtNewPassword.Text, Request.UserHostAddress, Session.SessionID, sessId, selfServicePolicy, out code, out message, false);
+                        Status = Rclient.ResetUserPassword(domain, GetSessionUserName(), txtNewPassword.Text, Request.UserHostAddress, Session.SessionID, ddlLanguageQuestions.SelectedValue, selfServicePolicy, out code, out message, false);
                         trowLable.Visible = true;
                         // ResetLinkExpired and PasswordVerficationFailedDueToOwnership each get
                         // their own text. Success shows the returned message in the neutral style.
