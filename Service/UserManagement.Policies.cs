@@ -26,7 +26,8 @@ namespace UserPasswordSelfServiceService
         }
 
         /// <summary>
-        /// Writes the policies back, each with its name in its policyName attribute.
+        /// Writes the policies back, each with its name in its policyName attribute; a policy
+        /// without an id (a new one) gets its id here, which it keeps from then on.
         /// </summary>
         private static void StorePolicies(Dictionary<string, string> policies)
         {
@@ -35,6 +36,8 @@ namespace UserPasswordSelfServiceService
             {
                 XElement policy = XElement.Parse(pair.Value);
                 policy.SetAttributeValue("policyName", pair.Key);
+                if (string.IsNullOrEmpty((string)policy.Attribute("policyId")))
+                    policy.SetAttributeValue("policyId", Guid.NewGuid().ToString());
                 named.Add(pair.Key, policy.ToString(SaveOptions.DisableFormatting));
             }
             DataManagement.SaveDataToActiveDirectory(Constants.SelfServicePolicyClassStoreName, Constants.SelfServicePolicySettingsAttribute,
@@ -83,9 +86,10 @@ namespace UserPasswordSelfServiceService
                 string stored = FindPolicyName(policies, policyName);
                 if (stored != null)
                 {
-                    // In its place: the stored rank stays, whatever the given XML says.
-                    SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml);
-                    policy.Rank = SelfServicePolicySettings.GetClassFromXElement(policies[stored]).Rank;
+                    // In its place: the stored rank and id stay, whatever the given XML says.
+                    SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(policyXml), storedPolicy = SelfServicePolicySettings.GetClassFromXElement(policies[stored]);
+                    policy.Rank = storedPolicy.Rank;
+                    policy.policyId = storedPolicy.policyId;
                     policyXml = SelfServicePolicySettings.GetXElementFromClass(policy);
                 }
                 policies[stored ?? policyName] = policyXml;

@@ -66,11 +66,11 @@ namespace Telerik.Web.UI
             ITemplate t = template ?? (ParentList == null ? null : ParentList.DefaultTemplate);
             if (t == null) return;
             templateDone = true;
-            // template controls go first, sub-items after them, on every request alike
+            // template controls go first, sub-items after them, on every request alike; they are
+            // made in a holder already in the item, so that they track and keep their view state
             var holder = new PlaceHolder();
+            Controls.AddAt(0, holder);
             t.InstantiateIn(holder);
-            int i = 0;
-            while (holder.Controls.Count > 0) Controls.AddAt(i++, holder.Controls[0]);
         }
         internal bool HasTemplateContent { get { return templateDone; } }
 

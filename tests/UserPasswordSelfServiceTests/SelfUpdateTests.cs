@@ -157,6 +157,52 @@ namespace UserPasswordSelfServiceTests
                 ApplyToNoOne(name);
             }
         }
+
+        [Fact]
+        public void Administrator_LinksALayoutToTheEngineeringPolicy_BleeGetsItsFields_JdoeDoesNot()
+        {
+            const string name = "Engineering profile";
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            ServiceCodes code;
+            service.AddSelfUpdateLayoutSettings(name, SelfUpdateRuleTests.Layout(name, true), service.GetScopeDistinguishedName(), null, null, null, out code);
+            Func<string, string, SelfServicePolicySettings> policy = (policyName, group) =>
+            {
+                Policy utilizers = new Policy();
+                utilizers.dicPolicy[ScopeType.Group] = new List<string> { service.GetGuidFromSamAccountName(group, service.GetDomainName()) };
+                return new SelfServicePolicySettings { policyName = policyName, utilizers = utilizers.GetXElementFromClass(),
+                    EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low" };
+            };
+            Func<string, string, Browser> signIn = (user, password) =>
+            {
+                var browser = new Browser(program.Site);
+                browser.Open("Login.aspx");
+                browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
+                return browser;
+            };
+            try
+            {
+                RunningProgram.WithPolicy(policy("Sales self-service", "Sales Team"), () => RunningProgram.WithPolicy(policy("Engineering self-service", "Engineering Team"), () =>
+                {
+                    using (Browser browser = program.SignInAsAdministrator())
+                    {
+                        browser.Open("Admin/SelfUpdates/SelfUpdate.aspx");
+                        browser.Open("Admin/SelfUpdates/LayoutEditor.aspx?ActionName=Edit&parameter=Group&layout=" + Uri.EscapeDataString(name));
+                        browser.Click("btnNext");
+                        string engineering = Regex.Match(browser.Page, "name=\"([^\"]*chkPolicy)\"[^>]*>\\s*<label[^>]*>Engineering self-service<").Groups[1].Value;
+                        browser.Click("btnSave", new Dictionary<string, string> { { "applyMode", "rbLinkPolicy" }, { engineering, "on" } });
+                        Assert.Matches(name + "</a>\\s*</td><td>Engineering self-service</td>", browser.Page);
+                    }
+                    using (Browser blee = signIn("blee", "Harbor#2024"))
+                        Assert.True(blee.Fields().ContainsKey(blee.FieldName("telephoneNumber")));
+                    using (Browser jdoe = signIn("jdoe", "Sunrise#2024"))
+                        Assert.Contains("No profile layout applies to you.", jdoe.Page);
+                }));
+            }
+            finally
+            {
+                ApplyToNoOne(name);
+            }
+        }
     }
 }
 
@@ -174,7 +220,7 @@ namespace UserPasswordSelfServiceTests
             scope = service.GetScopeDistinguishedName();
         }
 
-        private static string Layout(string name, bool editable)
+        internal static string Layout(string name, bool editable)
         {
             var group = new XElement("GroupManagement", new XAttribute(Constants.line_163, "Contact"),
                 SelfUpdateTests.Field("telephoneNumber", "Telephone number", 0, "Digits only"), SelfUpdateTests.Field("title", "Title", 1, "none"));
