@@ -115,11 +115,11 @@ namespace UserAccountManager
             string selfUpdateLink = Request.QueryString["selfupdate"];
             if (!this.Page.IsPostBack)
             {
-                // Clearing these on first load restarts the question order and the wizard
-                // position, so a stale index from an earlier visit cannot point past the current
-                // answers.
+                // Clearing these on first load restarts the question order, the wizard position
+                // and the answers, so an earlier visit's answers and index do not carry over.
                 Session["Question"] = null;
                 Session["BackPressedQsnIndex"] = null;
+                Session["QuestionAnswers"] = null;
                 pnlMessage.Visible = false;
 
                 UserPasswordSelfServiceInterface.IUserManagement iUserManagement1 = (UserPasswordSelfServiceInterface.IUserManagement)Session[Constants.MyUserManagement];

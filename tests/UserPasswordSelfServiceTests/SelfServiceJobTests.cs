@@ -95,12 +95,15 @@ namespace UserPasswordSelfServiceTests
         }
 
         // Outside every policy jdoe is told so; in one he is told to enrol on the reset page, enrols,
-        // sees the re-enrolment path, where an empty and a short answer are refused.
+        // and in the same session enrols again from the start (an empty and a short answer refused),
+        // choosing other questions, which the reset then asks in the policy's order.
         [Fact]
-        public void Jdoe_EnrollsThreeAnswers_AndTheResetPageAsksTheFirst()
+        public void Jdoe_EnrollsThreeAnswers_AndReEnrollsWithOtherQuestions()
         {
             using (Browser browser = SignInToEnroll("jdoe", "Sunrise#2024"))
                 Assert.Contains("No self-service policy applies to you.", browser.Page);
+            string[] questions = { "Name of your pet?", "Name of your best friend in school?", "Age of your younger sibling?", "City of the your birth?" };
+            string[] answers = { "Rex", "Ann Lee", "Nine" };
             WithPolicyFor(() =>
             {
                 using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
@@ -119,9 +122,20 @@ namespace UserPasswordSelfServiceTests
                         Assert.Contains("The answer is too short. Minimum length: 3", browser.Page);
                         Assert.Contains("Question 1 of 3", browser.Page);
                     }
+                    // Step 1 offers every question of the policy; he chooses others than before.
+                    Func<string, string> option = q => Regex.Match(browser.Page, "<option value=\"(\\d+)\" data-value=\"" + Regex.Escape(q) + "\"").Groups[1].Value;
+                    Assert.All(questions, q => Assert.NotEmpty(option(q)));
+                    for (int i = 0; i < answers.Length; i++)
+                        browser.Click("btnNext", new Dictionary<string, string> { { "ddlQuestion", option(questions[i]) }, { "ctbAnswer", answers[i] } });
+                    browser.Click("btnEnroll");
+                    Assert.Contains("Enrollment completed.", browser.Page);
                 }
                 using (Browser browser = StartReset("jdoe", "cbSecurityQuestions"))
-                    Assert.Equal(SelfServiceRuleTests.DefaultQuestions[0], Question(browser));
+                {
+                    Assert.Equal(questions[2], Question(browser));
+                    browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", answers[2] } });
+                    Assert.Equal(questions[1], Question(browser));
+                }
             }, "jdoe");
         }
 
