@@ -133,9 +133,10 @@ namespace UserPasswordSelfServiceService
         /// </summary>
         private List<string> GetUsersInScope(string utilizers, bool withExcluded)
         {
+            string excluded = withExcluded ? null : ExcludedScope();
             return Search(string.Empty, "(&(objectCategory=person)(objectClass=user))")
                 .Select(result => First(result, "sAMAccountName"))
-                .Where(name => { UserScope user = GetUserScope(name); return IsInScope(utilizers, user) && (withExcluded || !IsExcluded(user)); })
+                .Where(name => { UserScope user = GetUserScope(name); return IsInScope(utilizers, user) && (excluded == null || !IsInScope(excluded, user)); })
                 .ToList();
         }
 

@@ -78,16 +78,17 @@ namespace UserPasswordSelfServiceService
         }
 
         /// <summary>
-        /// Whether the general settings' excluded objects (users, groups and OUs, by GUID) hold the user.
+        /// The general settings' excluded objects (users, groups and OUs, by GUID) as a scope that
+        /// IsInScope reads.
         /// </summary>
-        private bool IsExcluded(UserScope user)
+        private string ExcludedScope()
         {
             ExcludedObjects excluded = GetGeneralSettings().excludedObjects;
             Policy scope = new Policy();
             scope.dicPolicy[ScopeType.User] = excluded.users;
             scope.dicPolicy[ScopeType.Group] = excluded.groups;
             scope.dicPolicy[ScopeType.OU] = excluded.ous;
-            return IsInScope(scope.GetXElementFromClass(), user);
+            return scope.GetXElementFromClass();
         }
 
         /// <summary>
@@ -96,7 +97,7 @@ namespace UserPasswordSelfServiceService
         /// </summary>
         private string FindPolicy(UserScope user)
         {
-            if (IsExcluded(user))
+            if (IsInScope(ExcludedScope(), user))
                 return string.Empty;
             Dictionary<string, string> policies = SelfServicePolicySettings.DictionaryOfResetPolicy(GetAllSelfServicePoliciesSettingXML(GetScopeDistinguishedName(), null, null, null));
             foreach (string name in SelfServicePolicySettings.ArrangePolicyByRank(policies).Keys)
