@@ -142,10 +142,7 @@ namespace UserPasswordSelfServiceTests
         /// <summary>Removes the enrolment of the job's policy's users, as the auto-enrolment page's clean-up does.</summary>
         private void Unenroll()
         {
-            int task = service.StartTask("AutoCertificateEnrollment", "ActiveDirectory", new object[] { service.GetSelfServiceSettingsXML(PolicyName, Scope), null, service.GetDomainName() });
-            while (!service.GetStatus(task).IsFinished)
-                System.Threading.Thread.Sleep(200);
-            service.StopTask(task);
+            AutoEnrollmentTaskTests.WaitFor(service, service.StartTask("AutoCertificateEnrollment", "ActiveDirectory", new object[] { service.GetSelfServiceSettingsXML(PolicyName, Scope), null, service.GetDomainName() }));
         }
 
         // With the enrolment and reset notifications ticked and their English texts written, jdoe's

@@ -132,10 +132,8 @@ namespace UserPasswordSelfServiceTests
             {
                 HomeSignInTests.WithPolicyFor(() =>
                 {
-                    using (var browser = new Browser(program.Site))
+                    using (Browser browser = SignIn("jdoe", "Sunrise#2024"))
                     {
-                        browser.Open("Login.aspx");
-                        browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
                         Assert.EndsWith("/SelfUpdate.aspx", browser.Address.AbsolutePath);
                         Assert.Equal(stored("telephoneNumber"), browser.Fields()[browser.FieldName("telephoneNumber")]);
                         Assert.Equal(stored("title"), browser.Fields()[browser.FieldName("title")]);
@@ -158,6 +156,15 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
+        /// <summary>Signs the user in on the end users' Login page.</summary>
+        private Browser SignIn(string user, string password)
+        {
+            var browser = new Browser(program.Site);
+            browser.Open("Login.aspx");
+            browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
+            return browser;
+        }
+
         [Fact]
         public void Administrator_LinksALayoutToTheEngineeringPolicy_BleeGetsItsFields_JdoeDoesNot()
         {
@@ -172,13 +179,6 @@ namespace UserPasswordSelfServiceTests
                 return new SelfServicePolicySettings { policyName = policyName, utilizers = utilizers.GetXElementFromClass(),
                     EnableCaptcha = false, WarphingLevel = "Low", LinenoiseCaptcha = "Low", BackNoiseCaptcha = "Low" };
             };
-            Func<string, string, Browser> signIn = (user, password) =>
-            {
-                var browser = new Browser(program.Site);
-                browser.Open("Login.aspx");
-                browser.Click("btnLogin", new Dictionary<string, string> { { "tbUserName", user }, { "tbPassword", password } });
-                return browser;
-            };
             try
             {
                 RunningProgram.WithPolicy(policy("Sales self-service", "Sales Team"), () => RunningProgram.WithPolicy(policy("Engineering self-service", "Engineering Team"), () =>
@@ -192,9 +192,9 @@ namespace UserPasswordSelfServiceTests
                         browser.Click("btnSave", new Dictionary<string, string> { { "applyMode", "rbLinkPolicy" }, { engineering, "on" } });
                         Assert.Matches(name + "</a>\\s*</td><td>Engineering self-service</td>", browser.Page);
                     }
-                    using (Browser blee = signIn("blee", "Harbor#2024"))
+                    using (Browser blee = SignIn("blee", "Harbor#2024"))
                         Assert.True(blee.Fields().ContainsKey(blee.FieldName("telephoneNumber")));
-                    using (Browser jdoe = signIn("jdoe", "Sunrise#2024"))
+                    using (Browser jdoe = SignIn("jdoe", "Sunrise#2024"))
                         Assert.Contains("No profile layout applies to you.", jdoe.Page);
                 }));
             }
