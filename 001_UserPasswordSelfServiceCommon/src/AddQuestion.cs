@@ -34,12 +34,14 @@ namespace UserPasswordSelfServiceCommon
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetQuestion()
         {
-            AddQuestion addQuestion = new AddQuestion();
-            // ShowDialog blocks until Close runs, and the form object can still be read
-            // afterwards. Closing from the title bar runs neither handler, so question is then
-            // null.
-            addQuestion.ShowDialog();
-            return addQuestion.question;
+            using (AddQuestion addQuestion = new AddQuestion())
+            {
+                // ShowDialog blocks until Close runs, and the form object can still be read
+                // afterwards. Closing from the title bar runs neither handler, so question is then
+                // null.
+                addQuestion.ShowDialog();
+                return addQuestion.question;
+            }
         }
 
         #region Event Handler 
