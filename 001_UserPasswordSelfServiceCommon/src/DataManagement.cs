@@ -239,7 +239,16 @@ namespace UserPasswordSelfServiceCommon
                 // In file mode, the user's distinguished name is read and handed to
                 // DeleteUserEnrollmentXmlFile, which binds the user again to get the GUID that
                 // names the file. Exceptions in this branch are not caught here.
-                code = DeleteUserEnrollmentXmlFile(dataStoreSettings.enrollmentDataLocation, userEntry.Properties["distinguishedname"][0].ToString(), out message);
+                if (userEntry != null)
+                {
+                    code = DeleteUserEnrollmentXmlFile(dataStoreSettings.enrollmentDataLocation, userEntry.Properties["distinguishedname"][0].ToString(), out message);
+                    userEntry.Dispose();
+                }
+                else
+                {
+                    if (Constants.isDebugEnabled) Tracer.Log("Cannot find user on AD");
+                    message = "Specified user does not exist";
+                }
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }
@@ -336,6 +345,7 @@ namespace UserPasswordSelfServiceCommon
                     {
                         DirectoryEntry rootEntry = new DirectoryEntry(userLDAPPath);
                         attributeName = rootEntry.Guid.ToString();
+                        rootEntry.Dispose();
                     }
                 }
                 retValue = SaveToFile(dataStoreSettings.enrollmentDataLocation, valToSave, attributeName, className, out message);
@@ -794,6 +804,7 @@ namespace UserPasswordSelfServiceCommon
                         // NullReferenceException.
                         DirectoryEntry classStore = directorySearcher.FindOne().GetDirectoryEntry();
                         classStore.DeleteTree();
+                        classStore.Dispose();
                     }
                     catch (NullReferenceException ex)
                     {
@@ -808,6 +819,10 @@ namespace UserPasswordSelfServiceCommon
                         if (Constants.isDebugEnabled) Tracer.LogException(ex);
                         exception = ex;
                         retVal = false;
+                    }
+                    finally
+                    {
+                        directorySearcher.Dispose();
                     }
                 }
                 else
@@ -869,7 +884,11 @@ namespace UserPasswordSelfServiceCommon
                         {
                             retVal = true;
                         }
-                        classStore.DeleteTree();
+                        if (classStore != null)
+                        {
+                            classStore.DeleteTree();
+                            classStore.Dispose();
+                        }
                         domainPolicyDE.Dispose();
                         retVal = true;
                     }
@@ -970,8 +989,10 @@ namespace UserPasswordSelfServiceCommon
                     // The group is bound by its GUID, so renames or moves of the group don't
                     // affect the lookup. A GUID that no longer exists throws and clears both
                     // outputs.
-                    DirectoryEntry de = new DirectoryEntry("LDAP://<GUID=" + setting.adminGroupGuid + ">");
-                    groupName = de.Properties["sAMAccountName"][0].ToString();
+                    using (DirectoryEntry de = new DirectoryEntry("LDAP://<GUID=" + setting.adminGroupGuid + ">"))
+                    {
+                        groupName = de.Properties["sAMAccountName"][0].ToString();
+                    }
                     groupguid = setting.adminGroupGuid;
                 }
                 catch(Exception ex)
@@ -1087,6 +1108,9 @@ namespace UserPasswordSelfServiceCommon
             SearchResult result = searcher.FindOne();
             DirectoryEntry machineEntry = result.GetDirectoryEntry();
             string sid = DirectoryEntryUtility.GetActiveDirectoryValueAsString(CommonSchemaSettings.ObjectSid, machineEntry.Properties[CommonSchemaSettings.ObjectSid].Value);
+            machineEntry.Dispose();
+            searcher.Dispose();
+            rootEntry.Dispose();
             if (Constants.isDebugEnabled) Tracer.LogExit();
             return sid;
         }
