@@ -53,32 +53,33 @@ namespace UserPasswordSelfServiceCommon
                     XElement xRoot = XElement.Load(Constants.DataStoreSettingsXmlPath);
                     if (xRoot != null)
                     {
-                        dataStore = new DataStoreSettings();
+                        DataStoreSettings loaded = new DataStoreSettings();
                         // A missing Setting element or Mode attribute makes the Value access below
                         // throw. Nothing here catches that, so the exception reaches the caller.
                         XElement temp = xRoot.Element(setting);
                         // The parse ignores case, so "filesystem" gives FileSystem. A name outside
                         // StorageMode throws.
-                        dataStore.storageMode = (StorageMode)Enum.Parse(typeof(StorageMode), temp.Attribute(mode).Value,true);
+                        loaded.storageMode = (StorageMode)Enum.Parse(typeof(StorageMode), temp.Attribute(mode).Value,true);
                         if(Constants.isDebugEnabled)
-                            Tracer.Log("storage Mode={0}", dataStore.storageMode);
+                            Tracer.Log("storage Mode={0}", loaded.storageMode);
                         // Any other mode leaves both locations as String.Empty.
-                        switch (dataStore.storageMode)
+                        switch (loaded.storageMode)
                         {
                             case StorageMode.ActiveDirectory:
                                 // EnrollmentLocation is not read in this mode, so
                                 // enrollmentDataLocation stays empty.
-                                dataStore.settingsLocation = temp.Attribute(settingLocation).Value;
+                                loaded.settingsLocation = temp.Attribute(settingLocation).Value;
                                 break;
                             case StorageMode.FileSystem:
-                                dataStore.settingsLocation = temp.Attribute(settingLocation).Value;
+                                loaded.settingsLocation = temp.Attribute(settingLocation).Value;
                                 if (Constants.isDebugEnabled)
-                                    Tracer.Log("settings Location={0}", dataStore.settingsLocation);
-                                dataStore.enrollmentDataLocation = temp.Attribute(enrollmentLocation).Value;
+                                    Tracer.Log("settings Location={0}", loaded.settingsLocation);
+                                loaded.enrollmentDataLocation = temp.Attribute(enrollmentLocation).Value;
                                 if (Constants.isDebugEnabled)
-                                    Tracer.Log("enrollment Location={0}", dataStore.enrollmentDataLocation);
+                                    Tracer.Log("enrollment Location={0}", loaded.enrollmentDataLocation);
                                 break;
                         }
+                        dataStore = loaded;
                     }
 
                 }
