@@ -423,6 +423,10 @@ namespace UserPasswordSelfServiceCommon
                     objSettings.AllowSearchForHelpDesk = bool.Parse((xelement.Attribute(GeneralSettings.allowSearchForHDUsers) ?? new XAttribute(GeneralSettings.allowSearchForHDUsers, true)).Value);
                     objSettings.AllowSearchForSelfService = bool.Parse((xelement.Attribute(GeneralSettings.allowSearchForSSUsers) ?? new XAttribute(GeneralSettings.allowSearchForSSUsers, true)).Value);
                     objSettings.AllowSearchForSelfUpdate = bool.Parse((xelement.Attribute(GeneralSettings.allowSearchForSUUsers) ?? new XAttribute(GeneralSettings.allowSearchForSUUsers, true)).Value);
+                    objSettings.HeaderText = (xelement.Attribute(GeneralSettings.headerText) ?? new XAttribute(GeneralSettings.headerText, String.Empty)).Value;
+                    objSettings.HeaderImage = (xelement.Attribute(GeneralSettings.headerImage) ?? new XAttribute(GeneralSettings.headerImage, String.Empty)).Value;
+                    if (xelement.Attribute(GeneralSettings.headerType) != null)
+                        objSettings.HeaderType = (HeaderDisplayType)Enum.Parse(typeof(HeaderDisplayType), xelement.Attribute(GeneralSettings.headerType).Value, true);
                     // Each child of PreferredAdminLanguageSettings needs LogonName and
                     // PreferredLanguage attributes; if one is missing, Attribute returns null and
                     // .Value throws NullReferenceException.
@@ -431,10 +435,10 @@ namespace UserPasswordSelfServiceCommon
                     {
                         foreach (XElement languageSettings in XpreferredLanguages.Elements())
                         {
-                            // Dictionary.Add throws ArgumentException when two children share a
-                            // logon name. Keys are compared case-sensitively here, while
+                            // When two children share a logon name, the later one replaces the
+                            // earlier one. Keys are compared case-sensitively here, while
                             // GetXElemetFromClass writes them lowercased.
-                            objSettings.DictAdminLanguagePref.Add(languageSettings.Attribute(logonName).Value, languageSettings.Attribute(language).Value);
+                            objSettings.DictAdminLanguagePref[languageSettings.Attribute(logonName).Value] = languageSettings.Attribute(language).Value;
                         }
                     }
 
@@ -530,8 +534,8 @@ namespace UserPasswordSelfServiceCommon
             generalSetting.Add(new XAttribute(GeneralSettings.allowSearchForHDUsers, generalSettings.AllowSearchForHelpDesk));
 
             generalSetting.Add(new XAttribute(GeneralSettings.languages, generalSettings.supportedLanguages));
-            // HeaderText, HeaderImage and HeaderType are written here, but GetClassFromXElement
-            // does not read them, so after saving and reloading they hold their field defaults.
+            // HeaderText, HeaderImage and HeaderType are written here and read back by
+            // GetClassFromXElement.
             generalSetting.Add(new XAttribute(GeneralSettings.headerText, generalSettings.HeaderText));
             generalSetting.Add(new XAttribute(GeneralSettings.headerImage, generalSettings.HeaderImage));
             generalSetting.Add(new XAttribute(GeneralSettings.headerType, generalSettings.HeaderType));
@@ -542,8 +546,8 @@ namespace UserPasswordSelfServiceCommon
 
 
             // Logon names are lowercased on write. Two keys that differ only in case produce two
-            // LanguageSetting elements with the same LogonName, which the reader's Dictionary.Add
-            // rejects. An empty dictionary still writes an empty PreferredAdminLanguageSettings
+            // LanguageSetting elements with the same LogonName, of which the reader keeps the
+            // last. An empty dictionary still writes an empty PreferredAdminLanguageSettings
             // element.
             XElement xpreferredLanguages = new XElement(preferredLanguages);
             foreach (KeyValuePair<string, string> pair in generalSettings.DictAdminLanguagePref)
