@@ -604,6 +604,9 @@ namespace UserPasswordSelfServiceCommon
             this.dicSoonToExpireNotification.Clear();
             this.dicPolicyModifyNotification.Clear();
             this.dicEnrollmentNotification.Clear();
+            this.dicUnenrolledUsersNotification.Clear();
+            this.dicHelpDeskResetNotification.Clear();
+            this.dicHelpDeskUnlockNotification.Clear();
             this.dicEmailVerification.Clear();
             if (Constants.isDebugEnabled) Tracer.LogExit();
         }
