@@ -36,6 +36,9 @@ namespace MelveTix
 
                 ZipOutputStream zipOutStream = new ZipOutputStream(File.Create(filePath));
 
+                try
+                {
+
                 zipOutStream.SetLevel(9);
 
                 foreach (string file in allfiles)
@@ -48,19 +51,30 @@ namespace MelveTix
                     {
                         fileStreamIn = File.OpenRead(file);
 
+                        try
+                        {
+
                         buffer = new byte[fileStreamIn.Length];
                         
                         fileStreamIn.Read(buffer, 0, buffer.Length);
 
+                        }
+                        finally
+                        {
                         fileStreamIn.Close();
+                        }
 
                         zipOutStream.Write(buffer, 0, buffer.Length);
                     }
                 }
 
                 zipOutStream.Finish();
+                }
+                finally
+                {
                 
                 zipOutStream.Close();
+                }
 
         }
 
@@ -78,6 +92,9 @@ namespace MelveTix
         public static void UnZipFiles(string zipPathAndFile, string outputFolder, bool deleteZipFile)
         {
             ZipInputStream s = new ZipInputStream(File.OpenRead(zipPathAndFile));
+
+            try
+            {
 
             ZipEntry theEntry;
 
@@ -115,6 +132,9 @@ namespace MelveTix
 
                             FileStream streamWriter = File.Create(fullPath);
 
+                            try
+                            {
+
                             int size = 2048;
 
                             byte[] data = new byte[2048];
@@ -133,12 +153,20 @@ namespace MelveTix
                                 }
                             }
 
+                            }
+                            finally
+                            {
                             streamWriter.Close();
+                            }
                         }
 
                 }
             }
+            }
+            finally
+            {
             s.Close();
+            }
 
             if (deleteZipFile)
                 File.Delete(zipPathAndFile);
