@@ -404,18 +404,24 @@ namespace UserPasswordSelfServiceCommon
                 // effect: alphabet over special, and special over numeral. With no flag set, the
                 // password has no fixed first character.
                 generatedPassword += StartWithAlphabet();
+                if (noOfLowerCaseAlphabets == 0 && noOfUpperCaseAlphabets == 0)
+                    remainingAlphabetStringLength--;
                 if (Constants.isDebugEnabled)
                     Tracer.Log("generatedPassword");
             }
             else if (startWithSpecialChar)
             {
                 generatedPassword += StartWithSpecialChar();
+                if (noOfSpecialChars == 0)
+                    remainingAlphabetStringLength--;
                 if (Constants.isDebugEnabled)
                     Tracer.Log("generatedPassword");
             }
             else if (startWithNumearical)
             {
                 generatedPassword += StartWithNumerical();
+                if (noOfNumerals == 0)
+                    remainingAlphabetStringLength--;
                 if (Constants.isDebugEnabled)
                     Tracer.Log("generatedPassword");
             }
@@ -451,7 +457,7 @@ namespace UserPasswordSelfServiceCommon
                 generatedUpperCaseAlphabetString = PickRandomUpperCaseAlphabets(noOfUpperCaseAlphabets);
             }
 
-            if (startWithSpecialChar)
+            if (startWithSpecialChar && !startWithAlphabet)
             {
                 // The first special character already counts toward noOfSpecialChars, so one fewer
                 // is drawn here.
@@ -465,7 +471,7 @@ namespace UserPasswordSelfServiceCommon
                 if (Constants.isDebugEnabled)
                     Tracer.Log("startWithSpliChar is false,generatedSpecialChar");
             }
-            if (startWithNumearical)
+            if (startWithNumearical && !startWithAlphabet && !startWithSpecialChar)
             {
                 // The same reduction for a numeric first character, so the leading digit counts
                 // toward noOfNumerals.
@@ -480,7 +486,7 @@ namespace UserPasswordSelfServiceCommon
                     Tracer.Log("generate normaly,numercals");
             }
             // This receives the difference computed before the first character was placed. The
-            // count reduced by one already accounts for that character.
+            // count reduced by one, or the difference reduced above, accounts for that character.
             remainingAlphabetString = GenerateRemainingPasswordString(remainingAlphabetStringLength);
             // The fill comes first in this concatenation, so its guaranteed characters would
             // cluster at the front without the shuffle below.
