@@ -288,16 +288,16 @@ namespace UserPasswordSelfServiceCommon
             }
             else
             {
-                lowercase = PickRandomLowerCaseAlphabets(randomGeneratorSettings.noOfLowerCaseAlphabets);
+                lowercase = PickRandomLowerCaseAlphabets(randomGeneratorSettings.noOfLowerCaseAlphabets - (randomGeneratorSettings.startLowerCase ? 1 : 0));
                 uppercase = PickRandomUpperCaseAlphabets(randomGeneratorSettings.noOfUpperCaseAlphabets);
             }
-            // Likewise, startSpecialCharacter and startNumeral each take one from their own
-            // class's count.
-            if (randomGeneratorSettings.startSpecialCharacter)
+            // Likewise, startLowerCase, startSpecialCharacter and startNumeral each take one from
+            // their own class's count when they set the leading character.
+            if (randomGeneratorSettings.startSpecialCharacter && !randomGeneratorSettings.startUpperCase && !randomGeneratorSettings.startLowerCase)
                 specialchars = PickRandomSpecialChars(randomGeneratorSettings.noOfSpecialCharacters - 1);
             else
                 specialchars = PickRandomSpecialChars(randomGeneratorSettings.noOfSpecialCharacters);
-            if (randomGeneratorSettings.startNumeral)
+            if (randomGeneratorSettings.startNumeral && !randomGeneratorSettings.startUpperCase && !randomGeneratorSettings.startLowerCase && !randomGeneratorSettings.startSpecialCharacter)
                 numericals = PickRandomNumericals(randomGeneratorSettings.noOfNumerals - 1);
             else
                 numericals = PickRandomNumericals(randomGeneratorSettings.noOfNumerals);
