@@ -145,6 +145,10 @@ namespace UserPasswordSelfServiceCommon
                 {
                     break;
                 }
+                if (Questions.minAnsLengthAttribute == current.Name.LocalName)
+                {
+                    continue;
+                }
                 languages.Add(current.Name.LocalName);
             }
             if (Constants.isDebugEnabled)
