@@ -50,11 +50,13 @@ namespace UserPasswordSelfServiceCommon
                 dictionary = this.questionsAndAnswers[question];
                 if (dictionary[AnswerType.LowerCaseAnswer].Trim().StartsWith(Constants.EnrollmentAnswerAttirbuteEncloseStart) && dictionary[AnswerType.LowerCaseAnswer].Trim().EndsWith(Constants.EnrollmentAnswerAttirbuteEncloseEnd))
                 {
-                    System.DirectoryServices.DirectoryEntry directoryEntry = new System.DirectoryServices.DirectoryEntry(string.Format("LDAP://<GUID={0}>", userGuid));
+                    using (System.DirectoryServices.DirectoryEntry directoryEntry = new System.DirectoryServices.DirectoryEntry(string.Format("LDAP://<GUID={0}>", userGuid)))
+                    {
                     string text2 = dictionary[AnswerType.LowerCaseAnswer].Trim().Replace(Constants.EnrollmentAnswerAttirbuteEncloseStart, string.Empty);
                     text2 = text2.Replace(Constants.EnrollmentAnswerAttirbuteEncloseEnd, string.Empty);
                     string text3 = directoryEntry.Properties.Contains(text2) ? directoryEntry.Properties[text2][0].ToString() : string.Empty;
                     result = (isCaseInSensitive ? text3.Equals(answer, System.StringComparison.InvariantCultureIgnoreCase) : text3.Equals(answer));
+                    }
                 }
                 else
                 {
