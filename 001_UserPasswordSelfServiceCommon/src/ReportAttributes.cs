@@ -261,16 +261,16 @@ namespace UserPasswordSelfServiceCommon
                 else
                 {
                     // On every read of a non-empty list, the two PASSWORD_TO_EXPIRE_SELFSERVICE
-                    // entries are swapped for the matching PWD_SELF_SERVICE entries. Remove drops
-                    // only the first match, and Add appends at the end, so the column order
-                    // changes. Add doesn't check whether the entry is already there, so a list
-                    // that already holds the PWD entry ends up with two copies. For example, the
-                    // six-item default read twice becomes TO_EXPIRE, SS_USER, SS_ADMIN,
-                    // NON_DOMAIN, OUs, SS_USER.
+                    // entries are swapped for the matching PWD_SELF_SERVICE entries. The user
+                    // entry is replaced in place, or only dropped when the PWD entry is already
+                    // there. For the admin entry, Remove drops only the first match, and Add
+                    // appends at the end without checking whether the entry is already there.
                     if (this.paswordSoonToExpire.Contains(Reportplaceholders.PASSWORD_TO_EXPIRE_SELFSERVICE_USER))
                     {
-                        this.paswordSoonToExpire.Remove(Reportplaceholders.PASSWORD_TO_EXPIRE_SELFSERVICE_USER);
-                        this.paswordSoonToExpire.Add(Reportplaceholders.PWD_SELF_SERVICE_USER);
+                        if (this.paswordSoonToExpire.Contains(Reportplaceholders.PWD_SELF_SERVICE_USER))
+                            this.paswordSoonToExpire.Remove(Reportplaceholders.PASSWORD_TO_EXPIRE_SELFSERVICE_USER);
+                        else
+                            this.paswordSoonToExpire[this.paswordSoonToExpire.IndexOf(Reportplaceholders.PASSWORD_TO_EXPIRE_SELFSERVICE_USER)] = Reportplaceholders.PWD_SELF_SERVICE_USER;
                     }
                     // The admin entry is swapped the same way as the user entry above, and the two
                     // checks are independent of each other.
