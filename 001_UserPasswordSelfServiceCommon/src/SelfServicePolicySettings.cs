@@ -248,6 +248,7 @@ namespace UserPasswordSelfServiceCommon
                     policySettings.Questions = (xElement.Attribute(qnsAttribute) ?? new XAttribute(qnsAttribute, string.Empty)).Value;
                     policySettings.utilizers = (xElement.Attribute(includeScopeAttribute) ?? new XAttribute(includeScopeAttribute, string.Empty)).Value;
                     policySettings.layout = (xElement.Attribute(selfupdateLayout) ?? new XAttribute(selfupdateLayout, string.Empty)).Value;
+                    policySettings.SelfUpdateElement = (xElement.Attribute(selfUpdateMgmtAttribute) ?? new XAttribute(selfUpdateMgmtAttribute, string.Empty)).Value;
 
                     policySettings.isCaseInSensitive = bool.Parse((xElement.Attribute(isCaseSensitiveAttribute) ?? new XAttribute(isCaseSensitiveAttribute, true)).Value);
                     policySettings.allowSameAnswers = bool.Parse((xElement.Attribute(allowSameAnsAttribute) ?? new XAttribute(allowSameAnsAttribute, true)).Value);
@@ -295,6 +296,7 @@ namespace UserPasswordSelfServiceCommon
                     policySettings.EnableSoonToExpireManagerNotification = bool.Parse((xElement.Attribute(enableSoonToExpireManagerNotification)??new XAttribute(enableSoonToExpireManagerNotification,false)).Value);
                     policySettings.SoonToExpireDays = int.Parse((xElement.Attribute(soonToExpireDays)??new XAttribute(soonToExpireDays,14)).Value);
                     policySettings.SoonToExpireManagerDays = int.Parse((xElement.Attribute(soonToExpireDaysForManager)??new XAttribute(soonToExpireDaysForManager,4)).Value);
+                    policySettings.EnableReenroll = bool.Parse((xElement.Attribute(enableReenroll) ?? new XAttribute(enableReenroll, false)).Value);
 
 
                     // TryParse writes straight into the field, and the conditional then keeps that
