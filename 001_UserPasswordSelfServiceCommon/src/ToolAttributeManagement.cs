@@ -134,10 +134,10 @@ namespace UserPasswordSelfServiceCommon
                 retVal.mandatory = bool.Parse(attribute.Attribute(mandatoryText).Value);
                 retVal.editable = bool.Parse(attribute.Attribute(editableText).Value);
                 retVal.helpText = attribute.Attribute(helptextText).Value;
-                // Splitting an empty attribute gives a list with one empty string, not an empty
-                // list. For example, options {"A","B"} are saved as "A;B" and load as two entries,
-                // while no options are saved as "" and load with Count 1.
-                retVal.options = new List<string>(attribute.Attribute(optionsText).Value.Split(';'));
+                // An empty attribute loads as an empty list. For example, options {"A","B"} are
+                // saved as "A;B" and load as two entries, while no options are saved as "" and
+                // load with Count 0.
+                retVal.options = attribute.Attribute(optionsText).Value.Length == 0 ? new List<string>() : new List<string>(attribute.Attribute(optionsText).Value.Split(';'));
                 retVal.maxLength = attribute.Attribute(maxlengthText).Value;
                 retVal.minLength = attribute.Attribute(minlengthText).Value;   
                 // The pattern is read after the length limits, unlike the save order, so a missing
