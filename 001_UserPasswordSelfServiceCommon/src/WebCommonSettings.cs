@@ -61,7 +61,7 @@ namespace UserPasswordSelfServiceCommon
                 if (!String.IsNullOrEmpty(previousImage))
                 {
                     string previousImagePath = Path.Combine(Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location), Path.Combine(ServerConstants.IMAGES_FOLDER, previousImage));
-                    if (File.Exists(previousImagePath))
+                    if (File.Exists(previousImagePath) && !String.Equals(Path.GetFullPath(previousImagePath), Path.GetFullPath(this.imagePath), StringComparison.OrdinalIgnoreCase))
                         File.Delete(previousImagePath);
                 }
 
@@ -71,7 +71,9 @@ namespace UserPasswordSelfServiceCommon
 
                 // Overwrite is true, so saving the same logo again replaces the copy instead of
                 // throwing.
-                File.Copy(this.imagePath, Path.Combine(execImagesPath, Path.GetFileName(this.imagePath)), true);
+                string destImagePath = Path.Combine(execImagesPath, Path.GetFileName(this.imagePath));
+                if (!String.Equals(Path.GetFullPath(destImagePath), Path.GetFullPath(this.imagePath), StringComparison.OrdinalIgnoreCase))
+                    File.Copy(this.imagePath, destImagePath, true);
             }
             Tracer.LogExit();
         }
@@ -175,8 +177,8 @@ namespace UserPasswordSelfServiceCommon
                         root.Attribute(ServerConstants.WEB_IMAGE_PATH_ATTRIBUTE).Value.ToString(), root.Attribute(ServerConstants.WEB_CONFIG_TITLE_ATTRIBTUE).Value.ToString());
                         // The instance is already cached here, so a missing server ID or alias
                         // attribute only leaves these fields empty.
-                        webCommonSettings.serverID = root.Attribute(ServerConstants.CERTIFICATE_SERVERID).Value;
-                        webCommonSettings.alias = root.Attribute(ServerConstants.CERTIFICATE_ALIAS).Value;
+                        webCommonSettings.serverID = (string)root.Attribute(ServerConstants.CERTIFICATE_SERVERID) ?? string.Empty;
+                        webCommonSettings.alias = (string)root.Attribute(ServerConstants.CERTIFICATE_ALIAS) ?? string.Empty;
                     }
                     catch (Exception ex)
                     {
