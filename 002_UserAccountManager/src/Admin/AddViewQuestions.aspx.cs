@@ -75,11 +75,13 @@ namespace UserAccountManager.Admin
 
                 RadGrid1.MasterTableView.GetColumn(Constants.LeftForearm).Visible = true;
 
-                // Each name must match a grid column's unique name, otherwise the lookup or the
-                // Visible assignment throws and the catch ends the method before the remaining
-                // columns and the rebind.
+                // Names that match no grid column's unique name are skipped.
                 foreach (string language in enableColumns)
-                    RadGrid1.MasterTableView.GetColumn(language).Visible = true;
+                {
+                    GridColumn languageColumn = RadGrid1.MasterTableView.GetColumnSafe(language);
+                    if (languageColumn != null)
+                        languageColumn.Visible = true;
+                }
 
                 // MinAnsLength and IsEmptyQuestion are always shown, whatever the enabled list
                 // holds.
@@ -403,10 +405,11 @@ namespace UserAccountManager.Admin
             if (enableColumns != null)
             {
                 List<string> enabledColumns = (List<string>)enableColumns;
+                resultTable = resultTable.Copy();
                 List<string> oldColumns = AddViewQuestionsUtility.GetColumnsFromDataTable(resultTable);
-                // Columns outside the enabled list are removed from the table read from session
-                // before export; unlike GetSelfServicePolicySettings, Color and Number are kept
-                // only if the list names them.
+                // Columns outside the enabled list are removed from a copy of the table read from
+                // session before export; unlike GetSelfServicePolicySettings, Color and Number are
+                // kept only if the list names them.
                 foreach (string column in oldColumns)
                     if (!enabledColumns.Contains(column))
                         resultTable.Columns.Remove(column);
@@ -428,9 +431,9 @@ namespace UserAccountManager.Admin
             Collection<string> columns = AddViewQuestionsUtility.GetColumnCollectionFromDataTable(dataTable);
             CSVData cscData = new CSVData(columns, result);
 
-            // The CSV is written to the fixed path Constants.AddViewQuestions, the same path
-            // Import uses for uploads, and the file is deleted after it is sent.
-            var filePath = Constants.AddViewQuestions;
+            // The CSV is written to a uniquely named file beside Constants.AddViewQuestions, and
+            // the file is deleted after it is sent.
+            var filePath = Path.Combine(Path.GetDirectoryName(Constants.AddViewQuestions), Guid.NewGuid().ToString("N") + Path.GetExtension(Constants.AddViewQuestions));
             CSVExport.Export(cscData, filePath);
 
             FileInfo file = new FileInfo(filePath);
@@ -439,7 +442,7 @@ namespace UserAccountManager.Admin
                 // Clears buffered page output so the response body is only the file;
                 // Content-Length is taken from the file on disk.
                 Response.ClearContent();
-                Response.AddHeader("Content-Disposition", "attachment; filename=" + file.Name);
+                Response.AddHeader("Content-Disposition", "attachment; filename=" + Path.GetFileName(Constants.AddViewQuestions));
                 Response.AddHeader("Content-Length", file.Length.ToString());
                 Response.ContentType = "application/octet-stream";
                 Response.TransmitFile(file.FullName);
@@ -474,18 +477,19 @@ namespace UserAccountManager.Admin
                 if (fileType.Equals(".csv"))
                 {
 
-                    // The upload is written to disk because CSVImport reads from a path; any file
-                    // already at that path is overwritten, and the file is deleted once imported.
-                    fileupload.SaveAs(Constants.AddViewQuestions);
+                    // The upload is written to a uniquely named file because CSVImport reads from
+                    // a path, and the file is deleted once imported.
+                    string importPath = Path.Combine(Path.GetDirectoryName(Constants.AddViewQuestions), Guid.NewGuid().ToString("N") + Path.GetExtension(Constants.AddViewQuestions));
+                    fileupload.SaveAs(importPath);
                     CSVData csvData;
-                    csvData = CSVImport.Import(Constants.AddViewQuestions);
+                    csvData = CSVImport.Import(importPath);
 
                     // The CSV header names are passed separately so ImportData can add them to the
                     // visible columns.
                     ImportData(AddViewQuestionsUtility.GetDataTableFromCSVData(csvData), csvData.ColumnNames.ToList<string>());
 
-                    if (File.Exists(Constants.AddViewQuestions))
-                        File.Delete(Constants.AddViewQuestions);
+                    if (File.Exists(importPath))
+                        File.Delete(importPath);
                 }
             }
             if (Constants.isDebugEnabled) Tracer.LogExit();
@@ -541,8 +545,8 @@ namespace UserAccountManager.Admin
         //---------------------------------------------------------------------------
         protected void RadMenu1_ItemClick(object sender, RadMenuEventArgs e)
         {
-            // Same export path as btExportCSV_Click: hidden columns are removed from the stored
-            // table and the rest is sent as a download.
+            // Same export path as btExportCSV_Click: hidden columns are removed from a copy of the
+            // stored table and the rest is sent as a download.
             if (e.Item.Value == Constants.MenuPressExport)
             {
 
@@ -553,6 +557,7 @@ namespace UserAccountManager.Admin
                 if (enableColumns != null)
                 {
                     List<string> enabledColumns = (List<string>)enableColumns;
+                    resultTable = resultTable.Copy();
                     List<string> oldColumns = AddViewQuestionsUtility.GetColumnsFromDataTable(resultTable);
                     foreach (string column in oldColumns)
                         if (!enabledColumns.Contains(column))
