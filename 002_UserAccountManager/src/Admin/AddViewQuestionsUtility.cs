@@ -651,20 +651,21 @@ namespace UserAccountManager.Admin
             {
                 get
                 {
-                    // Built once on first read and then shared. Callers get the same mutable
+                    // Built on first read and then shared. Callers get the same mutable
                     // instance, so a change made through it is seen by every later caller.
                     if (languageToCultureMapping == null)
                     {
-                        languageToCultureMapping = new Dictionary<string, string>();
-                        languageToCultureMapping.Add("English", "en-US");
-                        languageToCultureMapping.Add("French", "fr-FR");
-                        languageToCultureMapping.Add("Spanish", "es-ES");
-                        languageToCultureMapping.Add("Arabic", "ar-EG");
-                        languageToCultureMapping.Add("Chinese", "zh-Hans");
-                        languageToCultureMapping.Add("German", "de-DE");
-                        languageToCultureMapping.Add("Italian", "it-IT");
-                        languageToCultureMapping.Add("Japanese", "ja-JP");
-                        languageToCultureMapping.Add("Turkish", "tr-TR");
+                        Dictionary<string, string> mapping = new Dictionary<string, string>();
+                        mapping.Add("English", "en-US");
+                        mapping.Add("French", "fr-FR");
+                        mapping.Add("Spanish", "es-ES");
+                        mapping.Add("Arabic", "ar-EG");
+                        mapping.Add("Chinese", "zh-Hans");
+                        mapping.Add("German", "de-DE");
+                        mapping.Add("Italian", "it-IT");
+                        mapping.Add("Japanese", "ja-JP");
+                        mapping.Add("Turkish", "tr-TR");
+                        languageToCultureMapping = mapping;
                     }
                     return languageToCultureMapping;
                 }
@@ -683,9 +684,10 @@ namespace UserAccountManager.Admin
                     {
                         // Every value in the language map is unique, so each culture code becomes
                         // exactly one key. A repeated value would make Add throw here.
-                        cultureToLanguageMapping = new Dictionary<string, string>();
+                        Dictionary<string, string> mapping = new Dictionary<string, string>();
                         foreach (KeyValuePair<string, string> kVPair in LanguageToCultureMapping)
-                            cultureToLanguageMapping.Add(kVPair.Value, kVPair.Key);
+                            mapping.Add(kVPair.Value, kVPair.Key);
+                        cultureToLanguageMapping = mapping;
                     }
                     return cultureToLanguageMapping;
                 }
