@@ -169,7 +169,7 @@ namespace UserAccountManager.Admin
                 return;
             // At index 0 the fresh default settings object is used; otherwise the selected
             // policy's stored settings are parsed.
-            if (ddlPolicies.SelectedIndex != 0)
+            if (ddlPolicies.SelectedIndex > 0)
                 policy = UserPasswordSelfServiceCommon.SelfServicePolicySettings.GetClassFromXElement(policies[ddlPolicies.SelectedItem.Text]);
 
             // The policy's saved scope is replaced by whatever the scope control holds now,
@@ -180,7 +180,7 @@ namespace UserAccountManager.Admin
             // serialized settings, selected policy name, admin domain, plain password,
             // resolvePolicy. The service returns an integer task ID.
             int taskID = wcfSrv.StartTask("AutoCertificateEnrollment", "ElreVan.PasswordSelfServiceFramework.Enrollments.AutoEnrollment",
-                new object[] { listUtilizer, ddlPolicies.SelectedItem.Text, Session[SpecialSessionKey.UserDomain.ToString()].ToString(), password, resolvePolicy });
+                new object[] { listUtilizer, ddlPolicies.SelectedItem != null ? ddlPolicies.SelectedItem.Text : string.Empty, Session[SpecialSessionKey.UserDomain.ToString()].ToString(), password, resolvePolicy });
 
             // Kept in Session so the ID outlives this request.
             Session[SpecialSessionKey.TaskID.ToString()] = taskID;
