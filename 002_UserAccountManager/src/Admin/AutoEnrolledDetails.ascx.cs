@@ -118,7 +118,8 @@ namespace UserAccountManager.Admin
             IUserManagement impl2 = (IUserManagement)Session[UserManagementConstant.SessionUserManagement];
 
             // The session task id must be set, because unboxing null to int throws.
-            LongRunningTaskStatus task = impl2.GetStatus((int)Session[Admin.UserManagementConstant.SessionTaskIDKey]);
+            string taskKey = Request.QueryString[UserManagementConstant.QueryStrAutoEnrolled] == UserAccountManager.Admin.UserManagementConstant.QueryStrAuotoEnrolledModify ? Admin.UserManagementConstant.SessionTaskIDKey : "ReservedTaskId";
+            LongRunningTaskStatus task = impl2.GetStatus((int)Session[taskKey]);
             if (!task.IsFinished)
             {
                 callBackVal = callBackVal + task.ProgressText;
