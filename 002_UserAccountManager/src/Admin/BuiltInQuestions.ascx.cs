@@ -111,6 +111,7 @@ namespace UserAccountManager.Admin
             }
             catch (Exception)
             {
+                RadAjaxManager.GetCurrent(this.Page).ResponseScripts.Add(@"alert('The selected questions could not be saved. Please try again.');");
             }
         }
 
