@@ -353,7 +353,7 @@ namespace UserAccountManager.Admin
                 string pwd = SecureStringUtil.GetPasswordStringFromSecureString(securePwd);
 
                 IUserManagement IUM = (IUserManagement)Session[SessionKeys.oIUM];
-                IUM.ExchangeRankOfSelfServicePolicies(Session[SessionKeys.domain].ToString(),
+                IUM.ExchangeRankOfSelfServicePolicies(domain.ToString(),
                     PolicyNameForChoosedRow, PolicyNameForPrevRow,
                     Session[SessionKeys.adminAcc].ToString(), pwd, Session[SessionKeys.adminDomain].ToString());
 
