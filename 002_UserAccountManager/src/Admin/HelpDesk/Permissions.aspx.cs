@@ -320,10 +320,10 @@ namespace UserAccountManager.Admin.HelpDesk
                     symmetricKey_String
                     );
 
+                // The result panel is hidden on the first load and is made visible here after a save.
+                panelResult.Visible = true;
+                lbResult.Text = GetLocalResourceObject("strSuccessfullySaved").ToString();
             }
-            // The result panel is hidden on the first load and is made visible here after a save.
-            panelResult.Visible = true;
-            lbResult.Text = GetLocalResourceObject("strSuccessfullySaved").ToString();
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
         }
@@ -440,6 +440,7 @@ namespace UserAccountManager.Admin.HelpDesk
             DataTable permisionTable = (DataTable)Session[SessionVariables.HelpDeskPermissions];
             permisionTable.Rows.RemoveAt(e.Item.ItemIndex);
             Session[SessionVariables.HelpDeskPermissions] = permisionTable;
+            radGridPermission.Rebind();
         }
 
         /// <summary>
