@@ -221,7 +221,7 @@ namespace UserAccountManager.Admin.HelpDesk
                 // nothing is saved and a resource message is shown instead.
                 if ((objHelpDeskSettings.enableResetNotification || objHelpDeskSettings.enableUnlockNotification) && null == objMailServerSettings)
                 {
-                    panelResult.CssClass = "successmessage";
+                    panelResult.CssClass = "errormessage";
                     lbResult.Text = GetGlobalResourceObject("Resource", "MailSettingsNotfound").ToString();
                 }
                 else
