@@ -53,7 +53,7 @@ namespace UserAccountManager.Admin
                 }
                 catch
                 {
-                    Response.Redirect("~/Admin/Login.aspx");
+                    throw;
                 }
 
                 //Show logo for in-house site
@@ -95,6 +95,8 @@ namespace UserAccountManager.Admin
 
             //Get the scope of the current userManagementInterface
             IUserManagement iUserManagement = (IUserManagement)Session["userManagementInterface"];
+            if (iUserManagement == null)
+                Response.Redirect("~/Admin/Login.aspx");
             string userScopeDN = iUserManagement.GetScopeDistinguishedName();
             Constants.CurrentScopeDN = userScopeDN;
 
