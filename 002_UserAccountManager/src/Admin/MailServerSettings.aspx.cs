@@ -55,7 +55,8 @@ namespace UserAccountManager.Admin
                 return false;
             }
 
-            if (string.IsNullOrEmpty(tbPortAddresss.Text.Trim()))
+            int parsedPort;
+            if (!int.TryParse(tbPortAddresss.Text.Trim(), out parsedPort))
             {
                 lbTest.Visible = true;
                 lbTest.Style.Remove("width");
