@@ -136,7 +136,7 @@ namespace UserAccountManager.Admin
                         "{ executeFunction(" + "ValidnoOfQns" + ");});");
             // When the box's client object is found, its _onBlur handler is replaced with an empty
             // function.
-            sb.Append("if($find('" + this.tbNoOfQns.ClientID +"')!=null) $find('" + this.tbNoOfQns.ClientID + "')._onBlur=function(){}");
+            sb.Append("if($find('" + this.tbNoOfQns.ClientID +"')!=null) $find('" + this.tbNoOfQns.ClientID + "')._onBlur=function(){};");
             // ResetSelection unchecks the count radio and checks the all-questions radio on the
             // client.
             sb.Append(" function ResetSelection() {" +
@@ -145,7 +145,7 @@ namespace UserAccountManager.Admin
             sb.Append("</Script>");
             // The UniqueID key makes each control instance register its script once per page.
             ScriptManager.RegisterStartupScript(Page, typeof(System.Web.UI.Page),
-                                         this.UniqueID, sb.ToString(), true);
+                                         this.UniqueID, sb.ToString(), false);
         }
     }
 }
