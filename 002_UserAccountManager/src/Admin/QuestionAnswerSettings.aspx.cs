@@ -77,8 +77,8 @@ namespace UserAccountManager.Admin
             if ( Constants.isDebugEnabled )
                 Tracer.LogEntrace();
 
-            // retVal is never set to false and localResourceKey stays empty, so callers always see
-            // success from this method.
+            // retVal is set to false, and localResourceKey to InvalidNumber, when a numeric field
+            // cannot be parsed.
             bool retVal = true;
 
             localResourceKey = string.Empty;
@@ -95,6 +95,8 @@ namespace UserAccountManager.Admin
             }
             catch
             {
+                retVal = false;
+                localResourceKey = ServiceCodes.InvalidNumber.ToString();
             }
 
             try
@@ -103,6 +105,8 @@ namespace UserAccountManager.Admin
             }
             catch
             {
+                retVal = false;
+                localResourceKey = ServiceCodes.InvalidNumber.ToString();
             }
 
             try
@@ -111,6 +115,8 @@ namespace UserAccountManager.Admin
             }
             catch
             {
+                retVal = false;
+                localResourceKey = ServiceCodes.InvalidNumber.ToString();
             }
 
             if ( Constants.isDebugEnabled )
