@@ -80,6 +80,7 @@ namespace UserAccountManager.Admin.Report
                 case ReportType.SelfServiceResetUnlockUsage:
                 case ReportType.SelfServiceResetUnlockUsageSummary:
                 case ReportType.ScheduleFailuresAudit:
+                case ReportType.RepeatUserAccessUsageSummary:
                     // This runs before binding, so the headers the grid builds show the localized
                     // names, and export and print later read those same header texts back.
                     foreach (DataColumn clmn in dataTable.Columns)
@@ -501,7 +502,7 @@ namespace UserAccountManager.Admin.Report
                 HttpContext.Current.Response.AddHeader(Constants.PKEY_CONTENT_DIS, "attachment; filename=" + fileInfo.Name);
                 HttpContext.Current.Response.AddHeader(HEADERS.CONTENT_LENGTH, fileInfo.Length.ToString());
                 if (ExportCommon.FILE_TYPE_EXCEL.Equals(fileType))
-                    HttpContext.Current.Response.ContentType = "application/";
+                    HttpContext.Current.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 else
                     HttpContext.Current.Response.ContentType = "multipart/octet-stream";
                 HttpContext.Current.Response.TransmitFile(fileInfo.FullName);
@@ -628,9 +629,9 @@ namespace UserAccountManager.Admin.Report
                         String itemText = HttpUtility.HtmlDecode(item[dt.Columns[i].ColumnName].Text);
                         values.Add(itemText);
                     }
-                    catch { }
-                // When a cell lookup fails, values is shorter than the column count, and Rows.Add
-                // fills columns from the left, so later values land one column early.
+                    catch { values.Add(String.Empty); }
+                // When a cell lookup fails, an empty value takes its place, so later values stay
+                // in their own columns.
                 dt.Rows.Add(values.ToArray());
             }
 
