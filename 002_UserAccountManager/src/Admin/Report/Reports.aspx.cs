@@ -599,14 +599,14 @@ ndGeneral.Nodes[0].Enabled = kv.Value == LicenseStatus.Active || kv.Value == Lic
                 rtvReports.FindNodeByValue(args[0]).Selected = true;
                 // The grid control receives the argument with the code and its semicolon removed,
                 // so "5;a;b" with code 5 becomes "a;b".
-                gvUserControl.GenerateReport(e.Argument.Replace(args[0] + ";", string.Empty));
+                gvUserControl.GenerateReport(e.Argument.Substring(args[0].Length + 1));
                 return;
             }
 
-            // The ScheduleFailures code and its semicolon are removed and the remainder goes to
+            // The AccountsUnusedForSpecifiedDays code and its semicolon are removed and the remainder goes to
             // GenerateInactiveUser, so it must follow that method's days-then-mode layout.
-            if (e.Argument.StartsWith(((int)ReportType.ScheduleFailures).ToString() + ";"))
-                GenerateInactiveUser(e.Argument.Replace(((int)ReportType.ScheduleFailures).ToString() + ";", string.Empty));
+            if (e.Argument.StartsWith(((int)ReportType.AccountsUnusedForSpecifiedDays).ToString() + ";"))
+                GenerateInactiveUser(e.Argument.Substring(((int)ReportType.AccountsUnusedForSpecifiedDays).ToString().Length + 1));
 
         }
 
