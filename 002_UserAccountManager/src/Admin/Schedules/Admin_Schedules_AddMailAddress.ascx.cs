@@ -1,5 +1,5 @@
 /*
- * Fills the mail text box on every request with a query string value, so the address shows before
+ * Fills the mail text box on the first request with a query string value, so the address shows before
  * OK or Cancel is pressed.
  */
 namespace UserAccountManager.Admin.Schedules
@@ -22,9 +22,12 @@ namespace UserAccountManager.Admin.Schedules
     /// <param name="e">This is the event because of which the event method fired.</param>
     protected void Page_Load(object sender, EventArgs e)
     {
-      // Runs on postbacks too, replacing any typed text; a missing key gives null, leaving the box
-      // empty.
-      this.tbMail.Text = Request.QueryString[aQSS7fFi4R2sm6MPls.rmoCFk73NInM98RqPB.HBd7lfG1g(83696)];
+      // Runs only on the first request, keeping any typed text on postbacks; a missing key gives null,
+      // leaving the box empty.
+      if (!this.IsPostBack)
+      {
+        this.tbMail.Text = Request.QueryString[aQSS7fFi4R2sm6MPls.rmoCFk73NInM98RqPB.HBd7lfG1g(83696)];
+      }
     }
 
     #endregion
