@@ -40,7 +40,7 @@ namespace UserAccountManager.Admin.Schedules
             {
                 UpdateReportsArg();
             }
-            else if (Request.QueryString["Source"].Equals("ListItem"))
+            else if ("ListItem".Equals(Request.QueryString["Source"]))
             {
                 // The same flag is set to null at the end of UpdateAddReportPanel, so it tells
                 // whether the last setup was an edit or an add.
@@ -205,12 +205,15 @@ namespace UserAccountManager.Admin.Schedules
                         // btnOK_Click copies this attribute into Session["reportNameTypeList"], so
                         // it must be set on every path that can reach OK.
                         this.lblType.Attributes.Add("ReportType", reportType.ToString() + ":" + i.ToString());
-                        tbReportName.Text = reportName + i.ToString();
-                        // The short date string is handed to the picker, which parses it. This
-                        // sets today again even on postbacks, because this method runs on every
-                        // load.
-                        this.rdFrom.DbSelectedDate = DateTime.Now.ToShortDateString();
-                        this.rdTo.DbSelectedDate = DateTime.Now.ToShortDateString();
+                        if (!Page.IsPostBack)
+                        {
+                            tbReportName.Text = reportName + i.ToString();
+                            // The short date string is handed to the picker, which parses it. This
+                            // sets today on first load only, so a postback keeps the user's
+                            // choices.
+                            this.rdFrom.DbSelectedDate = DateTime.Now.ToShortDateString();
+                            this.rdTo.DbSelectedDate = DateTime.Now.ToShortDateString();
+                        }
                         break;
                     }
                 case ReportType.PasswordSoonToExpire:
@@ -221,9 +224,12 @@ namespace UserAccountManager.Admin.Schedules
                         this.rowInactive.Visible = false;
                         this.lblType.Text = this.GetLocalResourceObject(((ReportType)Enum.Parse(typeof(ReportType), reportType.ToString())).ToString()).ToString();
                         this.lblType.Attributes.Add("ReportType", reportType.ToString() + ":" + i.ToString());
-                        tbReportName.Text = reportName + i.ToString();
-                        // A new expiry report starts at 7 days.
-                        this.radNoOfDays.Value = 7;
+                        if (!Page.IsPostBack)
+                        {
+                            tbReportName.Text = reportName + i.ToString();
+                            // A new expiry report starts at 7 days.
+                            this.radNoOfDays.Value = 7;
+                        }
                         lblMaxAge.Text = this.GetLocalResourceObject("lblDays").ToString();
                         break;
                     }
@@ -245,10 +251,13 @@ namespace UserAccountManager.Admin.Schedules
                         }
                         this.lblType.Text = this.GetLocalResourceObject(((ReportType)Enum.Parse(typeof(ReportType), reportType.ToString())).ToString()).ToString();
                         this.lblType.Attributes.Add("ReportType", reportType.ToString() + ":" + i.ToString());
-                        tbReportName.Text = reportName + i.ToString();
-                        // A new inactive-user report also starts at 7 days. The radio buttons keep
-                        // their markup state, since nothing here checks either one.
-                        this.radNoOfDays.Value = 7;
+                        if (!Page.IsPostBack)
+                        {
+                            tbReportName.Text = reportName + i.ToString();
+                            // A new inactive-user report also starts at 7 days. The radio buttons keep
+                            // their markup state, since nothing here checks either one.
+                            this.radNoOfDays.Value = 7;
+                        }
                         lblMaxAge.Text = this.GetLocalResourceObject("lblMinDaysSinceLastLogon").ToString();
                         break;
                     }
@@ -319,9 +328,12 @@ namespace UserAccountManager.Admin.Schedules
                                 // pieces are dropped.
                                 string[] dateFromTo = reportNameArray[reportNameArray.Length
                                         - 1].Replace(")", "").Split(';');
-                                this.rdFrom.DbSelectedDate= dateFromTo[0];
-                                this.rdTo.DbSelectedDate= dateFromTo[dateFromTo.Length - 1];
-                                tbReportName.Text = reportNameArray[0];
+                                if (!Page.IsPostBack)
+                                {
+                                    this.rdFrom.DbSelectedDate= dateFromTo[0];
+                                    this.rdTo.DbSelectedDate= dateFromTo[dateFromTo.Length - 1];
+                                    tbReportName.Text = reportNameArray[0];
+                                }
                                 this.lblType.Attributes["ReportType"] = listValue;
                                 this.lblType.Text = this.GetLocalResourceObject(listValue.Split(':')[0]).ToString();
                             }
@@ -339,9 +351,12 @@ namespace UserAccountManager.Admin.Schedules
                             // number in the current culture.
                             if (reportNameArray[reportNameArray.Length - 1].EndsWith(")"))
                             {
-                                string num = reportNameArray[reportNameArray.Length - 1].Replace(")", "");
-                                this.radNoOfDays.Value = double.Parse(num);
-                                tbReportName.Text = reportNameArray[0];
+                                string num = reportNameArray[reportNameArray.Length - 1].Replace(")", "").Replace("days", "").Trim();
+                                if (!Page.IsPostBack)
+                                {
+                                    this.radNoOfDays.Value = double.Parse(num);
+                                    tbReportName.Text = reportNameArray[0];
+                                }
                                 this.lblType.Attributes["ReportType"] = listValue;
                                 this.lblType.Text = this.GetLocalResourceObject(listValue.Split(':')[0]).ToString();
                             }
@@ -376,16 +391,22 @@ namespace UserAccountManager.Admin.Schedules
                                     reportNameArray2[reportNameArray2.Length - 1], true);
                                 if (reportNameArray[reportNameArray.Length - 1].EndsWith(")"))
                                 {
-                                    string num = reportNameArray2[0];
-                                    this.radNoOfDays.Value = double.Parse(num);
-                                    tbReportName.Text = reportNameArray[0];
+                                    string num = reportNameArray2[0].Replace("days", "").Trim();
+                                    if (!Page.IsPostBack)
+                                    {
+                                        this.radNoOfDays.Value = double.Parse(num);
+                                        tbReportName.Text = reportNameArray[0];
+                                    }
                                     this.lblType.Attributes["ReportType"] = listValue;
                                     this.lblType.Text = this.GetLocalResourceObject(listValue.Split(':')[0]).ToString();
                                 }
                                 // Each radio button is set from the parsed mode, so exactly one
                                 // ends up checked whenever the parse succeeds.
-                                rbtnQuickMode.Checked = InactiveReportMode.Quick == inactiveMode;
-                                rbtnAccuracyMode.Checked = InactiveReportMode.Accuracy == inactiveMode;
+                                if (!Page.IsPostBack)
+                                {
+                                    rbtnQuickMode.Checked = InactiveReportMode.Quick == inactiveMode;
+                                    rbtnAccuracyMode.Checked = InactiveReportMode.Accuracy == inactiveMode;
+                                }
                             }
                             else
                             {
@@ -394,9 +415,12 @@ namespace UserAccountManager.Admin.Schedules
                                 this.rowInactive.Visible = false;
                                 if (reportNameArray[reportNameArray.Length - 1].EndsWith(")"))
                                 {
-                                    string num = reportNameArray[reportNameArray.Length - 1].Replace(")", "");
-                                    this.radNoOfDays.Value = double.Parse(num);
-                                    tbReportName.Text = reportNameArray[0];
+                                    string num = reportNameArray[reportNameArray.Length - 1].Replace(")", "").Replace("days", "").Trim();
+                                    if (!Page.IsPostBack)
+                                    {
+                                        this.radNoOfDays.Value = double.Parse(num);
+                                        tbReportName.Text = reportNameArray[0];
+                                    }
                                     this.lblType.Attributes["ReportType"] = listValue;
                                     this.lblType.Text = this.GetLocalResourceObject(listValue.Split(':')[0]).ToString();
                                 }
