@@ -511,7 +511,7 @@ namespace UserAccountManager.Admin.Schedules
             ServiceCodes result;
             string responceMessage;
             // RunSchedule's return value picks the message: success shows the generated text
-            // alone, and failure appends the response message to that same text.
+            // alone, and failure shows the result code's text followed by the response message.
             if (managmentObj.RunSchedule(scheduleId, Session[UMResource.U_PWD_SITEDN_FORMCONFIGAPP].ToString(),
                 Session[UMResource.U_PWD_SERVICEDN_FORMCONFIGAPP].ToString(), Session[UMResource.U_PWD_CONNECTIONURI].ToString(), unProtectedData, out responceMessage, out result))
             {
@@ -519,7 +519,7 @@ namespace UserAccountManager.Admin.Schedules
             }
             else
             {
-                lblResult.Text = UMResource.U_PWD_SCHEDULEDGENERATED + responceMessage;
+                lblResult.Text = Convert.ToString(GetGlobalResourceObject(UMResource.RESOURCE_FILE_NAME, result.ToString())) + responceMessage;
             }
             // Reloads so the grid shows the new last run, next run and status.
             Initialize();
