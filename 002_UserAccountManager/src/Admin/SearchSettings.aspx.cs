@@ -171,7 +171,7 @@ namespace UserAccountManager.Admin
             foreach(KeyValuePair<string,string> kv in searchAtt.attributes)
             {
                 item2 = new RadListBoxItem(kv.Value, kv.Key);
-                Control control = rlbRight.FindItemByValue(kv.Key);
+                Control control = rlbRight.FindItemByValue(kv.Key, true);
                 if (control == null)
                     rlbLeft.Items.Add(item2);
             }
