@@ -83,9 +83,9 @@ namespace UserAccountManager.Admin
         private int GetLockOutTime()
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace();
-            // Fallback here is 0 minutes, unlike the 10 that ResetAllValues writes, so an
-            // unparsable box yields 0 rather than the reset default.
-            int LockOutTimeInMins = 0;
+            // Fallback of 10 minutes is returned when the text cannot be parsed; it matches the
+            // "10" that ResetAllValues writes into this box.
+            int LockOutTimeInMins = 10;
 
             try
             {
