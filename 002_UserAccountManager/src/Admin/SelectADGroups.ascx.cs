@@ -108,8 +108,8 @@ namespace UserAccountManager.Admin
             }
             listBox.Items.Clear();
             listBox.DataSource = slstALLGroups;
-            listBox.DataTextField = Constants.UserAttributes.cn.ToString();
-            listBox.DataValueField = Constants.UserAttributes.distinguishedName.ToString();
+            listBox.DataTextField = "Key";
+            listBox.DataValueField = "Value";
             listBox.DataBind();
         }
 
@@ -165,8 +165,8 @@ namespace UserAccountManager.Admin
             }
             this.lbGroups.Items.Clear();
             this.lbGroups.DataSource = slstALLGroups;
-            this.lbGroups.DataTextField = Constants.UserAttributes.cn.ToString();
-            this.lbGroups.DataValueField = Constants.UserAttributes.distinguishedName.ToString();
+            this.lbGroups.DataTextField = "Key";
+            this.lbGroups.DataValueField = "Value";
             this.lbGroups.DataBind();
         }
 
