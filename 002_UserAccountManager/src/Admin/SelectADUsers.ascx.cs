@@ -217,8 +217,8 @@ namespace UserAccountManager.Admin
 
             foreach (string temp in tempSearchResults)
             {
-                // A record with fewer fields than the chosen index throws on the lookup below, and
-                // the empty catch leaves that record out of the list.
+                // A record with fewer fields than the chosen index shows field 0 instead of being
+                // left out of the list.
                 try
                 {
                     string[] tempArr = temp.Split(';');
@@ -227,7 +227,7 @@ namespace UserAccountManager.Admin
                     rdressult.Value = temp;
                     // The combo box index picks the field to show, so index 1 on "u1;User One;..."
                     // shows User One; an empty field falls back to field 0.
-                    rdressult.Text = tempArr[rcbSearchOption.SelectedIndex];
+                    rdressult.Text = tempArr.Length > rcbSearchOption.SelectedIndex ? tempArr[rcbSearchOption.SelectedIndex] : tempArr[0];
 
                     if (string.IsNullOrEmpty(rdressult.Text))
                         rdressult.Text = tempArr[0];
@@ -255,7 +255,8 @@ namespace UserAccountManager.Admin
                 //Array[3] --> GroupName
                 //Array[4] --> empID only for users
 
-                acc.Text = acc.Value.Split(';')[rcbSearchOption.SelectedIndex];
+                string[] fields = acc.Value.Split(';');
+                acc.Text = fields.Length > rcbSearchOption.SelectedIndex ? fields[rcbSearchOption.SelectedIndex] : fields[0];
 
                 if (string.IsNullOrEmpty(acc.Text))
                     acc.Text = acc.Value.Split(';')[0];
