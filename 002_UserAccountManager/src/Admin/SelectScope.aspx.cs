@@ -251,7 +251,7 @@ namespace UserAccountManager.Admin
 
 
         /// <summary>
-        /// Rebuilds SELECTEDITEMS from the grid, then splits each "TYPE;GUID" entry: part 0 is
+        /// Updates SELECTEDITEMS from the grid, then splits each "TYPE;GUID" entry: part 0 is
         /// parsed as a ScopeType and part 1 is added to that list. For example, "Group;g7" adds g7
         /// to the Group list. All four keys are present even when nothing is selected.
         /// </summary>
@@ -264,8 +264,8 @@ namespace UserAccountManager.Admin
             newUtilizers.Add(ScopeType.Group, new List<string>());
             newUtilizers.Add(ScopeType.OU, new List<string>());
             newUtilizers.Add(ScopeType.User, new List<string>());
-            // Only rows loaded in gridObjects.Items at this point contribute, because the
-            // selection list is rebuilt from them.
+            // Rows loaded in gridObjects.Items at this point update the stored selection, which
+            // also keeps selections made on other pages.
             GetSelectedItemsFromGrid();
             if (Session["SELECTEDITEMS"] != null)
             {
@@ -309,8 +309,8 @@ namespace UserAccountManager.Admin
             if (excluobject.Length == 0)
                 objectsdt.Rows.Add(new object[] { users.GetDomainName(), domainGuid, ddlObject.SelectedValue, ddlObject.SelectedValue });
             btnBrowse.Enabled = false;
-            gridObjects.Rebind();
             Session[this.ClientID + "Principals"] = objectsdt;
+            gridObjects.Rebind();
             if (Constants.isDebugEnabled)
                 Tracer.LogExit();
         }
@@ -498,7 +498,7 @@ namespace UserAccountManager.Admin
         }
         
         /// <summary>
-        /// Resets SELECTEDITEMS and rebuilds it from the rows now loaded in the grid; each selected
+        /// Updates SELECTEDITEMS from the rows now loaded in the grid, keeping other pages' entries; each selected
         /// row adds "TYPE;GUID" built from its cell text. For example, row (User, g1) selected and
         /// row (Group, g2) not selected gives ["User;g1"]. An empty result leaves the session entry
         /// null, which callers treat as no selection.
@@ -508,7 +508,7 @@ namespace UserAccountManager.Admin
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace();
 
-          List<string> selecteditems = new List<string>();
+          List<string> selecteditems = Session["SELECTEDITEMS"] != null ? (List<string>)Session["SELECTEDITEMS"] : new List<string>();
             Session["SELECTEDITEMS"] = null;
             foreach (GridDataItem gv in gridObjects.Items)
                 if (selecteditems.Contains(gv["TYPE"].Text + ";" + gv["GUID"].Text))
@@ -564,7 +564,7 @@ namespace UserAccountManager.Admin
             script.Append("var w = 700;");
             script.Append("var h = 600;");
             script.Append("var d = document;");
-            script.Append("var choice = document.getElementById('ctl00_MainContent_SelectScope_ddlObject').options[document.getElementById('ctl00_MainContent_SelectScope_ddlObject').selectedIndex].value;");
+            script.Append("var choice = document.getElementById(ddlId).options[document.getElementById(ddlId).selectedIndex].value;");
             // The DOMAIN choice shrinks the popup from 700x600 to 350x170.
             script.Append("if(choice=='DOMAIN')");
             script.Append("{");
@@ -610,7 +610,7 @@ namespace UserAccountManager.Admin
             script.Append("function AddToObjectGrid()");
             script.Append("{");
             script.Append("var mbd = $find('" + btnBrowse.ClientID + "');");
-            script.Append("var choice = document.getElementById('ctl00_MainContent_SelectScope_ddlObject').options[document.getElementById('ctl00_MainContent_SelectScope_ddlObject').selectedIndex].value;");
+            script.Append("var choice = document.getElementById('" + ddlObject.ClientID + "').options[document.getElementById('" + ddlObject.ClientID + "').selectedIndex].value;");
             script.Append("if(choice=='DOMAIN')");
             script.Append("{");
             script.Append("var sSettings, aWin;");
