@@ -215,14 +215,14 @@ namespace UserAccountManager.Admin.usercontrols
                 callBackVal += "::::" + string.Empty;
             }
             if(Constants.isDebugEnabled)
-                Tracer.LogEntrace(callBackVal);
+                Tracer.LogExit();
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
         protected void BtnOkConfig_Click(object sender, EventArgs e)
         {
-            // currConfig is the working copy filled by callbacks; after this assignment,
-            // "mSettings" and "dicCurr" refer to the same dictionary.
+            // currConfig is the working copy filled by callbacks; it is stored on the settings,
+            // and "dicCurr" then receives a separate copy for later edits.
             MailConfigurationSettings mailConfigurationSettings = Session["mSettings"] as MailConfigurationSettings;
             Dictionary<string,string[]> currConfig = Session["dicCurr"] as Dictionary<string,string[]>;
             // The notification type is parsed again from the query string, so the OK postback must
@@ -267,6 +267,7 @@ namespace UserAccountManager.Admin.usercontrols
             // Emailverification.GetSelfServicePolicySettings read the edited email verification
             // text.
             Session["mSettings"] = mailConfigurationSettings;
+            Session["dicCurr"] = new Dictionary<string, string[]>(currConfig);
         }
 
         #region ICallbackEventHandler Members
