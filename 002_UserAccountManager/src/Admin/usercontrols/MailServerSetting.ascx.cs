@@ -35,7 +35,12 @@ namespace UserAccountManager.Admin.usercontrols
             lbTest.Style.Add(HTMLStyle.display, HTMLStyle.inlineDisplay);
             lbTest.Text = "Please wait while mail server settings are verified...";
             string smtpServerName = tbMailServer.Text.Trim();
-            int portNo = int.Parse(tbPortAddresss.Text.Trim());
+            int portNo;
+            if (!int.TryParse(tbPortAddresss.Text.Trim(), out portNo))
+            {
+                lbTest.Text = GetLocalResourceObject("DataPortNotValid").ToString();
+                return;
+            }
             string username = tbUserName.Text.Trim();
             string password = tbPassword.Text.Trim();
             string fromAddress = "mss@localhost.com";
@@ -56,8 +61,12 @@ namespace UserAccountManager.Admin.usercontrols
                 lbTest.Text = ex.Message;
                 return;
             }
+            finally
+            {
+                tableMailServerSettings.Style.Remove("opacity");
+            }
             lbTest.Style.Remove(HTMLStyle.display);
-            lbTest.Style.Add(HTMLStyle.display, HTMLStyle.noneDisplay);
+            lbTest.Style.Add(HTMLStyle.display, HTMLStyle.inlineDisplay);
             lbTest.Text = GetLocalResourceObject("MailServerVerifyTestResult_Success").ToString();
         }
 
