@@ -91,7 +91,6 @@ namespace UserAccountManager
         public String GetBrowserLanaguagePreference()
         {
             if (Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
-            GeneralSettings gs = new GeneralSettings();
             String retVal = string.Empty;
 
             String[] arrBrowserPref = Request.UserLanguages;
@@ -100,10 +99,11 @@ namespace UserAccountManager
                 for (int i = 0; i < arrBrowserPref.Length; i++)
                 {
                     // Only the primary tag before '-' is compared, and as a substring, so a
-                    // browser entry "fr-CA" matches the first available language whose text
-                    // contains "fr".
-                    foreach (string availLan in gs.availableLanguages)
-                        if (availLan.Contains(arrBrowserPref[i].Split('-')[0]))
+                    // browser entry "fr-CA" or "fr;q=0.8" matches the first language code
+                    // that contains "fr". The codes are those the culture and the language
+                    // list take, so the result is always a valid culture name.
+                    foreach (string availLan in GeneralSettings.AllLanguages.Keys)
+                        if (availLan.Contains(arrBrowserPref[i].Split(';')[0].Trim().Split('-')[0]))
                         {
                             retVal = availLan;
                             // Setting i to the length ends the outer loop after the inner break,
