@@ -273,6 +273,8 @@ namespace UserAccountManager.HelpDesk
 					Session[UserPasswordSelfServiceCommon.Constants.AdminName].ToString(), Session[UserPasswordSelfServiceCommon.Constants.DomainName].ToString(),
 					adminPass, Request.UserHostAddress, out resultString, cbChangePasswordAtNextLogon.Checked, cbUnlockAccount.Checked, out serviceCode))
 					pnlResult.CssClass = "InfoArea";
+				else
+					pnlResult.CssClass = "ErrorArea";
 				// The message is built from the result string and service code whatever the reset
 				// returned, so success and failure both show through the same label.
 				lblError.Text = GetErrorMessages(resultString, serviceCode);
