@@ -64,10 +64,9 @@ namespace MobileCodeVerification
             {
                 IUserManagement UserPasswordSelfService = (IUserManagement)Session[ElreVanUserPasswordSelfServiceInterface.Session.Management.ToString()];
                 tbUserName.Text = settings.userName;
-                // The password is turned from its secure-string form back into text and placed in
-                // an attribute of the password box, named after the Password session key, rather
-                // than in its Text.
-                tbPassword.Attributes[ElreVanUserPasswordSelfServiceInterface.Session.Password.ToString()] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetPasswordStringFromSecureString(settings.password);
+                // The stored password is not sent to the browser; the attribute of the password
+                // box named after the Password session key is cleared, and a blank box keeps it.
+                tbPassword.Attributes.Remove(ElreVanUserPasswordSelfServiceInterface.Session.Password.ToString());
                 cbUseSSL.Checked = settings.isSSLEnabled;
                 tbSMTPServer.Text = settings.mailServer;
                 // The integer port is cast to a nullable double because that is the type of the
@@ -148,9 +147,9 @@ namespace MobileCodeVerification
             }
             else
             {
-                // A custom server needs a user name; an empty user name is rejected before any
-                // other check.
-                if (string.IsNullOrEmpty(this.tbUserName.Text))
+                // A custom server needs a user name and a server name; an empty one is rejected
+                // before any other check.
+                if (string.IsNullOrEmpty(this.tbUserName.Text) || string.IsNullOrEmpty(this.tbSMTPServer.Text))
                 {
                     // error user name is required for own SMTP settings
                     localResourceKey = UserPasswordSelfServiceCommon.ServiceCodes.SMTPServerAndUserNameRequired.ToString();
@@ -240,8 +239,10 @@ namespace MobileCodeVerification
                 if(settings.mobileCodeSettings.smtpSettings == null)
                     settings.mobileCodeSettings.smtpSettings = new UserPasswordSelfServiceCommon.MailServerSettings();
                 settings.mobileCodeSettings.smtpSettings.userName = this.tbUserName.Text;
-                // The typed password is stored only as a secure string.
-                settings.mobileCodeSettings.smtpSettings.password = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(this.tbPassword.Text);
+                // The typed password is stored only as a secure string; a blank box keeps the
+                // stored password.
+                if (!string.IsNullOrEmpty(this.tbPassword.Text) || settings.mobileCodeSettings.smtpSettings.password == null)
+                    settings.mobileCodeSettings.smtpSettings.password = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(this.tbPassword.Text);
                 settings.mobileCodeSettings.smtpSettings.mailServer = this.tbSMTPServer.Text;
                 settings.mobileCodeSettings.smtpSettings.isSSLEnabled = this.cbUseSSL.Checked;
                 // The nullable port is unwrapped directly, so the port box must hold a value when
@@ -266,9 +267,9 @@ namespace MobileCodeVerification
             strBldScript.Append("if(typeof(" + numericTextBox.ClientID + ")=='object'){'" + numericTextBox.ClientID + "'.sethtmlEncode('" + numericTextBox.ClientID + "')}");
             strBldScript.Append("if(typeof(" + cbUseSSL.ClientID + ")=='object'){'" + cbUseSSL.ClientID + "'.sethtmlEncode('" + cbUseSSL.ClientID + "')}");
             strBldScript.Append("function isFormValid(){if (Page_Validators.length == 0 || (typeof (Page_ClientValidate) == 'function' && Page_ClientValidate())) { }}");
-            // ValidateWebControl returns false and moves focus to the user name box when that box
-            // is empty; otherwise it returns true.
-            strBldScript.Append("function ValidateWebControl(){var TextBox_tbPassword_tbUserName = document.getElementById('" + this.tbUserName.ClientID + "'); var TextBox_tbPassword_tbSMTPServerName = document.getElementById('" + this.tbSMTPServer.ClientID + "');var flag=true;if ((TextBox_tbPassword_tbUserName.value != '' && TextBox_tbPassword_tbUserName.value != '') && (flag)){var TextBox_tbUserName_tbSMTPServerName = document.getElementById('" + this.tbUserName.ClientID + "');if ((TextBox_tbUserName_tbSMTPServerName.value != '' && TextBox_tbUserName_tbSMTPServerName.value != '')&&(flag)){}else{TextBox_tbUserName_tbSMTPServerName.focus();flag=false;}}else{TextBox_tbPassword_tbUserName.focus();flag=false;}return flag;}");
+            // ValidateWebControl returns false and moves focus to the user name box or the server
+            // box when that box is empty; otherwise it returns true.
+            strBldScript.Append("function ValidateWebControl(){var TextBox_tbPassword_tbUserName = document.getElementById('" + this.tbUserName.ClientID + "'); var TextBox_tbPassword_tbSMTPServerName = document.getElementById('" + this.tbSMTPServer.ClientID + "');var flag=true;if ((TextBox_tbPassword_tbUserName.value != '' && TextBox_tbPassword_tbUserName.value != '') && (flag)){var TextBox_tbUserName_tbSMTPServerName = document.getElementById('" + this.tbSMTPServer.ClientID + "');if ((TextBox_tbUserName_tbSMTPServerName.value != '' && TextBox_tbUserName_tbSMTPServerName.value != '')&&(flag)){}else{TextBox_tbUserName_tbSMTPServerName.focus();flag=false;}}else{TextBox_tbPassword_tbUserName.focus();flag=false;}return flag;}");
             // Page_ClientValidate is wrapped so it always validates this page's mobile-code group
             // whatever group it is given. It then finds the first visible validator that fails,
             // adds a popup label if no element named after its control plus _img exists yet, and
