@@ -156,7 +156,7 @@ namespace UserAccountManager
                 //If it is ADD and the value does not exist add it away
                 if (string.Equals("ADD",hidAddOrEdit.Value,StringComparison.InvariantCultureIgnoreCase))
                 {
-                    if (!this.lbVals.Items.Contains(new RadListBoxItem(tbValToAdd.Text)))
+                    if (!this.lbVals.Items.Cast<RadListBoxItem>().Any(i => i.Text == tbValToAdd.Text))
                     {
                         this.lbVals.Items.Add(new RadListBoxItem(tbValToAdd.Text));
                     }
