@@ -186,16 +186,16 @@ namespace UserAccountManager
                 if (urlPath.Contains("?"))
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("QueryString: Contains ?");
-                    string xx = Request.Url.PathAndQuery + "&Language=" + ddlLanguageQuestions.SelectedValue;
-                    Session["Language"] = ddlLanguageQuestions.SelectedValue;
+                    string xx = Request.Url.PathAndQuery + "&Language=" + (string.IsNullOrEmpty(ddlLanguageQuestions.SelectedValue) ? Session["Language"].ToString() : ddlLanguageQuestions.SelectedValue);
+                    Session["Language"] = string.IsNullOrEmpty(ddlLanguageQuestions.SelectedValue) ? Session["Language"].ToString() : ddlLanguageQuestions.SelectedValue;
                     Response.Redirect(xx);
 
                 }
                 else
                 {
                     if (Constants.isDebugEnabled) Tracer.Log("QueryString: Not Contains ?");
-                    string yy = Request.Url.PathAndQuery + "?Language=" + ddlLanguageQuestions.SelectedValue;
-                    Session["Language"] = ddlLanguageQuestions.SelectedValue;
+                    string yy = Request.Url.PathAndQuery + "?Language=" + (string.IsNullOrEmpty(ddlLanguageQuestions.SelectedValue) ? Session["Language"].ToString() : ddlLanguageQuestions.SelectedValue);
+                    Session["Language"] = string.IsNullOrEmpty(ddlLanguageQuestions.SelectedValue) ? Session["Language"].ToString() : ddlLanguageQuestions.SelectedValue;
                     Response.Redirect(yy);
                 }
 
@@ -1124,18 +1124,18 @@ namespace UserAccountManager
             HtmlTableRow tableRow = new HtmlTableRow();
 
             //To set the cell width according to the width of the rows counts.
-            double cellWidth = 100 / noOfCols;
+            double cellWidth = 100.0 / noOfCols;
 
             for (int iterCell = 0; iterCell < noOfCols; iterCell++)
             {
                 HtmlTableCell tableCell = new HtmlTableCell();
 
-                tableCell.Style.Add(HtmlTextWriterStyle.Width, cellWidth.ToString() + "px");
+                tableCell.Style.Add(HtmlTextWriterStyle.Width, cellWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
                 tableRow.Cells.Add(tableCell);
             }
-            double tableHeight = 100 / noOfRows;
+            double tableHeight = 100.0 / noOfRows;
 
-            tableRow.Style.Add(HtmlTextWriterStyle.Height, tableHeight.ToString() + "px");
+            tableRow.Style.Add(HtmlTextWriterStyle.Height, tableHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
 
             if (Constants.isDebugEnabled) Tracer.LogExit(tableRow.Cells.Count, tableRow.Height);
 
