@@ -63,6 +63,8 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace(users.Count);
             lbVals.Items.Clear();
+            foreach (String user in users)
+                lbVals.Items.Add(user);
 
             if (Constants.isDebugEnabled)
                 Tracer.LogExit(lbVals.Items.Count);
