@@ -21,9 +21,9 @@ namespace UserAccountManager
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace();
 
-            Session["ChangePwdReferrer"] = Request.UrlReferrer.AbsolutePath;
+            Session["ChangePwdReferrer"] = Request.UrlReferrer != null ? Request.UrlReferrer.AbsolutePath : null;
             
-            var RedirectTo = "ChangePassword.aspx?Username=" + tbSearch.Text;
+            var RedirectTo = "ChangePassword.aspx?Username=" + Server.UrlEncode(tbSearch.Text);
             // The help-desk folder has no ChangePassword page: there the search result page lists
             // the matches and sends the one picked back to the page the search started from.
             if (Request.Url.AbsolutePath.ToLower().Contains(UserPasswordSelfServiceCommon.Constants.HELPDESK))
