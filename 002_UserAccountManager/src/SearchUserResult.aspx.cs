@@ -43,7 +43,7 @@ namespace UserAccountManager
                 else
                     Response.Redirect(MessageConstants.LOGIN_PAGE);
 
-            hlBack.NavigateUrl = callerPage;
+            hlBack.NavigateUrl = IsLocalUrl(callerPage) ? callerPage : string.Empty;
             string userwhodelegated = Session[Constants.QSLOGGED_ON_USER].ToString();
 
             string userLdapPath = Request.QueryString[Constants.UDP_SEARCH_USER];
@@ -166,11 +166,11 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(new object[] { noOfCols, noOfRows });
             HtmlTableRow row = new HtmlTableRow();
-            double colWidth = 100 / noOfCols;
+            double colWidth = 100.0 / noOfCols;
             for (int i = 0; i < noOfCols; i++)
             {
                 HtmlTableCell col = new HtmlTableCell();
-                col.Style.Add(HtmlTextWriterStyle.Width, colWidth.ToString() + @"%");
+                col.Style.Add(HtmlTextWriterStyle.Width, colWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + @"%");
                 row.Cells.Add(col);
             }
             double rowHeight = 100 / noOfRows;
@@ -283,7 +283,26 @@ namespace UserAccountManager
             GridDataItem item = RadGrid1.SelectedItems[0] as GridDataItem;
             string baseUrl = Request.QueryString[Constants.UDP_BASEURL];
             baseUrl = baseUrl.Split('?')[0] + "?id=" + ((GridEditableItem)item)[DataFields.OBJECTGUID].Text;
-            Response.Redirect(baseUrl);
+            if (IsLocalUrl(baseUrl))
+                Response.Redirect(baseUrl);
+        }
+
+        /// <summary>
+        /// Returns true when the url is relative or points to this site over http or https.
+        /// </summary>
+        /// <param name="url"></param>
+        private bool IsLocalUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url) || url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\"))
+                return false;
+            int colon = url.IndexOf(':');
+            int delim = url.IndexOfAny(new[] { '/', '?', '#' });
+            if (colon < 0 || (delim >= 0 && delim < colon))
+                return true;
+            Uri uri;
+            return Uri.TryCreate(url, UriKind.Absolute, out uri)
+                && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                && uri.Host.Equals(Request.Url.Host, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>
