@@ -24,7 +24,8 @@ namespace UserAccountManager
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 Tracer.LogEntrace(Request.Url.AbsolutePath);
 
-            LoadScopes();
+            if (!IsPostBack)
+                LoadScopes();
 
             // With a single scope there is nothing to choose, so the picker is skipped. The
             // redirect target is the session RedirectUrl with Constants.Redirect appended.
