@@ -867,9 +867,9 @@ namespace UserAccountManager
             // The box is looked up from the row that holds both the box and this button, using the
             // ID stored in the button's Control attribute.
             TextBox txt = button.Parent.Parent.FindControl(button.Attributes["Control"]) as TextBox;
-            // Only the displayed text is cleared; the "guid" attribute on the box is left as it
-            // is.
+            // Both the displayed text and the "guid" attribute on the box are cleared.
             txt.Text = string.Empty;
+            txt.Attributes["guid"] = string.Empty;
         }
 
         /// <summary>
@@ -1041,7 +1041,7 @@ namespace UserAccountManager
                 else
                 {
                     // Strings compare by content, while byte arrays compare by reference.
-                    if (!item.Value.Equals(initVals[item.Key]) && initVals.ContainsKey(item.Key))
+                    if (!object.Equals(item.Value, initVals[item.Key]) && initVals.ContainsKey(item.Key))
                     {
                         WriteAttributeValues[item.Key] = item.Value;
 
