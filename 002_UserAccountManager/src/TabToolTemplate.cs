@@ -1,8 +1,8 @@
 /*
  * Builds the content of a Telerik toolbar tab. InstantiateIn lays out a one-row table with a title
  * label, a close image button and a home image button, and each button's client click calls a page
- * script function with the tab name. The name is held in a static field that the most recent
- * constructor sets, so every instance shares it. When the label data-binds, its text is replaced
+ * script function with the tab name. The name is held in an instance field that the
+ * constructor sets, so each instance keeps its own. When the label data-binds, its text is replaced
  * by the Text of the RadToolBarButton that contains it.
  */
 using System;
@@ -27,9 +27,9 @@ namespace UserAccountManager
     public class TabToolTemplate : ITemplate
     {
         /// <summary>
-        /// Every instance shares this static value, and each constructor call overwrites it.
+        /// Each instance holds its own value, set by its constructor.
         /// </summary>
-        private static string tabName;
+        private string tabName;
 
         /// <summary>
         /// Custom tab creation.
@@ -59,16 +59,16 @@ namespace UserAccountManager
                 imgBtnClose.ID = "DeleteTab" + tabName;
                 // Cancels the browser's default mouse-down handling on the button.
                 imgBtnClose.Attributes.Add("OnMouseDown", "return false;");
-                // With "Users" the script becomes return tabStripOnClientTabClosing(Users). A
+                // With "Users" the script becomes return tabStripOnClientTabClosing('Users'). A
                 // false result cancels the button's postback.
-                imgBtnClose.OnClientClick = "return tabStripOnClientTabClosing(" + tabName + ")";
+                imgBtnClose.OnClientClick = "return tabStripOnClientTabClosing('" + HttpUtility.JavaScriptStringEncode(tabName) + "')";
                 //Wrapping up the final ouput.
                 cell.Controls.Add(lbl);
                 cell1.Controls.Add(imgBtnClose);
                 ImageButton imgBtnHome = new ImageButton();
                 imgBtnHome.ImageUrl = "App_Themes/Default/img/home.png";
                 imgBtnHome.Attributes.Add("OnMouseDown", "return false;");
-                imgBtnHome.OnClientClick = "return tabClickListener(" + tabName + ")";
+                imgBtnHome.OnClientClick = "return tabClickListener('" + HttpUtility.JavaScriptStringEncode(tabName) + "')";
                 cell2.Controls.Add(imgBtnHome);
                 // Cells are added in the order title, close, home.
                 row.Cells.Add(cell);
@@ -109,7 +109,7 @@ namespace UserAccountManager
         /// <param name="tabText"></param>
         public TabToolTemplate(string tabText)
         {
-            // Changes the name for every instance, including ones already created.
+            // Sets the name for this instance.
             tabName = tabText;
         }
     }
