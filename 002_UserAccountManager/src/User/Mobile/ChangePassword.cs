@@ -208,6 +208,8 @@ namespace UserAccountManager.User.Mobile
                 objSelfUpdate = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
                 domainName = remotingScopeDetails.domain;
                 scopeDN = remotingScopeDetails.scopeDn;
+                Session[Constants.SCOPE_DN] = scopeDN;
+                Session[Constants.DOMAIN_NAME] = domainName;
             }
             else
             {
@@ -624,7 +626,7 @@ namespace UserAccountManager.User.Mobile
                         bool result = objSelfUpdate.ChangePassword(scopeDN, domainName, policyXml, userName, this.txtOldPassword.Text.Trim(), this.txtNewPassword.Text.Trim(),
                             Request.UserHostAddress, ddlLanguage.SelectedValue, out serviceCode, out errorMessage);
                         lblError.Visible = true;
-                        lblError.CssClass = "successmsg";
+                        lblError.CssClass = "error";
                         if (Constants.isDebugEnabled)
                             Tracer.Log(Constants.TRACE_CHANGE_PWD+ ":Domain[" + domainName + "]: User [" + userName + "]", null);
                         if (result)
