@@ -538,7 +538,7 @@ namespace UserAccountManager.User.Mobile
                         flag = true;
                         Session[ResourceHandler.GetTextByKey(SV.RemotingObject)] = obj;
                         Session[ResourceHandler.GetTextByKey(SV.UserName)] = tbUserName.Text.Trim();
-                        Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(tbPassword.Text);
+                        Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
                         Session[ResourceHandler.GetTextByKey(SV.DomainBase)] = strDecideParameter;
                         Session[ResourceHandler.GetTextByKey(SV.Domain)] = strDomain;
                         Session[ResourceHandler.GetTextByKey(SV.SelfServiceSetting)] = selSettings;
@@ -1165,7 +1165,7 @@ namespace UserAccountManager.User.Mobile
             {
                 if (!LogIn())
                     return;
-                else if (this.btnNext.CommandArgument != ResourceHandler.GetTextByKey(BF.First))
+                else if (this.btnNext.CommandArgument != ResourceHandler.GetTextByKey(BF.Pwdchng))
                 {
                     AllEnrollSettings();
                     this.btnNext.CommandArgument = "";
