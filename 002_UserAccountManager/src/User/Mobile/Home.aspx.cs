@@ -185,7 +185,8 @@ namespace UserAccountManager.User.Mobile
             {
                 if (Constants.isDebugEnabled)
                     Tracer.Log("Session[requiredLanguage] - " + Session["requiredLanguage"].ToString());
-                ddlLanguage.SelectedValue = Session["requiredLanguage"].ToString();
+                if (ddlLanguage.Items.FindByValue(Session["requiredLanguage"].ToString()) != null)
+                    ddlLanguage.SelectedValue = Session["requiredLanguage"].ToString();
             }
 
             // The language picker is shown only when two or more languages are offered.
