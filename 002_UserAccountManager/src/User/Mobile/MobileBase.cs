@@ -157,7 +157,7 @@ namespace UserAccountManager.User.Mobile
                         // Only the part before the first '-' is compared, as a substring of the
                         // supported code: for browser ["de-DE","en-US"] and supported
                         // ["en-US","de-DE"], "de" matches "de-DE" first and is chosen.
-                        if (language.Contains(languages[l].Split('-')[0]))
+                        if (language.Contains(languages[l].Split(';')[0].Trim().Split('-')[0]))
                         {
                             userlanguage = language;
                             // Pushing l to the array length ends the outer loop once break leaves
