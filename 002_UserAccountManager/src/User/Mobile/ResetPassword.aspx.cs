@@ -40,6 +40,9 @@ namespace UserAccountManager.User.Mobile
         // The link back to the reset page ({0}) and the text shown with it when a mailed link fails.
         private const string resetPasswordPageLink = "<a href=\"{0}\">{0}</a>";
         private const string linkStatusMessage = "Start the password reset again from this page.";
+        // The session key of this page's scope DN: a fixed name, not the value of the process-wide
+        // Constants.CurrentScopeDN, which other pages and requests change.
+        private const string scopeDnSessionKey = "MobileResetPasswordScopeDN";
         #region Fields
 
         /// <summary>
@@ -86,7 +89,7 @@ namespace UserAccountManager.User.Mobile
             // missing, the cast yields null and the next call throws.
             IUserManagement userManagement = (IUserManagement)Session[Constants.RemotingClient];
             string scopeDn = userManagement.GetScopeDistinguishedName();
-            Constants.CurrentScopeDN = scopeDn;
+            Session[scopeDnSessionKey] = scopeDn;
             // On this path the current scope's general settings are used only to fill the language
             // list.
             GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(scopeDn));
@@ -145,7 +148,7 @@ namespace UserAccountManager.User.Mobile
                         btnShow1.Visible = selfServiceSettings.showPassword;
                         //Value required for Password reset..
                         Session[Constants.CurrentDomain] = userManagement.GetInstalledDomain();
-                        Session[Constants.CurrentScopeDN] = userManagement.GetScopeDistinguishedName();
+                        Session[scopeDnSessionKey] = userManagement.GetScopeDistinguishedName();
                         // The user is looked up from the key read from the query string. The name
                         // goes into the text box and into Session, where GetSessionUserName finds
                         // it.
@@ -285,13 +288,13 @@ namespace UserAccountManager.User.Mobile
                 // so Page_Load can use it as soon as LoadScopes returns.
                 IUserManagement userManagement = RemotingClient.GetUserManagementInterface();
                 Session[Constants.RemotingClient] = userManagement;
-                Session[Constants.CurrentScopeDN] = userManagement.GetScopeDistinguishedName();
+                Session[scopeDnSessionKey] = userManagement.GetScopeDistinguishedName();
                 Session[Constants.CurrentDomain] = userManagement.GetDomainName();
                 // Looking up by value prevents a later call from adding the same scope twice. The
                 // item shows the domain name and holds the scope DN as its value.
-                if (null == rcbScopes.Items.FindByValue(Session[Constants.CurrentScopeDN].ToString()))
+                if (null == rcbScopes.Items.FindByValue(Session[scopeDnSessionKey].ToString()))
                 {
-                    rcbScopes.Items.Add(new ListItem(Session[Constants.CurrentDomain].ToString(), Session[Constants.CurrentScopeDN].ToString()));
+                    rcbScopes.Items.Add(new ListItem(Session[Constants.CurrentDomain].ToString(), Session[scopeDnSessionKey].ToString()));
                 }
             }
             else
@@ -315,10 +318,10 @@ namespace UserAccountManager.User.Mobile
 
             // When no scope is in Session yet, the drop-down's selected value decides the scope,
             // domain and client. That value is its first item unless the user chose another.
-            if (Session[Constants.CurrentScopeDN] == null)
+            if (Session[scopeDnSessionKey] == null)
             {
                 RemotingScopeDetails singleScopeInfo = RemotingScope.GetRemotingScopeDetailsFromXElement(rcbScopes.SelectedValue);
-                Session[Constants.CurrentScopeDN] = singleScopeInfo.scopeDn;
+                Session[scopeDnSessionKey] = singleScopeInfo.scopeDn;
                 Session[Constants.CurrentDomain] = singleScopeInfo.domain;
                 // Page_Load reads the client built here right after LoadScopes returns.
                 Session[Constants.RemotingClient] = RemotingClient.GetUserManagementInterface(singleScopeInfo);
@@ -339,7 +342,7 @@ namespace UserAccountManager.User.Mobile
             // Reads the PasswordResetFeature flag for the scope in Session. When the flag is off
             // it hides the whole content table, and it returns the flag either way.
             IUserManagement userManagement = (IUserManagement)Session[Constants.RemotingClient];
-            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session[Constants.CurrentScopeDN].ToString()));
+            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session[scopeDnSessionKey].ToString()));
             tblContent.Visible = generalSettings.PasswordResetFeature;
             return generalSettings.PasswordResetFeature;
         }
@@ -398,7 +401,7 @@ namespace UserAccountManager.User.Mobile
             // denied.
             bool chkLicense = false;
             IUserManagement Rclient = (IUserManagement)Session[Constants.RemotingClient];
-            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(Rclient.GetGeneralSettingsXML(Session[Constants.CurrentScopeDN].ToString()));
+            GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(Rclient.GetGeneralSettingsXML(Session[scopeDnSessionKey].ToString()));
 
             // When the feature is off, the method returns before the licence service is asked and
             // skips the exit trace.
@@ -606,12 +609,12 @@ namespace UserAccountManager.User.Mobile
                     RemotingScopeDetails singleScopeInfo = RemotingScope.GetRemotingScopeDetailsFromXElement(rcbScopes.SelectedValue);
                     Rclient = RemotingClient.GetUserManagementInterface(singleScopeInfo);
                     Session[Constants.CurrentDomain] = singleScopeInfo.domain;
-                    Session[Constants.CurrentScopeDN] = singleScopeInfo.scopeDn;
+                    Session[scopeDnSessionKey] = singleScopeInfo.scopeDn;
                 }
                 else
                 {
                     Rclient = RemotingClient.GetUserManagementInterface();
-                    Session[Constants.CurrentScopeDN] = Rclient.GetScopeDistinguishedName();
+                    Session[scopeDnSessionKey] = Rclient.GetScopeDistinguishedName();
                     Session[Constants.CurrentDomain] = Rclient.GetDomainName();
                 }
 
@@ -630,7 +633,7 @@ namespace UserAccountManager.User.Mobile
                     // The trimmed name is checked against the PasswordReset licence. On failure
                     // the message's resource key is the ServiceCodes member name, and Next stays
                     // enabled unless the code is InvalidUser.
-                    if (!Rclient.IsLicensedUser(tbUserName.Text.Trim(), Session[Constants.SessionIDcustom].ToString(), Session[Constants.CurrentScopeDN].ToString(), LicenseFeatureTypes.PasswordReset, out code))
+                    if (!Rclient.IsLicensedUser(tbUserName.Text.Trim(), Session[Constants.SessionIDcustom].ToString(), Session[scopeDnSessionKey].ToString(), LicenseFeatureTypes.PasswordReset, out code))
                     {
                         btnNext.Enabled = ServiceCodes.InvalidUser != code;
                         lblError.CssClass = "errorMessage";
@@ -786,7 +789,7 @@ namespace UserAccountManager.User.Mobile
                     // Registration is keyed by the user's GUID in the current domain. A false
                     // result is reported with the AlreadyExist text.
                     string guid = Rclient.GetGuidFromSamAccountName(GetSessionUserName(), Session[Constants.CurrentDomain].ToString());
-                    if (!Rclient.RegisterUserForReset(guid, resetOptionsSelected, Session[Constants.CurrentScopeDN].ToString()))
+                    if (!Rclient.RegisterUserForReset(guid, resetOptionsSelected, Session[scopeDnSessionKey].ToString()))
                     {
                         trowLable.Visible = true;
                         lblError.CssClass = "errMsg";
@@ -826,7 +829,7 @@ namespace UserAccountManager.User.Mobile
             // Scope DN and domain are read again from the client in Session, which btnNext_Click
             // has just set.
             IUserManagement Rclient = (IUserManagement)Session[Constants.RemotingClient];
-            Session[Constants.CurrentScopeDN] = Rclient.GetScopeDistinguishedName();
+            Session[scopeDnSessionKey] = Rclient.GetScopeDistinguishedName();
             Session[Constants.CurrentDomain] = Rclient.GetDomainName();
             ServiceCodes code;
             string sso = string.Empty;
@@ -1237,7 +1240,10 @@ namespace UserAccountManager.User.Mobile
                             Tracer.Log(LogFlags.ChangedPasswordStatus, Status);
                         }
 
-                        lblError.Text = GetErrorMessages(message, code);
+                        if (code != ServiceCodes.ResetLinkExpired && code != ServiceCodes.Success && code != ServiceCodes.PasswordVerficationFailedDueToOwnership)
+                        {
+                            lblError.Text = GetErrorMessages(message, code);
+                        }
                     }
                     else
                     {
@@ -1392,13 +1398,13 @@ namespace UserAccountManager.User.Mobile
         protected void DropDownList3_SelectedIndexChanged(object sender, EventArgs e)
         {
             RemotingScopeDetails singleScopeInfo = RemotingScope.GetRemotingScopeDetailsFromXElement(rcbScopes.SelectedValue);
-                Session[Constants.CurrentScopeDN] = singleScopeInfo.scopeDn;
+                Session[scopeDnSessionKey] = singleScopeInfo.scopeDn;
                 IUserManagement Rclient = RemotingClient.GetUserManagementInterface(singleScopeInfo);
                 Session[Constants.RemotingClient] = Rclient;
 
            
                     Session[Constants.CurrentDomain] = singleScopeInfo.domain;
-                    Session[Constants.CurrentScopeDN] = singleScopeInfo.scopeDn;
+                    Session[scopeDnSessionKey] = singleScopeInfo.scopeDn;
             GeneralSettings generalSettings = GeneralSettings.GetClassFromXElement(Rclient.GetGeneralSettingsXML(singleScopeInfo.scopeDn));
                 LoadLanguagesToDropDownList(generalSettings);
 
