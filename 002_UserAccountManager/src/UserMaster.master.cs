@@ -69,10 +69,10 @@ namespace UserAccountManager
         protected void Page_Load(object sender, EventArgs e)
         {
             // Takes the last URL segment and drops everything from the first dot, so
-            // "/UserManager/ChangePassword.aspx" gives "ChangePassword"; Enum.Parse here is
-            // case-sensitive and throws when the name is not a CurrentPage member.
+            // "/UserManager/ChangePassword.aspx" gives "ChangePassword"; Enum.Parse here ignores
+            // case and throws when the name is not a CurrentPage member.
             string strPageName = this.Request.Url.AbsolutePath.Substring(this.Request.Url.AbsolutePath.LastIndexOf('/') + 1).Split('.')[0];
-            CurrentPage thisPage = (CurrentPage)Enum.Parse(typeof(CurrentPage), strPageName);
+            CurrentPage thisPage = (CurrentPage)Enum.Parse(typeof(CurrentPage), strPageName, true);
             SetColor(thisPage);
 
             if (Session[Constants.cstAdminName] != null)
@@ -243,7 +243,7 @@ namespace UserAccountManager
             switch (currentPage)
             {
                 case CurrentPage.SelfUpdate:
-                    lnkBtnAboutMe.CssClass = "usrMgmt_btn_ReadPolicy";
+                    lnkBtnAboutMe.CssClass = "usrMgmt_btn_ReadPolicy_Selected";
                     break;
                 case CurrentPage.ChangePassword:
                     lnkBtnChange.CssClass = "usrMgmt_btn_ReadPolicy_Selected";
@@ -275,7 +275,7 @@ namespace UserAccountManager
                 Page.ClientScript.RegisterStartupScript(this.GetType(), "PopupScript", strPopupScript, true);
             }
             else
-                Response.Redirect(Request.UrlReferrer.AbsolutePath);
+                Response.Redirect(Request.UrlReferrer != null ? Request.UrlReferrer.AbsolutePath : Request.Url.AbsolutePath);
         }
         /// <summary>
         /// Only hides links for switched-off features and never makes one visible, so links hidden
@@ -451,6 +451,11 @@ namespace UserAccountManager
                 Tracer.LogEntrace(startRow, startCol, endRow, endCol, align, ctrlToPlace.ID);
             int spannedCols = endCol - startCol + 1;
             int spannedRow = endRow - startRow + 1;
+            // Cells covered by the span are hidden so they do not render, keeping indices stable.
+            for (int r = startRow - 1; r < endRow; r++)
+                for (int c = startCol - 1; c < endCol; c++)
+                    if (r != startRow - 1 || c != startCol - 1)
+                        tableBody.Rows[r].Cells[c].Visible = false;
 
             // Adding the control to a cell moves it out of its original parent in the markup.
             tableBody.Rows[startRow - 1].Cells[startCol - 1].Controls.Add(ctrlToPlace);
