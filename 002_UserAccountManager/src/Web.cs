@@ -203,7 +203,7 @@ namespace UserAccountManager
                 {
                     foreach (string supportedLanguage in languageList)
                     {
-                        if (supportedLanguage.Contains(languages[i].Split('-')[0]))
+                        if (supportedLanguage.Contains(languages[i].Split(';')[0].Trim().Split('-')[0]))
                         {
                             language = supportedLanguage;
                             // Setting i past the end, together with the break, leaves both loops
