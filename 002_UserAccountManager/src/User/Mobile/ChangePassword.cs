@@ -495,9 +495,10 @@ namespace UserAccountManager.User.Mobile
             {
                 if (Constants.isDebugEnabled)
                     Tracer.Log("ddlLanguage.SelectedValue" + Session[Constants.currentCulture].ToString());
-                // Restores the culture chosen earlier in this session. If the list is non-empty
-                // and lacks that code, the DropDownList setter throws.
-                ddlLanguage.SelectedValue = Session[Constants.currentCulture].ToString();
+                // Restores the culture chosen earlier in this session, if the list holds that
+                // code.
+                if (ddlLanguage.Items.FindByValue(Session[Constants.currentCulture].ToString()) != null)
+                    ddlLanguage.SelectedValue = Session[Constants.currentCulture].ToString();
             }
             // The language cell is hidden when there is at most one language to choose.
             tdLanguage.Visible = (ddlLanguage.Items.Count > 1);

@@ -377,7 +377,8 @@ namespace UserAccountManager.User.Mobile
             if (Session[ResourceHandler.GetTextByKey(SV.DefaultLang)] != null)
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Selecting the Session Value" + Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString());
-                ddlLanguage.SelectedValue = Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString();
+                if (ddlLanguage.Items.FindByValue(Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString()) != null)
+                    ddlLanguage.SelectedValue = Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString();
             }
 
             if (Constants.isDebugEnabled)

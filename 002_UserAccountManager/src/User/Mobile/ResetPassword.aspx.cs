@@ -1133,9 +1133,9 @@ namespace UserAccountManager.User.Mobile
                     Tracer.Log("Session value--" + Session[Constants.SelectedLanguage].ToString());
                 }
 
-                // Restores the language chosen earlier. The SelectedValue setter throws
-                // ArgumentOutOfRangeException if the stored code is not in the list.
-                ddlLanguageQuestions.SelectedValue = Session[Constants.SelectedLanguage].ToString();
+                // Restores the language chosen earlier, if the list holds the stored code.
+                if (ddlLanguageQuestions.Items.FindByValue(Session[Constants.SelectedLanguage].ToString()) != null)
+                    ddlLanguageQuestions.SelectedValue = Session[Constants.SelectedLanguage].ToString();
             }
 
             // The picker is shown only when there are two or more languages to choose from.

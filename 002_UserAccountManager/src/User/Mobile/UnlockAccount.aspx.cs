@@ -276,7 +276,7 @@ namespace UserAccountManager.User.Mobile
 
             // Restores the language chosen earlier in the session, so the selection survives the
             // Server.Transfer done by the language handler.
-            if ( this.Session[ Constants.USER_LANGUAGE ] != null ) ddlLanguageQuestions.SelectedValue = this.Session[ Constants.USER_LANGUAGE ].ToString();
+            if ( this.Session[ Constants.USER_LANGUAGE ] != null && ddlLanguageQuestions.Items.FindByValue( this.Session[ Constants.USER_LANGUAGE ].ToString() ) != null ) ddlLanguageQuestions.SelectedValue = this.Session[ Constants.USER_LANGUAGE ].ToString();
             tdLanguage.Visible = ddlLanguageQuestions.Items.Count > 1;
 
             
