@@ -157,6 +157,8 @@ namespace UserAccountManager.HelpDesk
                 Session[Constants.QSDESTINATION_DOMAIN].ToString(), Session[Constants.QSLOGGED_ON_USER].ToString(), strAuthenticatedUserPassword, Request.UserHostAddress,
                 out calledFromAddress, out result))
                 pnlResult.CssClass = "pnlResultSuccess";
+            else
+                pnlResult.CssClass = "pnlResultError";
                    
             lblError.Text = GetErrorMessages(calledFromAddress, result);
             if (Constants.isDebugEnabled) Tracer.LogExit();
