@@ -582,12 +582,12 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled)
                 Tracer.LogEntrace(noOfCols, noOfRows);
             HtmlTableRow tableRow = new HtmlTableRow();
-            double width = 100 / noOfCols;
+            double width = 100.0 / noOfCols;
             for (int i = 0; i < noOfCols; i++)
             {
 
                 HtmlTableCell cell = new HtmlTableCell();
-                cell.Style.Add(HtmlTextWriterStyle.Width, width.ToString() + "%");
+                cell.Style.Add(HtmlTextWriterStyle.Width, width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
                 tableRow.Cells.Add(cell);
             }
             if (Constants.isDebugEnabled)

@@ -499,16 +499,16 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(noOfCols, noOfRows);
             HtmlTableRow row = new HtmlTableRow();
-            double width = 100 / noOfCols;
+            double width = 100.0 / noOfCols;
 
             for (int i = 0; i < noOfCols; i++)
             {
                 HtmlTableCell cell = new HtmlTableCell();
-                cell.Style.Add(HtmlTextWriterStyle.Width, width + "%");
+                cell.Style.Add(HtmlTextWriterStyle.Width, width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
                 row.Cells.Add(cell);
             }
-            double height = 100 / noOfRows;
-            row.Style.Add(HtmlTextWriterStyle.Height, height + "%");
+            double height = 100.0 / noOfRows;
+            row.Style.Add(HtmlTextWriterStyle.Height, height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
 
             if (Constants.isDebugEnabled) Tracer.LogExit(row.Cells.Count, row.Height);
             return row;

@@ -173,8 +173,8 @@ namespace UserAccountManager
                 col.Style.Add(HtmlTextWriterStyle.Width, colWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + @"%");
                 row.Cells.Add(col);
             }
-            double rowHeight = 100 / noOfRows;
-            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString() + @"%");
+            double rowHeight = 100.0 / noOfRows;
+            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + @"%");
             if (Constants.isDebugEnabled) Tracer.LogExit(row.Cells.Count, row.Height);
             return row;
         }

@@ -884,18 +884,18 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(noOfCols, noOfRows);
             HtmlTableRow row = new HtmlTableRow();
-            // 100 / noOfCols is integer division done before the value becomes a double, so 3
-            // columns give 33% each and 7 give 14%. Zero columns throws DivideByZeroException.
-            double cellWidth = 100 / noOfCols;
+            // 100.0 / noOfCols keeps the fraction, so 3 columns give 33.333...% each and the
+            // widths add up to 100%.
+            double cellWidth = 100.0 / noOfCols;
             for (int i = 0; i < noOfCols; i++)
             {
                 HtmlTableCell cell = new HtmlTableCell();
-                cell.Style.Add(HtmlTextWriterStyle.Width, cellWidth.ToString() + "%");
+                cell.Style.Add(HtmlTextWriterStyle.Width, cellWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
                 row.Cells.Add(cell);
             }
-            // Row height uses the same integer division, so 4 rows give 25% each and 3 give 33%.
-            double rowHeight = 100 / noOfRows;
-            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString() + "%");
+            // Row height uses the same division, so 4 rows give 25% each and 3 give 33.333...%.
+            double rowHeight = 100.0 / noOfRows;
+            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
             if (Constants.isDebugEnabled) Tracer.LogExit(row.Cells.Count,row.Height);
             return row;
         }
