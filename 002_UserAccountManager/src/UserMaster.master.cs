@@ -302,7 +302,7 @@ namespace UserAccountManager
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 Tracer.LogEntrace();
             Session[Constants.cstAdminName] = null;
-            Session[Constants.strPreviousLocation] = Request.UrlReferrer.AbsolutePath;
+            Session[Constants.strPreviousLocation] = Request.UrlReferrer != null ? Request.UrlReferrer.AbsolutePath : null;
             string retUrl = Constants.strDefaultWelcomeUrl;
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 Tracer.LogExit(retUrl);
@@ -492,15 +492,14 @@ namespace UserAccountManager
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled)
                 Tracer.LogEntrace(noOfCols, noOfRows);
             HtmlTableRow objRow = new HtmlTableRow();
-            // 100 / noOfCols is integer division done before the widening to double, so 3 columns
-            // give 33% each and 99% in total; noOfCols must be positive, since zero throws a
-            // divide-by-zero exception.
-            double colWidth = 100 / noOfCols;
+            // 100.0 / noOfCols keeps the fraction, so 3 columns give 33.333...% each and 100% in
+            // total; noOfCols must be positive.
+            double colWidth = 100.0 / noOfCols;
 
             for (int colIndex = 0; colIndex < noOfCols; colIndex++)
             {
                 HtmlTableCell objCell = new HtmlTableCell();
-                objCell.Style.Add(System.Web.UI.HtmlTextWriterStyle.Width, colWidth.ToString() + "%");
+                objCell.Style.Add(System.Web.UI.HtmlTextWriterStyle.Width, colWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
 
                 objRow.Cells.Add(objCell);
             }
