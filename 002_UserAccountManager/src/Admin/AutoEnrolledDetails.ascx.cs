@@ -69,7 +69,7 @@ namespace UserAccountManager.Admin
                        // reached from the AJAX request or from btnStop_Click.
                        Session["ReservedTaskId"] = taskid;
 
-                       this.RadAjaxManager1.ResponseScripts.Add(UserAccountManager.Admin.UserManagementConstant.ScriptGetEnrolled + "');");
+                       this.RadAjaxManager1.ResponseScripts.Add(UserAccountManager.Admin.UserManagementConstant.ScriptGetEnrolled + UserManagementConstant.STRING_EventArgumentTag_Reserved + "');");
                    }
                 }
             } 
