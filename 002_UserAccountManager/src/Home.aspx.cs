@@ -545,6 +545,11 @@ namespace UserAccountManager
                 Tracer.LogEntrace(startRow, startCol, endRow, endCol, align, ctrlToPlace.ID);
             int compWidth = endCol - startCol + 1;
             int compHeight = endRow - startRow + 1;
+            // Cells covered by the span are hidden so they do not render, keeping indices stable.
+            for (int r = startRow - 1; r < endRow; r++)
+                for (int c = startCol - 1; c < endCol; c++)
+                    if (r != startRow - 1 || c != startCol - 1)
+                        tableBody.Rows[r].Cells[c].Visible = false;
             tableBody.Rows[startRow - 1].Cells[startCol - 1].Controls.Add(ctrlToPlace);
             tableBody.Rows[startRow - 1].Cells[startCol - 1].ColSpan = compWidth;
             tableBody.Rows[startRow - 1].Cells[startCol - 1].RowSpan = compHeight;

@@ -828,6 +828,11 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled) Tracer.LogEntrace(startRow, startCol, endRow, endCol, align, ctrlToPlace.ID);
             int colSpan = endCol - startCol + 1; //calculate no of columns to span for contentPanel
             int rowSpan = endRow - startRow + 1; //calculate no of rows to span for contentPanel
+            // Cells covered by the span are hidden so they do not render, keeping indices stable.
+            for (int r = startRow - 1; r < endRow; r++)
+                for (int c = startCol - 1; c < endCol; c++)
+                    if (r != startRow - 1 || c != startCol - 1)
+                        tableBody.Rows[r].Cells[c].Visible = false;
             tableBody.Rows[startRow - 1].Cells[startCol - 1].Controls.Add(ctrlToPlace);
             tableBody.Rows[startRow - 1].Cells[startCol - 1].ColSpan = colSpan;
             tableBody.Rows[startRow - 1].Cells[startCol - 1].RowSpan = rowSpan;
