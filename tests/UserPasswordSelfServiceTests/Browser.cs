@@ -14,18 +14,24 @@ namespace UserPasswordSelfServiceTests
     public sealed class Browser : IDisposable
     {
         private readonly HttpClient client;
+        private readonly CookieContainer cookies = new CookieContainer();
         private readonly string site;
+
+        /// <summary>False to send no Referer header, as a browser with a privacy setting does.</summary>
+        public bool SendsReferrer { get; set; } = true;
 
         /// <summary>The address and the text of the page last loaded.</summary>
         public Uri Address { get; private set; }
         public string Page { get; private set; }
 
-        public Browser(string site, string userAgent = null)
+        public Browser(string site, string userAgent = null, string acceptLanguage = null)
         {
             this.site = site;
-            client = new HttpClient(new HttpClientHandler { CookieContainer = new CookieContainer() }) { Timeout = TimeSpan.FromMinutes(3) };
+            client = new HttpClient(new HttpClientHandler { CookieContainer = cookies }) { Timeout = TimeSpan.FromMinutes(3) };
             if (userAgent != null)
                 client.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", userAgent);
+            if (acceptLanguage != null)
+                client.DefaultRequestHeaders.TryAddWithoutValidation("Accept-Language", acceptLanguage);
         }
 
         /// <summary>Opens a page; a path is taken under the application (e.g. "Admin/Login.aspx").</summary>
@@ -174,8 +180,25 @@ namespace UserPasswordSelfServiceTests
             return named.Success ? named.Groups[1].Value : id;
         }
 
+        /// <summary>The status and Location of the last answer when redirects are not followed.</summary>
+        public HttpStatusCode Status { get; private set; }
+        public Uri Location { get; private set; }
+
         private string Send(HttpRequestMessage request)
         {
+            if (!SendsReferrer)
+            {
+                request.Headers.Referrer = null;
+                using (var once = new HttpClient(new HttpClientHandler { CookieContainer = cookies, AllowAutoRedirect = false }))
+                {
+                    HttpResponseMessage first = once.SendAsync(request).Result;
+                    Status = first.StatusCode;
+                    Location = first.Headers.Location;
+                    Address = request.RequestUri;
+                    Page = first.Content.ReadAsStringAsync().Result;
+                    return Page;
+                }
+            }
             HttpResponseMessage response = client.SendAsync(request).Result;
             Address = response.RequestMessage.RequestUri;
             Page = response.Content.ReadAsStringAsync().Result;

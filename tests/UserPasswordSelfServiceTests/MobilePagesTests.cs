@@ -184,5 +184,18 @@ namespace UserPasswordSelfServiceTests
             });
             Assert.True(SignsIn("Maple#2027"));
         }
+
+        // The phone prefers a language the program lacks and then German with a weight: the page
+        // opens in German, the supported language the phone accepts.
+        [Theory]
+        [InlineData("xx,de;q=0.8")]
+        public void PhoneAcceptingAWeightedSupportedLanguage_GetsThatLanguage(string acceptLanguage)
+        {
+            using (Browser browser = new Browser(program.Site, Phone, acceptLanguage))
+            {
+                browser.Open("User/Mobile/Home.aspx");
+                Assert.Matches("<option selected=\"selected\" value=\"de\"", browser.Page);
+            }
+        }
     }
 }

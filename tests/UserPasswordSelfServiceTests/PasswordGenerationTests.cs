@@ -48,6 +48,7 @@ namespace UserPasswordSelfServiceTests
         [InlineData(8, 8, 2, 1, 1, 1, "lower")]
         [InlineData(8, 8, 1, 1, 0, 1, "numeral")]
         [InlineData(3, 3, 2, 2, 2, 2, "upper")]
+        [InlineData(5, 5, 2, 1, 1, 1, "lower")]
         public void GeneratedPassword_EachLeadingOption_MeetsSettings(int min, int max, int lower, int upper, int digits, int specials, string start)
         {
             var s = new RandomGeneratorSettings
@@ -101,6 +102,56 @@ namespace UserPasswordSelfServiceTests
                 Assert.Equal(pwd, PasswordGeneration.GetGeneratedPassword());
                 AssertMeets(expected, pwd, "$%&#*+-_!^");
                 Assert.True(char.IsLetter(pwd[0]), pwd);
+            }
+        }
+
+        // Settings stored with two leading-character flags (the default uppercase plus special or
+        // numeral): only the first flag sets the leading character, and every count is still met.
+        [Theory]
+        [InlineData(true, false, true, false)]
+        [InlineData(true, false, false, true)]
+        [InlineData(false, true, false, true)]
+        [InlineData(false, false, true, true)]
+        [InlineData(true, true, true, true)]
+        public void StoredSettings_SeveralLeadingFlags_MeetThem(bool upper, bool lower, bool special, bool numeral)
+        {
+            var s = new RandomGeneratorSettings { startUpperCase = upper, startLowerCase = lower, startSpecialCharacter = special, startNumeral = numeral };
+            RandomGeneratorSettings stored = RandomGeneratorSettings.GetClassFromXElementString(s.GetXElementfromClass());
+            for (int i = 0; i < Runs; i++)
+                AssertMeets(stored, PasswordGenerator.GetGeneratedPassword(stored), "!@#$%&*_");
+        }
+
+        // The older static generator with its own defaults (no counts, lengths 6 to 8) and each
+        // combination of leading flags: the length stays in range and every count is met.
+        [Theory]
+        [InlineData(0, 0, 0, 0)]
+        [InlineData(1, 1, 1, 1)]
+        public void StaticGenerator_EveryLeadingFlagCombination_MeetsSettings(int lower, int upper, int digits, int specials)
+        {
+            for (int flags = 1; flags < 8; flags++)
+            {
+                PasswordGeneration.passwordMinLength = PasswordGeneration.passwordMaxLength = 0;
+                PasswordGeneration.startWithAlphabet = (flags & 1) != 0;
+                PasswordGeneration.startWithSpecialChar = (flags & 2) != 0;
+                PasswordGeneration.startWithNumearical = (flags & 4) != 0;
+                PasswordGeneration.noOfLowerCaseAlphabets = lower;
+                PasswordGeneration.noOfUpperCaseAlphabets = upper;
+                PasswordGeneration.noOfNumerals = digits;
+                PasswordGeneration.noOfSpecialChars = specials;
+                var expected = new RandomGeneratorSettings
+                {
+                    passwordMinLength = 6, passwordMaxLength = 8, noOfLowerCaseAlphabets = lower, noOfUpperCaseAlphabets = upper,
+                    noOfNumerals = digits, noOfSpecialCharacters = specials, startUpperCase = false,
+                    startSpecialCharacter = !PasswordGeneration.startWithAlphabet && PasswordGeneration.startWithSpecialChar,
+                    startNumeral = !PasswordGeneration.startWithAlphabet && !PasswordGeneration.startWithSpecialChar,
+                };
+                for (int i = 0; i < Runs; i++)
+                {
+                    string pwd = PasswordGeneration.GeneratePassword();
+                    AssertMeets(expected, pwd, "$%&#*+-_!^");
+                    if (PasswordGeneration.startWithAlphabet)
+                        Assert.True(char.IsLetter(pwd[0]), pwd);
+                }
             }
         }
     }

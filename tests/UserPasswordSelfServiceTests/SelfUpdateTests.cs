@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
@@ -154,6 +155,41 @@ namespace UserPasswordSelfServiceTests
             {
                 ApplyToNoOne(name);
             }
+        }
+
+        // The master marks the current page's link, whatever case the address is typed in.
+        [Fact]
+        public void Jdoe_OnTheProfilePage_SeesItsLinkSelected_AlsoAtALowerCaseAddress()
+        {
+            HomeSignInTests.WithPolicyFor(() =>
+            {
+                using (Browser browser = SignIn("jdoe", "Sunrise#2024"))
+                {
+                    Assert.EndsWith("/SelfUpdate.aspx", browser.Address.AbsolutePath);
+                    Assert.Matches("<a[^>]*class=\"usrMgmt_btn_ReadPolicy_Selected\"[^>]*href=\"[^\"]*SelfUpdate\\.aspx\"|<a[^>]*href=\"[^\"]*SelfUpdate\\.aspx\"[^>]*class=\"usrMgmt_btn_ReadPolicy_Selected\"", browser.Page);
+                    browser.Open("selfupdate.aspx");
+                    Assert.Contains("lnkbtnLogOut", browser.Page);
+                }
+            }, "jdoe");
+        }
+
+        // Signing out from a page of the master with a browser that sends no Referer header.
+        [Fact]
+        public void Jdoe_SignsOutWithoutAReferrer()
+        {
+            HomeSignInTests.WithPolicyFor(() =>
+            {
+                using (Browser browser = SignIn("jdoe", "Sunrise#2024"))
+                {
+                    Assert.EndsWith("/SelfUpdate.aspx", browser.Address.AbsolutePath);
+                    browser.Open("ChangePassword.aspx?Username=jdoe");
+                    Assert.Contains("lnkbtnLogOut", browser.Page);
+                    browser.SendsReferrer = false;
+                    browser.PostBack("ctl00$lnkbtnLogOut");
+                    Assert.Equal(HttpStatusCode.Redirect, browser.Status);
+                    Assert.True(browser.Location.ToString().EndsWith("/ChangePassword.aspx"), browser.Location.ToString());
+                }
+            }, "jdoe");
         }
 
         /// <summary>Signs the user in on the end users' Login page.</summary>
