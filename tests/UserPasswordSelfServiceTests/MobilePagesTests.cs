@@ -34,14 +34,14 @@ namespace UserPasswordSelfServiceTests
         }
 
         /// <summary>
-        /// A policy for tkim with two of the default questions to enrol, answer on a reset and on an
-        /// unlock; or, with the mailed link, a reset by the link alone.
+        /// A policy for tkim (or the given user) with two of the default questions to enrol, answer
+        /// on a reset and on an unlock; or, with the mailed link, a reset by the link alone.
         /// </summary>
-        private static void WithPolicy(Action test, bool mailedLink = false)
+        private static void WithPolicy(Action test, bool mailedLink = false, string user = "tkim")
         {
             IUserManagement service = RemotingClient.GetUserManagementInterface();
             Policy utilizers = new Policy();
-            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName("tkim", service.GetDomainName()) };
+            utilizers.dicPolicy[ScopeType.User] = new List<string> { service.GetGuidFromSamAccountName(user, service.GetDomainName()) };
             SelfServicePolicySettings policy = new SelfServicePolicySettings
             {
                 policyName = PolicyName, utilizers = utilizers.GetXElementFromClass(), Questions = Questions.GetDefaultQuestions(),
@@ -90,6 +90,44 @@ namespace UserPasswordSelfServiceTests
             }
         }
 
+        // rking, made to change the password at the next logon by the help desk's reset, signs in on
+        // the mobile enrolment page, changes the password there first, and is then asked the
+        // questions; the new password signs in. The reset's seed password is put back afterwards.
+        [Fact]
+        public void Rking_MustChangeAtSignIn_ChangesThePasswordOnTheMobileEnrolPage_ThenIsAskedTheQuestions()
+        {
+            IUserManagement service = RemotingClient.GetUserManagementInterface();
+            IHelpDeskManagement helpDesk = (IHelpDeskManagement)service;
+            HelpDeskSettings settings = HelpDeskSettings.LoadSettings(helpDesk.GetHelpDeskSettingsXml(null));
+            settings.changePwdAtNextLogon = UserMustChangePasswordAtNextLogon.Show;
+            settings.permissions = new List<KeyValuePair<string, string>> { new KeyValuePair<string, string>(
+                service.GetGuidFromSamAccountName("Help Desk", null), service.GetGuidFromDN(service.GetScopeDistinguishedName())) };
+            helpDesk.SaveHelpDeskSettings(HelpDeskSettings.GetXElementFromClass(settings).ToString(), null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
+            string result;
+            ServiceCodes code = ServiceCodes.NONE;
+            Func<bool, bool> reset = mustChange => helpDesk.ResetUserPassword(null, service.GetDomainName(), "rking", "Cedar#2024", "hdagent", service.GetDomainName(), "Support#2024", "127.0.0.1", out result, mustChange, false, out code);
+            Assert.True(reset(true));
+            try
+            {
+                WithPolicy(() =>
+                {
+                    using (Browser browser = new Browser(program.Site, Phone))
+                    {
+                        browser.Open("User/Mobile/Enroll.aspx");
+                        browser.Click("btnNext", Values("tbUserName", "rking", "tbPassword", "Cedar#2024"));
+                        Assert.DoesNotContain("Question 1 of 2", browser.Page);
+                        browser.Click("btnNext", Values("txtOldPassword", "Cedar#2024", "txtNewPassword", "Spruce#2025", "txtCnfrmNewPassword", "Spruce#2025"));
+                        Assert.True(service.IsAuthenticatedUser("rking", service.GetDomainName(), "Spruce#2025", ref code));
+                        Assert.Contains("Question 1 of 2", browser.Page);
+                    }
+                }, false, "rking");
+            }
+            finally
+            {
+                reset(false);
+            }
+        }
+
         [Fact]
         public void Tkim_ChangesThePassword_Enrols_ResetsItWithTheAnswers_UnlocksTheAccount_AndResetsItByTheMailedLink()
         {
@@ -103,6 +141,9 @@ namespace UserPasswordSelfServiceTests
                     browser.Click("btnLogin", Values("tbUserName", "tkim"));
                     browser.Click("Button1", Values("txtOldPassword", "Willow#2024", "txtNewPassword", "Aspen#2025", "txtConfirmPassword", "Aspen#2026"));
                     Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    // A wrong old password is refused in the error style, not the success one.
+                    browser.Click("Button1", Values("txtOldPassword", "Wrong#2024", "txtNewPassword", "Aspen#2025", "txtConfirmPassword", "Aspen#2025"));
+                    Assert.Contains("<span id=\"lblError\" class=\"error\">", browser.Page);
                     browser.Click("Button1", Values("txtOldPassword", "Willow#2024", "txtNewPassword", "Aspen#2025", "txtConfirmPassword", "Aspen#2025"));
                 }
                 Assert.False(SignsIn("Willow#2024"));

@@ -190,6 +190,8 @@ namespace UserPasswordSelfServiceTests
                 service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
                 using (Browser browser = StartReset("mjones", "cbSecurityQuestions"))
                 {
+                    // The first visit's redirect named the default language, which the form posts back to.
+                    Assert.EndsWith("Language=en", browser.Address.Query);
                     browser.Click("btnNext", new Dictionary<string, string> { { "txtAnswer", "Bergen" } });
                     Assert.Contains("Wrong answer.", browser.Page);
                     for (int i = 0; i < 2; i++)
