@@ -60,6 +60,8 @@ namespace UserPasswordSelfServiceTests
                 Assert.DoesNotContain("The test mail was sent.", browser.Page);
                 Assert.Contains("could not be sent", browser.Page);
                 Assert.Single(sink.Mails);
+                browser.Click("btnTestSetting", new Dictionary<string, string> { { "tbPortAddresss", "abc" } });
+                Assert.Contains("Enter the port.", browser.Page);
 
                 // The alternate server, on the same page's control.
                 browser.Open("Admin/MailServerSettings.aspx?type=alternate");

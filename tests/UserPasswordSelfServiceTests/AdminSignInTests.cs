@@ -158,5 +158,23 @@ namespace UserPasswordSelfServiceTests
             Assert.EndsWith("/Admin/Login.aspx", plainUser.Key.AbsolutePath);
             Assert.Contains("Not authorized user.", plainUser.Value);
         }
+
+        // The login form posted from a browser whose session is gone (a fresh browser) shows the
+        // form again, from which the administrator signs in.
+        [Fact]
+        public void LoginFormPostedWithoutASession_ShowsTheFormAgain()
+        {
+            using (var first = new Browser(program.Site))
+            using (var fresh = new Browser(program.Site))
+            {
+                first.Open("Admin/Login.aspx");
+                fresh.Return(first.Current);
+                var credentials = new Dictionary<string, string> { { "tbUserName", "administrator" }, { "tbPassword", "Admin@12345" } };
+                fresh.Click("btLogin", credentials);
+                Assert.Matches("<input[^>]*name=\"[^\"]*btLogin\"", fresh.Page);
+                fresh.Click("btLogin", credentials);
+                Assert.EndsWith("/Admin/Default.aspx", fresh.Address.AbsolutePath);
+            }
+        }
     }
 }

@@ -130,6 +130,12 @@ namespace UserPasswordSelfServiceTests
                 browser.Click("Button1", new Dictionary<string, string> {
                     { "txtPassword", "River#2025" }, { "txtPassword0", "River#2025" }, { "cbChangePasswordAtNextLogon", "on" } });
                 Assert.Contains("Password resetted.", browser.Page);
+                Assert.Matches("class=\"InfoArea\"", browser.Page);
+
+                // A password the domain's policy refuses is shown as an error.
+                browser.Click("Button1", new Dictionary<string, string> { { "txtPassword", "abc" }, { "txtPassword0", "abc" } });
+                Assert.DoesNotContain("Password resetted.", browser.Page);
+                Assert.Matches("class=\"ErrorArea\"", browser.Page);
             }
             Assert.Equal(ServiceCodes.PasswordChangeAtNextLogonSet, SignIn("asmith", "River#2025"));
 
@@ -143,6 +149,34 @@ namespace UserPasswordSelfServiceTests
                 browser.Click("btnSignIn", new Dictionary<string, string> { { "tbUserName", "jdoe" }, { "tbPassword", "Sunrise#2024" } });
                 Assert.EndsWith("HelpDesk/Default.aspx", browser.Address.AbsolutePath);
                 Assert.Contains("Not authorized", browser.Page);
+            }
+        }
+
+        // Deleting a row of the permissions grid takes it off the grid at once (the delete is
+        // kept only until Save, so nothing is saved here).
+        [Fact]
+        public void Administrator_DeletesAPermissionRow_TheGridNoLongerShowsIt()
+        {
+            string saved = HelpDesk.GetHelpDeskSettingsXml(null);
+            HelpDeskSettings settings = HelpDeskSettings.LoadSettings(saved);
+            string domain = service.GetGuidFromDN(service.GetScopeDistinguishedName());
+            settings.permissions = new List<KeyValuePair<string, string>> {
+                new KeyValuePair<string, string>(service.GetGuidFromSamAccountName("Help Desk", null), domain),
+                new KeyValuePair<string, string>(service.GetGuidFromSamAccountName("Domain Admins", null), domain) };
+            HelpDesk.SaveHelpDeskSettings(HelpDeskSettings.GetXElementFromClass(settings).ToString(), null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
+            try
+            {
+                using (Browser browser = program.SignInAsAdministrator())
+                {
+                    browser.Open("Admin/HelpDesk/Permissions.aspx?parameter=Group");
+                    Assert.Equal(2, Regex.Matches(browser.Page, ">Delete<").Count);
+                    browser.PostBack(LinkTarget(browser, "Delete"));
+                    Assert.Equal(1, Regex.Matches(browser.Page, ">Delete<").Count);
+                }
+            }
+            finally
+            {
+                HelpDesk.SaveHelpDeskSettings(saved, null, ServiceProcess.Administrator, null, ServiceProcess.AdministratorPassword);
             }
         }
 

@@ -186,6 +186,10 @@ namespace UserPasswordSelfServiceTests
                     values[value.Key] = value.Value;
                 browser.Click("btSave", values);
                 Assert.Contains("The policy has 9 questions but users must answer 20", browser.Page);
+                // An empty number of questions is refused, not saved.
+                browser.Click("btSave", new Dictionary<string, string> { { "tbNoOfQns", "" } });
+                Assert.Contains("Invalid number.", browser.Page);
+                Assert.DoesNotContain("The policy is saved.", browser.Page);
                 browser.Click("btSave", new Dictionary<string, string> { { "tbNoOfQns", "3" } });
                 Assert.Contains("The policy is saved.", browser.Page);
 
