@@ -197,13 +197,13 @@ namespace UserAccountManager.Admin.Schedules
 
         protected void RadAjaxManager1_AjaxRequest(object sender, AjaxRequestEventArgs e)
         {
-            // Arguments are a prefix plus data. Replace removes every occurrence of addMail, so
-            // addMail followed by an address passes just the address. The return keeps one
+            // Arguments are a prefix plus data. Only the addMail prefix is cut off, so addMail
+            // followed by an address passes just the address. The return keeps one
             // argument from triggering both actions, and arguments with neither prefix are
             // ignored.
             if (e.Argument.StartsWith("addMail"))
             {
-                ucAddSchedule.AddMailAddress(e.Argument.Replace("addMail", string.Empty));
+                ucAddSchedule.AddMailAddress(e.Argument.Substring("addMail".Length));
                 return;
             }
             if (e.Argument.StartsWith("refreshReport"))
