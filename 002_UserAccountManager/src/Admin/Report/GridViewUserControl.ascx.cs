@@ -485,8 +485,10 @@ namespace UserAccountManager.Admin.Report
                     break;
             };
 
-            // The file location is derived from the report type and file type.
-            String fileName = Constants.GetExportingReportFilePath(reportcategory.ToString(), fileType);
+            // The file is written under a unique name and sent with the name derived from the
+            // report type and file type.
+            String downloadName = Path.GetFileName(Constants.GetExportingReportFilePath(reportcategory.ToString(), fileType));
+            String fileName = Constants.GetExportingReportFilePath(Guid.NewGuid().ToString("N"), fileType);
 
             SaveAsGridViewContent(fileName, reportName, reportDescription, fileType);
 
@@ -499,7 +501,7 @@ namespace UserAccountManager.Admin.Report
                 // Clearing the content drops any page markup already buffered, so the response
                 // carries only the file with its attachment name and length.
                 HttpContext.Current.Response.ClearContent();
-                HttpContext.Current.Response.AddHeader(Constants.PKEY_CONTENT_DIS, "attachment; filename=" + fileInfo.Name);
+                HttpContext.Current.Response.AddHeader(Constants.PKEY_CONTENT_DIS, "attachment; filename=" + downloadName);
                 HttpContext.Current.Response.AddHeader(HEADERS.CONTENT_LENGTH, fileInfo.Length.ToString());
                 if (ExportCommon.FILE_TYPE_EXCEL.Equals(fileType))
                     HttpContext.Current.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
