@@ -130,6 +130,15 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal("Specified user does not exist", message);
         }
 
+        [Fact]
+        public void EnrolmentData_InFiles_CleanUpOfAMissingUser_ReportsIt()
+        {
+            Mode(StorageMode.FileSystem);
+            object message;
+            Assert.Equal(ServiceCodes.Exception, CleanUp("nobody", out message));
+            Assert.Equal("Specified user does not exist", message);
+        }
+
         // --- Settings stores (admin pages save, the service and the pages load) ---
 
         [Theory]

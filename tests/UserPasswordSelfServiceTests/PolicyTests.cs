@@ -70,6 +70,29 @@ namespace UserPasswordSelfServiceTests
             Assert.Equal(new object[] { "Named", 7, rank }, new object[] { read.policyName, read.ResetLockoutThreshold, read.Rank });
         }
 
+        // The question editor writes each question's languages, then MinAnswerLength, then Mandatory.
+        [Fact]
+        public void AddSelfServiceSettings_EditorQuestions_ReadBackInTheirLanguagesOnly()
+        {
+            SelfServicePolicySettings policy = new SelfServicePolicySettings { Questions = "<Questions><Question en-US=\"Which colour was your first bicycle?\" " +
+                "fr-FR=\"Quelle etait la couleur de votre premier velo ?\" MinAnswerLength=\"4\" Mandatory=\"false\" /></Questions>" };
+            Assert.True(service.AddSelfServiceSettings("EditorQuestions", SelfServicePolicySettings.GetXElementFromClass(policy), scope, Admin, "", Password));
+
+            Questions questions = Questions.GetClassFromXmlString(SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("EditorQuestions", scope)).Questions);
+            Assert.Equal(new[] { "en-US", "fr-FR" }, questions.questionDic.Keys);
+            Assert.Equal(4, questions.questionDic["fr-FR"].Single().minAnswerLength);
+        }
+
+        [Fact]
+        public void AddSelfServiceSettings_KeepsReenrolmentAndSelfUpdateElement()
+        {
+            SelfServicePolicySettings policy = new SelfServicePolicySettings { EnableReenroll = true, SelfUpdateElement = "<SelfUpdate><Field name=\"mobile\" /></SelfUpdate>" };
+            Assert.True(service.AddSelfServiceSettings("Reenrol", SelfServicePolicySettings.GetXElementFromClass(policy), scope, Admin, "", Password));
+
+            SelfServicePolicySettings read = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("Reenrol", scope));
+            Assert.Equal(new object[] { true, policy.SelfUpdateElement }, new object[] { read.EnableReenroll, read.SelfUpdateElement });
+        }
+
         [Fact]
         public void GetSelfServiceSettingsXML_NameNotStored_NewPolicySettings()
         {

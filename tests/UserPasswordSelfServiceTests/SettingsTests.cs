@@ -146,6 +146,7 @@ namespace UserPasswordSelfServiceTests
                 EnablePasswordComplexityInstruction = true,
                 excludedObjects = new ExcludedObjects { ous = { "OU=A", "OU=B" }, groups = { "G" }, users = { "U" } },
                 specialInstructions = new SpecialInstructionSettings { EnableUnlockInstruction = true, UnlockSpecialInstruction = "call", UnlockStep = SpecialInstructionStep.First },
+                HeaderText = "Self-service", HeaderImage = "header.png", HeaderType = HeaderDisplayType.WholeHeaderImage,
             };
             g.DictAdminLanguagePref["admin"] = "fr";
             g.InviteSettings["en"] = new[] { "Join", "Please enrol" };
@@ -153,6 +154,7 @@ namespace UserPasswordSelfServiceTests
 
             GeneralSettings r = GeneralSettings.GetClassFromXElement(xml);
             r.AlternateMailServerSettings = null; // the reader always fills it; the writer leaves a null one out
+            Assert.Equal(new object[] { "Self-service", "header.png", HeaderDisplayType.WholeHeaderImage }, new object[] { r.HeaderText, r.HeaderImage, r.HeaderType });
             Assert.Equal(xml, GeneralSettings.GetXElemetFromClass(r));
             Assert.Equal(InstallationMode.EvaluationMode, r.installationMode);
             Assert.Equal(5, r.InstalledFeaturesCode);
@@ -162,6 +164,10 @@ namespace UserPasswordSelfServiceTests
             r = GeneralSettings.GetClassFromXElement(GeneralSettings.GetXElemetFromClass(g));
             Assert.Equal("smtp2.example.local", r.AlternateMailServerSettings.mailServer);
             Assert.Equal(2525, r.AlternateMailServerSettings.portAddress);
+            // Two administrators whose logon names differ only in case each chose a language.
+            g.DictAdminLanguagePref["Admin"] = "de";
+            r = GeneralSettings.GetClassFromXElement(GeneralSettings.GetXElemetFromClass(g));
+            Assert.Equal(new[] { "admin" }, r.DictAdminLanguagePref.Keys);
         }
 
         [Fact]
