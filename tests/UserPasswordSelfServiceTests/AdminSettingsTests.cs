@@ -69,6 +69,14 @@ namespace UserPasswordSelfServiceTests
                 browser.Open("Admin/MailServerSettings.aspx?type=alternate");
                 Assert.Equal("alternate@example.local", Field(browser, Name(browser, "ucAlternateMailServer$tbUserName")));
                 Assert.Equal("admin@example.local", Field(browser, "tbUserName"));
+
+                // Its test mail: the success text is shown and the settings are not left faded; a port
+                // that is not a number asks for the port.
+                browser.Click("ucAlternateMailServer$btnTestSetting");
+                Assert.Matches("_ucAlternateMailServer_lbTest\"(?![^>]*display:none)[^>]*>The test mail was sent.<", browser.Page);
+                Assert.DoesNotMatch("_ucAlternateMailServer_tableMailServerSettings\"[^>]*opacity", browser.Page);
+                browser.Click("ucAlternateMailServer$btnTestSetting", new Dictionary<string, string> { { Name(browser, "ucAlternateMailServer$tbPortAddresss"), "abc" } });
+                Assert.Matches("_ucAlternateMailServer_lbTest\"[^>]*>Enter the port.<", browser.Page);
             }
         }
 

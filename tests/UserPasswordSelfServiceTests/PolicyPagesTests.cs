@@ -214,6 +214,14 @@ namespace UserPasswordSelfServiceTests
                 Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbMailPasswordReset"));
                 browser.Open("Admin/MailConfiguration.aspx?xtp=EnrollmentNotification");
                 Assert.Equal("Enrolled", browser.Fields()[Posted(browser, "tbSubject")]);
+
+                // Saved with the lockout minutes left empty: the default 10 minutes, not 0 (never locked).
+                browser.Open("Admin/Default.aspx");
+                OpenLink(browser, "policy=PolicyTabsJob&");
+                OpenTab(browser, "Security");
+                browser.Click("btSave", new Dictionary<string, string> { { "tbLockOutMins", "" } });
+                Assert.Contains("The policy is saved.", browser.Page);
+                Assert.Equal(10, SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("PolicyTabsJob", service.GetScopeDistinguishedName())).ResetLockoutDuration);
             }
         }
 

@@ -68,6 +68,21 @@ namespace UserPasswordSelfServiceTests
                     mails.Select(m => Regex.Match(m, "^To: (.*)$", RegexOptions.Multiline).Groups[1].Value.Trim()).OrderBy(t => t));
                 Assert.All(mails, m => Assert.Contains("filename=EnrolledUsers.csv", m));
 
+                // Run now with the mail server unreachable: the failure is shown, not "The schedule has run.".
+                IUserManagement service = RemotingClient.GetUserManagementInterface();
+                UseMailServer(service, ServiceProcess.FreePort());
+                try
+                {
+                    browser.Submit(new Dictionary<string, string> { { row.Groups[1].Value + ".x", "1" }, { row.Groups[1].Value + ".y", "1" } });
+                    string result = Regex.Match(browser.Page, "_lblResult\"[^>]*>([^<]*)<").Groups[1].Value;
+                    Assert.StartsWith("Failed.", result);
+                    Assert.DoesNotContain("The schedule has run.", result);
+                }
+                finally
+                {
+                    UseMailServer(service, sink.Port);
+                }
+
                 browser.PostBack(row.Groups[2].Value);
                 Assert.DoesNotContain(name, browser.Page);
             }
