@@ -474,6 +474,11 @@ namespace UserAccountManager
 
             int columnSpan = endCol - startCol + 1;
             int rowSpan = endRow - startRow + 1;
+            // Cells covered by the span are hidden so they do not render, keeping indices stable.
+            for (int r = startRow - 1; r < endRow; r++)
+                for (int c = startCol - 1; c < endCol; c++)
+                    if (r != startRow - 1 || c != startCol - 1)
+                        tableBody.Rows[r].Cells[c].Visible = false;
 
             tableBody.Rows[startRow - 1].Cells[startCol - 1].Controls.Add(ctrlToPlace);
             tableBody.Rows[startRow - 1].Cells[startCol - 1].ColSpan = columnSpan;
@@ -499,16 +504,16 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(noOfCols, noOfRows);
             HtmlTableRow row = new HtmlTableRow();
-            double width = 100 / noOfCols;
+            double width = 100.0 / noOfCols;
 
             for (int i = 0; i < noOfCols; i++)
             {
                 HtmlTableCell cell = new HtmlTableCell();
-                cell.Style.Add(HtmlTextWriterStyle.Width, width + "%");
+                cell.Style.Add(HtmlTextWriterStyle.Width, width.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
                 row.Cells.Add(cell);
             }
-            double height = 100 / noOfRows;
-            row.Style.Add(HtmlTextWriterStyle.Height, height + "%");
+            double height = 100.0 / noOfRows;
+            row.Style.Add(HtmlTextWriterStyle.Height, height.ToString(System.Globalization.CultureInfo.InvariantCulture) + "%");
 
             if (Constants.isDebugEnabled) Tracer.LogExit(row.Cells.Count, row.Height);
             return row;

@@ -43,7 +43,7 @@ namespace UserAccountManager
                 else
                     Response.Redirect(MessageConstants.LOGIN_PAGE);
 
-            hlBack.NavigateUrl = callerPage;
+            hlBack.NavigateUrl = IsLocalUrl(callerPage) ? callerPage : string.Empty;
             string userwhodelegated = Session[Constants.QSLOGGED_ON_USER].ToString();
 
             string userLdapPath = Request.QueryString[Constants.UDP_SEARCH_USER];
@@ -108,6 +108,11 @@ namespace UserAccountManager
 
             int noOfCols = endCol - startCol + 1;
             int noOfRows = endRow - startRow + 1;
+            // Cells covered by the span are hidden so they do not render, keeping indices stable.
+            for (int r = startRow - 1; r < endRow; r++)
+                for (int c = startCol - 1; c < endCol; c++)
+                    if (r != startRow - 1 || c != startCol - 1)
+                        tableBody.Rows[r].Cells[c].Visible = false;
 
             tableBody.Rows[startRow - 1].Cells[startCol - 1].Controls.Add(ctrlToPlace);
             tableBody.Rows[startRow - 1].Cells[startCol - 1].ColSpan = noOfCols;
@@ -166,15 +171,15 @@ namespace UserAccountManager
         {
             if (Constants.isDebugEnabled) Tracer.LogEntrace(new object[] { noOfCols, noOfRows });
             HtmlTableRow row = new HtmlTableRow();
-            double colWidth = 100 / noOfCols;
+            double colWidth = 100.0 / noOfCols;
             for (int i = 0; i < noOfCols; i++)
             {
                 HtmlTableCell col = new HtmlTableCell();
-                col.Style.Add(HtmlTextWriterStyle.Width, colWidth.ToString() + @"%");
+                col.Style.Add(HtmlTextWriterStyle.Width, colWidth.ToString(System.Globalization.CultureInfo.InvariantCulture) + @"%");
                 row.Cells.Add(col);
             }
-            double rowHeight = 100 / noOfRows;
-            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString() + @"%");
+            double rowHeight = 100.0 / noOfRows;
+            row.Style.Add(HtmlTextWriterStyle.Height, rowHeight.ToString(System.Globalization.CultureInfo.InvariantCulture) + @"%");
             if (Constants.isDebugEnabled) Tracer.LogExit(row.Cells.Count, row.Height);
             return row;
         }
@@ -283,7 +288,26 @@ namespace UserAccountManager
             GridDataItem item = RadGrid1.SelectedItems[0] as GridDataItem;
             string baseUrl = Request.QueryString[Constants.UDP_BASEURL];
             baseUrl = baseUrl.Split('?')[0] + "?id=" + ((GridEditableItem)item)[DataFields.OBJECTGUID].Text;
-            Response.Redirect(baseUrl);
+            if (IsLocalUrl(baseUrl))
+                Response.Redirect(baseUrl);
+        }
+
+        /// <summary>
+        /// Returns true when the url is relative or points to this site over http or https.
+        /// </summary>
+        /// <param name="url"></param>
+        private bool IsLocalUrl(string url)
+        {
+            if (string.IsNullOrEmpty(url) || url.StartsWith("//") || url.StartsWith("/\\") || url.StartsWith("\\"))
+                return false;
+            int colon = url.IndexOf(':');
+            int delim = url.IndexOfAny(new[] { '/', '?', '#' });
+            if (colon < 0 || (delim >= 0 && delim < colon))
+                return true;
+            Uri uri;
+            return Uri.TryCreate(url, UriKind.Absolute, out uri)
+                && (uri.Scheme == Uri.UriSchemeHttp || uri.Scheme == Uri.UriSchemeHttps)
+                && uri.Host.Equals(Request.Url.Host, StringComparison.OrdinalIgnoreCase);
         }
 
         /// <summary>

@@ -186,6 +186,10 @@ namespace UserPasswordSelfServiceTests
                     values[value.Key] = value.Value;
                 browser.Click("btSave", values);
                 Assert.Contains("The policy has 9 questions but users must answer 20", browser.Page);
+                // An empty number of questions is refused, not saved.
+                browser.Click("btSave", new Dictionary<string, string> { { "tbNoOfQns", "" } });
+                Assert.Contains("Invalid number.", browser.Page);
+                Assert.DoesNotContain("The policy is saved.", browser.Page);
                 browser.Click("btSave", new Dictionary<string, string> { { "tbNoOfQns", "3" } });
                 Assert.Contains("The policy is saved.", browser.Page);
 
@@ -210,6 +214,14 @@ namespace UserPasswordSelfServiceTests
                 Assert.Contains(browser.Fields().Keys, k => k.EndsWith("$cbMailPasswordReset"));
                 browser.Open("Admin/MailConfiguration.aspx?xtp=EnrollmentNotification");
                 Assert.Equal("Enrolled", browser.Fields()[Posted(browser, "tbSubject")]);
+
+                // Saved with the lockout minutes left empty: the default 10 minutes, not 0 (never locked).
+                browser.Open("Admin/Default.aspx");
+                OpenLink(browser, "policy=PolicyTabsJob&");
+                OpenTab(browser, "Security");
+                browser.Click("btSave", new Dictionary<string, string> { { "tbLockOutMins", "" } });
+                Assert.Contains("The policy is saved.", browser.Page);
+                Assert.Equal(10, SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("PolicyTabsJob", service.GetScopeDistinguishedName())).ResetLockoutDuration);
             }
         }
 

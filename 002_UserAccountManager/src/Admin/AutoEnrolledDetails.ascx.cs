@@ -69,7 +69,7 @@ namespace UserAccountManager.Admin
                        // reached from the AJAX request or from btnStop_Click.
                        Session["ReservedTaskId"] = taskid;
 
-                       this.RadAjaxManager1.ResponseScripts.Add(UserAccountManager.Admin.UserManagementConstant.ScriptGetEnrolled + "');");
+                       this.RadAjaxManager1.ResponseScripts.Add(UserAccountManager.Admin.UserManagementConstant.ScriptGetEnrolled + UserManagementConstant.STRING_EventArgumentTag_Reserved + "');");
                    }
                 }
             } 
@@ -118,7 +118,8 @@ namespace UserAccountManager.Admin
             IUserManagement impl2 = (IUserManagement)Session[UserManagementConstant.SessionUserManagement];
 
             // The session task id must be set, because unboxing null to int throws.
-            LongRunningTaskStatus task = impl2.GetStatus((int)Session[Admin.UserManagementConstant.SessionTaskIDKey]);
+            string taskKey = Request.QueryString[UserManagementConstant.QueryStrAutoEnrolled] == UserAccountManager.Admin.UserManagementConstant.QueryStrAuotoEnrolledModify ? Admin.UserManagementConstant.SessionTaskIDKey : "ReservedTaskId";
+            LongRunningTaskStatus task = impl2.GetStatus((int)Session[taskKey]);
             if (!task.IsFinished)
             {
                 callBackVal = callBackVal + task.ProgressText;

@@ -80,6 +80,7 @@ namespace UserAccountManager.Admin.Report
                 case ReportType.SelfServiceResetUnlockUsage:
                 case ReportType.SelfServiceResetUnlockUsageSummary:
                 case ReportType.ScheduleFailuresAudit:
+                case ReportType.RepeatUserAccessUsageSummary:
                     // This runs before binding, so the headers the grid builds show the localized
                     // names, and export and print later read those same header texts back.
                     foreach (DataColumn clmn in dataTable.Columns)
@@ -484,8 +485,10 @@ namespace UserAccountManager.Admin.Report
                     break;
             };
 
-            // The file location is derived from the report type and file type.
-            String fileName = Constants.GetExportingReportFilePath(reportcategory.ToString(), fileType);
+            // The file is written under a unique name and sent with the name derived from the
+            // report type and file type.
+            String downloadName = Path.GetFileName(Constants.GetExportingReportFilePath(reportcategory.ToString(), fileType));
+            String fileName = Constants.GetExportingReportFilePath(Guid.NewGuid().ToString("N"), fileType);
 
             SaveAsGridViewContent(fileName, reportName, reportDescription, fileType);
 
@@ -498,10 +501,10 @@ namespace UserAccountManager.Admin.Report
                 // Clearing the content drops any page markup already buffered, so the response
                 // carries only the file with its attachment name and length.
                 HttpContext.Current.Response.ClearContent();
-                HttpContext.Current.Response.AddHeader(Constants.PKEY_CONTENT_DIS, "attachment; filename=" + fileInfo.Name);
+                HttpContext.Current.Response.AddHeader(Constants.PKEY_CONTENT_DIS, "attachment; filename=" + downloadName);
                 HttpContext.Current.Response.AddHeader(HEADERS.CONTENT_LENGTH, fileInfo.Length.ToString());
                 if (ExportCommon.FILE_TYPE_EXCEL.Equals(fileType))
-                    HttpContext.Current.Response.ContentType = "application/";
+                    HttpContext.Current.Response.ContentType = "application/vnd.openxmlformats-officedocument.spreadsheetml.sheet";
                 else
                     HttpContext.Current.Response.ContentType = "multipart/octet-stream";
                 HttpContext.Current.Response.TransmitFile(fileInfo.FullName);
@@ -628,9 +631,9 @@ namespace UserAccountManager.Admin.Report
                         String itemText = HttpUtility.HtmlDecode(item[dt.Columns[i].ColumnName].Text);
                         values.Add(itemText);
                     }
-                    catch { }
-                // When a cell lookup fails, values is shorter than the column count, and Rows.Add
-                // fills columns from the left, so later values land one column early.
+                    catch { values.Add(String.Empty); }
+                // When a cell lookup fails, an empty value takes its place, so later values stay
+                // in their own columns.
                 dt.Rows.Add(values.ToArray());
             }
 

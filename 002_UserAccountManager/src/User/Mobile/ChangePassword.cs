@@ -208,6 +208,8 @@ namespace UserAccountManager.User.Mobile
                 objSelfUpdate = RemotingClient.GetUserManagementInterface(remotingScopeDetails);
                 domainName = remotingScopeDetails.domain;
                 scopeDN = remotingScopeDetails.scopeDn;
+                Session[Constants.SCOPE_DN] = scopeDN;
+                Session[Constants.DOMAIN_NAME] = domainName;
             }
             else
             {
@@ -493,9 +495,10 @@ namespace UserAccountManager.User.Mobile
             {
                 if (Constants.isDebugEnabled)
                     Tracer.Log("ddlLanguage.SelectedValue" + Session[Constants.currentCulture].ToString());
-                // Restores the culture chosen earlier in this session. If the list is non-empty
-                // and lacks that code, the DropDownList setter throws.
-                ddlLanguage.SelectedValue = Session[Constants.currentCulture].ToString();
+                // Restores the culture chosen earlier in this session, if the list holds that
+                // code.
+                if (ddlLanguage.Items.FindByValue(Session[Constants.currentCulture].ToString()) != null)
+                    ddlLanguage.SelectedValue = Session[Constants.currentCulture].ToString();
             }
             // The language cell is hidden when there is at most one language to choose.
             tdLanguage.Visible = (ddlLanguage.Items.Count > 1);
@@ -624,7 +627,7 @@ namespace UserAccountManager.User.Mobile
                         bool result = objSelfUpdate.ChangePassword(scopeDN, domainName, policyXml, userName, this.txtOldPassword.Text.Trim(), this.txtNewPassword.Text.Trim(),
                             Request.UserHostAddress, ddlLanguage.SelectedValue, out serviceCode, out errorMessage);
                         lblError.Visible = true;
-                        lblError.CssClass = "successmsg";
+                        lblError.CssClass = "error";
                         if (Constants.isDebugEnabled)
                             Tracer.Log(Constants.TRACE_CHANGE_PWD+ ":Domain[" + domainName + "]: User [" + userName + "]", null);
                         if (result)

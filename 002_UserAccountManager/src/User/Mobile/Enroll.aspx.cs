@@ -377,7 +377,8 @@ namespace UserAccountManager.User.Mobile
             if (Session[ResourceHandler.GetTextByKey(SV.DefaultLang)] != null)
             {
                 if (Constants.isDebugEnabled) Tracer.Log("Selecting the Session Value" + Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString());
-                ddlLanguage.SelectedValue = Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString();
+                if (ddlLanguage.Items.FindByValue(Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString()) != null)
+                    ddlLanguage.SelectedValue = Session[ResourceHandler.GetTextByKey(SV.DefaultLang)].ToString();
             }
 
             if (Constants.isDebugEnabled)
@@ -538,7 +539,7 @@ namespace UserAccountManager.User.Mobile
                         flag = true;
                         Session[ResourceHandler.GetTextByKey(SV.RemotingObject)] = obj;
                         Session[ResourceHandler.GetTextByKey(SV.UserName)] = tbUserName.Text.Trim();
-                        Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(tbPassword.Text);
+                        Session[ResourceHandler.GetTextByKey(SV.UserCache)] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
                         Session[ResourceHandler.GetTextByKey(SV.DomainBase)] = strDecideParameter;
                         Session[ResourceHandler.GetTextByKey(SV.Domain)] = strDomain;
                         Session[ResourceHandler.GetTextByKey(SV.SelfServiceSetting)] = selSettings;
@@ -1165,7 +1166,7 @@ namespace UserAccountManager.User.Mobile
             {
                 if (!LogIn())
                     return;
-                else if (this.btnNext.CommandArgument != ResourceHandler.GetTextByKey(BF.First))
+                else if (this.btnNext.CommandArgument != ResourceHandler.GetTextByKey(BF.Pwdchng))
                 {
                     AllEnrollSettings();
                     this.btnNext.CommandArgument = "";
