@@ -38,9 +38,9 @@ namespace UserPasswordSelfServiceCommon
             set
             {
                 this.availableQuestions = new Dictionary<string, Dictionary<int, bool>>();
-                foreach (string current in value)
+                foreach (string question in value)
                 {
-                    this.availableQuestions.Add(current, null);
+                    this.availableQuestions.Add(question, null);
                 }
             }
         }
@@ -62,15 +62,15 @@ namespace UserPasswordSelfServiceCommon
                 ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
             // The default questions are the English ones, stored under the culture name that the
             // readers look up.
-            string value = "en-US";
+            string cultureName = "en-US";
             System.Xml.Linq.XElement xElement = new System.Xml.Linq.XElement(Questions.questionTitleElt);
-            foreach (string current in Questions.DefaultQuestions)
+            foreach (string question in Questions.DefaultQuestions)
             {
-                System.Xml.Linq.XElement xElement2 = new System.Xml.Linq.XElement(Questions.questionAttribute);
-                xElement2.Add(new System.Xml.Linq.XAttribute(value, current));
-                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.mandatoryAttribute, false));
-                xElement2.Add(new System.Xml.Linq.XAttribute(Questions.minAnsLengthAttribute, "3"));
-                xElement.Add(xElement2);
+                System.Xml.Linq.XElement questionElement = new System.Xml.Linq.XElement(Questions.questionAttribute);
+                questionElement.Add(new System.Xml.Linq.XAttribute(cultureName, question));
+                questionElement.Add(new System.Xml.Linq.XAttribute(Questions.mandatoryAttribute, false));
+                questionElement.Add(new System.Xml.Linq.XAttribute(Questions.minAnsLengthAttribute, "3"));
+                xElement.Add(questionElement);
             }
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit(new object[0]);
@@ -101,30 +101,30 @@ namespace UserPasswordSelfServiceCommon
                 questions = new Questions();
                 Dictionary<string, List<QuestionDetails>> dictionary = new Dictionary<string, List<QuestionDetails>>();
                 System.Xml.Linq.XElement xElement = System.Xml.Linq.XElement.Parse(xmlString);
-                List<string> list = new List<string>();
-                foreach (System.Xml.Linq.XElement current in xElement.Elements())
+                List<string> languages = new List<string>();
+                foreach (System.Xml.Linq.XElement questionElement in xElement.Elements())
                 {
-                    if (list.Count == 0)
+                    if (languages.Count == 0)
                     {
-                        Questions.LoadLanguages(current, list);
+                        Questions.LoadLanguages(questionElement, languages);
                     }
-                    foreach (string current2 in list)
+                    foreach (string language in languages)
                     {
                         QuestionDetails questionDetails = new QuestionDetails();
-                        questionDetails.question = current.Attribute(current2).Value;
+                        questionDetails.question = questionElement.Attribute(language).Value;
                         // The question editor leaves out the flag and the length of questions that
                         // do not set them: not mandatory, no shortest answer.
-                        questionDetails.isManadatory = bool.Parse((string)current.Attribute(Questions.mandatoryAttribute) ?? "false");
-                        questionDetails.minAnswerLength = int.Parse((string)current.Attribute(Questions.minAnsLengthAttribute) ?? "0");
-                        if (dictionary.ContainsKey(current2))
+                        questionDetails.isManadatory = bool.Parse((string)questionElement.Attribute(Questions.mandatoryAttribute) ?? "false");
+                        questionDetails.minAnswerLength = int.Parse((string)questionElement.Attribute(Questions.minAnsLengthAttribute) ?? "0");
+                        if (dictionary.ContainsKey(language))
                         {
-                            dictionary[current2].Add(questionDetails);
+                            dictionary[language].Add(questionDetails);
                         }
                         else
                         {
-                            List<QuestionDetails> list2 = new List<QuestionDetails>();
-                            list2.Add(questionDetails);
-                            dictionary.Add(current2, list2);
+                            List<QuestionDetails> details = new List<QuestionDetails>();
+                            details.Add(questionDetails);
+                            dictionary.Add(language, details);
                         }
                     }
                 }
@@ -139,17 +139,17 @@ namespace UserPasswordSelfServiceCommon
         {
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
-            foreach (System.Xml.Linq.XAttribute current in elt.Attributes())
+            foreach (System.Xml.Linq.XAttribute attribute in elt.Attributes())
             {
-                if (Questions.mandatoryAttribute == current.Name.LocalName)
+                if (Questions.mandatoryAttribute == attribute.Name.LocalName)
                 {
                     break;
                 }
-                if (Questions.minAnsLengthAttribute == current.Name.LocalName)
+                if (Questions.minAnsLengthAttribute == attribute.Name.LocalName)
                 {
                     continue;
                 }
-                languages.Add(current.Name.LocalName);
+                languages.Add(attribute.Name.LocalName);
             }
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit(new object[0]);

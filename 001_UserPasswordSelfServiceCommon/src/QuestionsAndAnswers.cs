@@ -44,42 +44,40 @@ namespace UserPasswordSelfServiceCommon
             bool result = false;
             if (this.questionsAndAnswers.ContainsKey(question))
             {
-                string text=string.Empty;
+                string storedHash=string.Empty;
                 byte[] bytes = null;
-                Dictionary<AnswerType, string> dictionary = new Dictionary<AnswerType, string>();
-                dictionary = this.questionsAndAnswers[question];
+                Dictionary<AnswerType, string> dictionary = this.questionsAndAnswers[question];
                 if (dictionary[AnswerType.LowerCaseAnswer].Trim().StartsWith(Constants.EnrollmentAnswerAttirbuteEncloseStart) && dictionary[AnswerType.LowerCaseAnswer].Trim().EndsWith(Constants.EnrollmentAnswerAttirbuteEncloseEnd))
                 {
                     using (System.DirectoryServices.DirectoryEntry directoryEntry = new System.DirectoryServices.DirectoryEntry(string.Format("LDAP://<GUID={0}>", userGuid)))
                     {
-                    string text2 = dictionary[AnswerType.LowerCaseAnswer].Trim().Replace(Constants.EnrollmentAnswerAttirbuteEncloseStart, string.Empty);
-                    text2 = text2.Replace(Constants.EnrollmentAnswerAttirbuteEncloseEnd, string.Empty);
-                    string text3 = directoryEntry.Properties.Contains(text2) ? directoryEntry.Properties[text2][0].ToString() : string.Empty;
-                    result = (isCaseInSensitive ? text3.Equals(answer, System.StringComparison.InvariantCultureIgnoreCase) : text3.Equals(answer));
+                    string answerAttributeName = dictionary[AnswerType.LowerCaseAnswer].Trim().Replace(Constants.EnrollmentAnswerAttirbuteEncloseStart, string.Empty);
+                    answerAttributeName = answerAttributeName.Replace(Constants.EnrollmentAnswerAttirbuteEncloseEnd, string.Empty);
+                    string attributeValue = directoryEntry.Properties.Contains(answerAttributeName) ? directoryEntry.Properties[answerAttributeName][0].ToString() : string.Empty;
+                    result = (isCaseInSensitive ? attributeValue.Equals(answer, System.StringComparison.InvariantCultureIgnoreCase) : attributeValue.Equals(answer));
                     }
                 }
                 else
                 {
                     if (!isCaseInSensitive)
                     {
-                        text = dictionary[AnswerType.CaseSensitive];
+                        storedHash = dictionary[AnswerType.CaseSensitive];
                         bytes = System.Text.Encoding.Unicode.GetBytes(answer);
                     }
                     else
                     {
-                        text = dictionary[AnswerType.LowerCaseAnswer];
+                        storedHash = dictionary[AnswerType.LowerCaseAnswer];
                         bytes = System.Text.Encoding.Unicode.GetBytes(answer.ToLower());
                     }
-                    System.Security.Cryptography.SHA256 sHA = new System.Security.Cryptography.SHA256Managed();
-                    byte[] array = sHA.ComputeHash(bytes);
+                    System.Security.Cryptography.SHA256 sha256 = new System.Security.Cryptography.SHA256Managed();
+                    byte[] hash = sha256.ComputeHash(bytes);
                     System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-                    byte[] array2 = array;
-                    for (int i = 0; i < array2.Length; i++)
+                    for (int i = 0; i < hash.Length; i++)
                     {
-                        byte b = array2[i];
+                        byte b = hash[i];
                         stringBuilder.Append(b.ToString("x2"));
                     }
-                    if (text.Equals(stringBuilder.ToString(), System.StringComparison.InvariantCulture))
+                    if (storedHash.Equals(stringBuilder.ToString(), System.StringComparison.InvariantCulture))
                         result = true;
                 }
             }
@@ -120,27 +118,25 @@ namespace UserPasswordSelfServiceCommon
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace(new object[] { question });
             byte[] bytes = System.Text.Encoding.Unicode.GetBytes(answer);
-            byte[] bytes2 = System.Text.Encoding.Unicode.GetBytes(answer.ToLower());
-            System.Security.Cryptography.SHA256 sHA = new System.Security.Cryptography.SHA256Managed();
-            byte[] array = sHA.ComputeHash(bytes2);
-            byte[] array2 = sHA.ComputeHash(bytes);
+            byte[] lowerCaseBytes = System.Text.Encoding.Unicode.GetBytes(answer.ToLower());
+            System.Security.Cryptography.SHA256 sha256 = new System.Security.Cryptography.SHA256Managed();
+            byte[] lowerCaseHash = sha256.ComputeHash(lowerCaseBytes);
+            byte[] hash = sha256.ComputeHash(bytes);
             Dictionary<AnswerType, string> dictionary = new Dictionary<AnswerType, string>();
             System.Text.StringBuilder stringBuilder = new System.Text.StringBuilder();
-            byte[] array3 = array2;
-            for (int i = 0; i < array3.Length; i++)
+            for (int i = 0; i < hash.Length; i++)
             {
-                byte b = array3[i];
+                byte b = hash[i];
                 stringBuilder.Append(b.ToString("x2"));
             }
             dictionary.Add(AnswerType.CaseSensitive, stringBuilder.ToString());
-            System.Text.StringBuilder stringBuilder2 = new System.Text.StringBuilder();
-            byte[] array4 = array;
-            for (int j = 0; j < array4.Length; j++)
+            System.Text.StringBuilder lowerCaseBuilder = new System.Text.StringBuilder();
+            for (int j = 0; j < lowerCaseHash.Length; j++)
             {
-                byte b2 = array4[j];
-                stringBuilder2.Append(b2.ToString("x2"));
+                byte b = lowerCaseHash[j];
+                lowerCaseBuilder.Append(b.ToString("x2"));
             }
-            dictionary.Add(AnswerType.LowerCaseAnswer, stringBuilder2.ToString());
+            dictionary.Add(AnswerType.LowerCaseAnswer, lowerCaseBuilder.ToString());
             if (this.questionsAndAnswers.ContainsKey(question))
                 this.questionsAndAnswers[question] = dictionary;
             else
@@ -164,13 +160,13 @@ namespace UserPasswordSelfServiceCommon
             }
             if (xElement != null)
             {
-                foreach (System.Xml.Linq.XElement current in xElement.Elements())
+                foreach (System.Xml.Linq.XElement questionElement in xElement.Elements())
                 {
                     Dictionary<AnswerType, string> dictionary = new Dictionary<AnswerType, string>();
-                    dictionary.Add(AnswerType.CaseSensitive, current.Attribute(QuestionsAndAnswers.answerAttribute).Value);
-                    dictionary.Add(AnswerType.LowerCaseAnswer, current.Attribute(QuestionsAndAnswers.lowerCaseAnswerAttribute).Value);
-                    questionsAndAnswers.questionsAndAnswers.Add(current.Attribute(QuestionsAndAnswers.questionattribute).Value, dictionary);
-                    questionsAndAnswers.language = current.Attribute(QuestionsAndAnswers.langAttribute).Value;
+                    dictionary.Add(AnswerType.CaseSensitive, questionElement.Attribute(QuestionsAndAnswers.answerAttribute).Value);
+                    dictionary.Add(AnswerType.LowerCaseAnswer, questionElement.Attribute(QuestionsAndAnswers.lowerCaseAnswerAttribute).Value);
+                    questionsAndAnswers.questionsAndAnswers.Add(questionElement.Attribute(QuestionsAndAnswers.questionattribute).Value, dictionary);
+                    questionsAndAnswers.language = questionElement.Attribute(QuestionsAndAnswers.langAttribute).Value;
                 }
             }
             if (Constants.isDebugEnabled)
@@ -183,19 +179,19 @@ namespace UserPasswordSelfServiceCommon
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogEntrace(new object[0]);
             System.Xml.Linq.XElement xElement = new System.Xml.Linq.XElement(QuestionsAndAnswers.quesAnsTitleElt);
-            foreach (KeyValuePair<string, Dictionary<AnswerType, string>> current in this.questionsAndAnswers)
+            foreach (KeyValuePair<string, Dictionary<AnswerType, string>> questionAnswers in this.questionsAndAnswers)
             {
-                System.Xml.Linq.XElement xElement2 = new System.Xml.Linq.XElement(QuestionsAndAnswers.quesAnsAttribute);
-                xElement2.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.questionattribute, current.Key));
-                foreach (KeyValuePair<AnswerType, string> current2 in current.Value)
+                System.Xml.Linq.XElement questionElement = new System.Xml.Linq.XElement(QuestionsAndAnswers.quesAnsAttribute);
+                questionElement.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.questionattribute, questionAnswers.Key));
+                foreach (KeyValuePair<AnswerType, string> answer in questionAnswers.Value)
                 {
-                    if (current2.Key == AnswerType.CaseSensitive)
-                        xElement2.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.answerAttribute, current2.Value));
+                    if (answer.Key == AnswerType.CaseSensitive)
+                        questionElement.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.answerAttribute, answer.Value));
                     else
-                        xElement2.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.lowerCaseAnswerAttribute, current2.Value));
+                        questionElement.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.lowerCaseAnswerAttribute, answer.Value));
                 }
-                xElement2.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.langAttribute, this.language));
-                xElement.Add(xElement2);
+                questionElement.Add(new System.Xml.Linq.XAttribute(QuestionsAndAnswers.langAttribute, this.language));
+                xElement.Add(questionElement);
             }
             if (Constants.isDebugEnabled)
                 ElreVan.Utilities.Tracer.LogExit(new object[0]);
