@@ -61,7 +61,7 @@ namespace UserPasswordSelfServiceCommon
             xElement.Add(new XAttribute(AttributeManagement.isVisibleAttribute, attributeManagement.IsVisible));
             xElement.Add(new XAttribute(AttributeManagement.isEditableAttribute, attributeManagement.IsEditable));
             xElement.Add(new XAttribute(AttributeManagement.isRequiredAttribute, attributeManagement.IsRequired));
-            xElement.Add(new XAttribute(AttributeManagement.valsAttribute, (object)string.Join(";", attributeManagement.values.ToArray())));
+            xElement.Add(new XAttribute(AttributeManagement.valsAttribute, string.Join(";", attributeManagement.values.ToArray())));
             xElement.Add(new XAttribute(AttributeManagement.attributeFormatAttribute, attributeManagement.attributeFormat.ToString()));
             if (attributeManagement.attributeFormat == AttributeFormat.Telephone)
             {

@@ -60,7 +60,7 @@ namespace UserAccountManager
                                 UserPasswordSelfServiceCommon.GeneralSettings GeneralSettingsClass = UserPasswordSelfServiceCommon.GeneralSettings.GetClassFromXElement(service.GetGeneralSettingsXML(LDAPServer));
 
                                 Session[CommonServiceConstants.SESSION_Username] = Username;
-                                Session[CommonServiceConstants.SESSION_ChangedPassword] = (System.Security.SecureString)ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
+                                Session[CommonServiceConstants.SESSION_ChangedPassword] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
                                 Session[CommonServiceConstants.SESSION_LDAPServer] = LDAPServer;
                                 Session[CommonServiceConstants.SESSION_AccessInfo] = AccessInfo;
                                 Session["InstalledFeaturesCode"] = GeneralSettingsClass.InstalledFeaturesCode;
@@ -128,7 +128,7 @@ namespace UserAccountManager
 
                                 UserPasswordSelfServiceCommon.GeneralSettings GeneralSettingsClass = UserPasswordSelfServiceCommon.GeneralSettings.GetClassFromXElement(service.GetGeneralSettingsXML(LDAPServer));
                                 Session[CommonServiceConstants.SESSION_Username] = Username;
-                                Session[CommonServiceConstants.SESSION_ChangedPassword] = (System.Security.SecureString)ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
+                                Session[CommonServiceConstants.SESSION_ChangedPassword] = ElreVan.ElreVanSystem.Security.SecureStringUtil.GetSecureStringFromPasswordString(txtNewPassword.Text);
                                 Session[CommonServiceConstants.SESSION_LDAPServer] = LDAPServer;
                                 Session[CommonServiceConstants.SESSION_AccessInfo] = AccessInfo;
                                 Session[UserPasswordSelfServiceCommon.Constants.ResolvedPolicy] = PolicyClassX;

@@ -81,7 +81,7 @@ namespace UserAccountManager
                 // on the first request. Postbacks reuse the session values stored then.
                 LoadScopes();
             }
-            (rwChangePassword as RadWindow).VisibleOnPageLoad = false;
+            rwChangePassword.VisibleOnPageLoad = false;
         }
         /// <summary>
         /// Builds a totalRows by totalColumns grid and places each configured section in it, in
@@ -442,7 +442,7 @@ namespace UserAccountManager
                     // Once changed there, the user goes on to the page a sign-in goes to.
                     Session[CommonServiceConstants.SESSION_RedirectTo] = CommonServiceConstants.URL_FairPasswordComparator;
                     Session[CommonServiceConstants.SESSION_OtherInformation] = IsLocalRedirectUrl(this.hfUrl.Value) ? this.hfUrl.Value : "~/ChangePassword.aspx";
-                    (rwChangePassword as RadWindow).VisibleOnPageLoad = true;
+                    rwChangePassword.VisibleOnPageLoad = true;
                 }
                 else
                 {

@@ -86,7 +86,7 @@ namespace UserAccountManager
                 // follows.
                 IUserManagement userManager = (IUserManagement)Session["UserManagementInterface"];
                 
-                List<String> users = (List<String>)userManager.GetAllUsersArray(Session["ScopeDN"].ToString());
+                List<String> users = userManager.GetAllUsersArray(Session["ScopeDN"].ToString());
               
                 foreach (String user in users)
                 {

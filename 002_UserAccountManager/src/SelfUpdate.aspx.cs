@@ -210,7 +210,7 @@ namespace UserAccountManager
         private void ImportFile()
         {
             // This method used to Imort image file from client system
-            Control master = (Control)this.Master.FindControl("ContentPlaceHolder1");
+            Control master = this.Master.FindControl("ContentPlaceHolder1");
             // The upload control and its target image are looked up in the master's placeholder that
             // holds this page's controls.
             Control control = master.FindControl("Fileupload1");
@@ -673,7 +673,7 @@ namespace UserAccountManager
                 if (Constants.isDebugEnabled)
                     Tracer.Log("Regular expression ", attributeManagement.regExp);
                 IUserManagement userManagement = (IUserManagement)Session["UserManagementInterface"];
-                Dictionary<string, string> regExpDictionary = (Dictionary<string, string>)userManagement.GetRegExpDictionary();
+                Dictionary<string, string> regExpDictionary = userManagement.GetRegExpDictionary();
                 // regExp is a key into the dictionary provided by the user management object, and
                 // an unknown key throws KeyNotFoundException.
                 string reg = regExpDictionary[attributeManagement.regExp];
@@ -1261,7 +1261,7 @@ namespace UserAccountManager
             // Shows posted file bytes in an image on the master page much like ImportFile, but the
             // target is always the control with ID "RadUploadData" and the bytes are not kept in
             // session, so a save does not use them.
-            Control master = (Control)this.Master.FindControl("ContentPlaceHolder1"); // To import image
+            Control master = this.Master.FindControl("ContentPlaceHolder1"); // To import image
             Control control = master.FindControl("Fileupload1");
             Control control1 = master.FindControl("RadUploadData");
             FileUpload fileUploadControl = (FileUpload)control;

@@ -83,7 +83,7 @@ namespace UserAccountManager.Admin
             }
             (Session[SpecialSessionKey.UserSelectedSite.ToString()]).ToString();
 
-            Header adminMaster = (Header)Master;
+            Header adminMaster = Master;
             // Marks entry 6 as the selected page on the Admin master.
             adminMaster.SelectedPage = 6;
 

@@ -283,8 +283,8 @@ namespace UserAccountManager.Admin
                         CustomQuestion.Text = dicItems.Key;
                         CustomQuestion.ID = "TextBox" + gitems.ItemIndex;
                         CustomQuestion.Width = Unit.Pixel(250);
-                        if (((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 2].FindControl(CustomQuestion.ID) == null)
-                            ((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 2].Controls.Add(CustomQuestion);
+                        if (gitems.Cells[gitems.Cells.Count - 2].FindControl(CustomQuestion.ID) == null)
+                            gitems.Cells[gitems.Cells.Count - 2].Controls.Add(CustomQuestion);
                         textBox = dicItems.Value;
                         break;
                     }
@@ -315,8 +315,8 @@ namespace UserAccountManager.Admin
                     // The handler has to be attached every time the control is recreated, or the
                     // postback from AutoPostBack would raise no server event.
                     ddlQuestion.SelectedIndexChanged += new Telerik.Web.UI.RadComboBoxSelectedIndexChangedEventHandler(ddlQuestion_SelectedIndexChanged);
-                    if (((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 2].FindControl(ddlQuestion.ID) == null)
-                        ((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 2].Controls.Add(ddlQuestion);
+                    if (gitems.Cells[gitems.Cells.Count - 2].FindControl(ddlQuestion.ID) == null)
+                        gitems.Cells[gitems.Cells.Count - 2].Controls.Add(ddlQuestion);
                 }
 
 
@@ -341,8 +341,8 @@ namespace UserAccountManager.Admin
 
                     ddlAttribute.Items.Add(dls_Attribute);
                 }
-                if (((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 2].FindControl(ddlAttribute.ID) == null)
-                    ((TableRow)gitems).Cells[((TableRow)gitems).Cells.Count - 1].Controls.Add(ddlAttribute);
+                if (gitems.Cells[gitems.Cells.Count - 2].FindControl(ddlAttribute.ID) == null)
+                    gitems.Cells[gitems.Cells.Count - 1].Controls.Add(ddlAttribute);
             }
             
         }
@@ -368,19 +368,19 @@ namespace UserAccountManager.Admin
                 oldItem.Text = e.OldText;
                 oldItem.Value = e.OldValue;
                 bool foundItem = false;
-                if (!(((TableRow)gItems).Cells[((TableRow)gItems).Cells.Count - 2].Controls[0] is TextBox) && (((TableRow)gItems).Cells[((TableRow)gItems).Cells.Count - 2].Controls[0] as RadComboBox).ClientID != clientId)
+                if (!(gItems.Cells[gItems.Cells.Count - 2].Controls[0] is TextBox) && (gItems.Cells[gItems.Cells.Count - 2].Controls[0] as RadComboBox).ClientID != clientId)
                 {
                     // Iterates over a ToList() copy because Items.Remove inside the loop would
                     // otherwise change the collection being enumerated.
-                    foreach (RadComboBoxItem items in (((TableRow)gItems).Cells[((TableRow)gItems).Cells.Count - 2].Controls[0] as RadComboBox).Items.ToList())
+                    foreach (RadComboBoxItem items in (gItems.Cells[gItems.Cells.Count - 2].Controls[0] as RadComboBox).Items.ToList())
                     {
                         if (items.Text == selectedItem.Text)
-                            (((TableRow)gItems).Cells[((TableRow)gItems).Cells.Count - 2].Controls[0] as RadComboBox).Items.Remove(items);
+                            (gItems.Cells[gItems.Cells.Count - 2].Controls[0] as RadComboBox).Items.Remove(items);
                         if (items.Text == oldItem.Text)
                             foundItem = true;
                     }
                     if (!foundItem)
-                        (((TableRow)gItems).Cells[((TableRow)gItems).Cells.Count - 2].Controls[0] as RadComboBox).Items.Add(oldItem);
+                        (gItems.Cells[gItems.Cells.Count - 2].Controls[0] as RadComboBox).Items.Add(oldItem);
 
                 }
             }

@@ -57,7 +57,7 @@ namespace UserAccountManager.Admin
                        // The policy XML is fetched with the server name, admin ID and admin
                        // password from session, plus the reset password. If any of these session
                        // entries is null, ToString throws.
-                       string sSetting = (string)impl.GetAllSelfServicePoliciesSettingXML(Session[UserManagementConstant.SessionResetServerName].ToString(), Session[UserManagementConstant.SessionResetAdminID].ToString(), Session[UserManagementConstant.SessionResetAdminPWD].ToString(), sPwd2);
+                       string sSetting = impl.GetAllSelfServicePoliciesSettingXML(Session[UserManagementConstant.SessionResetServerName].ToString(), Session[UserManagementConstant.SessionResetAdminID].ToString(), Session[UserManagementConstant.SessionResetAdminPWD].ToString(), sPwd2);
                        Dictionary<string, string> dic = UserPasswordSelfServiceCommon.SelfServicePolicySettings.DictionaryOfResetPolicy(sSetting);
 
                        // The reset mode from the query string must be a key in the policy

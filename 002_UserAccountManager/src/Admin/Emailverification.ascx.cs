@@ -49,7 +49,7 @@ namespace UserAccountManager.Admin
         [MethodImpl(MethodImplOptions.NoInlining)]
         public override void SetSelfServicePolicySettings(SelfServicePolicySettings settings)
         {
-            this.rntbValidTime.Value = (double)settings.EmailVerifySettings.UrlValidTime;
+            this.rntbValidTime.Value = settings.EmailVerifySettings.UrlValidTime;
             // The settings start from Session["mSettings"] when it is present and otherwise
             // from the parsed default XML; only the email verification dictionary is replaced from
             // the policy.

@@ -615,7 +615,7 @@ namespace UserAccountManager.Admin
                 Session[SessionStrings.LRTTaskID] = intID;
                 pnlInviteResult.Style[HtmlTextWriterStyle.Display] = "block";
                 pnlInviteUsers.Style[HtmlTextWriterStyle.Display] = "none";
-                ((RadAjaxControl)RadAjaxManager1).ResponseScripts.Add("EnableTimer();");
+                RadAjaxManager1.ResponseScripts.Add("EnableTimer();");
                 btnNotify.Visible = false;
                 btnPickObjects.Visible = false;
                 pnlInviteResult.Style[HtmlTextWriterStyle.Display] = "block";

@@ -29,7 +29,7 @@ namespace UserAccountManager.Admin
             lbTest.Text = string.Empty;
 
             IUserManagement obj = (IUserManagement)Session["userManagementInterface"];
-            ((Header)(object)Master).SelectedPage = 7;
+            ((Header)Master).SelectedPage = 7;
 
             if (!this.Page.IsPostBack)
             {

@@ -473,7 +473,7 @@ namespace UserAccountManager.Admin
         {
             // Runs on every request. A missing referrer or missing user details clears the session
             // and ends the response through Redirect, so nothing below runs.
-            if ((System.Uri)null == Request.UrlReferrer || Session[ServerSideConstants.UserDetails] == null) Redirect();
+            if (null == Request.UrlReferrer || Session[ServerSideConstants.UserDetails] == null) Redirect();
 
             // Order matters: validateLicense must fill and select ddlAuditMode before its
             // SelectedValue is parsed. Callbacks and postbacks skip all three steps.

@@ -69,9 +69,8 @@ namespace MobileCodeVerification
                 tbPassword.Attributes.Remove(ElreVanUserPasswordSelfServiceInterface.Session.Password.ToString());
                 cbUseSSL.Checked = settings.isSSLEnabled;
                 tbSMTPServer.Text = settings.mailServer;
-                // The integer port is cast to a nullable double because that is the type of the
-                // numeric box's value.
-                rntbPort.Value = (double?)settings.portAddress;
+                // The integer port goes into the numeric box, whose value is a nullable double.
+                rntbPort.Value = settings.portAddress;
                 if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) Tracer.Log("mail server url is :");
             }
             if (UserPasswordSelfServiceCommon.Constants.isDebugEnabled) Tracer.LogExit();

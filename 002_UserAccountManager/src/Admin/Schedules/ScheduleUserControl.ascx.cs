@@ -117,9 +117,9 @@ namespace UserAccountManager.Admin.Schedules
         }
         public void PopulateScheduler(Scheduler scheduler)
         {
-            // startingTime must be a List<string> of at least two items, hours then minutes, as
-            // GetScheduler stores it; any other type throws InvalidCastException.
-            List<string> time = (List<string>)scheduler.startingTime;
+            // startingTime must hold at least two items, hours then minutes, as GetScheduler
+            // stores it.
+            List<string> time = scheduler.startingTime;
             tbHours.Text = time[0];
             tbMinutes.Text = time[1];
             switch (scheduler.scheduleType)

@@ -290,7 +290,7 @@ namespace UserAccountManager.Admin.Schedules
             string performTime = string.Empty;
             // startingTime must hold at least two entries, hour then minute; the displayed time
             // joins them with SCHEDULE_MARK.
-            List<string> startTimeSplitted = (List<string>)sche.startingTime;
+            List<string> startTimeSplitted = sche.startingTime;
             string startTime = startTimeSplitted[0] + UMResource.SCHEDULE_MARK + startTimeSplitted[1];
 
             // A schedule type outside these four cases returns the empty string.
