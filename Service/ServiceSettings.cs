@@ -5,6 +5,7 @@
 using System;
 using System.Configuration;
 using System.IO;
+using UserPasswordSelfServiceCommon;
 
 namespace UserPasswordSelfServiceService
 {
@@ -21,7 +22,7 @@ namespace UserPasswordSelfServiceService
         public static ServiceSettings Load(string[] args)
         {
             ServiceSettings settings = new ServiceSettings();
-            settings.Port = int.Parse(Get("Port", args) ?? "8989");
+            settings.Port = int.Parse(Get("Port", args) ?? Constants.EvaluationModeTCPPort.ToString());
             settings.ScopeDN = Get("ScopeDN", args) ?? string.Empty;
             settings.DomainName = Get("DomainName", args) ?? string.Empty;
             settings.StateFolder = FullPath(Get("StateFolder", args) ?? "State");

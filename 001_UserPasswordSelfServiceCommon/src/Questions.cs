@@ -115,7 +115,7 @@ namespace UserPasswordSelfServiceCommon
                         // The question editor leaves out the flag and the length of questions that
                         // do not set them: not mandatory, no shortest answer.
                         questionDetails.isManadatory = bool.Parse((string)questionElement.Attribute(Questions.mandatoryAttribute) ?? "false");
-                        questionDetails.minAnswerLength = int.Parse((string)questionElement.Attribute(Questions.minAnsLengthAttribute) ?? "0");
+                        questionDetails.minAnswerLength = int.Parse((string)questionElement.Attribute(Questions.minAnsLengthAttribute) ?? Constants.MinimumAnsLength);
                         if (dictionary.ContainsKey(language))
                         {
                             dictionary[language].Add(questionDetails);

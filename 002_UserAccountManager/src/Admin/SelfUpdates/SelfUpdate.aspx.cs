@@ -81,7 +81,7 @@ namespace UserAccountManager.Admin.SelfUpdates
             // and delete handlers look up rows by index.
             PopulateLayouts();
             Header header = (Header)Master;
-            header.SelectedPage = 4;
+            header.SelectedPage = (int)PAGE.LAYOUTS;
             if (Constants.isDebugEnabled) Tracer.LogExit(Request.Url.ToString());
             // The layout editor keeps the layout being edited under this key; coming back to the
             // list ends that edit, so the next one starts from the stored layout.
