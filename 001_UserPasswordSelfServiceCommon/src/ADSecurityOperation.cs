@@ -1,5 +1,5 @@
 /*
- * The vendor's directory permission helper, written for this project from its callers: grants an
+ * The directory permission helper, written for this project from its callers: grants an
  * account (given by SID text or account name) an allow rule with the given rights on an object.
  */
 using System;
