@@ -1,6 +1,6 @@
 #!/bin/bash
 # Starts the program on this machine: the service (Service/, under Mono), fastcgi-mono-server4
-# serving 002_UserAccountManager/src as /UserPasswordResetSuite, and nginx in front of it on
+# serving UserAccountManager/src as /UserPasswordResetSuite, and nginx in front of it on
 # 127.0.0.1. Builds first when a build output is missing or a source changed since the last build.
 #
 #   start.sh               run in the foreground until Ctrl-C, then stop everything
@@ -20,7 +20,7 @@ PORT=${PORT:-8080}
 SERVICE_PORT=8989
 STATE_DIR=${STATE_DIR:-$ROOT/.state}
 START_TIMEOUT=${START_TIMEOUT:-180}
-WEB_DIR=$ROOT/002_UserAccountManager/src
+WEB_DIR=$ROOT/UserAccountManager/src
 WEB_DLL=$WEB_DIR/bin/UserAccountManager.dll
 SERVICE_EXE=$ROOT/Service/bin/Debug/net48/UserPasswordSelfServiceService.exe
 SEED=$ROOT/stubs/DirectoryServices/seed/directory.xml
@@ -76,7 +76,7 @@ done
 if [ "${NO_BUILD:-0}" != "1" ]; then
     stamp=$STATE_DIR/built
     if [ ! -f "$WEB_DLL" ] || [ ! -f "$SERVICE_EXE" ] || [ ! -f "$stamp" ] || [ -n "$(find "$ROOT/Security.slnx" \
-            "$ROOT/001_UserPasswordSelfServiceCommon" "$ROOT/002_UserAccountManager" "$ROOT/Interface" "$ROOT/Service" "$ROOT/stubs" \
+            "$ROOT/UserPasswordSelfServiceCommon" "$ROOT/UserAccountManager" "$ROOT/Interface" "$ROOT/Service" "$ROOT/stubs" \
             \( -name bin -o -name obj \) -prune -o \( -name '*.cs' -o -name '*.csproj' -o -name '*.resx' -o -name '*.slnx' \) \
             -newer "$stamp" -print -quit)" ]; then
         echo "building..."
