@@ -14,14 +14,8 @@ namespace CustomWebControls
 					this.Page.VerifyRenderingInServerForm(this);
 
 				
-					string uniqueID = this.UniqueID;
-					if (uniqueID != null)
-						writer.AddAttribute(HtmlTextWriterAttribute.Name, uniqueID);
-
-					// Render with respect to the TextBoxMode.Password
-					writer.AddAttribute(HtmlTextWriterAttribute.Type, "text");
-
-					// Redner Text Attribute
+					// The base class renders the name and the password type; the typed text is
+					// rendered as the value
 					string strValue = this.Text;
 					if (strValue.Length > 0)
 						writer.AddAttribute(HtmlTextWriterAttribute.Value, strValue);
