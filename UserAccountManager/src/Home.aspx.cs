@@ -305,7 +305,7 @@ namespace UserAccountManager
         /// <summary>
         /// Authenticates against the chosen domain and, on success, resolves the user's policy and
         /// layout. Before redirecting, it stores in session everything the end-user pages need. The
-        /// password goes into session twice: as typed under SO, and as a secure string under
+        /// password goes into session twice, each time as a secure string: under SO, and under
         /// LogedInUsrPas once authentication succeeds.
         /// </summary>
         private void LogIn(string userName)
@@ -316,7 +316,7 @@ namespace UserAccountManager
             string selectedDomainDN = string.Empty;
             Session[UserPasswordSelfServiceCommon.Constants.SelfKey] = string.Empty;
             Session[UserPasswordSelfServiceCommon.Constants.UserName] = tbUserName.Text.Trim();
-            Session[UserPasswordSelfServiceCommon.Constants.SO] = tbPassword.Text;
+            Session[UserPasswordSelfServiceCommon.Constants.SO] = SecureStringUtil.GetSecureStringFromPasswordString(tbPassword.Text);
             IUserManagement userManagement = (IUserManagement)Session[UserPasswordSelfServiceCommon.Constants.MyUserManagement];
             // The settings for CurrentScopeDN only decide the install mode here; they are reread
             // for the user's own scope after authentication.
