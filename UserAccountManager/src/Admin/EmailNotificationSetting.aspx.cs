@@ -103,9 +103,9 @@ namespace UserAccountManager.Admin
 
 		/// <summary>
 		/// Copies the page state into the given policy and returns false, with a resource key in
-		/// localResourceKey, when the stored mail configuration is rejected. The policy fields are
-		/// overwritten before that check, so the caller's object is changed even when false is
-		/// returned.
+		/// localResourceKey, when a day box holds no whole number or the stored mail configuration
+		/// is rejected. The policy fields are overwritten before these checks, so the caller's
+		/// object is changed even when false is returned.
 		/// </summary>
 		public override bool GetSelfServicePolicySettings(SelfServicePolicySettings selfServicePolicy, out String localResourceKey)
 		{
@@ -119,10 +119,18 @@ namespace UserAccountManager.Admin
             selfServicePolicy.EnableSoonToExpireUserNotification = cbPasswordGonnaExpire.Checked;
             selfServicePolicy.EnableSoonToExpireManagerNotification = cbReportToManager.Checked;
             selfServicePolicy.EnableEnrollmentNotification = cbNoteMailAfterEnroll.Checked;
-            // int.Parse throws a FormatException for empty or non-numeric text, for example "" or
-            // "7.5", so the numeric boxes must post whole numbers.
-            selfServicePolicy.SoonToExpireDays = int.Parse(tbUser.Text);
-            selfServicePolicy.SoonToExpireManagerDays = int.Parse(tbManager.Text);
+            // Empty or non-numeric text, for example "" or "7.5", makes int.Parse throw, and the
+            // save is refused with InvalidNumber.
+            try
+            {
+                selfServicePolicy.SoonToExpireDays = int.Parse(tbUser.Text);
+                selfServicePolicy.SoonToExpireManagerDays = int.Parse(tbManager.Text);
+            }
+            catch
+            {
+                success = false;
+                localResourceKey = ServiceCodes.InvalidNumber.ToString();
+            }
             // Reads back the object stored by InitializeMailConfigure under the same session key.
             // If that entry is missing, the cast gives null.
             selfServicePolicy.ConfigSettings = (MailConfigurationSettings)Session["mSettings"];
@@ -195,6 +203,7 @@ namespace UserAccountManager.Admin
 			strbScript.Append("var cbReportToManager ='"+tbManager.ClientID+"';");
 			strbScript.Append("var tbManager = '" + tbUser.ClientID + "';var cbReportToManager = '"+cbReportToManager.ClientID+"';");
 			strbScript.Append("var cbPasswordGonnaExpire='"+cbPasswordGonnaExpire.ClientID+"';");
+			strbScript.Append("var cbDeleteAccordWhenUser;var cbMoveWhenAssignClass;var cbMailtoUser;var tbClassName;var tbClearProfile;");
 			strbScript.Append("var cbReportToManagerState=$find(cbReportToManager);; var tbManagerState = $find(tbManager);var cbDeleteAccordWhenUserState = $find(cbDeleteAccordWhenUser);var cbMoveWhenAssignClassState = $find(cbMoveWhenAssignClass);var cbMailtoUserState = $find(cbMailtoUser);var cbDeleteAccordWhenUserState = $find(cbDeleteAccordWhenUser);var tbClassNameState = $find(tbClassName);var tbClearProfileState = $find(tbClearProfile);var tbUserState = $find(tbUser); var cbPasswordGonnaExpireState = $find(cbPasswordGonnaExpire);");
 			strbScript.Append("var cbMoveWhenAssignClassChecked=false;var cbMailtoDirectParentChecked=false;");
 			strbScript.Append("var cbReportToManagerElement=document.getElementById('" + cbReportToManager.ClientID + "');var cbReportToManagerCacheClick = cbReportToManagerElement.onclick;cbReportToManagerElement.onclick=function(){CheckChecked();if(cbReportToManagerCacheClick){cbReportToManagerCacheClick();}};");
