@@ -597,15 +597,15 @@ namespace UserAccountManager.Admin
 
             try
             {
-                // The list of users to invite comes from the InviteNotification session entry, not
-                // from the checkbox selection list.
+                // The list of users to invite comes from the InviteNotification session entry, the
+                // users ticked in the list; it is null while none has been ticked.
                 usersNotification = (List<string>)Session[SessionStrings.InviteNotification];
             }
             catch (Exception ex)
             {
                 Tracer.LogException(ex);
             }
-            if (usersNotification.Count > 0)
+            if (usersNotification != null && usersNotification.Count > 0)
             {
 
                 // The task gets the domain, the user list and the selected template language; its
