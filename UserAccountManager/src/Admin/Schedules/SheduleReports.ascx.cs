@@ -476,10 +476,8 @@ namespace UserAccountManager.Admin.Schedules
             // below.
             if (Session[UMResource.U_PWD_SCHEDULER_DATATABLE] != null)
             {
-                DataTable allSchedules = (DataTable)Session[UMResource.U_PWD_SCHEDULER_DATATABLE];
-                // The grid item's ItemIndex picks the row of the session table, and the schedule
-                // id column of that row gives the id to remove.
-                string scheduleId = allSchedules.Rows[e.Item.ItemIndex][UMResource.U_PWD_SCHEDULE_ID].ToString();
+                // The grid item's data key, the schedule id column, gives the id to remove.
+                string scheduleId = ((GridDataItem)e.Item).GetDataKeyValue(UMResource.U_PWD_SCHEDULE_ID).ToString();
                 managmentObj.RemoveSchedule(scheduleId, Session[UMResource.U_PWD_SITEDN_FORMCONFIGAPP].ToString(),
                     Session[UMResource.U_PWD_SERVICEDN_FORMCONFIGAPP].ToString(), Session[UMResource.U_PWD_CONNECTIONURI].ToString(), unProtectedData);
                 if (Constants.isDebugEnabled)
