@@ -383,7 +383,7 @@ namespace UserAccountManager
                         // remains.
                         this.table2.Visible = false;
                         pnlResult.Visible = true;
-                        pnlResult.CssClass = "actionFailed";
+                        pnlResult.CssClass = "actionSuccess";
                     }
                 }
                 else
