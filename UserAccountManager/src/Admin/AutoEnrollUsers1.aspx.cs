@@ -434,6 +434,7 @@ namespace UserAccountManager.Admin
                 if (String.IsNullOrEmpty(question))
                     question = questions.questionDic["en-US"][loopCounter].question;
                 questionList.Add(question, questionDetails.isManadatory);
+                loopCounter++;
             }
             // OrderByDescending on the bool puts mandatory (true) entries first, and because it is
             // a stable sort the original order is kept within each group. GridBind's
