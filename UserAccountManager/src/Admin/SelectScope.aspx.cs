@@ -577,11 +577,11 @@ namespace UserAccountManager.Admin
             script.Append("var TopPosition = ((window.screen.availHeight - h) - 30) / 2;");
             script.Append("if(chkPopulateObjects=='')");
             script.Append("{");
-            script.Append("sMsg='/Admin/BrowseADSelfServiceObjects.aspx?Operation=ADD_OBJECT&';");
+            script.Append("sMsg='" + this.Page.ResolveUrl("~/Admin/BrowseADSelfServiceObjects.aspx") + "?Operation=ADD_OBJECT&';");
             script.Append("}");
             script.Append("else");
             script.Append("{");
-            script.Append("sMsg='/Admin/BrowseADSelfServiceObjects.aspx?Operation=POPULATE_OBJECT_GRID&';");
+            script.Append("sMsg='" + this.Page.ResolveUrl("~/Admin/BrowseADSelfServiceObjects.aspx") + "?Operation=POPULATE_OBJECT_GRID&';");
             script.Append("}");
             script.Append("var sSettings, aWin;");
             // EscapeApostrophe keeps the localised text from ending the single-quoted JavaScript
@@ -591,10 +591,10 @@ namespace UserAccountManager.Admin
             // A new window is opened only when none exists or the old one is closed; otherwise the
             // existing window is pointed at the browse page and focused again.
             script.Append("if (!aWin || aWin.closed || (aWin.location + '').length === 0) {");
-            script.Append("aWin = window.open('" + this.Page.ResolveUrl("~/Admin/BrowseADSelfServiceObjects.aspx") + "', '" + (this.Page as Basic).EscapeApostrophe(GetLocalResourceObject("CtrlTitle").ToString()) + "', sSettings);");
+            script.Append("aWin = window.open(sMsg, '" + (this.Page as Basic).EscapeApostrophe(GetLocalResourceObject("CtrlTitle").ToString()) + "', sSettings);");
             script.Append("var url = aWin.location.toString();");
             script.Append("} else {");
-            script.Append("aWin.document.location.href = '" + this.Page.ResolveUrl("~/Admin/BrowseADSelfServiceObjects.aspx") + "';");
+            script.Append("aWin.document.location.href = sMsg;");
             script.Append("aWin.blur();");
             script.Append("setTimeout(function () { aWin.focus(); }, 1);");
             script.Append("}");
