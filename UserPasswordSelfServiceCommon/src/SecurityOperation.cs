@@ -259,26 +259,27 @@ namespace UserPasswordSelfServiceCommon
 
         /// <summary>
         /// Returns true at the first rule, explicit or inherited, that allows one of the given SIDs
-        /// with no propagation flags. Its inheritance flags and rights are compared with &gt;=
-        /// against the same combination that SetFolderPermission grants.
+        /// with no propagation flags. Its inheritance flags are compared with &gt;= and its rights
+        /// must hold every right of the same combination that SetFolderPermission grants.
         /// </summary>
         private static bool CheckFolderPermission(string folderPath, List<string> userMembershipSids)
         {
             bool havePermission = false;
+            const FileSystemRights requiredRights = FileSystemRights.ReadData |
+                                                    FileSystemRights.WriteData |
+                                                    FileSystemRights.AppendData |
+                                                    FileSystemRights.ReadExtendedAttributes |
+                                                    FileSystemRights.WriteExtendedAttributes |
+                                                    FileSystemRights.ExecuteFile |
+                                                    FileSystemRights.ReadAttributes |
+                                                    FileSystemRights.WriteAttributes |
+                                                    FileSystemRights.ReadPermissions;
             DirectorySecurity ds = Directory.GetAccessControl(folderPath, AccessControlSections.All);
             foreach (FileSystemAccessRule ace in ds.GetAccessRules(true, true, typeof(SecurityIdentifier)))
             {
 
                 if (ace.InheritanceFlags >= (InheritanceFlags.ContainerInherit | InheritanceFlags.ObjectInherit) &&
-                    ace.FileSystemRights >= (FileSystemRights.ReadData |
-                                             FileSystemRights.WriteData |
-                                             FileSystemRights.AppendData |
-                                             FileSystemRights.ReadExtendedAttributes |
-                                             FileSystemRights.WriteExtendedAttributes |
-                                             FileSystemRights.ExecuteFile |
-                                             FileSystemRights.ReadAttributes |
-                                             FileSystemRights.WriteAttributes |
-                                             FileSystemRights.ReadPermissions) &&
+                    (ace.FileSystemRights & requiredRights) == requiredRights &&
                     PropagationFlags.None == ace.PropagationFlags && AccessControlType.Allow == ace.AccessControlType &&
                     userMembershipSids.Contains(ace.IdentityReference.Value))
                 {
@@ -530,8 +531,17 @@ namespace UserPasswordSelfServiceCommon
             // search the AD for user who's name is given
             directorySearch.Filter = @"(&(objectCategory=user)(objectClass=user)(samAccountName=" +
                                      EscapeLdapFilterValue(userName) + ")(!objectCategory=computer))";
-            // convert search result to Directory Entry
-            var user = directorySearch.FindOne().GetDirectoryEntry();
+            // convert search result to Directory Entry; a name that is not found is reported like
+            // a failed delete
+            var searchResult = directorySearch.FindOne();
+            if (searchResult == null)
+            {
+                exception = String.Format("No user {0} under {1}.", userName, rootAdsPath);
+                directorySearch.Dispose();
+                Tracer.LogExit(false);
+                return false;
+            }
+            var user = searchResult.GetDirectoryEntry();
             // DeleteTree removes the account together with any child objects. A failure is
             // reported through the return value and the exception message rather than thrown.
             try
