@@ -52,11 +52,22 @@ namespace UserAccountManager.Admin
             localResourceKey = string.Empty;
             selfServicePolicySettings.EnabledOnPasswordReset = this.cbEnable.Checked;
             selfServicePolicySettings.UnlockOnPasswordReset = this.cbUnlock.Checked;
-            // -1 stands for all questions; otherwise the typed count is parsed, so "3" gives 3.
+            // -1 stands for all questions; otherwise the typed count is parsed, so "3" gives 3, and
+            // a box that is empty or not a number refuses the save with InvalidNumber.
             if (this.rbAllQnsReset.Checked == true)
                 selfServicePolicySettings.noOfQnsToAnswerOnReset = -1;
             else
-                selfServicePolicySettings.noOfQnsToAnswerOnReset = int.Parse(this.tbNoOfQns.Text);
+            {
+                try
+                {
+                    selfServicePolicySettings.noOfQnsToAnswerOnReset = int.Parse(this.tbNoOfQns.Text);
+                }
+                catch
+                {
+                    ret = false;
+                    localResourceKey = ServiceCodes.InvalidNumber.ToString();
+                }
+            }
             // The list position picks the enum: 0 means must change, 1 means must not, and 2 means
             // taken from AD. With nothing selected the index is -1, and the field keeps its prior
             // value.
