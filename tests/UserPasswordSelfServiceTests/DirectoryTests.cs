@@ -211,6 +211,15 @@ namespace UserPasswordSelfServiceTests
             Assert.Null(Load(JohnDoe));
         }
 
+        // Deleting a name that the directory does not hold reports it instead of throwing.
+        [Fact]
+        public void DeleteCreatedUser_NotInTheDirectory_IsRefusedWithAMessage()
+        {
+            string message;
+            Assert.False(SecurityOperation.DeleteCreatedUser("nosuchuser", "LDAP://" + Domain, out message));
+            Assert.Contains("nosuchuser", message);
+        }
+
         // --- Permission checks of the service account ---
 
         [Fact]

@@ -222,6 +222,19 @@ namespace UserPasswordSelfServiceTests
                 browser.Click("btSave", new Dictionary<string, string> { { "tbLockOutMins", "" } });
                 Assert.Contains("The policy is saved.", browser.Page);
                 Assert.Equal(10, SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML("PolicyTabsJob", service.GetScopeDistinguishedName())).ResetLockoutDuration);
+
+                // An empty number of questions to answer on reset, or an empty day box of a
+                // notification, is refused, not saved.
+                OpenTab(browser, "Reset");
+                OpenTab(browser, "Notifications");
+                string toAnswer = Posted(browser, "PasswordResetSettings$tbNoOfQns");
+                foreach (var empty in new[] { new Dictionary<string, string> { { "QnsReset", "rbNoOfQnsReset" }, { toAnswer, "" } },
+                    new Dictionary<string, string> { { toAnswer, "2" }, { Posted(browser, "$tbUser"), "" } } })
+                {
+                    browser.Click("btSave", empty);
+                    Assert.Contains("Invalid number.", browser.Page);
+                    Assert.DoesNotContain("The policy is saved.", browser.Page);
+                }
             }
         }
 
