@@ -203,7 +203,8 @@ namespace UserAccountManager.Admin
 			strbScript.Append("var cbReportToManager ='"+tbManager.ClientID+"';");
 			strbScript.Append("var tbManager = '" + tbUser.ClientID + "';var cbReportToManager = '"+cbReportToManager.ClientID+"';");
 			strbScript.Append("var cbPasswordGonnaExpire='"+cbPasswordGonnaExpire.ClientID+"';");
-			strbScript.Append("var cbDeleteAccordWhenUser;var cbMoveWhenAssignClass;var cbMailtoUser;var tbClassName;var tbClearProfile;");
+			// The names that the next line looks up; this tab has none of the last five controls.
+			strbScript.Append("var tbUser='" + tbUser.ClientID + "';var cbDeleteAccordWhenUser='';var cbMoveWhenAssignClass='';var cbMailtoUser='';var tbClassName='';var tbClearProfile='';");
 			strbScript.Append("var cbReportToManagerState=$find(cbReportToManager);; var tbManagerState = $find(tbManager);var cbDeleteAccordWhenUserState = $find(cbDeleteAccordWhenUser);var cbMoveWhenAssignClassState = $find(cbMoveWhenAssignClass);var cbMailtoUserState = $find(cbMailtoUser);var cbDeleteAccordWhenUserState = $find(cbDeleteAccordWhenUser);var tbClassNameState = $find(tbClassName);var tbClearProfileState = $find(tbClearProfile);var tbUserState = $find(tbUser); var cbPasswordGonnaExpireState = $find(cbPasswordGonnaExpire);");
 			strbScript.Append("var cbMoveWhenAssignClassChecked=false;var cbMailtoDirectParentChecked=false;");
 			strbScript.Append("var cbReportToManagerElement=document.getElementById('" + cbReportToManager.ClientID + "');var cbReportToManagerCacheClick = cbReportToManagerElement.onclick;cbReportToManagerElement.onclick=function(){CheckChecked();if(cbReportToManagerCacheClick){cbReportToManagerCacheClick();}};");
