@@ -34,6 +34,11 @@ namespace UserPasswordSelfServiceTests
                 {
                     browser.Click("Button1", Passwords("Harbor#2024", "Lantern#2025", "Lantern#2026"));
                     Assert.Contains("The new password and its confirmation do not match.", browser.Page);
+                    // The refused box keeps the typed password and renders once as a password field.
+                    string box = Regex.Match(browser.Page, "<input\\b[^>]*name=\"[^\"]*txtNewPassword\"[^>]*>").Value;
+                    Assert.Contains("type=\"password\"", box);
+                    Assert.Contains("value=\"Lantern#2025\"", box);
+                    Assert.DoesNotContain("type=\"text\"", box);
                     // The service's code is shown through Web.GetErrorMessages' resource class.
                     browser.Click("Button1", Passwords("Wrong#2024", "Lantern#2025", "Lantern#2025"));
                     Assert.Contains("Bad password.", browser.Page);

@@ -288,5 +288,32 @@ namespace UserPasswordSelfServiceTests
                 Assert.True(SignsIn("pwhite", "Maple#2024"));
             }, "pwhite");
         }
+
+        // Under a policy that unlocks without the questions, locked-out pwhite unlocks directly, is
+        // shown the result as a success, and signs in.
+        [Fact]
+        public void Pwhite_LockedOut_UnlocksWithoutQuestions_AsASuccess_AndSignsIn()
+        {
+            WithPolicyFor(() =>
+            {
+                SelfServicePolicySettings policy = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, Scope));
+                policy.UnlockWithoutQuestions = true;
+                service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(policy), Scope, null, null, null);
+                Unenroll();
+                Enroll("pwhite", "Maple#2024").Dispose();
+                for (int i = 0; i < 5; i++)
+                    SignsIn("pwhite", "Wrong#2024");
+                using (Browser browser = new Browser(program.Site))
+                {
+                    browser.Open("UnlockAccount.aspx");
+                    browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "pwhite" } });
+                    browser.Click("Button2");
+                    Assert.Matches("<div[^>]*id=\"[^\"]*pnlResult\"[^>]*class=\"actionSuccess\"", browser.Page);
+                    Assert.DoesNotContain("actionFailed", browser.Page);
+                }
+                Assert.True(SignsIn("pwhite", "Maple#2024"));
+                Unenroll();
+            }, "pwhite");
+        }
     }
 }
