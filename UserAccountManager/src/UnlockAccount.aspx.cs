@@ -385,6 +385,13 @@ namespace UserAccountManager
                         pnlResult.Visible = true;
                         pnlResult.CssClass = "actionSuccess";
                     }
+                    else
+                    {
+                        // A refused unlock, e.g. of an account unlocked since the first step,
+                        // shows the service's message as a failure.
+                        pnlResult.Visible = true;
+                        pnlResult.CssClass = "actionFailed";
+                    }
                 }
                 else
                 {

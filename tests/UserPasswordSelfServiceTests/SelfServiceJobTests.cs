@@ -304,12 +304,19 @@ namespace UserPasswordSelfServiceTests
                 for (int i = 0; i < 5; i++)
                     SignsIn("pwhite", "Wrong#2024");
                 using (Browser browser = new Browser(program.Site))
+                using (Browser other = new Browser(program.Site))
                 {
+                    other.Open("UnlockAccount.aspx");
+                    other.Click("Button1", new Dictionary<string, string> { { "txtUserName", "pwhite" } });
                     browser.Open("UnlockAccount.aspx");
                     browser.Click("Button1", new Dictionary<string, string> { { "txtUserName", "pwhite" } });
                     browser.Click("Button2");
                     Assert.Matches("<div[^>]*id=\"[^\"]*pnlResult\"[^>]*class=\"actionSuccess\"", browser.Page);
                     Assert.DoesNotContain("actionFailed", browser.Page);
+                    // Unlocked meanwhile, the account's second unlock is refused as a failure.
+                    other.Click("Button2");
+                    Assert.Matches("<div[^>]*id=\"[^\"]*pnlResult\"[^>]*class=\"actionFailed\"", other.Page);
+                    Assert.Contains("Your account is not locked.", other.Page);
                 }
                 Assert.True(SignsIn("pwhite", "Maple#2024"));
                 Unenroll();
