@@ -158,6 +158,28 @@ namespace UserPasswordSelfServiceTests
             });
         }
 
+        // A French administrator's window: blank French texts take the en-US question at their own position.
+        [Fact]
+        public void FrenchAdministrator_BlankQuestionTexts_OfferTheEnglishQuestionsAtTheirPositions()
+        {
+            string[] questions = SelfServiceRuleTests.DefaultQuestions;
+            SelfServicePolicySettings policy = SelfServiceRuleTests.Policy("AutoEnrolFrench");
+            policy.Questions = "<Questions>" + string.Concat(questions.Select((q, i) => "<Question en-US=\"" + q + "\" fr-FR=\"" + (i == 0 ? "Ville natale ?" : "") + "\" />")) + "</Questions>";
+            RunningProgram.WithPolicy(policy, () =>
+            {
+                using (Browser browser = new Browser(program.Site, null, "fr"))
+                {
+                    browser.Open("Admin/Login.aspx");
+                    browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
+                    browser.Open("Admin/Default.aspx");
+                    browser.Open("Admin/" + WebUtility.HtmlDecode(Regex.Match(browser.Page, "href=\"([^\"]*policy=AutoEnrolFrench&[^\"]*)\"").Groups[1].Value));
+                    OpenWindow(browser, "autoEnrollWindow");
+                    string list = Regex.Match(browser.Page, "QuestionDropDown0\".*?</select>", RegexOptions.Singleline).Value;
+                    Assert.Equal(new[] { "--select--", "Ville natale ?", questions[1], questions[2] }, Regex.Matches(list, ">([^<]*)</option>").Cast<Match>().Select(m => m.Groups[1].Value));
+                }
+            });
+        }
+
         [Fact]
         public void EngineeringUnenrolled_Invited_OneMailEach_TheUserWithoutMailListedApart()
         {
