@@ -598,14 +598,14 @@ namespace UserAccountManager.Admin
             try
             {
                 // The list of users to invite comes from the InviteNotification session entry, the
-                // users ticked in the list; it is null while none has been ticked.
+                // users ticked in the list, which btnNotify_Click has checked is not empty.
                 usersNotification = (List<string>)Session[SessionStrings.InviteNotification];
             }
             catch (Exception ex)
             {
                 Tracer.LogException(ex);
             }
-            if (usersNotification != null && usersNotification.Count > 0)
+            if (usersNotification.Count > 0)
             {
 
                 // The task gets the domain, the user list and the selected template language; its
