@@ -61,18 +61,18 @@ namespace UserAccountManager
             if (Constants.isDebugEnabled) ElreVan.Utilities.Tracer.LogEntrace();
             String langCode = string.Empty;
 
-            // Both session entries must be present to use the saved administrator preference; if
-            // either is missing, the browser preference decides.
-            if (Session["UserManagement"] != null && Session["SCOPE_KEY"] != null)
+            // The session entries that Admin/Login writes must be present to use the saved
+            // administrator preference; if any is missing, the browser preference decides.
+            if (Session["userManagementInterface"] != null && Session["userScopeDN"] != null && Session["serviceAccountName"] != null)
             {
-                IUserManagement userManagement = (IUserManagement)Session["UserManagement"];
-                UserPasswordSelfServiceCommon.GeneralSettings gs = UserPasswordSelfServiceCommon.GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session["SCOPE_KEY"].ToString()));
+                IUserManagement userManagement = (IUserManagement)Session["userManagementInterface"];
+                UserPasswordSelfServiceCommon.GeneralSettings gs = UserPasswordSelfServiceCommon.GeneralSettings.GetClassFromXElement(userManagement.GetGeneralSettingsXML(Session["userScopeDN"].ToString()));
 
-                String scopeDN = Session["SCOPE_DN"].ToString();
-                // Preferences are keyed by the lower-cased scope DN, so the DN is lowered before
-                // lookup; a scope without an entry gets the default code.
-                if (gs.DictAdminLanguagePref.ContainsKey(scopeDN.ToLower()))
-                    langCode = gs.DictAdminLanguagePref[scopeDN.ToLower()];
+                String login = Session["serviceAccountName"].ToString();
+                // Preferences are keyed by the lower-cased login, as the admin header saves them;
+                // an administrator without an entry gets the default code.
+                if (gs.DictAdminLanguagePref.ContainsKey(login.ToLower()))
+                    langCode = gs.DictAdminLanguagePref[login.ToLower()];
                 else
                     langCode = UserPasswordSelfServiceCommon.Constants.STR_LANGCODE;
             }

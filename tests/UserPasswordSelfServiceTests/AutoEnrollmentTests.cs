@@ -158,7 +158,8 @@ namespace UserPasswordSelfServiceTests
             });
         }
 
-        // A French administrator's window: blank French texts take the en-US question at their own position.
+        // The administrator chooses French in the header, and later pages keep it: in the window,
+        // blank French texts take the en-US question at their own position.
         [Fact]
         public void FrenchAdministrator_BlankQuestionTexts_OfferTheEnglishQuestionsAtTheirPositions()
         {
@@ -167,15 +168,26 @@ namespace UserPasswordSelfServiceTests
             policy.Questions = "<Questions>" + string.Concat(questions.Select((q, i) => "<Question en-US=\"" + q + "\" fr-FR=\"" + (i == 0 ? "Ville natale ?" : "") + "\" />")) + "</Questions>";
             RunningProgram.WithPolicy(policy, () =>
             {
-                using (Browser browser = new Browser(program.Site, null, "fr"))
+                using (Browser browser = program.SignInAsAdministrator())
                 {
-                    browser.Open("Admin/Login.aspx");
-                    browser.Click("btLogin", new Dictionary<string, string> { { "tbUserName", ServiceProcess.Administrator }, { "tbPassword", ServiceProcess.AdministratorPassword } });
                     browser.Open("Admin/Default.aspx");
-                    browser.Open("Admin/" + WebUtility.HtmlDecode(Regex.Match(browser.Page, "href=\"([^\"]*policy=AutoEnrolFrench&[^\"]*)\"").Groups[1].Value));
-                    OpenWindow(browser, "autoEnrollWindow");
-                    string list = Regex.Match(browser.Page, "QuestionDropDown0\".*?</select>", RegexOptions.Singleline).Value;
-                    Assert.Equal(new[] { "--select--", "Ville natale ?", questions[1], questions[2] }, Regex.Matches(list, ">([^<]*)</option>").Cast<Match>().Select(m => m.Groups[1].Value));
+                    Action<string> choose = code => browser.PostBack("ddlLanguages", "", new Dictionary<string, string> { { "ddlLanguages",
+                        Regex.Match(browser.Page, "<option value=\"(\\d+)\" data-value=\"" + code + "\"").Groups[1].Value } });
+                    choose("fr");
+                    try
+                    {
+                        browser.Open("Admin/Default.aspx");
+                        Assert.Contains("data-value=\"fr\" selected=\"selected\"", browser.Page);
+                        browser.Open("Admin/" + WebUtility.HtmlDecode(Regex.Match(browser.Page, "href=\"([^\"]*policy=AutoEnrolFrench&[^\"]*)\"").Groups[1].Value));
+                        OpenWindow(browser, "autoEnrollWindow");
+                        string list = Regex.Match(browser.Page, "QuestionDropDown0\".*?</select>", RegexOptions.Singleline).Value;
+                        Assert.Equal(new[] { "--select--", "Ville natale ?", questions[1], questions[2] }, Regex.Matches(list, ">([^<]*)</option>").Cast<Match>().Select(m => m.Groups[1].Value));
+                    }
+                    finally
+                    {
+                        browser.Open("Admin/Default.aspx");
+                        choose("en");
+                    }
                 }
             });
         }
