@@ -1,7 +1,7 @@
 /*
  * Base page that sets the theme and the request culture before any control loads, and offers
- * helpers shared by derived pages. The language comes from the administrator's saved preference
- * for the current scope when a user-management object and scope key are in session. Otherwise it
+ * helpers shared by derived pages. The language comes from the signed-in administrator's saved
+ * preference when Admin/Login's user-management object, scope and login are in session. Otherwise it
  * comes from the browser's accepted languages, with a default code as the last resort. The page
  * also builds a license grid table, reports when a trial installation is 30 or more days old,
  * escapes apostrophes, and exposes fixed index sets for the network-view widgets.
