@@ -290,7 +290,8 @@ namespace UserPasswordSelfServiceTests
         }
 
         // Under a policy that unlocks without the questions, locked-out pwhite unlocks directly, is
-        // shown the result as a success, and signs in.
+        // shown the result as a success, and signs in; a second tab's unlock is then refused as a
+        // failure.
         [Fact]
         public void Pwhite_LockedOut_UnlocksWithoutQuestions_AsASuccess_AndSignsIn()
         {
