@@ -62,6 +62,7 @@ namespace UserPasswordSelfServiceService
                     picked.dicPolicy[ScopeType.Domain] = (List<string>)args[0];
                     picked.dicPolicy[ScopeType.OU] = (List<string>)args[1];
                     picked.dicPolicy[ScopeType.Group] = (List<string>)args[2];
+                    picked.dicPolicy[ScopeType.User] = (List<string>)args[4];
                     work = task => ResolveUsers(task, picked.GetXElementFromClass());
                     break;
                 case "SendUnEnrolledNotifications":

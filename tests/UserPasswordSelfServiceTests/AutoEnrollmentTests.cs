@@ -58,9 +58,9 @@ namespace UserPasswordSelfServiceTests
             return Regex.Match(list, "<option value=\"([^\"]*)\"[^>]*>" + Regex.Escape(WebUtility.HtmlEncode(text)) + "<").Groups[1].Value;
         }
 
-        private static void AjaxRequest(Browser browser, string argument)
+        private static void AjaxRequest(Browser browser, string argument, IDictionary<string, string> values = null)
         {
-            browser.PostBack(Regex.Match(browser.Page, "__rs\\.post\\('([^']*RadAjaxManager1)'").Groups[1].Value, argument);
+            browser.PostBack(Regex.Match(browser.Page, "__rs\\.post\\('([^']*RadAjaxManager1)'").Groups[1].Value, argument, values);
         }
 
         private static string Text(Browser browser)
@@ -234,6 +234,30 @@ namespace UserPasswordSelfServiceTests
                 });
             });
         }
+
+        // A user picked alone in the scope picker (opened for users) is found by the resolve.
+        [Fact]
+        public void PickedUserAlone_IsFoundByTheResolve()
+        {
+            using (Browser browser = program.SignInAsAdministrator())
+            {
+                browser.Open("Admin/InviteUnenrolledUsers.aspx?parameter=User");
+                string mode = Posted(browser, "rblInviteMode");
+                browser.PostBack(mode, "", new Dictionary<string, string> { { mode, "Objects" } });
+                string search = browser.FieldName("ingBtnSearchFor");
+                browser.Submit(new Dictionary<string, string> { { "tbSearchUser", "cgray" }, { search + ".x", "1" }, { search + ".y", "1" } });
+                string state = Posted(browser, "lbUsers$state");
+                string[] item = browser.Fields()[state].Split('|');
+                item[3] = "1";
+                browser.Click("btnUserOK", new Dictionary<string, string> { { state, string.Join("|", item) } });
+                string type = Posted(browser, "ucSelectScope$ddlObject");
+                AjaxRequest(browser, "add-", new Dictionary<string, string> { { type, Option(browser, type, "User") } });
+                browser.Click("btnResolveUsers", new Dictionary<string, string> { { Posted(browser, "ucSelectScope$gridObjects$sel"), "0" } });
+                Poll(browser, "__Page", "stop~", "stopped");
+                AjaxRequest(browser, "res-");
+                Assert.Contains("cgray", Regex.Matches(browser.Page, "checkboxItems\"[^>]*/><label[^>]*>([^<]*)<").Cast<Match>().Select(m => m.Groups[1].Value));
+            }
+        }
     }
 
     /// <summary>The rules of the service's enrolment tasks: their results, their status and their stop.</summary>
@@ -310,7 +334,7 @@ namespace UserPasswordSelfServiceTests
         public void ResolvedObjects_ListTheirUsers_WithoutMailListedApart()
         {
             string engineering = service.GetGuidFromDN("OU=Engineering,DC=example,DC=local");
-            List<string> users = WaitFor(service.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { new List<string>(), new List<string> { engineering }, new List<string>(), Scope })).Result;
+            List<string> users = WaitFor(service.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { new List<string>(), new List<string> { engineering }, new List<string>(), Scope, new List<string>() })).Result;
             Assert.Equal(new[] { "blee", "cgray", "dnew", "pwhite", "rking" }, users.OrderBy(u => u));
             Assert.Equal(new[] { "cgray" }, service.GetUsersWithoutMailList(users, Scope, Scope));
             Assert.Contains("telephoneNumber", service.GetUserSchemaAttributes(), StringComparer.OrdinalIgnoreCase);

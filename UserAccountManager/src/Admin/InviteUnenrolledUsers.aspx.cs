@@ -1119,8 +1119,9 @@ namespace UserAccountManager.Admin
                      0 == objects[ScopeType.Domain].Count)
                     return;
 
-                // The task gets the domain, OU and group lists plus the GAL2Path session value.
-                int rtaskid = userAccountManager.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { objects[ScopeType.Domain], objects[ScopeType.OU], objects[ScopeType.Group], Session[SessionStrings.GAL2Path].ToString() });
+                // The task gets the domain, OU and group lists, the GAL2Path session value and the
+                // user list.
+                int rtaskid = userAccountManager.StartTask("ResolveADObjects", "ResolveAttribute", new object[] { objects[ScopeType.Domain], objects[ScopeType.OU], objects[ScopeType.Group], Session[SessionStrings.GAL2Path].ToString(), objects[ScopeType.User] });
                 Session[SessionStrings.TaskIDForDisplayObjectList] = rtaskid;
                 this.RadAjaxManager1.ResponseScripts.Add("ressearch();");
                 ShowResult();
