@@ -169,21 +169,31 @@ namespace UserPasswordSelfServiceTests
                     Assert.Contains("You have already enrolled your security questions.", browser.Page);
                 }
 
-                // Reset: a wrong answer is refused; the right ones lead to the new password.
-                using (Browser browser = new Browser(program.Site, Phone))
-                {
-                    browser.Open("User/Mobile/Home.aspx");
-                    browser.Open("User/Mobile/ResetPassword.aspx");
-                    browser.Click("btnNext", Values("tbUserName", "tkim"));
-                    browser.Click("btnNext", Values("txtAnswer", "Porto"));
-                    Assert.Contains("Wrong answer.", browser.Page);
-                    Assert.Contains("Name of your best friend in school?", browser.Page);
-                    browser.Click("btnNext", Values("txtAnswer", "Twelve"));
-                    Assert.Contains("Name of your pet?", browser.Page);
-                    browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
-                    browser.Click("btReset", Values("txtNewPassword", "Cypress#2026", "txtConfirmPassword", "Cypress#2026", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
-                }
-                Assert.True(SignsIn("Cypress#2026"));
+                // Reset: a wrong answer is refused; the right ones lead to the new password, which a
+                // policy changed in the meantime refuses, and the next reset sets.
+                for (int pass = 0; pass < 2; pass++)
+                    using (Browser browser = new Browser(program.Site, Phone))
+                    {
+                        browser.Open("User/Mobile/Home.aspx");
+                        browser.Open("User/Mobile/ResetPassword.aspx");
+                        browser.Click("btnNext", Values("tbUserName", "tkim"));
+                        browser.Click("btnNext", Values("txtAnswer", "Porto"));
+                        Assert.Contains("Wrong answer.", browser.Page);
+                        Assert.Contains("Name of your best friend in school?", browser.Page);
+                        browser.Click("btnNext", Values("txtAnswer", "Twelve"));
+                        Assert.Contains("Name of your pet?", browser.Page);
+                        browser.Click("btnNext", Values("txtAnswer", "Lisbon"));
+                        if (pass == 0)
+                        {
+                            IUserManagement service = RemotingClient.GetUserManagementInterface();
+                            SelfServicePolicySettings changed = SelfServicePolicySettings.GetClassFromXElement(service.GetSelfServiceSettingsXML(PolicyName, service.GetScopeDistinguishedName()));
+                            changed.ResetLockoutDuration = 11;
+                            service.SaveSelfServiceSettings(PolicyName, SelfServicePolicySettings.GetXElementFromClass(changed), service.GetScopeDistinguishedName(), null, null, null);
+                        }
+                        browser.Click("btReset", Values("txtNewPassword", "Cypress#2026", "txtConfirmPassword", "Cypress#2026", "TextBox1", ChangePasswordTests.Captcha(browser.Page)));
+                        Assert.Equal(pass == 0, browser.Page.Contains("Policy changed."));
+                        Assert.Equal(pass == 1, SignsIn("Cypress#2026"));
+                    }
 
                 // Unlock: five bad sign-ins lock the account; the answers unlock it.
                 for (int i = 0; i < 5; i++)

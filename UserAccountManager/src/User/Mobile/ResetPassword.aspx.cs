@@ -1182,10 +1182,10 @@ namespace UserAccountManager.User.Mobile
 
                 string sessId = Session[Constants.SessionIDcustom].ToString();
                 string domain = Session[Constants.CurrentDomain].ToString();
-                // The session policy is serialized and parsed back, and ComparePolicies checks
-                // that the two match before resetting. A mismatch shows PolicyChanged and hides
-                // the content table.
-                string selfServicePolicy = SelfServicePolicySettings.GetXElementFromClass(selfServiceSettings);
+                // The user's policy is resolved again, and ComparePolicies checks that it still
+                // matches the session copy before resetting. A mismatch shows PolicyChanged and
+                // hides the content table.
+                string selfServicePolicy = Rclient.ResolvePolicyForUser(GetSessionUserName(), Session[scopeDnSessionKey].ToString(), domain, out code);
                 SelfServicePolicySettings recentPolicySettings = SelfServicePolicySettings.GetClassFromXElement(selfServicePolicy);
                 if (ComparePolicies(recentPolicySettings, selfServiceSettings))
                 {
