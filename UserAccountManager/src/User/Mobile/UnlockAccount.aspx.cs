@@ -522,7 +522,7 @@ namespace UserAccountManager.User.Mobile
 
                                     else
                                     {
-                                        this.lblError.Visible = false;
+                                        this.lblError.Text = "";
                                         this.trowQuestions.Visible = true;
                                         this.trowUser.Visible = false;
                                         this.txtQuestion.Text = outQuestion;
@@ -695,8 +695,7 @@ namespace UserAccountManager.User.Mobile
         }
  /// <summary>
  /// Asks the service for the user's first question and returns the user's enrolment state. The
- /// question text and a width of 7 pixels per character are written into txtQuestion. Session Lang
- /// must be set, because its ToString call throws NullReferenceException when it is null.
+ /// question text and a width of 7 pixels per character are written into txtQuestion.
  /// </summary>
  [MethodImpl( MethodImplOptions.NoInlining)]
         private UserState CheckEnrolledUser(string userName, string policyElt, out ServiceCodes code, out object message )
@@ -705,9 +704,8 @@ namespace UserAccountManager.User.Mobile
             if ( Constants.isDebugEnabled ) Tracer.LogEntrace( userName );
             IUserManagement userManagement = (IUserManagement)this.Session[ "userManagement" ];
             string question;
-            string displayLanguage = this.Session[ Constants.USER_LANGUAGE ].ToString();
             bool isSingleQuestion = false;
-            UserState state = userManagement.GetFirstQuestion( false, userName, this.Session[ "ScopeDN" ].ToString(), Request.UserHostAddress, Session.SessionID, displayLanguage, policyElt, out question, out code, out message, out isSingleQuestion );
+            UserState state = userManagement.GetFirstQuestion( false, userName, this.Session[ "ScopeDN" ].ToString(), Request.UserHostAddress, Session.SessionID, this.Session[ "DomainName" ].ToString(), policyElt, out question, out code, out message, out isSingleQuestion );
             this.txtQuestion.Text = question;
             this.txtQuestion.Width = Unit.Pixel( 7 * question.Length );
             
